@@ -1,0 +1,202 @@
+using System;
+using System.IO;
+
+/// <summary>
+/// Middle layer abstraction for a file to get size, checksum, path and content stream
+/// </summary>
+internal sealed class CachedFile : IDisposable
+{
+    /// <summary>
+    /// Holds a file's metadata and an optional open stream. The stream and cached path are dropped
+    /// by CloseStream.
+    /// </summary>
+    private Stream contentStream;
+    private string path;
+    private FileId context;
+    public FileId Context
+    {
+        get => context; set => context = value;
+    }
+    private DriveSemaphore driveSemaphore;
+    public DriveSemaphore DriveSemaphore
+    {
+        get => driveSemaphore; set => driveSemaphore = value;
+    }
+    private readonly FileEntry3 fileInfo;
+    public FileEntry3 FileInfo => fileInfo;
+
+    public long FileSize => FileInfo.Length;
+
+    public FileState CurrentStatus { get; set; } = FileState.Unknown;
+
+    public FileState TargetStatus { get; set; } = FileState.Unknown;
+
+    public uint Checksum => FileInfo.Checksum;
+
+    /// <summary>
+    /// Returns unified file path
+    /// </summary>
+    public string Path => path ?? (path = FilePath.ToText(FileInfo.FullPath));
+
+    public string Volume => FileInfo.VolumeNode.VolumeName;
+
+    public bool IsRemote => FileInfo.IsRemote;
+
+    public bool IsLink => FileInfo.IsLink;
+
+    public bool IsSystemVolume => FileInfo.Directory.IsSystemVolume;
+
+    public bool IsDirty { get; set; }
+
+    /// <summary>
+    /// Short part of the linked file path
+    /// </summary>
+    public string ShortPath
+    {
+        get
+        {
+            if (IsRemote)
+                return ((LinkedFileEntry)FileInfo).ShortPath;
+            return string.Empty;
+        }
+    }
+
+    public string AlternatePath
+    {
+        get
+        {
+            if (IsRemote)
+                return ((LinkedFileEntry)FileInfo).TargetDirectory + FileInfo.Name;
+            return string.Empty;
+        }
+    }
+
+    /// <summary>
+    /// Stream to read the file content, closed when it can no longer be read
+    /// </summary>
+    public Stream ContentStream
+    {
+        get
+        {
+            if (contentStream == null)
+                return null;
+            // A stream that can no longer be read is closed, which also resets Path and
+            // CurrentStatus, and null is returned.
+            if (!contentStream.CanRead)
+                CloseStream(true);
+            return contentStream;
+        }
+        set
+        {
+            // Assigning the same instance does nothing. A different one closes the previous stream
+            // and resets the cached path and CurrentStatus.
+            if (contentStream != value)
+            {
+                CloseStream(true);
+                contentStream = value;
+                StreamTracker.Track(contentStream);
+            }
+        }
+    }
+    public CachedFile(FileEntry3 file)
+    {
+        fileInfo = file;
+        Context = file.Context;
+    }
+    /// <summary>
+    /// Closes the stream when too many streams are open
+    /// </summary>
+    /// <remarks>
+    /// https://stackoverflow.com/questions/8503843/too-many-open-files-in-system-how-to-deal-with-filterstreams
+    /// </remarks>
+    public void TrimIfLarge()
+    {
+        // At 102400 or more tracked open streams, only this stream is closed; the path and status
+        // are kept.
+        if (102400 <= StreamTracker.OpenCount)
+            CloseStream(false);
+    }
+    /// <summary>
+    /// Release unmanaged data
+    /// </summary>
+    public void CloseStream(bool clearMetaCache = true)
+    {
+        if (contentStream != null)
+        {
+            var stream = contentStream;
+            // The field is cleared before disposal so a throwing Dispose leaves no reference to
+            // the old stream.
+            contentStream = null;
+            if (stream is FileStream)
+            {
+                StreamTracker.Untrack(stream);
+                Disposal.Dispose(stream);
+            }
+            else
+            {
+                stream.Dispose();
+            }
+        }
+        if (clearMetaCache)
+        {
+            path = null;
+            CurrentStatus = FileState.Unknown;
+        }
+    }
+    public void Dispose()
+    {
+        // Exceptions are swallowed so Dispose never throws.
+        try { CloseStream(true); } catch { }
+    }
+
+    public override string ToString()
+    {
+        return StringExtensions.ToStringOrEmpty(FileInfo);
+    }
+
+    public static int Compare(CachedFile a1, CachedFile a2)
+    {
+        // Higher SizeGroupIndex sorts first, then higher LengthGroupIndex, then local before
+        // remote because false sorts before true.
+        var a1_SizeGroupIndex = a1.FileInfo.SizeGroupIndex;
+        var a2_SizeGroupIndex = a2.FileInfo.SizeGroupIndex;
+        if (a1_SizeGroupIndex != a2_SizeGroupIndex)
+            return a2_SizeGroupIndex - a1_SizeGroupIndex;
+        var a1_FileLength = a1.FileInfo.LengthGroupIndex;
+        var a2_FileLength = a2.FileInfo.LengthGroupIndex;
+        if (a1_FileLength != a2_FileLength)
+            return a2_FileLength - a1_FileLength;
+        var a1_IsRemote = a1.IsRemote;
+        var a2_IsRemote = a2.IsRemote;
+        if (a1_IsRemote != a2_IsRemote)
+        {
+            return a1.IsRemote.CompareTo(a2.IsRemote);
+        }
+        // Order by drive
+        if (a2.Volume != a1.Volume && a2.IsSystemVolume != a1.IsSystemVolume)
+            return (a2.DriveSemaphore?.MaxDegreeOfParallelism ?? 1).CompareTo(a1.DriveSemaphore?.MaxDegreeOfParallelism ?? 1);
+        return 0;
+    }
+
+    public override bool Equals(object obj)
+    {
+        // Equality is by reference. Two instances wrapping the same FileEntry3 share a hash code
+        // but are not equal.
+        return ReferenceEquals(this, obj);
+    }
+
+    public override int GetHashCode()
+    {
+        return FileInfo.GetHashCode();
+    }
+
+    public static bool operator ==(CachedFile a1, CachedFile a2)
+    {
+        return ReferenceEquals(a1, a2);
+    }
+
+    public static bool operator !=(CachedFile a1, CachedFile a2)
+    {
+        return !ReferenceEquals(a1, a2);
+    }
+}

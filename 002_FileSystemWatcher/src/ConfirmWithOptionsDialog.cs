@@ -1,0 +1,282 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+using System.Windows.Forms;
+using System.Drawing;
+
+sealed class ConfirmWithOptionsDialog : Form {
+    private System.ComponentModel.IContainer components;
+    private PictureBox pictureIcon;
+    private Label labelText;
+    private CheckBox checkBox;
+    private Button btnNo;
+    private Button btnYes;
+    private Panel panelBottom;
+    private ToolTip tipInfo;
+    private Button btnOk;
+    private CheckBox checkBox2;
+    private TableLayoutPanel tableLayout;
+
+    private ConfirmWithOptionsDialog() {
+        InitializeComponent();
+        pictureIcon.Image = null;
+
+        FormStyler.StyleForm(this);
+
+        if (Environment.OSVersion.Version.Major < 6) {
+            BackColor = SystemColors.Control;
+        }
+
+        var rc = Screen.GetWorkingArea(this);
+        MaximumSize = new Size(MaximumSize.Width, rc.Height - 20);
+    }
+
+    public override Color BackColor {
+        get {
+            return base.BackColor;
+        }
+        set {
+            base.BackColor = value;
+        }
+    }
+
+    public override Size MaximumSize {
+        get {
+            return base.MaximumSize;
+        }
+        set {
+            base.MaximumSize = value;
+        }
+    }
+
+    private static readonly Dictionary<MessageBoxIcon, Icon> IconByImage = new Dictionary<MessageBoxIcon, Icon>
+    {
+        { MessageBoxIcon.None, SystemIcons.Information },
+        { MessageBoxIcon.Hand, SystemIcons.Error },
+        { MessageBoxIcon.Question, SystemIcons.Question },
+        { MessageBoxIcon.Exclamation, SystemIcons.Exclamation },
+        { MessageBoxIcon.Asterisk, SystemIcons.Information }
+    };
+
+    public static DialogResult ShowConfirmWithOptions(string message, string caption, string checkBoxText, ref bool isChecked, string checkBoxToolTip, string checkBox2Text, ref bool isChecked2, string checkBox2ToolTip = null, MessageBoxButtons buttons = MessageBoxButtons.YesNo, MessageBoxIcon icon = MessageBoxIcon.Question) {
+        var form = new ConfirmWithOptionsDialog();
+        form.Text = caption;
+        form.labelText.Text = message;
+        form.checkBox.Visible = StringExtensions.HasValue(checkBoxText);
+        form.checkBox.Text = checkBoxText;
+        form.checkBox.Checked = isChecked;
+
+        form.checkBox2.Visible = StringExtensions.HasValue(checkBox2Text);
+        form.checkBox2.Text = checkBox2Text;
+        form.checkBox2.Checked = isChecked2;
+        ConfirmWithOptionsDialog mf = form;
+
+        if (StringExtensions.HasValue(checkBoxToolTip)) {
+            mf.tipInfo.SetToolTip(mf.checkBox, checkBoxToolTip);
+        }
+
+        if (StringExtensions.HasValue(checkBox2ToolTip)) {
+            mf.tipInfo.SetToolTip(mf.checkBox2, checkBox2ToolTip);
+        }
+
+        if (buttons == MessageBoxButtons.YesNo || buttons == MessageBoxButtons.YesNoCancel) {
+            mf.btnYes.Visible = true;
+            mf.btnNo.Visible = true;
+            mf.btnYes.Text = StringTable.Message005;
+            mf.btnNo.Text = StringTable.Message006;
+            mf.btnOk.Visible = false;
+            mf.AcceptButton = mf.btnYes;
+        } else if (buttons == MessageBoxButtons.OK || buttons == MessageBoxButtons.OKCancel) {
+            mf.btnYes.Visible = false;
+            mf.btnNo.Visible = false;
+            mf.btnOk.Visible = true;
+            mf.btnOk.Text = StringTable.Message003;
+            mf.AcceptButton = mf.btnOk;
+        }
+
+        if (IconByImage[icon] != null) {
+            try {
+                mf.pictureIcon.Image = IconByImage[icon].ToBitmap();
+            } catch(Exception e) {
+                AppLog.LogError(e, ResourceLookup.GetString(1460));
+            }
+        }
+
+        mf.ShowInTaskbar = System.Threading.Thread.CurrentThread.IsBackground;
+        var result = mf.ShowDialog();
+        isChecked = mf.checkBox.Checked;
+
+        isChecked2 = mf.checkBox2.Checked;
+        return result;
+    }
+
+    protected override void Dispose(bool disposing) {
+        if(disposing && components != null) {
+            components.Dispose();
+        }
+
+        base.Dispose(disposing);
+    }
+
+    private void InitializeComponent() {
+        components = new System.ComponentModel.Container();
+        pictureIcon = new System.Windows.Forms.PictureBox();
+        labelText = new System.Windows.Forms.Label();
+        checkBox = new System.Windows.Forms.CheckBox();
+        btnNo = new System.Windows.Forms.Button();
+        btnYes = new System.Windows.Forms.Button();
+        panelBottom = new System.Windows.Forms.Panel();
+        tableLayout = new System.Windows.Forms.TableLayoutPanel();
+        checkBox2 = new System.Windows.Forms.CheckBox();
+        btnOk = new System.Windows.Forms.Button();
+        tipInfo = new System.Windows.Forms.ToolTip(components);
+        ((System.ComponentModel.ISupportInitialize)pictureIcon).BeginInit();
+        panelBottom.SuspendLayout();
+        tableLayout.SuspendLayout();
+        SuspendLayout();
+        // 
+        // pictureIcon
+        // 
+        pictureIcon.Location = new System.Drawing.Point(12, 12);
+        pictureIcon.Name = "pictureIcon";
+        pictureIcon.Size = new System.Drawing.Size(41, 38);
+        pictureIcon.TabIndex = 0;
+        pictureIcon.TabStop = false;
+        // 
+        // labelText
+        // 
+        labelText.Location = new System.Drawing.Point(59, 23);
+        labelText.Name = "labelText";
+        labelText.Size = new System.Drawing.Size(420, 52);
+        labelText.TabIndex = 1;
+        labelText.Text = "Message";
+        labelText.TextChanged += (sender, e) => {
+            var realSize = TextRenderer.MeasureText("", labelText.Font);
+            var calcSize = TextRenderer.MeasureText(labelText.Text, labelText.Font, labelText.Size, TextFormatFlags.TextBoxControl | TextFormatFlags.WordBreak);
+
+            if ((realSize.Height * 2 - 1) < calcSize.Height) {
+                labelText.Location = new Point(labelText.Location.X, pictureIcon.Location.Y);
+                labelText.Height = calcSize.Height + 10;
+
+                if (labelText.Bottom + 5 > panelBottom.Location.Y) {
+                    int extraSpace = labelText.Bottom + 5 - panelBottom.Location.Y;
+                    Height += extraSpace;
+                }
+
+                if (labelText.Bottom + 5 > panelBottom.Location.Y) {
+                    int extraSpace = labelText.Bottom + 5 - panelBottom.Location.Y;
+                    labelText.Height -= extraSpace;
+                }
+            }
+        };
+        // 
+        // checkBox
+        // 
+        checkBox.Dock = System.Windows.Forms.DockStyle.Fill;
+        checkBox.FlatStyle = System.Windows.Forms.FlatStyle.System;
+        checkBox.Location = new System.Drawing.Point(3, 3);
+        checkBox.Name = "checkBox";
+        checkBox.Size = new System.Drawing.Size(461, 24);
+        checkBox.TabIndex = 2;
+        checkBox.UseVisualStyleBackColor = true;
+        // 
+        // btnNo
+        // 
+        btnNo.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right;
+        btnNo.DialogResult = System.Windows.Forms.DialogResult.No;
+        btnNo.Location = new System.Drawing.Point(389, 6);
+        btnNo.Name = "btnNo";
+        btnNo.Size = new System.Drawing.Size(86, 23);
+        btnNo.TabIndex = 3;
+        btnNo.Tag = "RCancel";
+        btnNo.Text = "RCancel";
+        btnNo.UseVisualStyleBackColor = true;
+        // 
+        // btnYes
+        // 
+        btnYes.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right;
+        btnYes.DialogResult = System.Windows.Forms.DialogResult.Yes;
+        btnYes.Location = new System.Drawing.Point(297, 6);
+        btnYes.Name = "btnYes";
+        btnYes.Size = new System.Drawing.Size(86, 23);
+        btnYes.TabIndex = 4;
+        btnYes.Tag = "ROk";
+        btnYes.Text = "ROk";
+        btnYes.UseVisualStyleBackColor = true;
+        // 
+        // panelBottom
+        // 
+        panelBottom.BackColor = System.Drawing.SystemColors.Control;
+        panelBottom.Controls.Add(btnYes);
+        panelBottom.Controls.Add(btnNo);
+        panelBottom.Controls.Add(btnOk);
+        panelBottom.Dock = System.Windows.Forms.DockStyle.Bottom;
+        panelBottom.Location = new System.Drawing.Point(0, 145);
+        panelBottom.Name = "panelBottom";
+        panelBottom.Size = new System.Drawing.Size(487, 35);
+        panelBottom.TabIndex = 5;
+        // 
+        // tableLayout
+        // 
+        tableLayout.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left;
+        tableLayout.ColumnCount = 1;
+        tableLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 100F));
+        tableLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 20F));
+        tableLayout.Controls.Add(checkBox, 0, 0);
+        tableLayout.Controls.Add(checkBox2, 0, 1);
+        tableLayout.Location = new System.Drawing.Point(12, 78);
+        tableLayout.Name = "tableLayout";
+        tableLayout.RowCount = 2;
+        tableLayout.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Percent, 50F));
+        tableLayout.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Percent, 50F));
+        tableLayout.Size = new System.Drawing.Size(467, 61);
+        tableLayout.TabIndex = 6;
+        // 
+        // checkBox2
+        // 
+        checkBox2.Dock = System.Windows.Forms.DockStyle.Fill;
+        checkBox2.FlatStyle = System.Windows.Forms.FlatStyle.System;
+        checkBox2.Location = new System.Drawing.Point(3, 33);
+        checkBox2.Name = "checkBox2";
+        checkBox2.Size = new System.Drawing.Size(461, 25);
+        checkBox2.TabIndex = 2;
+        checkBox2.UseVisualStyleBackColor = true;
+        // 
+        // btnOk
+        // 
+        btnOk.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right;
+        btnOk.DialogResult = System.Windows.Forms.DialogResult.OK;
+        btnOk.Location = new System.Drawing.Point(389, 6);
+        btnOk.Name = "btnOk";
+        btnOk.Size = new System.Drawing.Size(86, 23);
+        btnOk.TabIndex = 3;
+        btnOk.Text = "Ok2";
+        btnOk.UseVisualStyleBackColor = true;
+        // 
+        // ConfirmWithOptionsDialog
+        // 
+        AcceptButton = btnYes;
+        AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
+        AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+        BackColor = System.Drawing.SystemColors.Window;
+        CancelButton = btnNo;
+        ClientSize = new System.Drawing.Size(487, 180);
+        Controls.Add(tableLayout);
+        Controls.Add(labelText);
+        Controls.Add(pictureIcon);
+        Controls.Add(panelBottom);
+        FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
+        MaximizeBox = false;
+        MaximumSize = new System.Drawing.Size(503, 506);
+        MinimizeBox = false;
+        MinimumSize = new System.Drawing.Size(143, 141);
+        Name = ResourceLookup.GetString(1463);
+        ShowInTaskbar = false;
+        StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
+        ((System.ComponentModel.ISupportInitialize)pictureIcon).EndInit();
+        panelBottom.ResumeLayout(false);
+        tableLayout.ResumeLayout(false);
+        ResumeLayout(false);
+
+    }
+}

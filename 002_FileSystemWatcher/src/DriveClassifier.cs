@@ -1,0 +1,62 @@
+using System;
+using System.IO;
+using System.Linq;
+
+#nullable enable
+
+internal class DriveClassifier
+{
+	private readonly WmiDriveInfo.WmiObjects.WmiDiskDriveInfo[] wmiDrives;
+
+	public DriveClassifier(WmiDriveInfo.WmiObjects.WmiDiskDriveInfo[] wmiDrives)
+	{
+		this.wmiDrives = wmiDrives;
+	}
+
+	/// <summary>
+	/// Entries are built one after another, and each constructor may block for up to one second per
+	/// drive.
+	/// </summary>
+	public DriveEntry[] GetDrives()
+	{
+		DriveEntry[] array = (from driveName in Directory.GetLogicalDrives()
+					  select new DriveEntry(driveName)).ToArray<DriveEntry>();
+		foreach (DriveEntry drive in array)
+		{
+			global::System.ValueTuple<bool, bool> valueTuple = this.GetDriveFlags(drive);
+			bool item = valueTuple.Item1;
+			bool item2 = valueTuple.Item2;
+			// Item1 means WMI reports an SSD; Item2 means the volume name matched the scan
+			// profile. Either one marks the drive as fast.
+			drive.IsSolidState = (item || item2);
+		}
+		return array;
+	}
+
+	public global::System.ValueTuple<bool, bool> GetDriveFlags(DriveEntry drive)
+	{
+		char letter = drive.Name.First<char>();
+		// Matches the first character of the drive name against the first character of each
+		// partition's drive letters; the first matching disk wins.
+		WmiDriveInfo.WmiObjects.WmiDiskDriveInfo? wmiDiskDriveInfo = (from i in this.wmiDrives
+																	 where i.DiskPartitions.SelectMany((WmiDriveInfo.WmiObjects.WmiDiskPartition a) => a.DriveLetters).Any((string c) => c.FirstOrDefault<char>() == letter)
+																	 select i).FirstOrDefault<WmiDriveInfo.WmiObjects.WmiDiskDriveInfo>();
+		if (wmiDiskDriveInfo != null && wmiDiskDriveInfo.IsSsd)
+		{
+			return new global::System.ValueTuple<bool, bool>(true, false);
+		}
+		// Volume flags are checked only when no matching disk reports an SSD.
+		return DriveClassifier.GetVolumeFlags(drive.VolumeName);
+	}
+
+	private static global::System.ValueTuple<bool, bool> GetVolumeFlags(string volumeName)
+	{
+		// An empty volume name, as from a drive that was not ready in time, gives (false, false).
+		if (StringExtensions.HasValue(volumeName))
+		{
+			bool item = SearchSettings.Instance.ScanProfile.cox(volumeName);
+			return new global::System.ValueTuple<bool, bool>(false, item);
+		}
+		return new global::System.ValueTuple<bool, bool>(false, false);
+	}
+}

@@ -1,0 +1,1759 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Globalization;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Runtime.InteropServices;
+using System.Security.AccessControl;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+
+internal sealed class FileOperationRunner : IDisposable
+{
+    private readonly StatusReporter progress;
+
+    public StatusReporter Progress => progress;
+
+    public void Dispose()
+    {
+        Progress?.Dispose();
+    }
+
+    private static bool IsHardLinkCandidate(FileEntry3 file, FileEntry3 targetFile)
+    {
+        return file.mof && !file.IsChildOf(targetFile) && file.mnr.ksi().mux == targetFile.mnr.ksi().mux;
+    }
+
+    public FileOperationRunner()
+    {
+        StatusReporter reporter = new StatusReporter();
+        // PrimarySink stays null. The secondary clock starts timing from construction.
+        reporter.SecondarySink = new UsageSummary();
+        reporter.PrimarySink = null;
+        progress = reporter;
+        Progress.SecondarySink.clock.Restart();
+    }
+
+    public void ExecuteDeleteRequest(DeleteRequest request)
+    {
+        AppLog.TraceMessage(ResourceLookup.fuc(977));
+
+        List<FileEntry3> selectedFiles = request.Files.Where((FileEntry3 file) => !file.mos).ToList();
+        bool hasParallelDrive = selectedFiles.Any((FileEntry3 file) => file.mnu.mvh);
+        // With no Scanner the processor count is used. The degree drops to 1 unless some file has
+        // mnu.mvh.
+        int degree = request.Scanner?.mhi.lhn ?? Environment.ProcessorCount;
+        degree = hasParallelDrive ? degree : 1;
+        // With nothing selected the increment is infinite, but the loop body never runs.
+        float increment = 100f / (float)selectedFiles.Count;
+        FileOperation operationType = FileOperation.Delete;
+        Progress.Count = selectedFiles.Count;
+        Progress.Timing.cap();
+        object syncLock = new object();
+        try
+        {
+            ParallelScope.gwt();
+            ParallelOptions op = new ParallelOptions
+            {
+                MaxDegreeOfParallelism = degree
+            };
+            Parallel.ForEach(selectedFiles, op, delegate(FileEntry3 file, ParallelLoopState loopState)
+            {
+                bool lockTaken = false;
+                if (Progress.Completed)
+                {
+                    loopState.Stop();
+                    return;
+                }
+
+                // Files whose parent lacks mvh are serialized through syncLock even on a parallel
+                // run.
+                if (degree > 1 && !file.mnr.mvh)
+                {
+                    Monitor.Enter(syncLock, ref lockTaken);
+                }
+
+                try
+                {
+                    string path = FilePath.ToText(file.mnv);
+                    try
+                    {
+                        if (!FileAttributeHelper.abg(path))
+                        {
+                            // A file that no longer exists returns here without a progress tick.
+                            return;
+                        }
+                        Progress.AddThreadMessage(path, null, null, null, null);
+                        ScanSettings2.mhk.gwo(file);
+                        // Read-only or system files are set to Normal first, as Windows refuses to
+                        // delete a read-only file.
+                        if ((FileAttributeHelper.abi(path) & (FileAttributes.ReadOnly | FileAttributes.System)) != 0)
+                        {
+                            AppLog.TraceFormat(ResourceLookup.fuc(2088), path);
+                            FileAttributeHelper.abj(path, FileAttributes.Normal);
+                        }
+
+                        ElapsedTimer timer = ElapsedTimer.StartNew();
+                        AppLog.TraceFormat(ResourceLookup.fuc(2089), path);
+                        // The link count is read before the file is gone. Its size counts toward
+                        // ThirdTally only for the last link, since removing one of several hard
+                        // links frees no data.
+                        int linkCount = file.GetLinkCount();
+                        FileAttributeHelper.abl(path);
+                        AppLog.TraceFormat(ResourceLookup.fuc(2090), path, timer.ElapsedMilliseconds);
+                        file.moq = true;
+                        FileOperationLogExtensions.AddEntry(request.Completed, operationType, path);
+                        request.Statistics.FirstCounter.caa();
+                        request.Statistics.SecondTally.caq();
+                        if (linkCount == 1)
+                        {
+                            request.Statistics.ThirdTally.cas(file.mou);
+                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        AppLog.TraceFormat(ResourceLookup.fuc(2091), path, ex.Message);
+                        request.Errors.Add(ex.Message);
+                        // gwp is called only if the file is still there after the failure.
+                        if (FileAttributeHelper.abg(path))
+                        {
+                            ScanSettings2.mhk.gwp(file);
+                        }
+                    }
+
+                    Progress.Timing.caq();
+                    Progress.SetPercent(Progress.Timing.lei * increment);
+                }
+                finally
+                {
+                    if (lockTaken)
+                    {
+                        Monitor.Exit(syncLock);
+                    }
+                }
+            });
+            // Folders are cleaned only after every deletion. The set gives one upward walk per
+            // parent.
+            if (request.CleanDirectories)
+            {
+                HashSet<DirectoryNode> directories = new HashSet<DirectoryNode>();
+                foreach (FileEntry3 item in selectedFiles)
+                {
+                    directories.Add(item.mnr);
+                }
+                EnumerableExtensions.ForEachItem(directories, delegate(DirectoryNode directory)
+                {
+                    RemoveEmptyParents(directory, delegate(string removedPath)
+                    {
+                        FileOperationLogExtensions.AddEntry(request.Completed, FileOperation.DeleteDirectory, FilePath.EnsureTrailingSeparator(removedPath));
+                    });
+                });
+            }
+
+            DeleteArchiveEntries(request);
+        }
+        finally
+        {
+            // Runs on every exit, a throw from the loop or cleanup included.
+            ParallelScope.gwu(TimeSpan.FromSeconds(5.0));
+            Progress.SetMessage("");
+            AppLog.TraceMessage(ResourceLookup.fuc(978));
+        }
+    }
+
+    private void DeleteArchiveEntries(DeleteRequest request)
+    {
+        // Entries with mos are grouped by BareKey, so each archive is opened and rewritten once,
+        // however many entries it loses.
+        var linkedFileGroups = request.Files.Where((FileEntry3 file) => file.mos).OfType<DelegatingFileInfo>().ToLookup((DelegatingFileInfo file) => file.BareKey);
+        if (!linkedFileGroups.Any())
+        {
+            return;
+        }
+
+        OperationScope.krs();
+        foreach (IGrouping<string, DelegatingFileInfo> linkedFileGroup in linkedFileGroups)
+        {
+            try
+            {
+                string key = linkedFileGroup.Key;
+                // Update mode needs a stream that can be read, written and sought, hence
+                // ReadWrite.
+                using (FileStream stream = new FileStream(key, FileMode.Open, FileAccess.ReadWrite))
+                {
+                    using (ZipArchive archive = new ZipArchive(stream, ZipArchiveMode.Update))
+                    {
+                        Progress.Percent = -1.0;
+                        foreach (DelegatingFileInfo linkedFile in linkedFileGroup)
+                        {
+                            // The entry name is RawKey followed by Name, matched exactly and
+                            // case-sensitively against FullName.
+                            string entryName = linkedFile.RawKey + linkedFile.Name;
+                            ZipArchiveEntry entry = archive.Entries
+                                .FirstOrDefault((ZipArchiveEntry candidate) => candidate.FullName == entryName);
+                            if (entry != null)
+                            {
+                                entry.Delete();
+                                continue;
+                            }
+
+                            AppLog.LogError(string.Format(ResourceLookup.fuc(979), linkedFile));
+                            request.Errors.Add(string.Format(ResourceLookup.fuc(979), linkedFile));
+                        }
+
+                        AppLog.TraceMessage(ResourceLookup.fuc(980) + key + "'");
+                        Progress.SetMessage(ResourceLookup.fuc(980) + key + "'");
+                    }
+                }
+                // Runs only after the archive has been disposed, which is when Update mode writes
+                // the changes. If that throws, no entry of the group is marked or counted.
+                foreach (DelegatingFileInfo linkedFile2 in linkedFileGroup)
+                {
+                    linkedFile2.IsSymbolicLink = true;
+                    linkedFile2.IsHidden = false;
+                    FileOperationLogExtensions.AddEntry(request.Completed, FileOperation.Delete, FilePath.ToText(linkedFile2.Path));
+                    request.Statistics.FirstCounter.caa();
+                    request.Statistics.SecondTally.caq();
+                }
+            }
+            catch (Exception ex)
+            {
+                AppLog.LogError(ResourceLookup.fuc(3) + ex.Message + ResourceLookup.fuc(981));
+                request.Errors.Add(ex.Message);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Walks upward, removing each level that exists, is not aqv and has no entries left. It stops
+    /// at a node without muw, at a non-empty level, and at a level that failed to go. Failures of
+    /// the removal itself are ignored.
+    /// </summary>
+    private static void RemoveEmptyParents(DirectoryNode directory, Action<string> onRemoved)
+    {
+        while (true)
+        {
+            if (directory?.muw == null)
+            {
+                break;
+            }
+            string directoryPath = directory.ToString();
+            if (DirectoryHelper.zv(directoryPath))
+            {
+                if (ArchiveReader.aqv(directoryPath))
+                {
+                    break;
+                }
+                if (DirectoryHelper.zt(directoryPath, "*").Any())
+                {
+                    break;
+                }
+                try
+                {
+                    AppLog.TraceFormat(ResourceLookup.fuc(982), directoryPath);
+                    DirectoryHelper.zx(directoryPath);
+                    onRemoved?.Invoke(directoryPath);
+                }
+                catch
+                {
+                }
+            }
+
+            // The walk goes up only if this level is gone, since a folder still present keeps its
+            // parents non-empty.
+            if (DirectoryHelper.zv(directoryPath))
+            {
+                break;
+            }
+            directory = directory.muw;
+        }
+    }
+
+    public void CheckFileAccess(DeleteRequest request)
+    {
+        if (request?.Files == null)
+        {
+            return;
+        }
+        AppLog.TraceMessage(ResourceLookup.fuc(983));
+
+        List<string> skippedFolders = new List<string>();
+        // Sorted by parent, then name, so the files of one folder are adjacent.
+        List<FileEntry3> list = EnumerableExtensions.ToListWithCapacity(request.Files.OrderBy((FileEntry3 file) => file.mnr).ThenBy((FileEntry3 file) => file.mno), request.Files.Count);
+        AppLog.TraceMessage(ResourceLookup.fuc(984));
+        double step = 100.0 / list.Count;
+        for (int i = 0; i < list.Count; i++)
+        {
+            FilePath filePath = list[i].mnv;
+            if (Progress.Completed)
+            {
+                return;
+            }
+            Progress.Level = (int)((double)i * step);
+            try
+            {
+                bool attributesChanged = false;
+                FileAttributes fileAttributes = FileAttributeHelper.abi(FilePath.ToText(filePath));
+                try
+                {
+                    if ((fileAttributes & FileAttributes.ReadOnly) != 0)
+                    {
+                        AppLog.TraceFormat(ResourceLookup.fuc(985), filePath);
+                        FileAttributeHelper.abj(FilePath.ToText(filePath), FileAttributes.Normal);
+                        attributesChanged = true;
+                    }
+
+                    // Files for which arh holds are not opened but gathered for arz after the
+                    // loop.
+                    if (ArchiveReader.arh(FilePath.ToText(filePath)))
+                    {
+                        AppLog.TraceFormat(ResourceLookup.fuc(986), filePath);
+                        skippedFolders.Add(FilePath.ToText(filePath));
+                    }
+                    else
+                    {
+                        AppLog.TraceFormat(ResourceLookup.fuc(987), filePath);
+                        // Opening for write and closing at once tests access without changing the
+                        // contents.
+                        using (new FileStream(FilePath.ToText(filePath), FileMode.Open, FileAccess.Write))
+                        {
+                        }
+                    }
+                }
+                finally
+                {
+                    // Attributes are restored whether or not the open succeeded.
+                    if (attributesChanged)
+                    {
+                        AppLog.TraceFormat(ResourceLookup.fuc(988), filePath);
+                        FileAttributeHelper.abj(FilePath.ToText(filePath), fileAttributes);
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                AppLog.LogError(string.Format(ResourceLookup.fuc(989), ex.Message, filePath));
+                request.Errors.Add(ex.Message);
+            }
+        }
+        Progress.Level = -1;
+        if (skippedFolders.Count > 0)
+        {
+            try
+            {
+                // Folders whose contents are all listed are collapsed into the folder itself
+                // before arz.
+                skippedFolders = CollapseEmptyDirectories(skippedFolders);
+                ArchiveReader.arz(skippedFolders, true);
+            }
+            finally
+            {
+                // In finally, so each path that no longer exists is logged even if arz throws. A
+                // trailing separator marks a folder.
+                foreach (string item in skippedFolders.Where((string path) => !FileAttributeHelper.abg(path)))
+                {
+                    FileOperation key = FileOperation.Recycle;
+                    if (item.EndsWith(FilePath.DirectorySeparator, StringComparison.OrdinalIgnoreCase))
+                    {
+                        key = FileOperation.RecycleDirectory;
+                    }
+
+                    FileOperationLogExtensions.AddEntry(request.Completed, key, item);
+                    request.Statistics.SecondCounter.caa();
+                    request.Statistics.SecondTally.caq();
+                }
+            }
+        }
+        AppLog.TraceMessage(ResourceLookup.fuc(990));
+    }
+
+    public void ProcessSelectedGroups(GroupRequest request)
+    {
+        string text = ((request.Mode == rl.mso) ? ResourceLookup.fuc(992) : ResourceLookup.fuc(991));
+        AppLog.TraceMessage(ResourceLookup.fuc(993) + text + ".");
+
+        List<Candidate> selectedGroups = request.Groups.Where((Candidate candidate) => candidate.Any((FileEntry3 file) => file.mog)).ToList();
+        List<DuplicateGroup> duplicateGroups = new List<DuplicateGroup>();
+        foreach (Candidate item in selectedGroups)
+        {
+            // Each marked (mog) file of a group becomes its own target. In hard link mode a file
+            // is replaced only if it is marked (mof), is not IsChildOf the target and has the same
+            // ksi().mux on its parent.
+            IEnumerable<DuplicateGroup> collection = from target in item.Where((FileEntry3 file) => file.mog).ToArray()
+                select request.Mode == rl.mso
+                    ? new DuplicateGroup(target, item, item.Where((FileEntry3 file) => IsHardLinkCandidate(file, target)).ToList())
+                    : new DuplicateGroup(target, item, item.Where((FileEntry3 file) => file.mof && AccessRuleExtensions.IsVirtualDrive(file.mnr.ksi())).ToList());
+            duplicateGroups.AddRange(collection);
+        }
+
+        int total = duplicateGroups.Sum((DuplicateGroup duplicateGroup) => duplicateGroup.FilesToReplace.Count);
+        int degreeOfParallelism = request.FileScanner.mhi.lhn;
+        // With fewer than two groups there is nothing to run side by side.
+        if (duplicateGroups.Count < 2)
+        {
+            degreeOfParallelism = 1;
+        }
+        // A group joins the parallel pass only if every file to replace has mnt.ksi().mvh. The
+        // rest run one by one after the parallel loop has ended.
+        List<DuplicateGroup> parallelGroups = duplicateGroups.Where((DuplicateGroup duplicateGroup) =>
+        {
+            if (degreeOfParallelism > 1)
+            {
+                return duplicateGroup.FilesToReplace.All((FileEntry3 file) => file.mnt.ksi().mvh);
+            }
+            return false;
+        }).ToList();
+        List<DuplicateGroup> sequentialGroups = duplicateGroups.Except(parallelGroups).ToList();
+        float increment = 100f / (float)total;
+        Progress.Count = total;
+        Progress.Timing.cap();
+
+        void ProcessGroup(DuplicateGroup duplicateGroup, double progressStep)
+        {
+            if (request.Mode == rl.mso)
+            {
+                ReplaceWithHardLinks(request, duplicateGroup);
+            }
+            else
+            {
+                // Symbolic mode gets the whole original group, not FilesToReplace. Files already
+                // handled have mof cleared and are passed over.
+                ReplaceWithSymbolicLinks(request, duplicateGroup.OriginalGroup);
+            }
+
+            Progress.SetPercent(Progress.Timing.lei * progressStep);
+        }
+
+        try
+        {
+            ParallelScope.gwt();
+            ParallelOptions op = new ParallelOptions
+            {
+                MaxDegreeOfParallelism = degreeOfParallelism
+            };
+            Parallel.ForEach(parallelGroups, op, delegate(DuplicateGroup duplicateGroup, ParallelLoopState loopState)
+            {
+                if (Progress.Completed)
+                {
+                    loopState.Stop();
+                }
+                else
+                {
+                    ProcessGroup(duplicateGroup, increment);
+                }
+            });
+            foreach (DuplicateGroup item2 in sequentialGroups)
+            {
+                if (Progress.Completed)
+                {
+                    break;
+                }
+                ProcessGroup(item2, increment);
+            }
+        }
+        finally
+        {
+            ParallelScope.gwu(TimeSpan.FromSeconds(5.0));
+        }
+        AppLog.TraceMessage(ResourceLookup.fuc(994));
+    }
+
+    private void ReplaceWithHardLinks(GroupRequest request, DuplicateGroup group)
+    {
+        try
+        {
+            foreach (FileEntry3 replacedFile in group.FilesToReplace)
+            {
+                if (Progress.Completed)
+                {
+                    return;
+                }
+                if (!replacedFile.mow || !replacedFile.mof)
+                {
+                    continue;
+                }
+                // mof is cleared before any check, so a file listed under several targets is
+                // handled at most once. The progress tick counts it even when it is skipped.
+                replacedFile.mof = false;
+                Progress.Timing.caq();
+                FileEntry3 targetFile = group.TargetFile;
+                string targetPath = FilePath.ToText(targetFile.mnw);
+                if (replacedFile.IsChildOf(targetFile))
+                {
+                    continue;
+                }
+                // NTFS caps a file at 1024 links. Once the target holds 1023 in a group ranked
+                // above 1023, the current file becomes the target and stays unlinked (its mof is
+                // already cleared). The files after it then link to the new target, so 1500 copies
+                // are split across two targets.
+                if (group.Rank > 1023 && targetFile.GetLinkCount() >= 1023)
+                {
+                    group.TargetFile.RefreshStats(false);
+                    group.TargetFile = replacedFile;
+                    continue;
+                }
+                // Read before linking. The removed copy counts toward ThirdCounter only with at
+                // most one link, and its size toward FourthTally only with exactly one, since data
+                // still linked elsewhere is not freed.
+                int oldReferenceCount = replacedFile.GetLinkCount();
+                string replacedPath = FilePath.ToText(replacedFile.mnw);
+                AppLog.TraceFormat(ResourceLookup.fuc(995), replacedPath, targetPath);
+                Progress.AddThreadMessage(replacedPath, null, null, null, null);
+                if (HasAccessMismatch(request, replacedFile, targetFile))
+                {
+                    continue;
+                }
+                FileAttributes targetOriginalAttributes = FileAttributes.Normal;
+                // Attributes are cleared only for files flagged moi or moj.
+                if (replacedFile.moi || replacedFile.moj)
+                {
+                    targetOriginalAttributes = FileAttributeHelper.abi(replacedPath);
+                    AppLog.TraceFormat(ResourceLookup.fuc(996), replacedPath);
+                    FileAttributeHelper.abj(replacedPath, FileAttributes.Normal);
+                }
+
+                // With mor set, the saved attributes are put back and an error is reported.
+                // Nothing is renamed.
+                if (replacedFile.mor)
+                {
+                    string errorText = ArchiveReader.arw(Marshal.GetLastWin32Error()).Trim();
+                    if (targetOriginalAttributes != FileAttributes.Normal)
+                    {
+                        FileAttributeHelper.abj(replacedPath, targetOriginalAttributes);
+                    }
+
+                    string message = StringExtensions.FormatWith(StringTable.Message014, replacedPath, errorText);
+                    request.Errors.Add(message);
+                    continue;
+                }
+                // The copy is first renamed to a free temporary name. That frees its path for the
+                // link while its data stay on disk until the link exists. If linking fails, the
+                // rename is undone.
+                string temporaryPath = GetTemporaryFileName(replacedFile.mnr, replacedFile.mno);
+                AppLog.TraceFormat(ResourceLookup.fuc(997), replacedPath, temporaryPath);
+                FileAttributeHelper.abk(replacedPath, temporaryPath);
+                AppLog.TraceFormat(ResourceLookup.fuc(998), replacedPath, targetPath);
+                if (ArchiveReader.aqg(replacedPath, targetPath, IntPtr.Zero))
+                {
+                    AppLog.TraceFormat(ResourceLookup.fuc(999), replacedPath);
+                    targetFile.ReadFileId();
+                    FileOperationLogExtensions.AddEntry(request.Completed, FileOperation.HardLink, FilePath.ToText(replacedFile.mnv), FilePath.ToText(targetFile.mnv));
+                    // Every entry sharing the replaced file's key, the file itself included, takes
+                    // the target's stats and is unmarked.
+                    foreach (FileEntry3 linkedFile in group.FilesToReplace.Where((FileEntry3 file) => (object)file == (object)replacedFile || replacedFile.CompareKey(file)))
+                    {
+                        linkedFile.RefreshStats(false);
+                        linkedFile.CopyFrom(targetFile);
+                        linkedFile.mof = false;
+                    }
+                }
+                else
+                {
+                    string errorText = ArchiveReader.arw(Marshal.GetLastWin32Error()).Trim();
+                    AppLog.TraceFormat(ResourceLookup.fuc(1000), errorText, temporaryPath, replacedPath);
+                    FileAttributeHelper.abk(temporaryPath, replacedPath);
+                    string message = StringExtensions.FormatWith(StringTable.Message014, replacedPath, errorText);
+                    request.Errors.Add(message);
+                }
+                request.Statistics.SecondTally.caq();
+                try
+                {
+                    AppLog.TraceFormat(ResourceLookup.fuc(1001), temporaryPath);
+                    FileAttributeHelper.abl(temporaryPath);
+                    if (oldReferenceCount <= 1)
+                    {
+                        request.Statistics.ThirdCounter.caa();
+                        if (oldReferenceCount == 1)
+                        {
+                            request.Statistics.FourthTally.cas(replacedFile.mou);
+                        }
+                    }
+                }
+                catch (Exception)
+                {
+                    AppLog.TraceMessage(ResourceLookup.fuc(1002));
+                    // If the temporary file still exists, the user is told its name. Otherwise the
+                    // Win32 error of the failed call is reported.
+                    if (ArchiveReader.ari(temporaryPath))
+                    {
+                        string message = StringExtensions.FormatWith(StringTable.Message042, replacedPath) + " " + StringExtensions.FormatWith(StringTable.Message043, Path.GetFileName(temporaryPath));
+                        request.Errors.Add(message);
+                    }
+                    else
+                    {
+                        string errorText = ArchiveReader.arw(Marshal.GetLastWin32Error()).Trim();
+                        string message = StringExtensions.FormatWith(StringTable.Message016, temporaryPath, errorText);
+                        request.Errors.Add(message);
+                    }
+                }
+            }
+        }
+        finally
+        {
+            // Stats are refreshed in finally, so entries match the disk even when the loop stops
+            // early or throws.
+            group.TargetFile.RefreshStats(false);
+            group.FilesToReplace.ForEach(delegate(FileEntry3 file)
+            {
+                file.RefreshStats(true);
+            });
+            Progress.ClearThreadMessage();
+        }
+    }
+
+    private void ReplaceWithSymbolicLinks(GroupRequest request, Candidate group)
+    {
+        // The first mog file is the link target for the whole group. Without one, marked files are
+        // unmarked and passed over.
+        FileEntry3 referenceFile = group.FirstOrDefault((FileEntry3 file) => file.mog);
+        foreach (FileEntry3 item in group)
+        {
+            if (item.mof)
+            {
+                item.mof = false;
+                Progress.Timing.caq();
+                // Once PendingSavings is zero or less, the rest of the group is dropped with
+                // Message124, and the file just unmarked is not linked.
+                if (SearchSettings.Instance.PendingSavings <= 0)
+                {
+                    request.Errors.Add(StringTable.Message124);
+                    break;
+                }
+
+                try
+                {
+                    if (referenceFile == null)
+                    {
+                        continue;
+                    }
+                    if (Progress.Completed)
+                    {
+                        break;
+                    }
+                    // mom is set below on entries this class has turned into links. A reference
+                    // carrying it is not linked to, and neither is an item or reference without
+                    // mow.
+                    if (!item.mow || !referenceFile.mow || referenceFile.mom)
+                    {
+                        continue;
+                    }
+                    string path = FilePath.ToText(item.mnw);
+                    AppLog.TraceFormat(ResourceLookup.fuc(1003), path, referenceFile.mnw);
+                    Progress.AddThreadMessage(path, null, null, null, null);
+                    if (HasAccessMismatch(request, item, referenceFile))
+                    {
+                        continue;
+                    }
+                    FileAttributes fileAttributes = FileAttributeHelper.abi(path);
+                    if ((fileAttributes & (FileAttributes.ReadOnly | FileAttributes.System)) != 0)
+                    {
+                        AppLog.TraceFormat(ResourceLookup.fuc(996), path);
+                        FileAttributeHelper.abj(path, FileAttributes.Normal);
+                    }
+                    if (item.mor)
+                    {
+                        string errorText = ArchiveReader.arw(Marshal.GetLastWin32Error()).Trim();
+                        if ((fileAttributes & (FileAttributes.ReadOnly | FileAttributes.System)) != 0)
+                        {
+                            FileAttributeHelper.abj(path, fileAttributes);
+                        }
+                        string message = StringExtensions.FormatWith(StringTable.Message015, path, errorText);
+                        request.Errors.Add(message);
+                        continue;
+                    }
+                    request.Statistics.SecondTally.caq();
+                    // The size is taken before the rename, since the entry's stats change once it
+                    // is linked.
+                    long size = item.mou;
+                    string temporaryPath = GetTemporaryFileName(item.mnr, item.mno);
+                    AppLog.TraceFormat(ResourceLookup.fuc(997), path, temporaryPath);
+                    FileAttributeHelper.abk(path, temporaryPath);
+                    bool linked = false;
+                    string linkError = null;
+                    try
+                    {
+                        AppLog.TraceFormat(ResourceLookup.fuc(1004), path, referenceFile.mnw);
+                        linked = ArchiveReader.asp(path, FilePath.ToText(referenceFile.mnw), true);
+                    }
+                    catch (Exception ex)
+                    {
+                        linkError = ex.Message;
+                    }
+                    if (linked)
+                    {
+                        AppLog.TraceFormat(ResourceLookup.fuc(1005), path);
+                        string directoryPath = ArchiveReader.are(path);
+                        // A failure here is only logged. The link stays and is counted.
+                        if (FileAttributeHelper.abg(directoryPath))
+                        {
+                            AppLog.TraceFormat(ResourceLookup.fuc(1006), directoryPath);
+                        }
+                        else
+                        {
+                            string linkTarget = ArchiveReader.arf(path);
+                            AppLog.LogError(ResourceLookup.fuc(1007) + directoryPath + ResourceLookup.fuc(1008) + linkTarget + ResourceLookup.fuc(1009));
+                        }
+
+                        SearchSettings.Instance.ReportedSavings++;
+                        referenceFile.ReadFileId();
+                        FileOperationLogExtensions.AddEntry(request.Completed, FileOperation.SymbolicLink, FilePath.ToText(item.mnv), FilePath.ToText(referenceFile.mnv));
+                        // Every entry sharing the item's key takes the reference's stats and mnz
+                        // and gets mom set, which BreakLinks reads as a symbolic link.
+                        foreach (FileEntry3 linkedFile in group.Where((FileEntry3 file) => item.CompareKey(file)).ToList())
+                        {
+                            linkedFile.__nebca61ac29d12b45f9c46545();
+                            linkedFile.CopyFrom(referenceFile);
+                            linkedFile.mnz = referenceFile.mnz;
+                            linkedFile.mom = true;
+                            linkedFile.RefreshStats(true);
+                        }
+                    }
+                    else
+                    {
+                        AppLog.TraceFormat(ResourceLookup.fuc(1010), linkError, temporaryPath, path);
+                        FileAttributeHelper.abk(temporaryPath, path);
+                        string message = StringExtensions.FormatWith(StringTable.Message015, path, linkError);
+                        request.Errors.Add(message);
+                    }
+                    try
+                    {
+                        AppLog.TraceFormat(ResourceLookup.fuc(1001), temporaryPath);
+                        FileAttributeHelper.abl(temporaryPath);
+                        request.Statistics.FourthCounter.caa();
+                        request.Statistics.FifthTally.cas(size);
+                    }
+                    catch (Exception)
+                    {
+                        AppLog.TraceMessage(ResourceLookup.fuc(1002));
+                        if (ArchiveReader.ari(temporaryPath))
+                        {
+                            string message = StringExtensions.FormatWith(StringTable.Message042, path) + " " + StringExtensions.FormatWith(StringTable.Message043, Path.GetFileName(temporaryPath));
+                            request.Errors.Add(message);
+                        }
+                        else
+                        {
+                            string errorText = ArchiveReader.arw(Marshal.GetLastWin32Error()).Trim();
+                            string message = StringExtensions.FormatWith(StringTable.Message016, temporaryPath, errorText);
+                            request.Errors.Add(message);
+                        }
+                    }
+                }
+                catch (Exception ex2)
+                {
+                    request.Errors.Add(ex2.Message);
+                }
+            }
+        }
+    }
+
+    public void ProcessGroupsInParallel(GroupRequest request)
+    {
+        AppLog.TraceMessage(ResourceLookup.fuc(1011));
+        List<Candidate> groups = request.Groups;
+        int total = EnumerableExtensions.FlattenLists<FileEntry3>(groups).Count((FileEntry3 file) => file.mof);
+        Progress.Count = total;
+        Progress.Timing.cap();
+        float increment = 100f / (float)total;
+        int degree = request.FileScanner.mhi.lhn;
+        // Groups with any file whose parent has ksi().mvh run in parallel when degree > 1. The
+        // others run one by one afterwards.
+        List<Candidate> parallelGroups = groups.Where((Candidate candidate) =>
+        {
+            if (degree > 1)
+            {
+                return candidate.Any((FileEntry3 file) => file.mnr.ksi().mvh);
+            }
+            return false;
+        }).ToList();
+        List<Candidate> sequentialGroups = groups.Except(parallelGroups).ToList();
+        try
+        {
+            ParallelScope.gwt();
+            ParallelOptions op = new ParallelOptions
+            {
+                MaxDegreeOfParallelism = degree
+            };
+            Parallel.ForEach(parallelGroups, op, delegate (Candidate candidate, ParallelLoopState loopState)
+            {
+                if (Progress.Completed)
+                {
+                    loopState.Stop();
+                }
+                else
+                {
+                    BreakLinks(request, increment, candidate);
+                }
+            });
+            foreach (Candidate item in sequentialGroups)
+            {
+                if (Progress.Completed)
+                {
+                    break;
+                }
+                BreakLinks(request, increment, item);
+            }
+        }
+        finally
+        {
+            ParallelScope.gwu(TimeSpan.FromSeconds(5.0));
+            AppLog.TraceMessage(ResourceLookup.fuc(1012));
+            Progress.ClearThreadMessage();
+        }
+    }
+
+    private void BreakLinks(GroupRequest request, float increment, Candidate group)
+    {
+        for (int i = 0; i < group.Count; i++)
+        {
+            FileEntry3 file = group[i];
+            if (!file.mof)
+            {
+                continue;
+            }
+            // mof is cleared first, so the file is handled once even if a later step throws.
+            file.mof = false;
+            try
+            {
+                Progress.Timing.caq();
+                if (Progress.Completed)
+                {
+                    break;
+                }
+                if (!file.mow)
+                {
+                    continue;
+                }
+                // Both flags are captured before the link is broken, because the totals below are
+                // reduced by the kind of link the file was. A hard link takes precedence when both
+                // hold.
+                bool isSymbolicLink = file.mom;
+                bool isHardLink = file.GetLinkCount() > 1;
+                if (!isSymbolicLink && !isHardLink)
+                {
+                    AppLog.TraceMessage(ResourceLookup.fuc(1013));
+                    continue;
+                }
+                string path = FilePath.ToText(file.mnw);
+                bool attributesChanged = false;
+                FileAttributes fileAttributes = FileAttributeHelper.abi(path);
+                if ((fileAttributes & (FileAttributes.ReadOnly | FileAttributes.System)) != 0)
+                {
+                    FileAttributeHelper.abj(path, FileAttributes.Normal);
+                    attributesChanged = true;
+                }
+                if (file.mor)
+                {
+                    string errorText = ArchiveReader.arw(Marshal.GetLastWin32Error()).Trim();
+                    string message = StringExtensions.FormatWith(StringTable.Message016, path, errorText);
+                    request.Errors.Add(message);
+                    if (fileAttributes != FileAttributes.Normal)
+                    {
+                        FileAttributeHelper.abj(path, fileAttributes);
+                    }
+
+                    continue;
+                }
+                Progress.AddThreadMessage(path, null, null, null, null);
+                Progress.SetPercent(Progress.Timing.lei * increment);
+                // Only an entry with the same key as the one right before it is skipped. This
+                // relies on entries that share a key being adjacent in the group.
+                if (i > 0 && file.CompareKey(group[i - 1]))
+                {
+                    continue;
+                }
+                AppLog.TraceFormat(ResourceLookup.fuc(1014), path);
+                request.Statistics.SecondTally.caq();
+                string temporaryPath = GetTemporaryFileName(file.mnr, file.mno);
+                AppLog.TraceFormat(ResourceLookup.fuc(1015), path, temporaryPath);
+                // The path is renamed to a temporary name, and abn rebuilds the path from it. On
+                // failure the rename is reversed and the exception is rethrown to the outer catch,
+                // which records it.
+                FileAttributeHelper.abk(path, temporaryPath);
+                try
+                {
+                    AppLog.TraceFormat(ResourceLookup.fuc(1016), temporaryPath, path);
+                    FileAttributeHelper.abn(temporaryPath, path);
+                }
+                catch (Exception)
+                {
+                    AppLog.TraceFormat(ResourceLookup.fuc(1017), temporaryPath, path);
+                    FileAttributeHelper.abk(temporaryPath, path);
+                    throw;
+                }
+
+                // Gathered before the reset on the next line, so the match uses the state from
+                // before the link was broken.
+                List<FileEntry3> replacedFiles = group.Where((FileEntry3 other) => !MiscExtensions.IsSameReference(file, other) && other.ContainsEntry(file)).ToList();
+                file.__nebca61ac29d12b45f9c46545();
+                foreach (FileEntry3 linkedFile in group.Where((FileEntry3 other) => file.CompareKey(other)))
+                {
+                    linkedFile.RefreshStats(false);
+                    linkedFile.CopyFrom(file);
+                    linkedFile.mof = false;
+                }
+                FileOperation key = FileOperation.BreakHardLink;
+                if (file.mom)
+                {
+                    key = FileOperation.BreakSymbolicLink;
+                }
+
+                FileOperationLogExtensions.AddEntry(request.Completed, key, FilePath.ToText(file.mnv));
+                if (attributesChanged)
+                {
+                    FileAttributeHelper.abj(path, fileAttributes);
+                }
+
+                file.RefreshStats(true);
+                if (isHardLink)
+                {
+                    request.Statistics.FifthCounter.caa();
+                    // Negative amounts take back the savings counted when the link was made.
+                    request.Statistics.FourthTally.cas(-file.mou);
+                }
+                else if (isSymbolicLink)
+                {
+                    request.Statistics.SixthCounter.caa();
+                    request.Statistics.FifthTally.cas(-file.mou);
+                }
+
+                try
+                {
+                    FileAttributeHelper.abl(temporaryPath);
+                }
+                catch (Exception)
+                {
+                    if (ArchiveReader.ari(temporaryPath))
+                    {
+                        string message = StringExtensions.FormatWith(StringTable.Message042, path) + " " + StringExtensions.FormatWith(StringTable.Message043, Path.GetFileName(temporaryPath));
+                        request.Errors.Add(message);
+                    }
+                    else
+                    {
+                        string errorText = ArchiveReader.arw(Marshal.GetLastWin32Error()).Trim();
+                        string message = StringExtensions.FormatWith(StringTable.Message016, temporaryPath, errorText);
+                        request.Errors.Add(message);
+                    }
+                }
+                foreach (FileEntry3 replacedFile in replacedFiles)
+                {
+                    replacedFile.RefreshStats(false);
+                }
+            }
+            catch (Exception ex)
+            {
+                request.Errors.Add(ex.Message);
+            }
+        }
+    }
+
+    public void CopyFilesToTarget(RenameRequest request)
+    {
+        if (request.Pairs.Count == 0)
+        {
+            return;
+        }
+        AppLog.TraceMessage(ResourceLookup.fuc(1018));
+        // Returning ncd stops the running copy once the operation is cancelled, and ndc lets it go
+        // on. Level is the percentage of the current file, so 750 of 3000 bytes gives 25.
+        ArchiveReader.bu procedure = delegate (long total, long transferred, long streamSize, long streamTransferred, uint streamNumber, ArchiveReader.cs reason, nint sourceHandle, nint destinationHandle, nint data)
+        {
+            if (Progress.Completed)
+            {
+                return ArchiveReader.cr.ncd;
+            }
+            if (total > 0)
+            {
+                Progress.Level = (int)(transferred * 100 / total);
+            }
+            return ArchiveReader.cr.ndc;
+        };
+        float step = 100f / (float)request.Pairs.Count;
+        float percent = 0f;
+        Progress.Count = request.Pairs.Count;
+        Progress.Timing.cap();
+        ConcurrentDictionary<string, DirectoryNode> directoryCache = new ConcurrentDictionary<string, DirectoryNode>();
+        try
+        {
+            ParallelScope.gwt();
+            // Pairs run one at a time, in list order.
+            for (int i = 0; i < request.Pairs.Count && !Progress.Completed; i++)
+            {
+                try
+                {
+                    FileEntry3 file = request.Pairs[i].Key;
+                    string targetPath = request.Pairs[i].Value;
+                    // Pairs without an entry or target are skipped but still advance the progress.
+                    if (file == null || StringExtensions.IsNullOrEmpty(targetPath))
+                    {
+                        continue;
+                    }
+                    string targetDirectory = FilePath.GetParentPath(targetPath, false);
+                    if (StringExtensions.HasValue(targetDirectory))
+                    {
+                        if (!DirectoryHelper.zv(targetDirectory))
+                        {
+                            AppLog.TraceFormat(ResourceLookup.fuc(1019), targetDirectory);
+                            DirectoryHelper.zw(targetDirectory);
+                        }
+                        if (FileAttributeHelper.abg(targetPath))
+                        {
+                            // An existing target is left alone unless KeepBoth is set, which tries
+                            // numbered names from 1 upward until one is free.
+                            if (!request.KeepBoth)
+                            {
+                                continue;
+                            }
+                            string fileNameWithoutExtension = Path.GetFileNameWithoutExtension(targetPath);
+                            string extension = Path.GetExtension(targetPath);
+                            string parentDirectory = FilePath.GetParentPath(targetPath, false);
+                            int copyNumber = 1;
+                            string uniqueFileName = FilePath.CombinePaths(parentDirectory, string.Format(ResourceLookup.fuc(1020), fileNameWithoutExtension, copyNumber, extension));
+                            while (FileAttributeHelper.abg(uniqueFileName))
+                            {
+                                copyNumber++;
+                                uniqueFileName = FilePath.CombinePaths(parentDirectory, string.Format(ResourceLookup.fuc(1020), fileNameWithoutExtension, copyNumber, extension));
+                            }
+                            targetPath = uniqueFileName;
+                        }
+
+                        string sourcePath = FilePath.ToText(file.mnv);
+                        Progress.SetMessageArgs(StringTable.Message050, sourcePath, targetPath, null, null);
+                        request.Statistics.SecondTally.caq();
+                        AppLog.TraceFormat(ResourceLookup.fuc(1021), sourcePath, targetPath);
+                        if (!ArchiveReader.aqr(sourcePath, targetPath, procedure, IntPtr.Zero, ArchiveReader.cq.CopyAllowed))
+                        {
+                            string errorText = ArchiveReader.arw(Marshal.GetLastWin32Error()).Trim();
+                            errorText = StringExtensions.FormatWith(StringTable.Message052, errorText, file, targetPath);
+                            AppLog.LogError(errorText);
+                            request.Errors.Add(errorText);
+                        }
+                        else
+                        {
+                            AppLog.TraceMessage(ResourceLookup.fuc(1022));
+                            FileOperationLogExtensions.AddEntry(request.Completed, FileOperation.Move, sourcePath, targetPath);
+                            request.Statistics.SeventhCounter.caa();
+                            // One DirectoryNode is built per target folder and shared by every
+                            // file moved there.
+                            DirectoryNode node = directoryCache.GetOrAdd(targetDirectory, (string directoryPath) => DirectoryNode2.mvl.kto(directoryPath));
+                            file.mnr = node;
+                            file.mno = FilePath.GetLastSegment(targetPath);
+                            file.mof = false;
+                            if (request.Overwrite)
+                            {
+                                try
+                                {
+                                    // The part of targetPath below TargetPath is taken to match
+                                    // the tail of sourcePath. With TargetPath D:\T (4 characters)
+                                    // and target D:\T\a\b.txt (12), 8 characters are cut, so
+                                    // C:\Src\a\b.txt gives the root C:\Src. Empty folders from the
+                                    // file's parent upward are removed while at least as long as
+                                    // that root.
+                                    int suffixLength = targetPath.Length - request.TargetPath.Length;
+                                    string sourceRoot = sourcePath.Substring(0, sourcePath.Length - suffixLength);
+                                    string directory = FilePath.EnsureTrailingSeparator(FilePath.GetParentPath(sourcePath, false));
+                                    while (sourceRoot.Length <= directory.Length && Directory.Exists(directory) && !DirectoryHelper.zr(directory))
+                                    {
+                                        DirectoryHelper.zx(directory);
+                                        string parent = FilePath.EnsureTrailingSeparator(FilePath.GetParentPath(directory, false));
+                                        // The parent of a drive root is itself, which ends the
+                                        // climb.
+                                        if (parent == directory)
+                                        {
+                                            break;
+                                        }
+
+                                        directory = parent;
+                                    }
+                                }
+                                catch
+                                {
+                                }
+                            }
+                        }
+                    }
+                }
+                catch (Exception ex)
+                {
+                    request.Errors.Add(ex.Message);
+                }
+                percent += step;
+                Progress.Timing.caq();
+                Progress.Percent = percent;
+            }
+        }
+        finally
+        {
+            ParallelScope.gwu(TimeSpan.FromSeconds(5.0));
+            AppLog.TraceMessage(ResourceLookup.fuc(1023));
+        }
+    }
+
+    public void OverwriteGroupFiles(List<Candidate> groups, bool checkExtensions, bool useExternalTool, ScanSettings2 settings, FileOperationLog completed, UsageSummary statistics)
+    {
+        AppLog.TraceMessage(ResourceLookup.fuc(1024));
+        int total = EnumerableExtensions.FlattenLists<FileEntry3>(groups).Count((FileEntry3 file) => file.mof);
+        Progress.Count = total;
+        Progress.Timing.cap();
+        float progressStep = 100f / (float)total;
+        string[] extensions = EmptyArray<string>.Empty;
+        if (checkExtensions)
+        {
+            // Keeps entries of 1 to 15 characters that do not start with ';' and adds a leading
+            // dot. "zip" becomes ".zip", while ".7z" stays as it is.
+            extensions = (from s in SearchSettings.Instance.ExcludedExtensions
+                          where s.Length > 0 && s.Length <= 15 && s.FirstOrDefault() != ';'
+                          select s).Select<string, string>(delegate (string s)
+                          {
+                              if (s.FirstOrDefault() != '.')
+                              {
+                                  return "." + s;
+                              }
+                              return s;
+                          }).ToArray();
+        }
+        try
+        {
+            object syncLock = new object();
+            ParallelScope.gwt();
+            List<Candidate> pendingGroups = groups.Where((Candidate candidate) => candidate.Any((FileEntry3 file) => file.mof && !file.mol)).ToList();
+            bool hasParallelDrive = EnumerableExtensions.FlattenLists<FileEntry3>(pendingGroups).Any((FileEntry3 file) => file.mnu.mvh);
+            int degree = settings.mhi.lhn;
+            // More than one thread is used only when at least one pending file has mnu.mvh.
+            // Otherwise the degree is 1 and the lock is never taken.
+            degree = hasParallelDrive ? degree : 1;
+            ParallelOptions op = new ParallelOptions
+            {
+                MaxDegreeOfParallelism = degree
+            };
+            Parallel.ForEach(pendingGroups, op, delegate (Candidate candidate, ParallelLoopState loopState)
+            {
+                // Entries with mol or mos are never compressed here.
+                foreach (FileEntry3 file in candidate.Where((FileEntry3 entry) => entry.mof && !entry.mol && !entry.mos))
+                {
+                    if (Progress.Completed)
+                    {
+                        loopState.Stop();
+                        return;
+                    }
+                    bool lockTaken = false;
+                    Progress.Timing.caq();
+                    Progress.Percent = Progress.Timing.lei * progressStep;
+                    DirectoryNode drive = file.mns.ksi();
+                    long clusterSize = drive.mvi;
+                    string path = FilePath.ToText(file.mnv);
+                    // On a multi-threaded run, files on a drive without mvh are handled one at a
+                    // time under syncLock while files on mvh drives go on in parallel.
+                    if (degree > 1 && !drive.mvh)
+                    {
+                        Monitor.Enter(syncLock, ref lockTaken);
+                    }
+
+                    try
+                    {
+                        Progress.AddThreadMessage(path, null, null, null, null);
+                        if (checkExtensions)
+                        {
+                            bool skip = file.mnx <= clusterSize || extensions.Any((string extension) => path.EndsWith(extension, StringComparison.OrdinalIgnoreCase));
+                            if (!skip)
+                            {
+                                // A null estimate stays null after * 100, and null >= HistoryLimit
+                                // is false, so a file that could not be sampled is compressed
+                                // anyway. A ratio of 0.92 becomes 92 and is skipped when
+                                // HistoryLimit is 92 or less.
+                                double? ratio = EstimateCompressionRatio(path, clusterSize) * 100;
+                                skip = ratio >= SearchSettings.Instance.HistoryLimit;
+                            }
+                            if (skip)
+                            {
+                                FileOperationLogExtensions.AddEntry(completed, FileOperation.SkipCompression, path);
+                                file.mop = true;
+                                file.mof = false;
+                                // continue still runs the finally below, so the lock is released
+                                // for skipped files too.
+                                continue;
+                            }
+                        }
+                        long sizeBefore = file.mou;
+                        AppLog.TraceFormat(ResourceLookup.fuc(2092), path);
+                        statistics.SecondTally.caq();
+                        bool compressed = false;
+                        if (!useExternalTool)
+                        {
+                            compressed = ArchiveReader.asd(path, true);
+                        }
+                        else
+                        {
+                            try
+                            {
+                                string arguments = ResourceLookup.fuc(2093);
+                                string entryType = file.mnq;
+                                if (entryType == ResourceLookup.fuc(186) || entryType == ResourceLookup.fuc(69))
+                                {
+                                    arguments = ResourceLookup.fuc(2094);
+                                }
+
+                                // Quotes are stripped from the path before it is wrapped in
+                                // quotes, so the path cannot close the argument early.
+                                arguments = arguments + ResourceLookup.fuc(66) + path.Replace("\"", string.Empty) + "\"";
+                                Encoding encoding = Encoding.Default;
+                                try
+                                {
+                                    // Console tools write in the OEM code page. If that page
+                                    // cannot be loaded, Encoding.Default is kept.
+                                    encoding = Encoding.GetEncoding(CultureInfo.CurrentCulture.TextInfo.OEMCodePage);
+                                }
+                                catch (Exception ex)
+                                {
+                                    AppLog.LogError(ex, ResourceLookup.fuc(2095));
+                                }
+
+                                AppLog.Info(string.Concat(ResourceLookup.fuc(2096), arguments));
+                                Process process = Process.Start(new ProcessStartInfo(ResourceLookup.fuc(2097), arguments)
+                                {
+                                    RedirectStandardOutput = true,
+                                    RedirectStandardError = true,
+                                    UseShellExecute = false,
+                                    CreateNoWindow = true,
+                                    WindowStyle = ProcessWindowStyle.Hidden,
+                                    StandardOutputEncoding = encoding,
+                                    StandardErrorEncoding = encoding
+                                });
+                                process?.WaitForExit();
+                                // Only exit code 0 counts as compressed. A process that did not
+                                // start leaves compressed false.
+                                compressed = (process?.ExitCode == 0);
+                                AppLog.Info(string.Format(ResourceLookup.fuc(2098), process?.ExitCode));
+                                string output = process?.StandardOutput.ReadToEnd();
+                                AppLog.TraceFormat(ResourceLookup.fuc(264), output);
+                            }
+                            catch (Exception ex2)
+                            {
+                                AppLog.LogError(ex2, ResourceLookup.fuc(2095));
+                            }
+                        }
+                        if (compressed)
+                        {
+                            AppLog.TraceFormat(ResourceLookup.fuc(2099), path);
+                            file.RefreshStats(true);
+
+                            file.mof = false;
+                            // When extension checking is on and mou is still at least mnx, asd is
+                            // called again with false and the stats are re-read before counting.
+                            if (checkExtensions && file.mou >= file.mnx)
+                            {
+                                ArchiveReader.asd(path, false);
+                                file.RefreshStats(true);
+                            }
+
+                            if (file.mnz > 0)
+                            {
+                                foreach (FileEntry3 linkedFile in candidate.Where((FileEntry3 other) => other.mnz == file.mnz))
+                                {
+                                    linkedFile.RefreshStats(true);
+                                    file.mof = false;
+                                }
+                            }
+                            // The saving is the drop in mou between the values read before and
+                            // after compression.
+                            statistics.SixthTally.cas(sizeBefore - file.mou);
+                            statistics.EighthCounter.caa();
+                            FileOperationLogExtensions.AddEntry(completed, FileOperation.Compress, path);
+                        }
+                    }
+                    finally
+                    {
+                        if (lockTaken)
+                        {
+                            Monitor.Exit(syncLock);
+                        }
+                    }
+                }
+            });
+        }
+        finally
+        {
+            ParallelScope.gwu(TimeSpan.FromSeconds(5.0));
+            AppLog.TraceMessage(ResourceLookup.fuc(1025));
+            Progress.ClearThreads();
+        }
+    }
+
+    private static bool HasAccessMismatch(GroupRequest request, FileEntry3 file, FileEntry3 reference)
+    {
+        if (!request.CheckAttributes)
+        {
+            return false;
+        }
+        try
+        {
+            IList<AccessRuleSummary> fileRules = AccessRuleExtensions.GetCachedAccessRules(file, true);
+            IList<AccessRuleSummary> referenceRules = AccessRuleExtensions.GetCachedAccessRules(reference, true);
+            // The rule counts must match. Each rule then needs a counterpart with the same allow
+            // and deny flags, allow rights within the reference's, and identical deny rights.
+            bool matches = fileRules.Count == referenceRules.Count;
+            for (int i = 0; i < fileRules.Count && matches; i++)
+            {
+                AccessRuleSummary rule = fileRules[i];
+                AccessRuleSummary match = AccessRuleExtensions.FindMatchingRule(referenceRules, rule);
+                matches = ((match != null) && rule.HasAllow == match.HasAllow && (rule.AllowRights & match.AllowRights) == rule.AllowRights && rule.HasDeny == match.HasDeny &&
+                        rule.DenyRights == match.DenyRights);
+            }
+            if (!matches)
+            {
+                AppLog.TraceFormat(ResourceLookup.fuc(1026), file, reference);
+                bool allowed = false;
+                // A mismatch passes only through Restrictions keyed by the file's mnw text: msj if
+                // copying the rules succeeds, msi as it is. Otherwise the pair (reference, file)
+                // goes to Collisions and the file is skipped.
+                if (request.Restrictions != null && request.Restrictions.ContainsKey(FilePath.ToText(file.mnw)))
+                {
+                    ro restriction = request.Restrictions[FilePath.ToText(file.mnw)];
+                    // Called with the reference as target, so the file's rules are merged into the
+                    // reference's security.
+                    if (restriction == ro.msj && TryCopyAccessRules(reference, file, request))
+                    {
+                        allowed = true;
+                    }
+                    else if (restriction == ro.msi)
+                    {
+                        allowed = true;
+                    }
+                }
+                if (!allowed)
+                {
+                    request.Collisions.Add(new MutablePair<FileEntry3, FileEntry3>(reference, file));
+                    return true;
+                }
+            }
+        }
+        catch (Exception ex)
+        {
+            // An error while reading rules is logged and treated as no mismatch.
+            AppLog.LogError(ex, ResourceLookup.fuc(1027));
+        }
+        return false;
+    }
+
+    /// <summary>
+    /// Replaces every set of paths that makes up the whole listing of their parent with the parent
+    /// itself. It repeats while a collapse may complete a grandparent. With a\b\x.txt and a\y.txt,
+    /// where a holds only b and y.txt, round 1 turns x.txt into a\b but keeps a, since b is not yet
+    /// listed. Because a is the parent of the new entry, round 2 turns a\b and a\y.txt into a.
+    /// </summary>
+    private static List<string> CollapseEmptyDirectories(List<string> paths)
+    {
+        HashSet<string> parents;
+        List<string> keptDirectories;
+        bool repeat;
+        parents = new HashSet<string>();
+        keptDirectories = new List<string>();
+        do
+        {
+            repeat = false;
+            parents.Clear();
+            keptDirectories.Clear();
+            IEnumerable<string> result = paths;
+            foreach (IGrouping<string, string> item in paths.GroupBy((string path) => FilePath.GetParentPath(path, true)))
+            {
+                string key = item.Key;
+                // Parents for which aqv holds are never collapsed into.
+                if (ArchiveReader.aqv(key))
+                {
+                    continue;
+                }
+                List<string> children = item.ToList();
+                if (EnumerableExtensions.IsNullOrEmpty(DirectoryHelper.zn(key).Except(children, StringComparer.OrdinalIgnoreCase)))
+                {
+                    result = result.Except(children);
+                    result = EnumerableExtensions.AppendItem(result, key);
+                    string parent = FilePath.GetParentPath(key, true);
+                    if (parent != key)
+                    {
+                        parents.Add(parent);
+                    }
+                }
+                else
+                {
+                    keptDirectories.Add(key);
+                }
+            }
+            // result remains the same object when nothing collapsed, which ends the loop.
+            if (!MiscExtensions.IsSameReference(result, paths))
+            {
+                paths = result.ToList();
+                repeat = keptDirectories.Any(parents.Contains);
+            }
+        } while (repeat);
+        return paths;
+    }
+
+    private static bool TryCopyAccessRules(FileEntry3 target, FileEntry3 source, GroupRequest request)
+    {
+        try
+        {
+            AppLog.TraceFormat(ResourceLookup.fuc(1028), source, target);
+            bool changed = false;
+            FileSecurity fileSecurity = AccessRuleExtensions.GetFileSecurity(target);
+            IList<AccessRuleSummary> targetRules = AccessRuleExtensions.GetCachedAccessRules(target, true);
+            foreach (AccessRuleSummary rule in AccessRuleExtensions.GetCachedAccessRules(source, true))
+            {
+                // Rules missing on the target are added. An existing allow rule is replaced only
+                // when the source grants rights it lacks.
+                AccessRuleSummary match = AccessRuleExtensions.FindMatchingRule(targetRules, rule);
+                if (match == null)
+                {
+                    if (rule.HasAllow)
+                    {
+                        FileSystemAccessRule allowRule = new FileSystemAccessRule(rule.Identity, rule.AllowRights, AccessControlType.Allow);
+                        fileSecurity.SetAccessRule(allowRule);
+                        changed = true;
+                    }
+                    if (rule.HasDeny)
+                    {
+                        FileSystemAccessRule denyRule = new FileSystemAccessRule(rule.Identity, rule.AllowRights, AccessControlType.Deny);
+                        fileSecurity.SetAccessRule(denyRule);
+                        changed = true;
+                    }
+                    continue;
+                }
+                if (rule.HasAllow && (!match.HasAllow || (rule.AllowRights | match.AllowRights) != match.AllowRights))
+                {
+                    FileSystemAccessRule allowRule = new FileSystemAccessRule(rule.Identity, rule.AllowRights, AccessControlType.Allow);
+                    fileSecurity.SetAccessRule(allowRule);
+                    changed = true;
+                }
+            }
+            // Security is written once, and only if something changed. The result is true even
+            // when nothing did.
+            if (changed)
+            {
+                AccessRuleExtensions.SetFileSecurity(target, fileSecurity);
+            }
+            return true;
+        }
+        catch (Exception ex)
+        {
+            string message = StringExtensions.FormatWith(StringTable.Message073, target.mnv) + " " + ex.Message;
+            request.Errors.Add(message);
+        }
+        return false;
+    }
+
+    private static double? EstimateCompressionRatio(string path, long clusterSize)
+    {
+        try
+        {
+            AppLog.TraceFormat(ResourceLookup.fuc(1029), path);
+            long compressedLength = 0L;
+            using (FileStream fileStream = FileOpener.abr(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+            {
+                // Files under 160 KiB are compressed whole instead of sampled.
+                if (fileStream.Length < 163840)
+                {
+                    int length = (int)fileStream.Length;
+                    byte[] buffer = wn.kqg(length);
+                    int readLength = StreamExtensions.ReadFully(fileStream, buffer, length);
+                    compressedLength = GetCompressedLength(buffer, length);
+                    // The division is integer, which rounds up to whole clusters. With 4096-byte
+                    // clusters, 5000 bytes that deflate to 1200 give 4096 / 8192 = 0.5. A zero
+                    // clusterSize throws and ends in the null return.
+                    double allocatedLength = (readLength + clusterSize - 1) / clusterSize * clusterSize;
+                    double smallRatio = (double)((compressedLength + clusterSize - 1) / clusterSize * clusterSize) / allocatedLength;
+                    AppLog.TraceFormat(ResourceLookup.fuc(1030), smallRatio);
+                    wn.kqi(buffer, false);
+                    return smallRatio;
+                }
+                long start = 0L;
+                long end = fileStream.Length;
+                // Files over 512 KiB have their first and last 64 KiB left out of the sampled
+                // range.
+                if (fileStream.Length > 524288)
+                {
+                    start = 65536L;
+                    end -= 65536L;
+                }
+                fileStream.Position = start;
+                byte[] chunk = new byte[32768];
+                int totalRead = StreamExtensions.ReadFully(fileStream, chunk, 32768);
+                // One 32768-byte sample per hundred chunks, kept between 4 and 100. A 200 MiB file
+                // gives 6400 / 100 = 64 samples, a 1 GiB file hits the cap of 100, and anything
+                // under 12.5 MiB gets 4.
+                int sampleCount = (int)ClampHelper.Clamp(4L, fileStream.Length / 32768 / 100L, 100L);
+                // sampleCount is at least 4, so the divisor is never zero. The samples after the
+                // first are spread evenly over start..end less one chunk.
+                long distance = (end - start - 32768) / (sampleCount - 1);
+                for (int i = 1; i < sampleCount; i++)
+                {
+                    // Offsets are rounded down to a multiple of 4096, since & binds looser than -.
+                    // With 32768 added back in the call below, a 1 MiB file (start 65536, end
+                    // 983040, 4 samples, distance 294912) reads chunks at 65536, 360448, 655360
+                    // and 950272, and the last one ends exactly at end.
+                    long fileOffset = i * distance - 32768 & -4096;
+                    // The next chunk is read on a worker while the current one is compressed. Its
+                    // Result is awaited before the loop goes on, so at most one read is in flight
+                    // and the lock in ReadChunkAsync only pairs Position with the read.
+                    Task<byte[]> task = ReadChunkAsync(fileStream, fileOffset + start + 32768, 32768);
+                    compressedLength += GetCompressedLength(chunk, 32768);
+                    chunk = task.Result;
+                    totalRead += 32768;
+                }
+                compressedLength += GetCompressedLength(chunk, 32768);
+                if (totalRead == 0)
+                {
+                    AppLog.TraceMessage(ResourceLookup.fuc(1031));
+                    return null;
+                }
+                double ratio = (double)compressedLength / (double)totalRead;
+                AppLog.TraceFormat(ResourceLookup.fuc(1030), ratio);
+                return ratio;
+            }
+        }
+        catch (Exception)
+        {
+            return null;
+        }
+    }
+
+    private static Task<byte[]> ReadChunkAsync(FileStream fileStream, long fileOffset, int length)
+    {
+        return Task<byte[]>.Factory.StartNew(delegate
+        {
+            byte[] buffer = new byte[length];
+            lock (fileStream)
+            {
+                fileStream.Position = fileOffset;
+                StreamExtensions.ReadFully(fileStream, buffer, length);
+            }
+            return buffer;
+        });
+    }
+
+    private static long GetCompressedLength(byte[] buffer, int length)
+    {
+        fo counter = new fo();
+        // leaveOpen keeps counter usable past the DeflateStream. Its length is read inside the
+        // using.
+        using (DeflateStream deflateStream = new DeflateStream(counter, CompressionMode.Compress, leaveOpen: true))
+        {
+            deflateStream.Write(buffer, 0, length);
+            return counter.Length;
+        }
+    }
+
+    private static string GetTemporaryFileName(DirectoryNode directory, string fileName)
+    {
+        string basePath = directory.ksg(StringExtensions.OrEmpty(Path.GetFileNameWithoutExtension(fileName))).ToString();
+        string candidate = basePath + ResourceLookup.fuc(1032);
+        int number = 1;
+        // Tries basePath with fuc(1032) first, then numbered variants from 1 while a file of that
+        // name exists.
+        while (FileAttributeHelper.abg(candidate))
+        {
+            candidate = basePath + ResourceLookup.fuc(1033) + number.ToString(CultureInfo.InvariantCulture) + ResourceLookup.fuc(127);
+            number++;
+        }
+        return candidate;
+    }
+
+    private static void RefreshGroup(IList<FileEntry3> files, uint groupId)
+    {
+        uint id = groupId;
+        foreach (FileEntry3 item in files.Where((FileEntry3 file) => file.mnz == id))
+        {
+            item.RefreshStats(true);
+        }
+    }
+
+    public class OperationContext
+    {
+        private readonly FileOperationLog completedOperations;
+
+        private readonly UsageSummary operationsStatistics;
+
+        public List<string> Errors { get; set; } = new List<string>();
+
+        public FileOperationLog Completed => completedOperations;
+
+        public UsageSummary Statistics => operationsStatistics;
+
+        public OperationContext(FileOperationLog completedOperations, UsageSummary operationsStatistics)
+        {
+            // A null log or statistics object is replaced by an empty one, so request code writes
+            // to them without checks.
+            this.completedOperations = completedOperations ?? new FileOperationLog();
+            this.operationsStatistics = operationsStatistics ?? new UsageSummary();
+        }
+    }
+
+    public class DeleteRequest : OperationContext
+    {
+        private List<FileEntry3> files;
+
+        private ScanSettings2 scanner;
+
+        private bool cleanDirectories;
+
+        public List<FileEntry3> Files
+        {
+            get => files;
+            set => files = value;
+        }
+
+        public ScanSettings2 Scanner
+        {
+            get => scanner;
+            set => scanner = value;
+        }
+
+        public bool CleanDirectories
+        {
+            get => cleanDirectories;
+            set => cleanDirectories = value;
+        }
+
+        public DeleteRequest(List<FileEntry3> fileList, FileOperationLog completedOperations, UsageSummary operationsStatistics)
+            : base(completedOperations, operationsStatistics)
+        {
+            Files = fileList;
+        }
+    }
+
+    public class GroupRequest : OperationContext
+    {
+        private List<Candidate> groups;
+
+        private ScanSettings2 fileScanner;
+
+        private List<MutablePair<FileEntry3, FileEntry3>> collisions;
+
+        private rl mode;
+
+        private bool checkAttributes;
+
+        private Dictionary<string, ro> restrictions;
+
+        public List<Candidate> Groups
+        {
+            get => groups;
+            set => groups = value;
+        }
+
+        public ScanSettings2 FileScanner
+        {
+            get => fileScanner;
+            set => fileScanner = value;
+        }
+
+        public List<MutablePair<FileEntry3, FileEntry3>> Collisions
+        {
+            get => collisions;
+            set => collisions = value;
+        }
+
+        public rl Mode
+        {
+            get => mode;
+            set => mode = value;
+        }
+
+        public bool CheckAttributes
+        {
+            get => checkAttributes;
+            set => checkAttributes = value;
+        }
+
+        public Dictionary<string, ro> Restrictions
+        {
+            get => restrictions;
+            set => restrictions = value;
+        }
+
+        public GroupRequest(List<Candidate> groups, ScanSettings2 fileListScanner, FileOperationLog completedOperations, UsageSummary operationsStatistics) : base(
+            completedOperations, operationsStatistics)
+        {
+            Groups = groups;
+            FileScanner = fileListScanner;
+            Collisions = new List<MutablePair<FileEntry3, FileEntry3>>();
+        }
+    }
+
+    public class RenameRequest : OperationContext
+    {
+        private readonly List<KeyValuePair<FileEntry3, string>> pairs;
+
+        private readonly string targetPath;
+
+        private readonly ScanSettings2 targetScanner;
+
+        private bool overwrite;
+
+        private bool keepBoth;
+
+        public List<KeyValuePair<FileEntry3, string>> Pairs => pairs;
+
+        public string TargetPath => targetPath;
+
+        public ScanSettings2 TargetScanner => targetScanner;
+
+        public bool Overwrite
+        {
+            get => overwrite;
+            set => overwrite = value;
+        }
+
+        public bool KeepBoth
+        {
+            get => keepBoth;
+            set => keepBoth = value;
+        }
+
+        public RenameRequest(
+            List<KeyValuePair<FileEntry3, string>> groups,
+            string targetPath,
+            FileOperationLog completedOperations,
+            UsageSummary operationsStatistics,
+            ScanSettings2 fileListScanner
+        ) : base(completedOperations, operationsStatistics)
+        {
+            pairs = groups;
+            this.targetPath = targetPath;
+            targetScanner = fileListScanner;
+        }
+    }
+
+    public class DuplicateGroup
+    {
+        private FileEntry3 targetFile;
+
+        private readonly List<FileEntry3> filesToReplace;
+
+        private readonly Candidate originalGroup;
+
+        private readonly int rank;
+
+        public FileEntry3 TargetFile
+        {
+            get => targetFile;
+            set => targetFile = value;
+        }
+
+        public List<FileEntry3> FilesToReplace => filesToReplace;
+
+        public Candidate OriginalGroup => originalGroup;
+
+        public int Rank => rank;
+
+        public DuplicateGroup(FileEntry3 targetFile, Candidate originalGroup, List<FileEntry3> filesToReplace)
+        {
+            TargetFile = targetFile;
+            this.originalGroup = originalGroup;
+            this.filesToReplace = filesToReplace;
+            // Rank is compared with 1023 before hard links are made.
+            rank = targetFile.mox + FilesToReplace.Count;
+        }
+    }
+}

@@ -1,0 +1,270 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Linq;
+using System.Windows.Forms;
+
+/// <summary>
+/// Singleton popup that shows a preview image after a delay, without taking focus.
+/// </summary>
+internal sealed class ImagePreviewForm : Form
+{
+  /// <summary>
+  /// 50 MB (50 * 1024 * 1024 bytes); larger files are never previewed.
+  /// </summary>
+  private const long MaxFileSize = 52428800L;
+  private const int CacheCapacity = 16;
+  private readonly string[] imageExtensions = new string[8]
+  {
+    ResourceLookup.GetString(1526),
+    ResourceLookup.GetString(1527),
+    ResourceLookup.GetString(1528),
+    ResourceLookup.GetString(1529),
+    ResourceLookup.GetString(1530),
+    ResourceLookup.GetString(1531),
+    ResourceLookup.GetString(1532),
+    ResourceLookup.GetString(1533)
+  };
+  /// <summary>
+  /// Least recently used entries sit at the front and most recently used at the back, at most 16
+  /// entries.
+  /// </summary>
+  private readonly List<KeyValuePair<int, Image>> cache = new List<KeyValuePair<int, Image>>();
+  private static ImagePreviewForm instance;
+  private const int Offset = 24;
+  private FileEntry3 currentItem;
+  private Point anchorPoint;
+  private IContainer components;
+  private PictureBox pictureBox;
+  private Timer showTimer;
+  private Panel borderPanel;
+
+  public ImagePreviewForm() => this.InitializeComponent();
+
+  private FileEntry3 CurrentItem
+  {
+    get => this.currentItem;
+    set => this.currentItem = value;
+  }
+
+  private Point AnchorPoint
+  {
+    get => this.anchorPoint;
+    set => this.anchorPoint = value;
+  }
+
+  /// <summary>
+  /// Showing the popup leaves focus with the window under the pointer.
+  /// </summary>
+  protected override bool ShowWithoutActivation
+  {
+    get => true;
+  }
+
+  public void ShowPreview(FileEntry3 item, Point location)
+  {
+    // Only names ending in a listed extension, case-insensitive, start the delayed show.
+    if (!((IEnumerable<string>) this.imageExtensions).Any<string>(new Func<string, bool>(((ImagePreviewForm.ItemMatcher) new ImagePreviewForm.ItemMatcher()
+    {
+      item = item
+    }).HasImageExtension)) || item.Length > 52428800L)
+      return;
+    this.CurrentItem = item;
+    this.AnchorPoint = location;
+    this.showTimer.Start();
+  }
+
+  public void HidePreview()
+  {
+    this.showTimer.Enabled = false;
+    this.Hide();
+    this.CurrentItem = (FileEntry3) null;
+  }
+
+  public static ImagePreviewForm GetInstance()
+  {
+    if (ImagePreviewForm.instance == null)
+    {
+      ImagePreviewForm.instance = new ImagePreviewForm();
+      // Show then Hide creates the window handle, which the loader's BeginInvoke from a background
+      // thread needs.
+      ImagePreviewForm.instance.Show();
+      ImagePreviewForm.instance.Hide();
+    }
+    return ImagePreviewForm.instance;
+  }
+
+  private Image GetCachedImage(int id)
+  {
+    int key = id;
+    // An id that is not cached yields a default pair, so the result is null.
+    KeyValuePair<int, Image> entry = this.cache.FirstOrDefault<KeyValuePair<int, Image>>((Func<KeyValuePair<int, Image>, bool>) (i => i.Key == key));
+    if (entry.Key > 0 && this.cache.Last<KeyValuePair<int, Image>>().Key != entry.Key)
+    {
+      this.cache.Remove(entry);
+      this.cache.Add(entry);
+    }
+    return entry.Value;
+  }
+
+  public void ClearCache() => this.cache.Clear();
+
+  private void AddToCache(int id, Image image)
+  {
+    if (this.cache.Count >= 16)
+    {
+      KeyValuePair<int, Image> keyValuePair = this.cache[0];
+      this.cache.RemoveAt(0);
+      // The evicted image is disposed here, so no other holder may keep using it.
+      keyValuePair.Value.Dispose();
+    }
+    this.cache.Add(new KeyValuePair<int, Image>(id, image));
+  }
+
+  private void ShowItem(FileEntry3 item)
+  {
+    ImagePreviewForm.ImageLoader loader = new ImagePreviewForm.ImageLoader();
+    loader.item = item;
+    loader.owner = this;
+    Image cached = this.GetCachedImage(loader.item.Id);
+    if (cached != null)
+    {
+      this.DisplayImage(cached);
+      FormStyler.MainForm?.Activate();
+    }
+    else
+      BackgroundTasks.RunLogged(new Action(loader.LoadImage));
+  }
+
+  private void DisplayImage(Image image)
+  {
+    this.pictureBox.Image = image;
+    this.Size = this.pictureBox.Image.Size + new Size(this.Padding.Vertical, this.Padding.Horizontal);
+    this.Top = this.AnchorPoint.Y - this.Size.Height - 24;
+    this.Left = this.AnchorPoint.X - this.Size.Width / 2;
+    // If there is no room above the anchor, the popup moves below it: Top becomes anchor Y + 24.
+    if (this.Top < 0)
+      this.Top += this.Height + 48;
+    this.Left = Math.Max(this.Left, 8);
+    this.Show();
+  }
+
+  protected override void Dispose(bool disposing)
+  {
+    if (disposing && this.components != null)
+      this.components.Dispose();
+    base.Dispose(disposing);
+  }
+
+  private void InitializeComponent()
+  {
+    this.components = (IContainer) new System.ComponentModel.Container();
+    this.pictureBox = new PictureBox();
+    this.showTimer = new Timer(this.components);
+    this.borderPanel = new Panel();
+    ((ISupportInitialize) this.pictureBox).BeginInit();
+    this.borderPanel.SuspendLayout();
+    this.SuspendLayout();
+    this.pictureBox.Dock = DockStyle.Fill;
+    this.pictureBox.Location = new Point(0, 0);
+    this.pictureBox.Name = ResourceLookup.GetString(1525);
+    this.pictureBox.Size = new Size(398, 308 /*0x0134*/);
+    this.pictureBox.TabIndex = 0;
+    this.pictureBox.TabStop = false;
+    this.showTimer.Interval = 500;
+    this.showTimer.Tick += (EventHandler) ((sender, e) =>
+    {
+      this.showTimer.Stop();
+      if (this.CurrentItem == null)
+        return;
+      this.ShowItem(this.CurrentItem);
+    });
+    this.borderPanel.BorderStyle = BorderStyle.FixedSingle;
+    this.borderPanel.Controls.Add((Control) this.pictureBox);
+    this.borderPanel.Dock = DockStyle.Fill;
+    this.borderPanel.Location = new Point(0, 0);
+    this.borderPanel.Name = ResourceLookup.GetString(1526);
+    this.borderPanel.Size = new Size(400, 310);
+    this.borderPanel.TabIndex = 1;
+    this.AutoScaleDimensions = new SizeF(6f, 13f);
+    this.AutoScaleMode = AutoScaleMode.Font;
+    this.BackColor = SystemColors.Info;
+    this.ClientSize = new Size(400, 310);
+    this.ControlBox = false;
+    this.Controls.Add((Control) this.borderPanel);
+    this.FormBorderStyle = FormBorderStyle.None;
+    this.MaximizeBox = false;
+    this.MaximumSize = new Size(410, 310);
+    this.MinimizeBox = false;
+    this.Name = ResourceLookup.GetString(1525);
+    this.ShowIcon = false;
+    this.ShowInTaskbar = false;
+    this.StartPosition = FormStartPosition.Manual;
+    this.TopMost = true;
+    ((ISupportInitialize) this.pictureBox).EndInit();
+    this.borderPanel.ResumeLayout(false);
+    this.ResumeLayout(false);
+  }
+
+  private sealed class ItemMatcher
+  {
+    public FileEntry3 item;
+
+    internal bool HasImageExtension(string extension)
+    {
+      return this.item.Name.EndsWith(extension, StringComparison.OrdinalIgnoreCase);
+    }
+  }
+
+  private sealed class ImageLoader
+  {
+    public FileEntry3 item;
+    public ImagePreviewForm owner;
+
+    internal void LoadImage()
+    {
+      FilePath path = this.item.Path;
+      if (!FileAttributeHelper.Exists(FilePath.ToText(path)))
+        return;
+      using (FileLease lease = new FileLease(FilePath.ToText(path)))
+      {
+        // The decoded file is disposed at the end of this block, so only the copied or resized
+        // bitmap is kept.
+        using (Image fromFile = Image.FromFile(lease.LocalPath))
+        {
+          Screen screen = ((IEnumerable<Screen>) Screen.AllScreens).FirstOrDefault<Screen>(new Func<Screen, bool>(this.ContainsAnchor)) ?? Screen.PrimaryScreen;
+          int maxWidth = this.owner.MaximumSize.Width - this.owner.Padding.Horizontal;
+          int maxHeight = this.owner.MaximumSize.Height - this.owner.Padding.Vertical;
+          if (screen != null)
+          {
+            maxWidth = Math.Min(maxWidth, screen.Bounds.Height / 2 - 24);
+            maxHeight = Math.Min(maxHeight, screen.Bounds.Width / 2 - 24);
+          }
+          Image image;
+          if (fromFile.Width > maxWidth || fromFile.Height > maxHeight)
+          {
+            // Example: 800x600 with limits 410x310 gives a ratio of 0.5125, so the result is
+            // 410x307.
+            double ratio = Math.Min((double) maxWidth / (double) fromFile.Width, (double) maxHeight / (double) fromFile.Height);
+            Bitmap bitmap = fromFile.Resize((int) ((double) fromFile.Width * ratio), (int) ((double) fromFile.Height * ratio));
+            image = (Image) bitmap;
+          }
+          else
+            image = (Image) new Bitmap(fromFile);
+          this.owner.BeginInvoke((Delegate) (Action) (() =>
+          {
+            // Drops the result if the pointer moved to another item while loading.
+            if (this.item != this.owner.CurrentItem)
+              return;
+            this.owner.AddToCache(this.owner.CurrentItem.Id, image);
+            this.owner.DisplayImage(image);
+          }));
+        }
+      }
+    }
+
+    internal bool ContainsAnchor(Screen screen) => screen.Bounds.Contains(this.owner.AnchorPoint);
+  }
+}

@@ -1,0 +1,37 @@
+using System.Drawing;
+
+internal sealed class RowPaintState : PaintStateBase
+{
+    private Rectangle contentBounds;
+
+    private Rectangle borderBounds;
+
+    /// <summary>
+    /// This is null when Target is not a FileEntry3.
+    /// </summary>
+    public FileEntry3 Row => Target as FileEntry3;
+
+    public Rectangle ContentBounds
+    {
+        get => contentBounds;
+        set => contentBounds = value;
+    }
+
+    public Rectangle BorderBounds
+    {
+        get => borderBounds;
+        set => borderBounds = value;
+    }
+
+    public RowPaintState(FileEntry3 obj) : base(obj)
+    {
+    }
+
+    /// <summary>
+    /// Resets BorderBounds to Rectangle.Empty, all zero.
+    /// </summary>
+    public void ClearBorderBounds()
+    {
+        BorderBounds = Rectangle.Empty;
+    }
+}

@@ -1,0 +1,1186 @@
+using DuplicateSearcher;
+using DuplicateSearcher.Enums;
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using System.Xml;
+using System.Xml.Linq;
+
+#nullable enable
+
+/// <summary>
+/// Holds user preferences. Instance loads them from the XML settings file once, and Save writes
+/// them back.
+/// </summary>
+internal sealed class SearchSettings
+{
+    private static SearchSettings? instance;
+
+    public object?[] pluginList;
+
+    public List<string> recentFolders;
+
+    public Dictionary<string, string> labels;
+
+    private readonly string stampName;
+
+    private static string? dataFolderPath;
+
+    private static string? settingsFilePath;
+
+    private static bool? canWriteCache;
+
+    private const string OldAppTitle = "Duplicate & Same Files Searcher";
+    public const string AppTitle = "Duplicate Files Search & Link";
+
+    public string LeftFolder
+    {
+        get;
+        set;
+    }
+
+    public string RightFolder
+    {
+        get;
+        set;
+    }
+
+    public string OutputFolder
+    {
+        get;
+        set;
+    }
+
+    public bool IsLoaded { get; private set; }
+
+    public bool ConfirmOnExit
+    {
+        get;
+        set;
+    }
+
+    public bool RememberWindow
+    {
+        get;
+        set;
+    }
+
+    public bool SkipHiddenFiles
+    {
+        get;
+        set;
+    }
+
+    public bool SkipEmptyFiles
+    {
+        get;
+        set;
+    }
+
+    public bool ShowTips
+    {
+        get;
+        set;
+    }
+
+    public bool KeepLog
+    {
+        get;
+        set;
+    }
+
+    public bool AutoCheckUpdates
+    {
+        get;
+        set;
+    }
+
+    public DateTime LastRunDate
+    {
+        get;
+        set;
+    }
+
+    public bool UseDarkTheme
+    {
+        get;
+        set;
+    }
+
+    public bool CompareContents
+    {
+        get;
+        set;
+    }
+
+    public string LastSourceFilter
+    {
+        get;
+        set;
+    }
+
+    public string LastTargetFilter
+    {
+        get;
+        set;
+    }
+
+    public string LanguageName
+    {
+        get;
+        set;
+    }
+
+    public int HistoryLimit
+    {
+        get;
+        set;
+    }
+
+    public string[] ExcludedExtensions
+    {
+        get;
+        set;
+    }
+
+    public HashSet<string> IgnoredNames
+    {
+        get;
+        set;
+    }
+
+    public HashSet<string> IgnoredFolders
+    {
+        get;
+        set;
+    }
+
+    public HashSet<string> ProtectedFolders
+    {
+        get;
+        set;
+    }
+
+    public long MinimumFileSize
+    {
+        get;
+        set;
+    }
+
+    public long ReportedSavings
+    {
+        get;
+        set;
+    }
+
+    public long PendingSavings => MinimumFileSize - ReportedSavings;
+
+    public int WindowTheme
+    {
+        get;
+        set;
+    }
+
+    public Rectangle? WindowBounds
+    {
+        get;
+        set;
+    }
+
+    public FormWindowState? WindowState
+    {
+        get;
+        set;
+    }
+
+    private Dictionary<string, Size> FormSizes
+    {
+        get;
+        set;
+    }
+
+    public bool ShowPreview
+    {
+        get;
+        set;
+    }
+
+    public bool ShowStatusBar
+    {
+        get;
+        set;
+    }
+
+    public string LastReportPath
+    {
+        get;
+        set;
+    }
+
+    public bool IsPortable { get; private set; }
+
+    public bool HasChanged
+    {
+        get;
+        set;
+    }
+
+    public ScanSettings ScanProfile
+    {
+        get;
+        set;
+    }
+
+    /// <summary>
+    /// Not cached, so every read repeats the existence checks. If only the old folder exists, it is
+    /// moved to the new name. If the move fails, the old folder keeps being used.
+    /// </summary>
+    public static string AppDataFolder
+    {
+        get
+        {
+            string appDataDirectory = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), ResourceLookup.fuc(251));
+            string oldAppDataDirectory = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), ResourceLookup.fuc(252));
+            if (Directory.Exists(oldAppDataDirectory) && !Directory.Exists(appDataDirectory))
+            {
+                try
+                {
+                    Directory.Move(oldAppDataDirectory, appDataDirectory);
+                    if (Directory.Exists(appDataDirectory))
+                    {
+                        return appDataDirectory;
+                    }
+                }
+                catch (Exception ex)
+                {
+                    AppLog.LogError(ex, ResourceLookup.fuc(253));
+                }
+                return oldAppDataDirectory;
+            }
+            return appDataDirectory;
+        }
+    }
+
+    /// <summary>
+    /// The result is computed once per process and cached, including a false result after an
+    /// exception. If the file fuc(254) is found, the answer is always true. Otherwise the root
+    /// directory must be outside Program Files and the file fuc(255) must be absent.
+    /// </summary>
+    public static bool CanWriteCache()
+    {
+        if (canWriteCache != null)
+        {
+            return canWriteCache.Value;
+        }
+        bool result = false;
+        if (StringExtensions.HasValue(FileLocator.FindFile(ResourceLookup.fuc(254), false)))
+        {
+            canWriteCache = true;
+            return true;
+        }
+        try
+        {
+            if (!FileLocator.RootDirectory.StartsWithText(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles), false))
+            {
+                result = !StringExtensions.HasValue(FileLocator.FindFile(ResourceLookup.fuc(255), false));
+            }
+        }
+        catch (Exception ex)
+        {
+            AppLog.LogError(ex, ResourceLookup.fuc(256));
+        }
+        canWriteCache = result;
+        return result;
+    }
+
+    public static FilePath DataFolder
+    {
+        get
+        {
+            // Writability is proved by creating and closing a temporary file that is deleted on
+            // close. On any failure, and also when CanWriteCache is false, the per-user
+            // AppDataFolder is used. Whichever folder is chosen is cached.
+            if (dataFolderPath == null && CanWriteCache())
+            {
+                FilePath dir = FileLocator.RootDirectory.Combine(ResourceLookup.fuc(195));
+                try
+                {
+                    Directory.CreateDirectory(FilePath.ToText(dir));
+                    using (new FileStream(FilePath.ToText(dir.Combine(Guid.NewGuid().ToString())), FileMode.Create, FileAccess.ReadWrite, FileShare.None, 8, FileOptions.DeleteOnClose))
+                    {
+                    }
+                    dataFolderPath = FilePath.ToText(dir);
+                }
+                catch (Exception)
+                {
+                    dataFolderPath = null;
+                }
+            }
+            dataFolderPath ??= AppDataFolder;
+            return FilePath.FromText(dataFolderPath);
+        }
+    }
+
+    /// <summary>
+    /// DataFolder must have been read before the first call. Otherwise dataFolderPath is still
+    /// null, the file name is combined with an empty folder (a bare relative name), and that result
+    /// is cached for the rest of the process.
+    /// </summary>
+    public static string SettingsFilePath()
+    {
+        return settingsFilePath ??= Path.Combine(dataFolderPath ?? string.Empty, ResourceLookup.fuc(257));
+    }
+
+    public static string[] BackupFilePaths()
+    {
+        string dir = dataFolderPath ?? string.Empty;
+        return
+        [
+            Path.Combine(dir, ResourceLookup.fuc(258)),
+            Path.Combine(dir, ResourceLookup.fuc(259)),
+            Path.Combine(dir, ResourceLookup.fuc(260)),
+            Path.Combine(dir, ResourceLookup.fuc(261)),
+            Path.Combine(dir, ResourceLookup.fuc(262)),
+        ];
+    }
+
+    public void Save()
+    {
+        string fileName = SettingsFilePath();
+
+        // Provides the constructor defaults that RememberWindow is compared against. The
+        // constructor does not load the file.
+        SearchSettings def = new SearchSettings();
+        try
+        {
+            IFormatProvider cultureInfo = CultureInfo.InvariantCulture;
+
+            XElement xsRoot = new XElement(ResourceLookup.fuc(263));
+            rd.hmd(xsRoot, ResourceLookup.fuc(167), string.Format(ResourceLookup.fuc(264), Program.AssemblyVersion));
+
+            #region WINDOW POSITION SECTION
+
+            if (FormStyler.mrn != null)
+            {
+                XElement xsPos = new XElement(ResourceLookup.fuc(265));
+                xsRoot.Add(xsPos);
+                Rectangle wb;
+                // For a maximized window the restore bounds are stored, so the next start gets
+                // back the normal size and position.
+                if (FormStyler.mrn.WindowState == FormWindowState.Maximized)
+                {
+                    xsPos.Add(new XAttribute(ResourceLookup.fuc(266), ResourceLookup.fuc(267)));
+                    wb = FormStyler.mrn.RestoreBounds;
+                }
+                else
+                {
+                    wb = FormStyler.mrn.Bounds;
+                }
+                // Written with the invariant culture because Load parses the values with the
+                // invariant culture. Load splits on ',' and needs exactly four parts.
+                xsPos.Add(new XAttribute(ResourceLookup.fuc(268), string.Format(cultureInfo, ResourceLookup.fuc(269), wb.Left, wb.Top, wb.Width, wb.Height)));
+                if (StringExtensions.HasValue(LeftFolder))
+                {
+                    xsPos.Add(new XAttribute(ResourceLookup.fuc(270), LeftFolder));
+                }
+                if (StringExtensions.HasValue(RightFolder))
+                {
+                    xsPos.Add(new XAttribute(ResourceLookup.fuc(271), RightFolder));
+                }
+                if (StringExtensions.HasValue(OutputFolder))
+                {
+                    xsPos.Add(new XAttribute(ResourceLookup.fuc(272), OutputFolder));
+                }
+                int zoom = FormStyler.mrn.jcw();
+                if (zoom > 0)
+                {
+                    xsPos.Add(new XAttribute(ResourceLookup.fuc(273), zoom.ToString(CultureInfo.InvariantCulture)));
+                }
+                if (FormSizes.Count > 0)
+                {
+                    XElement xsEls = new XElement(ResourceLookup.fuc(274));
+                    xsPos.Add(xsEls);
+                    foreach (KeyValuePair<string, Size> kvWhSize in FormSizes)
+                    {
+                        XElement xWhSize = new XElement(ResourceLookup.fuc(275));
+                        xsEls.Add(xWhSize);
+                        xWhSize.Add(new XAttribute(ResourceLookup.fuc(276), kvWhSize.Key));
+                        Size siz = kvWhSize.Value;
+                        xWhSize.Add(new XAttribute(ResourceLookup.fuc(144), string.Format(cultureInfo, ResourceLookup.fuc(277), siz.Width, siz.Height)));
+                    }
+                }
+            }
+
+            #endregion WINDOW POSITION SECTION
+
+            if (StringExtensions.HasValue(LastReportPath))
+            {
+                xsRoot.Add(new XElement(ResourceLookup.fuc(278), LastReportPath));
+            }
+
+            rd.hmf(xsRoot, ResourceLookup.fuc(279), IsLoaded, null);
+            rd.hmf(xsRoot, ResourceLookup.fuc(280), ConfirmOnExit, null);
+            xsRoot.Add(new XAttribute(ResourceLookup.fuc(281), HistoryLimit));
+            // At most one of these two attributes is written. LastRunDate is stored only when
+            // RememberWindow still has its constructor default.
+            if (RememberWindow != def.RememberWindow)
+            {
+                rd.hme(xsRoot, ResourceLookup.fuc(282), RememberWindow);
+            }
+            else if (!DateTimeExtensions.IsDefault(LastRunDate))
+            {
+                // Short date in the current culture. Load uses DateTime.TryParse, which also reads
+                // in the current culture. If the text does not parse, LastRunDate becomes
+                // default(DateTime).
+                xsRoot.Add(new XAttribute(ResourceLookup.fuc(283), LastRunDate.ToShortDateString()));
+            }
+            if (StringExtensions.HasValue(LanguageName))
+            {
+                xsRoot.Add(new XAttribute(ResourceLookup.fuc(284), LanguageName));
+            }
+            rd.hmf(xsRoot, ResourceLookup.fuc(285), HasChanged, false);
+            rd.hmf(xsRoot, ResourceLookup.fuc(286), IsPortable, false);
+            rd.hmf(xsRoot, ResourceLookup.fuc(287), SkipHiddenFiles, false);
+            rd.hmf(xsRoot, ResourceLookup.fuc(288), SkipEmptyFiles, false);
+            rd.hmf(xsRoot, ResourceLookup.fuc(289), ShowTips, false);
+            rd.hmf(xsRoot, ResourceLookup.fuc(290), KeepLog, true);
+            rd.hmf(xsRoot, ResourceLookup.fuc(291), AutoCheckUpdates, false);
+            rd.hmf(xsRoot, ResourceLookup.fuc(292), CompareContents, false);
+            XElement xsDelList = new XElement(ResourceLookup.fuc(293));
+            xsRoot.Add(xsDelList);
+            XElement xsList = new XElement(ResourceLookup.fuc(294));
+            xsDelList.Add(xsList);
+            #region PROFILE LIST
+
+            ScanProfile defFind = new ScanProfile(true);
+            foreach (ScanProfile findReplace in ScanProfile.Profiles.cmz())
+            {
+                XElement xFR = new XElement(ResourceLookup.fuc(295));
+                xsList.Add(xFR);
+                // The default profile is written without a name and is identified only by this
+                // flag. Load relies on the flag to merge it into the existing default instead of
+                // creating a new profile.
+                if (findReplace.IsDefault)
+                {
+                    rd.hme(xFR, ResourceLookup.fuc(296), true);
+                }
+                else
+                {
+                    xFR.Add(new XAttribute(ResourceLookup.fuc(276), findReplace.Name));
+                    if (findReplace.RuleKind != 0)
+                    {
+                        rd.hmb(xFR, ResourceLookup.fuc(297), (int)findReplace.RuleKind);
+                    }
+                    // Reference comparison. Only the profile object that is currently selected
+                    // gets the selection flag.
+                    if ((object)ScanProfile.Profile == findReplace)
+                    {
+                        rd.hme(xFR, ResourceLookup.fuc(298), true);
+                    }
+                }
+                if (findReplace.IncludePaths.Length > 0)
+                {
+                    // Load splits these lists on '|'. An entry containing '|' would come back as
+                    // several entries.
+                    xFR.Add(new XAttribute(ResourceLookup.fuc(299), StringExtensions.JoinWith(findReplace.IncludePaths, "|")));
+                }
+                if (findReplace.IncludeTypes.Length > 0)
+                {
+                    xFR.Add(new XAttribute(ResourceLookup.fuc(300), StringExtensions.JoinWith(findReplace.IncludeTypes, "|")));
+                }
+                if (findReplace.ExcludeTypes.Length > 0)
+                {
+                    xFR.Add(new XAttribute(ResourceLookup.fuc(301), StringExtensions.JoinWith(findReplace.ExcludeTypes, "|")));
+                }
+                // MinimumSize is written only when above 0 and MaximumSize only when below
+                // long.MaxValue. When an attribute is absent, Load keeps the profile's current
+                // value.
+                if (findReplace.MinimumSize > 0)
+                {
+                    rd.hmc(xFR, ResourceLookup.fuc(302), findReplace.MinimumSize);
+                }
+                if (findReplace.MaximumSize < long.MaxValue)
+                {
+                    rd.hmc(xFR, ResourceLookup.fuc(303), findReplace.MaximumSize);
+                }
+                rd.hme(xFR, ResourceLookup.fuc(304), findReplace.SkipHiddenFiles);
+                rd.hme(xFR, ResourceLookup.fuc(305), findReplace.FollowLinks);
+                rd.hme(xFR, ResourceLookup.fuc(306), findReplace.ScanSubfolders);
+                rd.hme(xFR, ResourceLookup.fuc(307), findReplace.IgnoreCase);
+
+                if (!EnumerableExtensions.IsEmptyCollection(findReplace.PathPatterns))
+                {
+                    xFR.Add(new XAttribute(ResourceLookup.fuc(308), ug.kaz(findReplace.PathPatterns)));
+                }
+                if (!EnumerableExtensions.IsEmptyCollection(findReplace.NamePatterns))
+                {
+                    xFR.Add(new XAttribute(ResourceLookup.fuc(309), ug.kaz(findReplace.NamePatterns)));
+                }
+                rd.hme(xFR, ResourceLookup.fuc(310), findReplace.CompareContents);
+                rd.hme(xFR, ResourceLookup.fuc(311), findReplace.ReportProgress);
+                rd.hme(xFR, ResourceLookup.fuc(312), findReplace.SkipEmptyFiles);
+                rd.hme(xFR, ResourceLookup.fuc(313), findReplace.ConfirmDeletion);
+                rd.hme(xFR, ResourceLookup.fuc(314), findReplace.ShowPreview);
+                rd.hme(xFR, ResourceLookup.fuc(315), findReplace.CaseSensitive);
+                rd.hme(xFR, ResourceLookup.fuc(316), findReplace.UseMultithreading);
+                rd.hmb(xFR, ResourceLookup.fuc(317), findReplace.ThreadCount);
+                rd.hmd(xFR, ResourceLookup.fuc(318), findReplace.AutoMode.ToString());
+                rd.hme(xFR, ResourceLookup.fuc(319), findReplace.Verbose);
+                rd.hmb(xFR, ResourceLookup.fuc(320), findReplace.BufferSize);
+                rd.hmd(xFR, ResourceLookup.fuc(321), findReplace.HashAlgorithm.ToString());
+                rd.hmf(xFR, ResourceLookup.fuc(322), findReplace.IsBuiltIn, defFind.IsBuiltIn);
+            }
+
+            #endregion PROFILE LIST
+
+            #region RECENT PANEL SECTION
+
+            XElement xsRecent = new XElement(ResourceLookup.fuc(323));
+            rd.hme(xsRecent, ResourceLookup.fuc(324), ShowStatusBar);
+            rd.hme(xsRecent, ResourceLookup.fuc(325), ShowPreview);
+            xsRoot.Add(xsRecent);
+
+            #endregion RECENT PANEL SECTION
+
+            #region TEXT BOXES SECTION
+
+            {
+                XElement xsTextBoxes = new XElement(ResourceLookup.fuc(326));
+                foreach (KeyValuePair<string, string> kvTb in labels)
+                {
+                    xsTextBoxes.Add(new XElement(ResourceLookup.fuc(327), [new XAttribute(ResourceLookup.fuc(328), kvTb.Key), kvTb.Value]));
+                }
+                xsRoot.Add(xsTextBoxes);
+            }
+
+            #endregion TEXT BOXES SECTION
+
+            #region EXCLUDED DIRECTORIES SECTION
+
+            {
+                XElement xExcludedDirectories = new XElement(ResourceLookup.fuc(329));
+                foreach (KeyValuePair<string, bool> kvDir in ScanProfile.SsdOverrides)
+                {
+                    xExcludedDirectories.Add(new XElement("D", [new XAttribute(ResourceLookup.fuc(330), kvDir.Value), kvDir.Key]));
+                }
+                xsRoot.Add(xExcludedDirectories);
+            }
+            if (recentFolders.Count > 0)
+            {
+                XElement xPrevSearchRoots = new XElement(ResourceLookup.fuc(331));
+                foreach (string searchRoot in recentFolders)
+                {
+                    xPrevSearchRoots.Add(new XElement(ResourceLookup.fuc(125), searchRoot));
+                }
+                xsRoot.Add(xPrevSearchRoots);
+            }
+
+            #endregion EXCLUDED DIRECTORIES SECTION
+
+            XDocument xdStg = new XDocument(new XDeclaration(ResourceLookup.fuc(332), ResourceLookup.fuc(333), null!), xsRoot);
+
+            // The folder is created first so that Save works even when it was deleted, or never
+            // existed, since Load ran.
+            Directory.CreateDirectory(FilePath.ToText(DataFolder));
+            xdStg.Save(fileName);
+            // Stamp and backup failures are ignored. The settings file is already written by this
+            // point, so they do not count as a failed save.
+            try
+            {
+                DateTime today = DateTime.Today;
+                // Load parses this with the same CurrentCulture format and splits it on ','. The
+                // date text plus the separator must therefore give exactly two comma-separated
+                // parts, or the stamp is ignored on load.
+                string vs = today.ToString(ResourceLookup.fuc(155), CultureInfo.CurrentCulture) + ResourceLookup.fuc(334) + ReportedSavings.ToString(CultureInfo.CurrentCulture);
+                FileAttributeHelper.abo(fileName, stampName, vs);
+                foreach (string existingStgFile in BackupFilePaths().Where(File.Exists))
+                {
+                    // Backups last written more than 120 days ago are passed to abm.
+                    if ((DateTime.Now - File.GetLastWriteTime(existingStgFile)).TotalDays > 120)
+                    {
+                        FileAttributeHelper.abm(existingStgFile);
+                    }
+                }
+            }
+            catch (Exception)
+            {
+                // ignore
+            }
+        }
+        catch (Exception ex)
+        {
+            AppLog.LogError(ResourceLookup.fuc(3) + ex.Message + ResourceLookup.fuc(335));
+            MessageBox.Show(ex.Message);
+        }
+    }
+
+    private void Load()
+    {
+        ReadConfigLists();
+        // The built-in lists are merged before the data folder is checked. They therefore apply
+        // even when no settings file exists. Entries the user already has are left out by Except
+        // before being added.
+        string[] effExceptedDirs = FileFactory.mco.Except(IgnoredFolders).ToArray();
+        string[] effExceptedSiblings = FileFactory.mcn.Except(IgnoredNames).ToArray();
+        string[] effRelativeSiblingKnownDirs = FileFactory.mcp.Except(IgnoredNames).Except(IgnoredFolders).ToArray();
+        HashSetExtensions.AddRange(IgnoredNames, effExceptedDirs);
+        HashSetExtensions.AddRange(IgnoredFolders, effExceptedSiblings);
+        HashSetExtensions.AddRange(ProtectedFolders, effRelativeSiblingKnownDirs);
+
+        if (!Directory.Exists(FilePath.ToText(DataFolder)))
+        {
+            return;
+        }
+
+        string fileName = SettingsFilePath();
+        // Falls back to the first backup that exists, in the order returned by BackupFilePaths.
+        if (!File.Exists(fileName))
+        {
+            fileName = StringExtensions.ToStringSafe(BackupFilePaths().FirstOrDefault(File.Exists));
+        }
+
+        if (!File.Exists(fileName))
+        {
+            return;
+        }
+        try
+        {
+            IFormatProvider cultureInfo = CultureInfo.InvariantCulture;
+
+            XmlDocument xd = new XmlDocument();
+            // With no resolver, external resources referenced by the file are not fetched while
+            // loading.
+            xd.XmlResolver = null;
+            xd.Load(fileName);
+            XmlElement? rootEl = xd[ResourceLookup.fuc(263)];
+            // Without the expected root element the constructor defaults stay in place.
+            if (rootEl == null)
+            {
+                return;
+            }
+            string? versionString = rootEl.Attributes[ResourceLookup.fuc(167)]?.Value;
+
+            XmlElement? xsPos = rootEl[ResourceLookup.fuc(265)];
+            // Read only when the main form exists, matching Save, which writes this section only
+            // in that case.
+            if (xsPos != null && FormStyler.mrn != null)
+            {
+                WindowTheme = ReadIntAttribute(xsPos.Attributes[ResourceLookup.fuc(273)], 0);
+                #region WINDOW POSITION TO RESTORE
+
+                XmlAttribute? attWindowBounds = xsPos.Attributes[ResourceLookup.fuc(268)];
+                if (attWindowBounds != null)
+                {
+                    string[] coords = attWindowBounds.Value.Split(',');
+                    if (coords.Length == 4)
+                    {
+                        // A malformed bounds value is logged and leaves WindowBounds unset. The
+                        // rest of the file is still read.
+                        try
+                        {
+                            Rectangle rcWin = new Rectangle(int.Parse(coords[0], cultureInfo), int.Parse(coords[1], cultureInfo), int.Parse(coords[2], cultureInfo), int.Parse(coords[3], cultureInfo));
+                            WindowBounds = rcWin;
+                        }
+                        catch (Exception ex)
+                        {
+                            AppLog.LogError(ResourceLookup.fuc(3) + ex.Message + ResourceLookup.fuc(336));
+                        }
+                    }
+                }
+                if (xsPos.Attributes[ResourceLookup.fuc(266)]?.Value == ResourceLookup.fuc(267))
+                {
+                    WindowState = FormWindowState.Maximized;
+                }
+                #endregion WINDOW POSITION TO RESTORE
+                LeftFolder = xsPos.Attributes[ResourceLookup.fuc(270)]?.Value ?? LeftFolder;
+                RightFolder = xsPos.Attributes[ResourceLookup.fuc(271)]?.Value ?? RightFolder;
+                OutputFolder = xsPos.Attributes[ResourceLookup.fuc(272)]?.Value ?? OutputFolder;
+
+                #region WINDOWS SIZES
+
+                foreach (XmlElement xSiz in EnumerableExtensions.OfTypeUntyped<XmlElement>(xsPos.SelectNodes(ResourceLookup.fuc(337))))
+                {
+                    // A missing name stores the size under an empty key. A repeated name
+                    // overwrites the earlier size.
+                    string szRef = xSiz.Attributes[ResourceLookup.fuc(276)]?.Value ?? string.Empty;
+                    // A missing value gives Size(0,0). Parts that do not parse count as 0, and a
+                    // single number gives a height of 0. For example, "800,x" becomes Size(800,0).
+                    int[] sizeVals = xSiz.Attributes[ResourceLookup.fuc(144)]?.Value.Split(',').Select(ParseInt).ToArray() ?? new int[2];
+                    FormSizes[szRef] = new Size(sizeVals.FirstOrDefault(), sizeVals.ElementAtOrDefault(1));
+                }
+
+                #endregion WINDOWS SIZES
+            }
+
+            LastReportPath = rootEl[ResourceLookup.fuc(278)]?.InnerText ?? LastReportPath;
+            IsLoaded = ReadBoolAttribute(rootEl.Attributes[ResourceLookup.fuc(279)], IsLoaded);
+            ConfirmOnExit = ReadBoolAttribute(rootEl.Attributes[ResourceLookup.fuc(280)], ConfirmOnExit);
+            {
+                XmlAttribute? xBetaDupNoFunc = rootEl.Attributes[ResourceLookup.fuc(281)];
+                // Applied only when the attribute exists. A non-numeric value keeps the current
+                // limit, which is then clamped with the bounds 1 and 100. For example, 250 becomes
+                // 100.
+                if (xBetaDupNoFunc != null)
+                {
+                    HistoryLimit = ReadIntAttribute(xBetaDupNoFunc, HistoryLimit);
+                    HistoryLimit = ClampHelper.Clamp(1, HistoryLimit, 100);
+                }
+            }
+            RememberWindow = ReadBoolAttribute(rootEl.Attributes[ResourceLookup.fuc(282)], RememberWindow);
+            DateTime.TryParse(rootEl.Attributes[ResourceLookup.fuc(283)]?.Value, out DateTime dtValue);
+            LastRunDate = dtValue;
+            LanguageName = rootEl.Attributes[ResourceLookup.fuc(284)]?.Value ?? string.Empty;
+            // These one-argument reads return false when the attribute is missing, rather than
+            // keeping the current value.
+            HasChanged = ReadBoolAttribute(rootEl.Attributes[ResourceLookup.fuc(285)]);
+            SkipEmptyFiles = ReadBoolAttribute(rootEl.Attributes[ResourceLookup.fuc(288)]);
+            SkipHiddenFiles = ReadBoolAttribute(rootEl.Attributes[ResourceLookup.fuc(287)]);
+            IsPortable = ReadBoolAttribute(rootEl.Attributes[ResourceLookup.fuc(286)]);
+            ShowTips = ReadBoolAttribute(rootEl.Attributes[ResourceLookup.fuc(289)]);
+            CompareContents = ReadBoolAttribute(rootEl.Attributes[ResourceLookup.fuc(292)]);
+            KeepLog = ReadBoolAttribute(rootEl.Attributes[ResourceLookup.fuc(290)], KeepLog);
+            AutoCheckUpdates = ReadBoolAttribute(rootEl.Attributes[ResourceLookup.fuc(291)], AutoCheckUpdates);
+
+            #region RULE LIST
+
+            XmlElement? findReplaceList = rootEl[ResourceLookup.fuc(293)];
+            if (findReplaceList != null)
+            {
+                ScanProfile defData = ScanProfile.Profiles.lhx;
+                ReadProfile(findReplaceList, defData);
+
+                foreach (XmlElement xFR in EnumerableExtensions.OfTypeUntyped<XmlElement>(findReplaceList.SelectNodes(ResourceLookup.fuc(338))))
+                {
+                    XmlAttribute? xAtrGen = xFR.Attributes[ResourceLookup.fuc(296)];
+                    if (xAtrGen != null)
+                    {
+                        ReadProfile(xFR, defData);
+                        continue;
+                    }
+                    ScanProfile? findReplace = ReadProfile(xFR, null);
+                    if (findReplace != null)
+                    {
+                        // If adding the profile throws, its RuleKind and selection are skipped.
+                        // The error is logged and the next profile is still read.
+                        try
+                        {
+                            ScanProfile.Profiles.cna(findReplace);
+                            findReplace.RuleKind = (RuleKind)ReadIntAttribute(xFR.Attributes[ResourceLookup.fuc(297)], 0);
+                            if (xFR.Attributes[ResourceLookup.fuc(298)] != null)
+                            {
+                                ScanProfile.Profile = findReplace;
+                            }
+                        }
+                        catch (Exception ex)
+                        {
+                            AppLog.LogError(ResourceLookup.fuc(3) + ex.Message + ResourceLookup.fuc(339));
+                        }
+                    }
+                }
+                // A file with no version attribute gets every profile whose BufferSize is 250
+                // changed to 25. Save always writes the version, so this runs only for files that
+                // lack it.
+                if (StringExtensions.HasNoLength(versionString))
+                {
+                    foreach (ScanProfile findReplace in ScanProfile.Profiles.lia)
+                    {
+                        if (findReplace.BufferSize == 250)
+                        {
+                            findReplace.BufferSize = 25;
+                        }
+                    }
+                }
+                // These three are taken from attributes on the list element itself. Where an
+                // attribute is absent, the current values stay.
+                ScanProfile.IncludePaths = findReplaceList.Attributes[ResourceLookup.fuc(299)]?.Value?.Split('|') ?? ScanProfile.IncludePaths;
+                ScanProfile.IncludeTypes = findReplaceList.Attributes[ResourceLookup.fuc(300)]?.Value?.Split('|') ?? ScanProfile.IncludeTypes;
+                ScanProfile.ExcludeTypes = findReplaceList.Attributes[ResourceLookup.fuc(301)]?.Value?.Split('|') ?? ScanProfile.ExcludeTypes;
+            }
+
+            #endregion RULE LIST
+
+            #region RECENT PANEL SECTION
+
+            XmlElement? xsRecent = rootEl[ResourceLookup.fuc(323)];
+            if (xsRecent != null)
+            {
+                ShowStatusBar = ReadBoolAttribute(xsRecent.Attributes[ResourceLookup.fuc(324)], ShowStatusBar);
+                ShowPreview = ReadBoolAttribute(xsRecent.Attributes[ResourceLookup.fuc(325)], ShowPreview);
+            }
+
+            #endregion RECENT PANEL SECTION
+
+            #region SAVED TEXT BOXES SECTION
+
+            XmlElement? xTextBoxes = rootEl[ResourceLookup.fuc(326)];
+            if (xTextBoxes != null)
+            {
+                // ToDictionary throws on a repeated key. That exception reaches the outer catch
+                // and skips everything read after this point (excluded folders, recent roots,
+                // savings stamp). Entries with empty text are dropped, so an empty text box is not
+                // restored.
+                labels = xTextBoxes.OfType<XmlElement>().Where(arg0 => arg0.Name == ResourceLookup.fuc(327) && StringExtensions.HasValue(arg0.InnerText) && arg0.HasAttribute(ResourceLookup.fuc(328))).Select(r => new f<string, string>(r.Attributes[ResourceLookup.fuc(328)]?.Value ?? string.Empty, r.InnerText))
+                    .Where(r => StringExtensions.HasValue(r.Key))
+                    .ToDictionary(r => r.Key, r => r.Value);
+            }
+
+            #endregion SAVED TEXT BOXES SECTION
+
+            #region EXCLUDED DIRECTORIES SECTION
+
+            XmlElement? excludedDirs = rootEl[ResourceLookup.fuc(329)];
+            if (excludedDirs != null)
+            {
+                // As with the text boxes, a folder listed twice throws and ends Load early through
+                // the outer catch. A flag that does not parse becomes false.
+                ScanProfile.SsdOverrides = excludedDirs.OfType<XmlElement>().Where(r => r.Name == "D" && StringExtensions.HasValue(r.InnerText) && r.HasAttribute(ResourceLookup.fuc(330))).Select(r => new f<string, bool>(r.InnerText, StringExtensions.ToBoolOrDefault(r.Attributes[ResourceLookup.fuc(330)]?.Value, false)))
+                    .ToDictionary(r => r.Key, r => r.Value);
+            }
+
+            XmlElement? prevSearchRoots = rootEl[ResourceLookup.fuc(331)];
+            if (prevSearchRoots != null)
+            {
+                // Replaces the whole list. Entries with empty text are dropped.
+                recentFolders = prevSearchRoots.OfType<XmlElement>().Where(r => r.Name == ResourceLookup.fuc(125) && StringExtensions.HasValue(r.InnerText)).Select(r => r.InnerText).ToList();
+            }
+
+            #endregion EXCLUDED DIRECTORIES SECTION
+
+            #region SAVINGS STAMP SECTION
+
+            try
+            {
+                // The stamp holds a date and a savings value written by Save. It counts only on
+                // the day it was written, so ReportedSavings starts again from its default every
+                // day. The value must also split on ',' into exactly two parts, and the second
+                // part must be a positive number.
+                string? recentLoadTime = FileAttributeHelper.abq(fileName, stampName, false);
+                if (StringExtensions.HasValue(recentLoadTime))
+                {
+                    string[] vsTimeAndSize = recentLoadTime.Split(',');
+                    if (vsTimeAndSize.Length == 2 && DateTime.TryParseExact(vsTimeAndSize.First(), ResourceLookup.fuc(155), CultureInfo.CurrentCulture, DateTimeStyles.None, out DateTime dataExpiryDate) && dataExpiryDate == DateTime.Today && long.TryParse(vsTimeAndSize.ElementAtOrDefault(1), out long maxReValList) && maxReValList > 0)
+                    {
+                        ReportedSavings = maxReValList;
+                    }
+                }
+            }
+            catch (Exception)
+            {
+                // ignore
+            }
+
+            #endregion SAVINGS STAMP SECTION
+        }
+        catch (Exception ex)
+        {
+            AppLog.LogError(ex, ResourceLookup.fuc(340));
+        }
+    }
+
+    /// <summary>
+    /// If the file cannot be read, ExcludedExtensions keeps the constructor default, and the
+    /// sections below are then looked up in that default. Each section is the group of non-blank
+    /// lines after its header line, up to the first line starting with ';'. Blank lines do not end
+    /// a section. A missing header gives an empty set.
+    /// </summary>
+    private void ReadConfigLists()
+    {
+        try
+        {
+            ExcludedExtensions = File.ReadAllLines(ResourceLookup.fuc(341));
+        }
+        catch
+        {
+        }
+        ExcludedExtensions ??= [];
+        IgnoredNames = ExcludedExtensions.SkipWhile(arg0 => arg0 != ResourceLookup.fuc(2085)).Skip(1).Where(arg0 => StringExtensions.HasValue(arg0)).TakeWhile(arg0 => !arg0.StartsWith(";")).Select(ToDotExtension).ToHashSet();
+        IgnoredFolders = ExcludedExtensions.SkipWhile(arg0 => arg0 != ResourceLookup.fuc(2086)).Skip(1).Where(arg0 => StringExtensions.HasValue(arg0)).TakeWhile(arg0 => !arg0.StartsWith(";")).Select(ToDotExtension).ToHashSet();
+        // This entry is always present, whatever the file contains.
+        IgnoredFolders.Add(ResourceLookup.fuc(342));
+        ProtectedFolders = ExcludedExtensions.SkipWhile(arg0 => arg0 != ResourceLookup.fuc(2087)).Skip(1).Where(arg0 => StringExtensions.HasValue(arg0)).TakeWhile(arg0 => !arg0.StartsWith(";")).Select(ToDotExtension).ToHashSet();
+    }
+
+    /// <summary>
+    /// With a null argFrData, a new profile is built from the name attribute, and null is returned
+    /// when the name is missing or blank. Otherwise the given profile is updated in place. Values
+    /// that are absent or do not parse keep the profile's current setting.
+    /// </summary>
+    private ScanProfile? ReadProfile(XmlElement argXForFindReplace, ScanProfile? argFrData)
+    {
+        if (argFrData == null)
+        {
+            if (argXForFindReplace.Attributes[ResourceLookup.fuc(276)] is XmlAttribute findAtr && !StringExtensions.IsNullOrWhiteSpace(findAtr.Value))
+            {
+                argFrData = new ScanProfile(findAtr.Value);
+            }
+            else
+            {
+                return null;
+            }
+        }
+        if (long.TryParse(argXForFindReplace.Attributes[ResourceLookup.fuc(302)]?.Value, out long l1))
+        {
+            argFrData.MinimumSize = l1;
+        }
+        if (long.TryParse(argXForFindReplace.Attributes[ResourceLookup.fuc(303)]?.Value, out long l2))
+        {
+            argFrData.MaximumSize = l2;
+        }
+        // The attribute fuc(343) is accepted when fuc(305) is absent.
+        string? cMatchedLinkHandling = argXForFindReplace.Attributes[ResourceLookup.fuc(305)]?.Value ?? argXForFindReplace.Attributes[ResourceLookup.fuc(343)]?.Value;
+        string[]? vsParts;
+        if (argXForFindReplace.Attributes[ResourceLookup.fuc(299)]?.Value is string s0)
+        {
+            vsParts = (s0).Split('|');
+            argFrData.IncludePaths = vsParts ?? argFrData.IncludePaths;
+        }
+        if (argXForFindReplace.Attributes[ResourceLookup.fuc(300)]?.Value is string s1)
+        {
+            vsParts = (s1).Split('|');
+            argFrData.IncludeTypes = vsParts ?? argFrData.IncludeTypes;
+        }
+        if (argXForFindReplace.Attributes[ResourceLookup.fuc(301)]?.Value is string s2)
+        {
+            vsParts = (s2).Split('|');
+            argFrData.ExcludeTypes = vsParts ?? argFrData.ExcludeTypes;
+        }
+        argFrData.FollowLinks = ParseBool(cMatchedLinkHandling, argFrData.FollowLinks);
+        argFrData.IgnoreCase = ReadBoolAttribute(argXForFindReplace.Attributes[ResourceLookup.fuc(307)], argFrData.IgnoreCase);
+        argFrData.SkipHiddenFiles = ReadBoolAttribute(argXForFindReplace.Attributes[ResourceLookup.fuc(304)], argFrData.SkipHiddenFiles);
+        argFrData.ScanSubfolders = ReadBoolAttribute(argXForFindReplace.Attributes[ResourceLookup.fuc(306)], argFrData.ScanSubfolders);
+        if (argXForFindReplace.Attributes[ResourceLookup.fuc(308)]?.Value is string s3)
+        {
+            vsParts = (s3).Split(';');
+            argFrData.PathPatterns = vsParts ?? argFrData.PathPatterns;
+        }
+        if (argXForFindReplace.Attributes[ResourceLookup.fuc(309)]?.Value is string s4)
+        {
+            vsParts = (s4).Split(';');
+            argFrData.NamePatterns = vsParts ?? argFrData.NamePatterns;
+        }
+        argFrData.CompareContents = ReadBoolAttribute(argXForFindReplace.Attributes[ResourceLookup.fuc(310)], argFrData.CompareContents);
+        argFrData.ReportProgress = ReadBoolAttribute(argXForFindReplace.Attributes[ResourceLookup.fuc(311)], argFrData.ReportProgress);
+        argFrData.SkipEmptyFiles = ReadBoolAttribute(argXForFindReplace.Attributes[ResourceLookup.fuc(312)], argFrData.SkipEmptyFiles);
+        argFrData.ConfirmDeletion = ReadBoolAttribute(argXForFindReplace.Attributes[ResourceLookup.fuc(313)], argFrData.ConfirmDeletion);
+        argFrData.ShowPreview = ReadBoolAttribute(argXForFindReplace.Attributes[ResourceLookup.fuc(314)], argFrData.ShowPreview);
+        argFrData.CaseSensitive = ReadBoolAttribute(argXForFindReplace.Attributes[ResourceLookup.fuc(315)], argFrData.CaseSensitive);
+        argFrData.UseMultithreading = ReadBoolAttribute(argXForFindReplace.Attributes[ResourceLookup.fuc(316)], argFrData.UseMultithreading);
+        if (int.TryParse(argXForFindReplace.Attributes[ResourceLookup.fuc(317)]?.Value, out int i1))
+        {
+            argFrData.ThreadCount = i1;
+        }
+        string? fetchAlgName = argXForFindReplace.Attributes[ResourceLookup.fuc(318)] is XmlAttribute autoAtr ? StringExtensions.ToStringOrEmpty(autoAtr.Value).ToLower() : null;
+        // "1" or fuc(344) gives Yes, and fuc(345) gives No. Any other value, or no attribute,
+        // leaves AutoMode as it was.
+        if (fetchAlgName == "1" || ResourceLookup.fuc(344).Equals(fetchAlgName, StringComparison.OrdinalIgnoreCase))
+        {
+            argFrData.AutoMode = AutoBool.Yes;
+        }
+        else if (ResourceLookup.fuc(345).Equals(fetchAlgName, StringComparison.OrdinalIgnoreCase))
+        {
+            argFrData.AutoMode = AutoBool.No;
+        }
+        argFrData.Verbose = ReadBoolAttribute(argXForFindReplace.Attributes[ResourceLookup.fuc(319)], argFrData.Verbose);
+        if (int.TryParse(argXForFindReplace.Attributes[ResourceLookup.fuc(320)]?.Value, out int i2))
+        {
+            argFrData.BufferSize = i2;
+        }
+        // An unrecognised or missing name keeps the current HashAlgorithm.
+        string? hashAlgName = argXForFindReplace.Attributes[ResourceLookup.fuc(321)] is XmlAttribute hashAtr ? StringExtensions.ToStringOrEmpty(hashAtr.Value).ToLowerInvariant() : null;
+        if (ResourceLookup.fuc(346).Equals(hashAlgName, StringComparison.OrdinalIgnoreCase))
+        {
+            argFrData.HashAlgorithm = HashAlg.SHA1;
+        }
+        else if (ResourceLookup.fuc(347).Equals(hashAlgName, StringComparison.OrdinalIgnoreCase))
+        {
+            argFrData.HashAlgorithm = HashAlg.SHA256;
+        }
+        else if (ResourceLookup.fuc(348).Equals(hashAlgName, StringComparison.OrdinalIgnoreCase))
+        {
+            argFrData.HashAlgorithm = HashAlg.XxHash128;
+        }
+        // fuc(349) takes precedence over fuc(322) when both are present.
+        XmlAttribute? matchQueryParam = argXForFindReplace.Attributes[ResourceLookup.fuc(349)] ?? argXForFindReplace.Attributes[ResourceLookup.fuc(322)];
+        argFrData.IsBuiltIn = ReadBoolAttribute(matchQueryParam, argFrData.IsBuiltIn);
+        return argFrData;
+    }
+
+    /// <summary>Remember the size of a form under its name so that it is written to the settings file.
+    /// If the name already exists, the size will be replaced.</summary>
+    public void SetFormSize(string argName, Size argWhSize)
+    {
+        FormSizes[argName + ResourceLookup.fuc(350)] = argWhSize;
+    }
+
+    /// <summary>Return the size which was remembered for the form of the given name, or an empty size.</summary>
+    public Size GetFormSize(string langName)
+    {
+        return DictionaryExtensions.GetValueOrFallback(FormSizes, langName + ResourceLookup.fuc(350), default(Size));
+    }
+
+    /// <summary>
+    /// A missing or unrecognised value gives false, never a caller default.
+    /// </summary>
+    private static bool ReadBoolAttribute(XmlAttribute? argAtyNamePath)
+    {
+        return IsTrueText(argAtyNamePath?.Value);
+    }
+
+    private static bool ReadBoolAttribute(XmlAttribute? argAtyNamePath, bool argDefVal)
+    {
+        return ParseBool(argAtyNamePath?.Value, argDefVal);
+    }
+
+    private static bool IsTrueText(string? argAtrVal)
+    {
+        return argAtrVal == "1" || StringExtensions.EqualsIgnoreCase(argAtrVal, ResourceLookup.fuc(351));
+    }
+
+    /// <summary>
+    /// "1" or fuc(351) gives true, and "0" or fuc(352) gives false. Anything else, including null,
+    /// returns argDefVal.
+    /// </summary>
+    private static bool ParseBool(string? argAtrVal, bool argDefVal)
+    {
+        if (argAtrVal == "1" || StringExtensions.EqualsIgnoreCase(argAtrVal, ResourceLookup.fuc(351)))
+        {
+            return true;
+        }
+        else if (argAtrVal == "0" || StringExtensions.EqualsIgnoreCase(argAtrVal, ResourceLookup.fuc(352)))
+        {
+            return false;
+        }
+        return argDefVal;
+    }
+
+    /// <summary>Pick integer value from XML attribute.</summary>
+    /// <param name="argAtyNamePath">XML attribute (or null).</param>
+    /// <param name="argDefVal">Value to be returned when no integer found in the attribute value.</param>
+    /// <returns>The value (if valid) or default value given.</returns>
+    public static int ReadIntAttribute(XmlAttribute? argAtyNamePath, int argDefVal)
+    {
+        if (!int.TryParse(argAtyNamePath?.Value ?? string.Empty, out int result))
+        {
+            result = argDefVal;
+        }
+        return result;
+    }
+
+    /// <summary>
+    /// Text that does not parse gives 0. For example, "12px" gives 0.
+    /// </summary>
+    public static int ParseInt(string sint)
+    {
+        int.TryParse(sint, out int result);
+        return result;
+    }
+
+    /// <summary>
+    /// The flag is the presence of the file fuc(353) in DataFolder. Errors are logged, and the
+    /// getter then returns false. Setting true creates an empty file, and setting false deletes it.
+    /// </summary>
+    public static bool HasCache
+    {
+        get
+        {
+            bool rb = false;
+            try
+            {
+                FilePath dir = DataFolder;
+                rb = Directory.Exists(FilePath.ToText(dir)) && File.Exists(FilePath.ToText(dir.Combine(ResourceLookup.fuc(353))));
+            }
+            catch (Exception ex)
+            {
+                AppLog.LogError(ResourceLookup.fuc(3) + ex.Message + ResourceLookup.fuc(354));
+            }
+            return rb;
+        }
+
+        set
+        {
+            try
+            {
+                FilePath dir = DataFolder;
+                FilePath fileCheckUserStatus = dir.Combine(ResourceLookup.fuc(353));
+                if (!value)
+                {
+                    if (File.Exists(FilePath.ToText(fileCheckUserStatus)))
+                    {
+                        File.Delete(FilePath.ToText(fileCheckUserStatus));
+                    }
+                }
+                else if (!File.Exists(FilePath.ToText(fileCheckUserStatus)))
+                {
+                    using (File.Create(FilePath.ToText(fileCheckUserStatus)))
+                    {
+                        // ignore
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                AppLog.LogError(ResourceLookup.fuc(3) + ex.Message + ResourceLookup.fuc(355));
+            }
+        }
+    }
+
+    /// <summary>Initialize a new instance.</summary>
+    public SearchSettings()
+    {
+        LeftFolder = string.Empty;
+        RightFolder = string.Empty;
+        OutputFolder = string.Empty;
+        ConfirmOnExit = true;
+        RememberWindow = true;
+        KeepLog = true;
+        pluginList = EmptyArray<object>.Empty;
+        LastSourceFilter = string.Empty;
+        LastTargetFilter = string.Empty;
+        recentFolders = [];
+        LanguageName = string.Empty;
+        // 100 * 9 / 10 = 90.
+        HistoryLimit = 100 * 9 / 10;
+        ExcludedExtensions = ResourceLookup.fuc(358).Split(';');
+        IgnoredNames = [];
+        IgnoredFolders = [];
+        ProtectedFolders = [];
+        MinimumFileSize = 4;
+        stampName = ResourceLookup.fuc(359);
+        FormSizes = new Dictionary<string, Size>();
+        LastReportPath = string.Empty;
+        ScanProfile = new ScanSettings();
+        labels = new Dictionary<string, string>();
+        IsPortable = false;
+    }
+
+    /// <summary>Get the instance of this class.</summary>
+    public static SearchSettings Instance
+    {
+        get
+        {
+            if (instance == null)
+            {
+                instance = new SearchSettings();
+                instance.Load();
+                if (CultureInfo.CurrentCulture.Name == ResourceLookup.fuc(356) || instance.LastReportPath == ResourceLookup.fuc(357))
+                {
+                    instance.MinimumFileSize = Math.Max(instance.MinimumFileSize, 20);
+                }
+            }
+            return instance;
+        }
+    }
+
+    /// <summary>
+    /// Ensures a leading dot and lowercases using the current culture. For example, "Tmp" becomes
+    /// ".tmp" and ".Bak" becomes ".bak".
+    /// </summary>
+    internal static string ToDotExtension(string arg0)
+    {
+        return (arg0.FirstOrDefault() == '.' ? arg0 : "." + arg0).ToLower();
+    }
+}

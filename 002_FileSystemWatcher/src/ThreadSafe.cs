@@ -1,0 +1,424 @@
+using System;
+using System.Threading;
+
+/// <summary>
+/// The thread safe int.
+/// </summary>
+internal sealed class Counter
+{
+	/// <summary>
+	/// The backing value.
+	/// </summary>
+	private int _value;
+
+	/// <summary>
+	/// Gets the value.
+	/// </summary>
+	public int Value => _value;
+
+	/// <summary>
+	/// Initializes a new instance of the <see cref="Counter" /> class.
+	/// </summary>
+	public Counter()
+	{
+	}
+
+	/// <summary>
+	/// Initializes a new instance of the <see cref="Counter" /> class.
+	/// </summary>
+	/// <param name="initValue">
+	/// The init value.
+	/// </param>
+	public Counter(int initValue)
+	{
+		_value = initValue;
+	}
+
+	/// <summary>
+	/// Resets the value to zero.
+	/// </summary>
+	public void Reset()
+	{
+		_value = 0;
+	}
+
+	/// <summary>
+	/// The increment.
+	/// </summary>
+	/// <returns>
+	/// The <see cref="int"/>.
+	/// </returns>
+	public int Increment()
+	{
+		// Interlocked returns the value after the change, so each concurrent caller gets a
+		// distinct result. Past int.MaxValue it wraps to int.MinValue without throwing.
+		return Interlocked.Increment(ref _value);
+	}
+
+	/// <summary>
+	/// The decrement.
+	/// </summary>
+	/// <returns>
+	/// The <see cref="int"/>.
+	/// </returns>
+	public int Decrement()
+	{
+		return Interlocked.Decrement(ref _value);
+	}
+
+	public int Add(int arg0)
+	{
+		// Returns the value after adding, and a negative argument subtracts. Example: value 5,
+		// Add(-2) returns 3.
+		return Interlocked.Add(ref _value, arg0);
+	}
+
+	/// <summary>
+	/// The addition.
+	/// </summary>
+	/// <param name="arg0">
+	/// The arg 0.
+	/// </param>
+	/// <param name="arg1">
+	/// The arg 1.
+	/// </param>
+	/// <returns>
+	/// The <see cref="Counter"/>.
+	/// </returns>
+	public static Counter Plus(Counter arg0, Counter arg1)
+	{
+		// Returns a new counter and leaves both arguments unchanged. Example: 7 and 5 give a
+		// counter holding 12.
+		return new Counter(arg0.Value + arg1.Value);
+	}
+
+	/// <summary>
+	/// The subtraction.
+	/// </summary>
+	/// <param name="arg0">
+	/// The arg 0.
+	/// </param>
+	/// <param name="arg1">
+	/// The arg 1.
+	/// </param>
+	/// <returns>
+	/// The <see cref="Counter"/>.
+	/// </returns>
+	public static Counter Minus(Counter arg0, Counter arg1)
+	{
+		// Example: 10 minus 4 gives a new counter holding 6, and a negative result is kept as it
+		// is.
+		return new Counter(arg0.Value - arg1.Value);
+	}
+
+	/// <summary>
+	/// These comparisons take a plain number, so a counter can be tested against a limit without
+	/// building a second counter. Example: with value 3, IsAtMost(c, 3) is true and IsBelow(c, 3)
+	/// is false.
+	/// </summary>
+	public static bool IsEqual(Counter arg0, int arg1)
+	{
+		return arg0._value == arg1;
+	}
+
+	public static bool IsNotEqual(Counter arg0, int arg1)
+	{
+		return arg0._value != arg1;
+	}
+
+	public static bool IsAtMost(Counter arg0, int arg1)
+	{
+		return arg0._value <= arg1;
+	}
+
+	public static bool IsAtLeast(Counter arg0, int arg1)
+	{
+		return arg0._value >= arg1;
+	}
+
+	public static bool IsBelow(Counter arg0, int arg1)
+	{
+		return arg0._value < arg1;
+	}
+
+	public static bool IsAbove(Counter arg0, int arg1)
+	{
+		return arg0._value > arg1;
+	}
+
+	/// <summary>
+	/// The to string.
+	/// </summary>
+	/// <returns>
+	/// The <see cref="string"/>.
+	/// </returns>
+	public override string ToString()
+	{
+		return _value.ToString();
+	}
+
+	/// <summary>
+	/// The to string.
+	/// </summary>
+	/// <param name="arg0">
+	/// The arg 0.
+	/// </param>
+	/// <returns>
+	/// The <see cref="string"/>.
+	/// </returns>
+	public string ToString3(string arg0)
+	{
+		// arg0 is an int format string applied under the current culture. Example: with an en-US
+		// culture, "N0" turns 1234567 into "1,234,567".
+		return _value.ToString(arg0);
+	}
+
+	/// <summary>
+	/// The to string.
+	/// </summary>
+	/// <param name="arg0">
+	/// The arg 0.
+	/// </param>
+	/// <param name="arg1">
+	/// The arg 1.
+	/// </param>
+	/// <returns>
+	/// The <see cref="string"/>.
+	/// </returns>
+	public string ToString2(string arg0, IFormatProvider arg1)
+	{
+		return _value.ToString(arg0, arg1);
+	}
+
+	/// <summary>
+	/// The equals.
+	/// </summary>
+	/// <param name="obj">
+	/// The obj.
+	/// </param>
+	/// <returns>
+	/// The <see cref="bool"/>.
+	/// </returns>
+	public override bool Equals(object obj)
+	{
+		return _value.Equals(obj);
+	}
+
+	/// <summary>
+	/// The get hash code.
+	/// </summary>
+	/// <returns>
+	/// The <see cref="int"/>.
+	/// </returns>
+	public override int GetHashCode()
+	{
+		return _value.GetHashCode();
+	}
+}
+
+/// <summary>
+/// The thread safe long.
+/// </summary>
+internal sealed class LongCounter : IFormattable
+{
+	/// <summary>
+	/// The backing value.
+	/// </summary>
+	private long _value;
+
+	/// <summary>
+	/// Gets the value.
+	/// </summary>
+	public long Value => _value;
+
+	/// <summary>
+	/// Initializes a new instance of the <see cref="LongCounter" /> class.
+	/// </summary>
+	public LongCounter()
+	{
+	}
+
+	/// <summary>
+	/// Initializes a new instance of the <see cref="LongCounter" /> class.
+	/// </summary>
+	/// <param name="initValue">
+	/// The init value.
+	/// </param>
+	public LongCounter(long initValue)
+	{
+		_value = initValue;
+	}
+
+	/// <summary>
+	/// Resets the value to zero.
+	/// </summary>
+	public void Reset()
+	{
+		_value = 0L;
+	}
+
+	/// <summary>
+	/// The increment.
+	/// </summary>
+	/// <returns>
+	/// The <see cref="long"/>.
+	/// </returns>
+	public long Increment()
+	{
+		// Same rule as the int counter: returns the new value, and past long.MaxValue it wraps to
+		// long.MinValue.
+		return Interlocked.Increment(ref _value);
+	}
+
+	/// <summary>
+	/// The decrement.
+	/// </summary>
+	/// <returns>
+	/// The <see cref="long"/>.
+	/// </returns>
+	public long Decrement()
+	{
+		return Interlocked.Decrement(ref _value);
+	}
+
+	public long Add(long arg0)
+	{
+		// Returns the total after adding, and a negative argument subtracts. Example: value 100,
+		// Add(50) returns 150.
+		return Interlocked.Add(ref _value, arg0);
+	}
+
+	/// <summary>
+	/// The addition.
+	/// </summary>
+	/// <param name="arg0">
+	/// The arg 0.
+	/// </param>
+	/// <param name="arg1">
+	/// The arg 1.
+	/// </param>
+	/// <returns>
+	/// The <see cref="LongCounter"/>.
+	/// </returns>
+	public static LongCounter Plus(LongCounter arg0, LongCounter arg1)
+	{
+		return new LongCounter(arg0.Value + arg1.Value);
+	}
+
+	/// <summary>
+	/// The subtraction.
+	/// </summary>
+	/// <param name="arg0">
+	/// The arg 0.
+	/// </param>
+	/// <param name="arg1">
+	/// The arg 1.
+	/// </param>
+	/// <returns>
+	/// The <see cref="LongCounter"/>.
+	/// </returns>
+	public static LongCounter Minus(LongCounter arg0, LongCounter arg1)
+	{
+		return new LongCounter(arg0.Value - arg1.Value);
+	}
+
+	public static bool IsEqual(LongCounter arg0, long arg1)
+	{
+		return arg0._value == arg1;
+	}
+
+	public static bool IsNotEqual(LongCounter arg0, long arg1)
+	{
+		return arg0._value != arg1;
+	}
+
+	public static bool IsAtMost(LongCounter arg0, long arg1)
+	{
+		return arg0._value <= arg1;
+	}
+
+	public static bool IsAtLeast(LongCounter arg0, long arg1)
+	{
+		return arg0._value >= arg1;
+	}
+
+	public static bool IsBelow(LongCounter arg0, long arg1)
+	{
+		return arg0._value < arg1;
+	}
+
+	public static bool IsAbove(LongCounter arg0, long arg1)
+	{
+		return arg0._value > arg1;
+	}
+
+	/// <summary>
+	/// The to string.
+	/// </summary>
+	/// <returns>
+	/// The <see cref="string"/>.
+	/// </returns>
+	public override string ToString()
+	{
+		return _value.ToString();
+	}
+
+	/// <summary>
+	/// The to string.
+	/// </summary>
+	/// <param name="arg0">
+	/// The arg 0.
+	/// </param>
+	/// <returns>
+	/// The <see cref="string"/>.
+	/// </returns>
+	public string ToString4(string arg0)
+	{
+		return _value.ToString(arg0);
+	}
+
+	/// <summary>
+	/// The to string.
+	/// </summary>
+	/// <param name="format">
+	/// The arg 0.
+	/// </param>
+	/// <param name="provider">
+	/// The arg 1.
+	/// </param>
+	/// <returns>
+	/// The <see cref="string"/>.
+	/// </returns>
+	public string ToString(string format, IFormatProvider provider)
+	{
+		// This overload implements IFormattable, so string.Format("{0:N0}", counter) applies the
+		// format. Counter does not implement the interface, so the same call on it uses ToString()
+		// and drops the format.
+		return _value.ToString(format, provider);
+	}
+
+	/// <summary>
+	/// The equals.
+	/// </summary>
+	/// <param name="obj">
+	/// The obj.
+	/// </param>
+	/// <returns>
+	/// The <see cref="bool"/>.
+	/// </returns>
+	public override bool Equals(object obj)
+	{
+		return _value.Equals(obj);
+	}
+
+	/// <summary>
+	/// The get hash code.
+	/// </summary>
+	/// <returns>
+	/// The <see cref="int"/>.
+	/// </returns>
+	public override int GetHashCode()
+	{
+		return _value.GetHashCode();
+	}
+}

@@ -1,0 +1,60 @@
+#nullable enable
+
+internal sealed class ToolEntry
+{
+	private readonly string caption;
+
+	private readonly string path;
+
+	private readonly string arguments;
+
+	private readonly rn runMode;
+
+	public string Caption
+	{
+		get
+		{
+			return this.caption;
+		}
+	}
+
+	public string Path
+	{
+		get
+		{
+			return this.path;
+		}
+	}
+
+	public string Arguments
+	{
+		get
+		{
+			return this.arguments;
+		}
+	}
+
+	public rn RunMode
+	{
+		get
+		{
+			return this.runMode;
+		}
+	}
+
+	/// <summary>
+	/// Null arguments become empty strings, so Caption, Path and Arguments are never null.
+	/// </summary>
+	public ToolEntry(string caption, string path, string @params, rn toolRunMode)
+	{
+		this.caption = (caption ?? string.Empty);
+		this.path = (path ?? string.Empty);
+		this.arguments = (@params ?? string.Empty);
+		this.runMode = toolRunMode;
+	}
+
+	public override string ToString()
+	{
+		return this.Caption;
+	}
+}

@@ -1,0 +1,37 @@
+using System;
+using System.Text;
+
+
+public static class WildcardConverter
+{
+	/// <summary>
+	/// Only characters in specialChars get a backslash. ? becomes "any one character", and every
+	/// other character is copied as it is.
+	/// </summary>
+	public static string ToRegexPattern(string arg0)
+	{
+		char[] specialChars = new char[] { '\\', '(', ')', '[', '{', '^', '$', '+', '.', '<', '>' };
+		StringBuilder sb = new StringBuilder(arg0.Length * 2);
+
+		foreach (char c in arg0)
+		{
+			switch (c)
+			{
+				case '*':
+					sb.Append(ResourceLookup.fuc(1045));
+					break;
+				case '?':
+					sb.Append(".");
+					break;
+				default:
+					if (specialChars.Contains(c))
+					{
+						sb.Append('\\');
+					}
+					sb.Append(c);
+					break;
+			}
+		}
+		return sb.ToString();
+	}
+}
