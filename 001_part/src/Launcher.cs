@@ -8,6 +8,6 @@ internal static class Launcher
 	[STAThread]
 	public static int Main(string[] args)
 	{
-	    return ArgumentDispatcher.Run(args);
+	    return Program.Run(args);
 	}
 }

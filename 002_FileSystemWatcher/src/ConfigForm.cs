@@ -92,6 +92,9 @@ internal partial class ConfigForm : Form, ILocalizable
         mainModel.CancelCommands(inpuTextBox.Text, AppendLog);
     }
 
+    void ILocalizable.ApplyTranslations(Dictionary<string, string> texts) => ApplyLanguage(texts);
+    void ILocalizable.ExportTranslations(StringTableLogWriter writer) => SaveState(writer);
+
     /// <summary>
     /// A control keeps its designer text when no translation is found for its Tag.
     /// </summary>

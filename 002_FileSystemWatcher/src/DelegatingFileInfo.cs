@@ -6,7 +6,7 @@ using System.IO;
 /// <summary>
 /// Represents a file entry inside an archive that forwards most data to an underlying file entry.
 /// </summary>
-internal sealed class DelegatingFileInfo : FileEntry3, LinkedFileEntry
+internal sealed partial class DelegatingFileInfo : FileEntry3, LinkedFileEntry
 {
     /// <summary>
     /// Characters that enclose an archive key.
@@ -57,7 +57,7 @@ internal sealed class DelegatingFileInfo : FileEntry3, LinkedFileEntry
 
     public string ContainerPath => _file.ContainerPath;
 
-    public string Directory => _file.Directory;
+    public string Extension => _file.Extension;
 
     public DirectoryNode RootLocation
     {

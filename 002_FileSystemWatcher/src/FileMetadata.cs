@@ -11,7 +11,7 @@ using Tag = TagLib.Tag;
 /// tags. The content span covers the whole file unless a tag reader finds an inner block larger
 /// than half the file.
 /// </summary>
-internal sealed class FileMetadata : MediaInfoBase
+internal sealed partial class FileMetadata : MediaInfoBase
 {
     private readonly FileEntry3 fileInfo;
 

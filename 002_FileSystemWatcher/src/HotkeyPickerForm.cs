@@ -61,6 +61,9 @@ internal sealed partial class HotkeyPickerForm : Form, ILocalizable {
         return new System.Windows.Forms.Control[] { this, label1, CurrentShortcutCaptionLabel, NewShortcutLabel, OldShortcutLabel, assignButton, setButton, cancelButton };
     }
 
+    void ILocalizable.ApplyTranslations(Dictionary<string, string> texts) => UpdateTranslations(texts);
+    void ILocalizable.ExportTranslations(StringTableLogWriter writer) => SaveTranslations(writer);
+
     public void UpdateTranslations(Dictionary<string, string> translations) {
         foreach (var control in getControls()) {
             var text = Localizer.GetTranslation(translations, control.Tag as string, null, null);

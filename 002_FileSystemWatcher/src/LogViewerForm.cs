@@ -69,6 +69,9 @@ internal sealed partial class LogViewerForm : Form, ILocalizable
         yield return _groupBox1;
     }
 
+    void ILocalizable.ApplyTranslations(Dictionary<string, string> texts) => ApplyTexts(texts);
+    void ILocalizable.ExportTranslations(StringTableLogWriter writer) => ExportTexts(writer);
+
     public void ApplyTexts(Dictionary<string, string>? texts)
     {
         foreach (var c in _GetControls())

@@ -12,6 +12,9 @@ internal class StringTableLogWriter : IDisposable
         this.stringTable = stringTable;
     }
 
+    /// <summary>Writes the entries to a new UTF-8 file at path (a language template).</summary>
+    public StringTableLogWriter(string path) : this(new Dictionary<string, string>()) => writer = new StreamWriter(path);
+
     public void WriteEntry(string key, string? text)
     {
         if (StringExtensions.IsNullOrEmpty(key)) { return; }

@@ -25,7 +25,8 @@ internal sealed class UpdateChecker
     private static bool licenseValid;
     private static bool? hasWriteAccess;
 
-    private static readonly string defaultServerUrl = ResourceLookup.GetString(244);
+    // The setting DuplicateSearcher_UpdateUrl (e.g. "http://127.0.0.1:8765/") points the program at another update server.
+    private static readonly string defaultServerUrl = Environment.GetEnvironmentVariable("DuplicateSearcher_UpdateUrl") ?? ResourceLookup.GetString(244);
     private static string[] serverUrls =
     {
         ResourceLookup.GetString(244),

@@ -22,6 +22,8 @@ sealed class UpdateForm : Form, ILocalizable {
         return new Guid(System.Security.Cryptography.MD5.Create().ComputeHash(data, offset, total)).GetHashCode();
     }
 
+    void ILocalizable.ApplyTranslations(Dictionary<string, string> texts) => ApplyResourcesWithCulture(texts);
+
     public void ApplyResourcesWithCulture(Dictionary<string, string> resources) {
         foreach (Control control in enumerateCurrentAndButtons()) {
             string text = Localizer.GetResourceOrEmpty(resources, control.Tag as string, null, null);

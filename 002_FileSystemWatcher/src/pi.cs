@@ -27,7 +27,7 @@ internal static class Program
     private const int E_FAIL = unchecked((int)0x80004005);
 
     [STAThread]
-    private static int Main(string[] args)
+    internal static int Run(string[] args)
     {
         // The resolver is attached before any other work, so assemblies that the later steps need
         // can be loaded from files that FileLocator finds.

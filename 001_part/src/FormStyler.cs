@@ -1,6 +1,6 @@
 using System.Windows.Forms;
 
-internal sealed partial class AppWindow : Form
+internal sealed partial class FormStyler : Form
 {
     /// <summary>
     /// Explicit values keep the five levels ordered 0 to 4, so comparing or casting them follows

@@ -1,0 +1,263 @@
+using System;
+using System.Diagnostics;
+using System.Threading;
+using Mono.Unix.Native;
+
+/// <summary>
+/// The scan record of a file on disk. Its stats live in a <see cref="FileEntry2"/> data object and
+/// are read on first use; identity is the inode and device, so hard links share one key and a
+/// symbolic link (<see cref="IsSparse"/>) has its own.
+/// </summary>
+internal sealed class FileEntry : FileEntry3
+{
+    private static long _lastId;
+
+    private FileDataSmall _data;
+
+    private FileMetadata _metadata;
+
+    private bool _loaded;
+
+    public FileEntry()
+    {
+        Name = string.Empty;
+        RootLocation = DirectoryNode.Root;
+        _data = new FileDataSmall(0);
+    }
+
+    public FileEntry(DirectoryItem item)
+    {
+        Name = item.Name;
+        RootLocation = item.Directory;
+        IsSparse = item.IsSymlink;
+        _data = (FileDataSmall)FileEntry2.CreateForSize(item.Size);
+    }
+
+    /// <summary>
+    /// A new per-instance id (never 0 before wrapping).
+    /// </summary>
+    public static uint GetNextId() => (uint)Interlocked.Increment(ref _lastId);
+
+    public uint FileId { get; } = GetNextId();
+
+    public string Name { get; set; }
+
+    public string ContainerPath => RootLocation.ToString();
+
+    public string Extension => System.IO.Path.GetExtension(Name);
+
+    public DirectoryNode RootLocation { get; set; }
+
+    public DirectoryNode ParentLocation => RootLocation.Parent ?? RootLocation;
+
+    public DirectoryNode AltLocation => RootLocation;
+
+    public DirectoryNode LocationRef => RootLocation.GetRoot();
+
+    public FilePath Path => FilePath.FromText(RootLocation.ResolveFullPath(Name));
+
+    public FilePath NormalizedPath => Path;
+
+    public long ContentLength
+    {
+        get => _data.Size;
+        set
+        {
+            if (value > int.MaxValue && !(_data is FileDataBig))
+                _data = (FileDataSmall)FileEntry2.CreateForSize(value);
+            else
+                _data.Size = value;
+        }
+    }
+
+    public long AllocatedSize => Length;
+
+    public uint LinkId
+    {
+        get => _data.FileLinkId;
+        set => _data.FileLinkId = value;
+    }
+
+    public int ExtraFlags { get; set; }
+
+    public int Priority
+    {
+        get => _metadata?.Priority ?? 0;
+        set => EnsureFragments().Sha = value;
+    }
+
+    public FileId Key
+    {
+        get
+        {
+            RefreshStats(false);
+            return _data.Key;
+        }
+    }
+
+    public DateTime LastWriteTime
+    {
+        get
+        {
+            RefreshStats(false);
+            return _data.GetLastWriteTime(this);
+        }
+        set => _data.SetLastWriteTime(value);
+    }
+
+    public bool IsHidden { get; set; }
+
+    public bool IsArchived { get; set; }
+
+    public bool IsEncrypted { get; set; }
+
+    public bool IsReadOnly
+    {
+        get
+        {
+            RefreshStats(false);
+            return _data.IsReadOnly;
+        }
+        set => _data.IsReadOnly = value;
+    }
+
+    public bool IsSystem
+    {
+        get
+        {
+            RefreshStats(false);
+            return _data.IsSystem;
+        }
+        set => _data.IsSystem = value;
+    }
+
+    public bool IsDirectory => false;
+
+    public bool IsValid { get; set; }
+
+    public bool IsSparse { get; set; }
+
+    public bool IsCompressed
+    {
+        get
+        {
+            RefreshStats(false);
+            return _data.IsCompressed;
+        }
+        set => _data.IsCompressed = value;
+    }
+
+    public bool IsOffline { get; set; }
+
+    public bool IsAccessible { get; set; }
+
+    public bool IsSymbolicLink { get; set; }
+
+    /// <summary>
+    /// The file cannot be written (access(2) sets the error the caller then reports).
+    /// </summary>
+    public bool IsRegular => Syscall.access(FilePath.ToText(Path), AccessModes.W_OK) != 0;
+
+    public bool IsExisting => false;
+
+    public int FragmentTotal => _data.FragmentsCount;
+
+    public long Length
+    {
+        get
+        {
+            RefreshStats(false);
+            return _data.AllocatedSize;
+        }
+        set => _data.AllocatedSize = value;
+    }
+
+    public FileVersionInfo VersionInfo => FileVersionInfo.GetVersionInfo(FilePath.ToText(Path));
+
+    public bool HasValidKey => Key.IsValid;
+
+    public int UnknownCount => GetLinkCount();
+
+    public FileState HashKind
+    {
+        get => _data.Hash;
+        set => _data.Hash = value;
+    }
+
+    public MediaInfoBase Fragments => _metadata;
+
+    public bool HasFragments => _metadata != null;
+
+    public uint Crc { get; set; }
+
+    public int ErrorCode { get; private set; }
+
+    public bool IsExcluded { get; set; }
+
+    public int SizeGroupIndex { get; set; }
+
+    public int LengthGroupIndex { get; set; }
+
+    /// <summary>
+    /// Reads the stats from disk once, or again with <paramref name="force"/>. A failed read leaves
+    /// the values as they were.
+    /// </summary>
+    public void RefreshStats(bool force)
+    {
+        if (_loaded && !force)
+            return;
+        _loaded = true;
+        _data.TryLoadFromHandle(this, null);
+    }
+
+    public bool CompareKey(FileEntry3 other) => other != null && Key.IsValid && Key == other.Key;
+
+    public bool IsSameKeyAs(FileEntry3 other) => other != null && FilePath.ToText(Path) == FilePath.ToText(other.Path);
+
+    /// <summary>
+    /// Shares its data with <paramref name="other"/>, or is a symbolic link resolving to it.
+    /// </summary>
+    public bool ContainsEntry(FileEntry3 other)
+    {
+        if (other == null || CompareKey(other))
+            return other != null;
+        return IsSparse && Syscall.stat(FilePath.ToText(Path), out var target) == 0 &&
+               other.Key == new FileId(target.st_ino, target.st_dev.ToString());
+    }
+
+    public bool IsChildOf(FileEntry3 other) => ReferenceEquals(this, other) || CompareKey(other);
+
+    public void ApplyFragmentCount(int fragmentCount) => _data.SetFragmentsCount(fragmentCount);
+
+    public void ApplyLastWriteTime(DateTime lastWriteTime) => _data.SetLastWriteTime(lastWriteTime);
+
+    public void ApplyPriority(int priority) => ErrorCode = priority;
+
+    public uint ReadFileId()
+    {
+        RefreshStats(true);
+        return (uint)_data.Key.FileIndex;
+    }
+
+    public void ResetCache() => _loaded = false;
+
+    public void CopyFrom(FileEntry3 other)
+    {
+        _data.CopyLinkInfoFrom(other);
+        _data.Key = other.Key;
+        _data.SetLastWriteTime(other.LastWriteTime);
+        ContentLength = other.ContentLength;
+        Length = other.Length;
+        _loaded = true;
+    }
+
+    public MediaInfoBase EnsureFragments() => _metadata ??= new FileMetadata(this);
+
+    public int GetLinkCount()
+    {
+        RefreshStats(false);
+        return _data.GetHardLinkCount(this);
+    }
+
+    public override string ToString() => FilePath.ToText(Path);
+}

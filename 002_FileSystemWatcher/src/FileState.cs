@@ -1,0 +1,7 @@
+/// <summary>
+/// Compare state of a file's content.
+/// </summary>
+internal enum FileState
+{
+    Unknown = 0,
+}

@@ -1,0 +1,9 @@
+namespace FileSystemWatcher
+{
+    public sealed partial class PreAllocatedOverlapped
+    {
+        void IDeferredDisposable.OnFinalRelease(bool disposed)
+        {
+        }
+    }
+}

@@ -1,0 +1,152 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+
+/// <summary>
+/// The main window's Actions and View menus: each file operation runs through its own entry point
+/// of <see cref="FileOperationRunner"/> in the background, its progress in the status panel, its
+/// entries in the operation log and its errors shown to the user.
+/// </summary>
+internal sealed partial class FormStyler
+{
+    /// <summary>The link mode that makes symbolic links: any mode other than the hard-link one.</summary>
+    private const rl SymbolicLinkMode = (rl)1;
+
+    private readonly FileOperationLog operationLog = new FileOperationLog();
+    private readonly UsageSummary operationStatistics = new UsageSummary();
+    private LogViewerForm logViewer;
+    private bool operationRunning;
+
+    /// <summary>The scan engine whose profile sets the operations' parallelism.</summary>
+    private ScanSettings2 OperationScanner => new ScanSettings2(SearchSettings.Instance.ScanProfile, new StatusReporter());
+
+    private void DeleteMarked()
+    {
+        List<FileEntry3> files = MarkedFilesOrRefuse();
+        if (files == null)
+            return;
+        bool cleanDirectories = true;
+        if (SearchSettings.Instance.ScanProfile.Profile.ConfirmDeletion)
+        {
+            bool askAgain = true;
+            if (ConfirmWithOptionsDialog.ShowConfirmWithOptions(string.Format("Delete {0} marked files?", files.Count), Text,
+                    "Ask before deleting", ref askAgain, null, "Remove folders left empty", ref cleanDirectories) != DialogResult.Yes)
+                return;
+            SearchSettings.Instance.ScanProfile.Profile.ConfirmDeletion = askAgain;
+        }
+        var request = new FileOperationRunner.DeleteRequest(files, operationLog, operationStatistics)
+        {
+            Scanner = OperationScanner,
+            CleanDirectories = cleanDirectories
+        };
+        RunOperation(request, runner => runner.ExecuteDeleteRequest(request));
+    }
+
+    private void RecycleMarked()
+    {
+        List<FileEntry3> files = MarkedFilesOrRefuse();
+        if (files == null)
+            return;
+        var request = new FileOperationRunner.DeleteRequest(files, operationLog, operationStatistics) { Scanner = OperationScanner };
+        RunOperation(request, runner => runner.CheckFileAccess(request));
+    }
+
+    private void LinkMarked(rl mode)
+    {
+        if (MarkedFilesOrRefuse() == null)
+            return;
+        var request = new FileOperationRunner.GroupRequest(groups, OperationScanner, operationLog, operationStatistics) { Mode = mode, CheckAttributes = true };
+        RunOperation(request, runner => runner.ProcessSelectedGroups(request));
+    }
+
+    private void BreakLinks()
+    {
+        if (MarkedFilesOrRefuse() == null)
+            return;
+        var request = new FileOperationRunner.GroupRequest(groups, OperationScanner, operationLog, operationStatistics);
+        RunOperation(request, runner => runner.ProcessGroupsInParallel(request));
+    }
+
+    private void MoveMarked()
+    {
+        List<FileEntry3> files = MarkedFilesOrRefuse();
+        if (files == null)
+            return;
+        string target;
+        using (var dialog = new FolderBrowserDialog())
+        {
+            if (dialog.ShowDialog(this) != DialogResult.OK)
+                return;
+            target = dialog.SelectedPath;
+        }
+        bool keepBoth = true;
+        bool overwrite = false;
+        if (ConfirmWithOptionsDialog.ShowConfirmWithOptions(string.Format("Move {0} marked files to {1}?", files.Count, target), Text,
+                "Keep both when the name is taken", ref keepBoth, null, "Overwrite", ref overwrite) != DialogResult.Yes)
+            return;
+        var pairs = files.Select(file => new KeyValuePair<FileEntry3, string>(file, Path.Combine(target, file.mno))).ToList();
+        var request = new FileOperationRunner.RenameRequest(pairs, target, operationLog, operationStatistics, OperationScanner)
+        {
+            KeepBoth = keepBoth,
+            Overwrite = overwrite
+        };
+        RunOperation(request, runner => runner.CopyFilesToTarget(request));
+    }
+
+    private void CompressMarked()
+    {
+        if (MarkedFilesOrRefuse() == null)
+            return;
+        var request = new FileOperationRunner.OperationContext(operationLog, operationStatistics);
+        ScanSettings2 settings = OperationScanner;
+        RunOperation(request, runner => runner.OverwriteGroupFiles(groups, true, false, settings, request.Completed, request.Statistics));
+    }
+
+    private void ShowOperationLog()
+    {
+        if (logViewer == null || logViewer.IsDisposed)
+            logViewer = new LogViewerForm();
+        logViewer.ShowLog(operationLog);
+    }
+
+    /// <summary>The marked files; with none, the user is told so and null is returned.</summary>
+    private List<FileEntry3> MarkedFilesOrRefuse()
+    {
+        List<FileEntry3> files = GetMarkedFiles();
+        if (operationRunning || scanner != null)
+        {
+            ShowMessage("Another job is running.");
+            return null;
+        }
+        if (files.Count == 0)
+        {
+            ShowMessage("No files are marked.");
+            return null;
+        }
+        return files;
+    }
+
+    /// <summary>
+    /// Runs one operation in the background with a new runner; afterwards the list shows the new
+    /// state of the files and the request's errors are shown.
+    /// </summary>
+    private void RunOperation(FileOperationRunner.OperationContext request, Action<FileOperationRunner> operation)
+    {
+        var runner = new FileOperationRunner();
+        StatusPanel.Reporter = runner.Progress;
+        operationRunning = true;
+        Task.Run(() => operation(runner)).ContinueWith(task =>
+        {
+            operationRunning = false;
+            if (task.IsFaulted)
+                request.Errors.Add(task.Exception.GetBaseException().Message);
+            runner.Progress.SetMessage(string.Empty);
+            RefreshResults();
+            if (request.Errors.Count > 0)
+                ShowMessage(string.Join(Environment.NewLine, request.Errors.Distinct().Take(20)));
+        }, TaskScheduler.FromCurrentSynchronizationContext());
+    }
+}

@@ -1,0 +1,217 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+
+/// <summary>
+/// The main window's scan and results list: each duplicate group is a header row followed by its
+/// files; a check box marks the files that an operation acts on.
+/// </summary>
+internal sealed partial class FormStyler
+{
+    private List<Candidate> groups = new List<Candidate>();
+    private ScanSettings2 scanner;
+    private bool filling;
+    private ListViewItem hoveredItem;
+
+    /// <summary>The duplicate groups that the list shows.</summary>
+    public List<Candidate> Groups => groups;
+
+    private void InitializeResults()
+    {
+        results.Columns.Add("Name", 220);
+        results.Columns.Add("Folder", 260);
+        results.Columns.Add("Size", 90, HorizontalAlignment.Right);
+        results.Columns.Add("Date", 130);
+        results.Columns.Add("Links", 50, HorizontalAlignment.Right);
+        results.Columns.Add("Tags", 200);
+        results.ItemCheck += OnItemCheck;
+        results.MouseMove += OnResultsMouseMove;
+        results.MouseLeave += (s, e) => ImagePreviewForm.GetInstance().HidePreview();
+    }
+
+    private void StartScan()
+    {
+        if (scanner != null)
+            return;
+        var settings = SearchSettings.Instance.ScanProfile;
+        settings.IncludePaths = folderList.Items.Cast<string>().ToArray();
+        var reporter = new StatusReporter();
+        StatusPanel.Reporter = reporter;
+        scanner = new ScanSettings2(settings, reporter);
+        scanButton.Enabled = false;
+        cancelButton.Enabled = true;
+        var running = scanner;
+        Task.Run(() => running.Run()).ContinueWith(task =>
+        {
+            scanner = null;
+            scanButton.Enabled = true;
+            cancelButton.Enabled = false;
+            if (task.IsFaulted)
+                ShowMessage(task.Exception.GetBaseException().Message);
+            else
+                ShowGroups(task.Result);
+        }, TaskScheduler.FromCurrentSynchronizationContext());
+    }
+
+    private void CancelScan()
+    {
+        if (scanner != null)
+            scanner.Progress.Completed = true;
+    }
+
+    /// <summary>Shows the groups in the list; each file keeps its marked flag.</summary>
+    public void ShowGroups(IEnumerable<Candidate> found)
+    {
+        groups = found.ToList();
+        RefreshResults();
+    }
+
+    /// <summary>Fills the list anew from the groups, leaving out deleted files.</summary>
+    public void RefreshResults()
+    {
+        filling = true;
+        results.BeginUpdate();
+        results.Items.Clear();
+        foreach (Candidate group in groups)
+        {
+            var files = group.Where(file => !file.moq).ToList();
+            if (files.Count == 0)
+                continue;
+            var header = new ListViewItem(string.Format("{0} x {1}", files.Count, FormatSize(files[0].mnx)))
+            {
+                Font = new Font(results.Font, FontStyle.Bold),
+                BackColor = SystemColors.Control,
+                Tag = group
+            };
+            results.Items.Add(header);
+            foreach (FileEntry3 file in files)
+            {
+                var item = new ListViewItem(file.mno)
+                {
+                    Tag = file,
+                    Checked = file.mof,
+                    ImageKey = GetIconKey(file)
+                };
+                item.SubItems.Add(file.mnr?.ToString() ?? string.Empty);
+                item.SubItems.Add(FormatSize(file.mnx));
+                item.SubItems.Add(file.LastWriteTime.ToString("g"));
+                item.SubItems.Add(file.mom ? "->" : file.mox.ToString());
+                item.SubItems.Add(GetTagText(file));
+                results.Items.Add(item);
+            }
+        }
+        results.EndUpdate();
+        filling = false;
+    }
+
+    /// <summary>The marked files of all groups.</summary>
+    public List<FileEntry3> GetMarkedFiles() => groups.SelectMany(group => group).Where(file => file.mof && !file.moq).ToList();
+
+    private void OnItemCheck(object sender, ItemCheckEventArgs e)
+    {
+        if (filling)
+            return;
+        ListViewItem item = results.Items[e.Index];
+        if (!(item.Tag is FileEntry3 file))
+        {
+            // A group's header row has no check box of its own.
+            e.NewValue = CheckState.Unchecked;
+            return;
+        }
+        file.mof = e.NewValue == CheckState.Checked;
+        SetKeptFile(groups.FindBestMatch(file));
+    }
+
+    /// <summary>The group's first file that is not marked is the one that stays (mog).</summary>
+    private static void SetKeptFile(Candidate group)
+    {
+        if (group == null)
+            return;
+        FileEntry3 kept = group.FirstOrDefault(file => !file.mof && !file.moq);
+        foreach (FileEntry3 file in group)
+            file.mog = file == kept;
+    }
+
+    private void MarkDuplicates()
+    {
+        foreach (Candidate group in groups)
+        {
+            var files = group.Where(file => !file.moq).ToList();
+            for (int i = 0; i < files.Count; i++)
+                files[i].mof = i > 0;
+            SetKeptFile(group);
+        }
+        RefreshResults();
+    }
+
+    private void UnmarkAll()
+    {
+        foreach (FileEntry3 file in groups.SelectMany(group => group))
+            file.mof = false;
+        foreach (Candidate group in groups)
+            SetKeptFile(group);
+        RefreshResults();
+    }
+
+    private void OnResultsMouseMove(object sender, MouseEventArgs e)
+    {
+        if (!SearchSettings.Instance.ScanProfile.Profile.ShowPreview)
+            return;
+        ListViewItem item = results.GetItemAt(e.X, e.Y);
+        ListViewItem previous = hoveredItem;
+        hoveredItem = item;
+        if (item == previous)
+            return;
+        ImagePreviewForm preview = ImagePreviewForm.GetInstance();
+        if (item?.Tag is FileEntry3 file)
+        {
+            preview.ShowPreview(file, results.PointToScreen(new Point(e.X + 16, e.Y + 16)));
+        }
+        else
+        {
+            preview.HidePreview();
+        }
+    }
+
+    private string GetIconKey(FileEntry3 file)
+    {
+        string key = Path.GetExtension(file.mno).ToLowerInvariant();
+        if (!results.SmallImageList.Images.ContainsKey(key))
+        {
+            Icon icon = file.mos ? null : IconExtractor.GetIcon(FilePath.ToText(file.mnv));
+            if (icon == null)
+                return null;
+            results.SmallImageList.Images.Add(key, icon);
+        }
+        return key;
+    }
+
+    /// <summary>The tag text of a media file (J22), empty for other files.</summary>
+    private static string GetTagText(FileEntry3 file) => (file.Fragments as FileMetadata)?.TagText ?? string.Empty;
+
+    private static string FormatSize(long size) => NumberFormatter.fla(size);
+
+    /// <summary>The results list of the main window.</summary>
+    internal sealed class ResultsView : ListView
+    {
+        public ResultsView()
+        {
+            Dock = DockStyle.Fill;
+            View = View.Details;
+            CheckBoxes = true;
+            FullRowSelect = true;
+            SmallImageList = new ImageList { ColorDepth = ColorDepth.Depth32Bit };
+        }
+
+        public bool IsClosed => IsDisposed;
+
+        /// <summary>The selected file's path, for error reports.</summary>
+        public string GetSelectionInfo() => (SelectedItems.Count > 0 ? SelectedItems[0].Tag : null)?.ToString() ?? string.Empty;
+
+        public FileEntry3 SelectedFile => SelectedItems.Count > 0 ? SelectedItems[0].Tag as FileEntry3 : null;
+    }
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Marker of the cached stats of a file system entry.
+/// </summary>
+internal interface IFileSystemEntry
+{
+}

@@ -1,0 +1,33 @@
+using System;
+using System.Threading;
+using Xunit;
+
+public class StartTests
+{
+    [Fact]
+    public void ProgramOpensTheMainWindowAndClosesWithExitCodeZero()
+    {
+        int exitCode = -99;
+        bool shown = false;
+        var thread = new Thread(() =>
+        {
+            using (new System.Threading.Timer(_ =>
+            {
+                FormStyler form = FormStyler.Instance;
+                if (form != null && form.IsHandleCreated)
+                {
+                    shown = true;
+                    form.BeginInvoke((Action)form.Close);
+                }
+            }, null, 2000, 500))
+            {
+                exitCode = Program.Run(new string[0]);
+            }
+        });
+        thread.SetApartmentState(ApartmentState.STA);
+        thread.Start();
+        Assert.True(thread.Join(TimeSpan.FromMinutes(2)));
+        Assert.True(shown);
+        Assert.Equal(0, exitCode);
+    }
+}
