@@ -56,7 +56,7 @@ internal class FileDataSmall : FileEntry2
             UpdateFromHandle(fileInfo, true, fileHandle);
             return true;
         }
-        catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException || ex is OverflowException)
+        catch (Exception ex) when (ex is IOException || ex is InvalidOperationException || ex is UnauthorizedAccessException || ex is OverflowException)
         {
             return false;
         }

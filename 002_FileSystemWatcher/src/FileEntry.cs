@@ -217,13 +217,9 @@ internal sealed class FileEntry : FileEntry3
     /// <summary>
     /// Shares its data with <paramref name="other"/>, or is a symbolic link resolving to it.
     /// </summary>
-    public bool ContainsEntry(FileEntry3 other)
-    {
-        if (other == null || CompareKey(other))
-            return other != null;
-        return IsSparse && Syscall.stat(FilePath.ToText(Path), out var target) == 0 &&
-               other.Key == new FileId(target.st_ino, target.st_dev.ToString());
-    }
+    public bool ContainsEntry(FileEntry3 other) =>
+        other != null && (CompareKey(other) || IsSparse && Syscall.stat(FilePath.ToText(Path), out var target) == 0 &&
+                          other.Key == new FileId(target.st_ino, target.st_dev.ToString()));
 
     public bool IsChildOf(FileEntry3 other) => ReferenceEquals(this, other) || CompareKey(other);
 

@@ -193,7 +193,7 @@ internal static class FileEntry3Aliases
         public int ShaHash => f.Priority;
         public FileId Context => f.Key;
         public bool mof { get => f.IsHidden; set => f.IsHidden = value; }
-        public bool mog => f.IsArchived;
+        public bool mog { get => f.IsArchived; set => f.IsArchived = value; }
         public bool moi => f.IsReadOnly;
         public bool moj => f.IsSystem;
         public bool mol => f.IsValid;

@@ -171,7 +171,6 @@ internal sealed partial class FileMetadata : MediaInfoBase
             MimeType = mediaFile.MimeType;
             if (mediaFile is TagLib.Mpeg4.File mpeg4)
             {
-                _ = mpeg4.MdatRegions.Count;
             }
         }
         else if (mediaFile.MimeType == ResourceLookup.GetString(1353))

@@ -114,10 +114,7 @@ internal sealed partial class FormStyler : ILocalizable
         string path = "\"" + FilePath.ToText(file.Path) + "\"";
         string arguments = tool.Arguments.Contains("{0}") ? tool.Arguments.Replace("{0}", path) : (tool.Arguments + " " + path).Trim();
         var start = new ProcessStartInfo(tool.Path, arguments) { UseShellExecute = false };
-        // Run modes: see rn.
-        using (Process process = Process.Start(start))
-        {
-        }
+        Process.Start(start)?.Dispose();
     }
 
     /// <summary>Edits the tool list in a grid; OK saves it to the config file.</summary>

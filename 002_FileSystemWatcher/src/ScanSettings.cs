@@ -117,6 +117,8 @@ internal sealed class ScanSettings
             };
         }
     }
+    public bool cox(string name) => IsSsdOverridden(name);
+
     public bool IsSsdOverridden(string name)
     {
         if (StringExtensions.HasNoLength(name)) return false;

@@ -823,7 +823,7 @@ internal sealed class SearchSettings
                 // and skips everything read after this point (excluded folders, recent roots,
                 // savings stamp). Entries with empty text are dropped, so an empty text box is not
                 // restored.
-                labels = xTextBoxes.OfType<XmlElement>().Where(arg0 => arg0.Name == ResourceLookup.fuc(327) && StringExtensions.HasValue(arg0.InnerText) && arg0.HasAttribute(ResourceLookup.fuc(328))).Select(r => new f<string, string>(r.Attributes[ResourceLookup.fuc(328)]?.Value ?? string.Empty, r.InnerText))
+                labels = xTextBoxes.OfType<XmlElement>().Where(arg0 => arg0.Name == ResourceLookup.fuc(327) && StringExtensions.HasValue(arg0.InnerText) && arg0.HasAttribute(ResourceLookup.fuc(328))).Select(r => new MutablePair<string, string>(r.Attributes[ResourceLookup.fuc(328)]?.Value ?? string.Empty, r.InnerText))
                     .Where(r => StringExtensions.HasValue(r.Key))
                     .ToDictionary(r => r.Key, r => r.Value);
             }
@@ -837,7 +837,7 @@ internal sealed class SearchSettings
             {
                 // As with the text boxes, a folder listed twice throws and ends Load early through
                 // the outer catch. A flag that does not parse becomes false.
-                ScanProfile.SsdOverrides = excludedDirs.OfType<XmlElement>().Where(r => r.Name == "D" && StringExtensions.HasValue(r.InnerText) && r.HasAttribute(ResourceLookup.fuc(330))).Select(r => new f<string, bool>(r.InnerText, StringExtensions.ToBoolOrDefault(r.Attributes[ResourceLookup.fuc(330)]?.Value, false)))
+                ScanProfile.SsdOverrides = excludedDirs.OfType<XmlElement>().Where(r => r.Name == "D" && StringExtensions.HasValue(r.InnerText) && r.HasAttribute(ResourceLookup.fuc(330))).Select(r => new MutablePair<string, bool>(r.InnerText, StringExtensions.ToBoolOrDefault(r.Attributes[ResourceLookup.fuc(330)]?.Value, false)))
                     .ToDictionary(r => r.Key, r => r.Value);
             }
 

@@ -1,8 +1,10 @@
 using System;
 using System.Runtime.CompilerServices;
 
+namespace System;
+
 /// <summary>Represents a type that can be used to index a collection either from the start or the end.</summary>
-internal readonly struct SequenceIndex : IEquatable<SequenceIndex>
+internal readonly struct Index : IEquatable<Index>
 {
     /// <summary>
     /// From-start indexes are stored as the value. From-end indexes are stored as its bitwise
@@ -14,7 +16,7 @@ internal readonly struct SequenceIndex : IEquatable<SequenceIndex>
     /// <param name="value">The index value. it has to be nonnegative.</param>
     /// <param name="fromEnd">Indicating if the index is from the start or from the end.</param>
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public SequenceIndex(int value, bool fromEnd = false)
+    public Index(int value, bool fromEnd = false)
     {
         if (value < 0)
             throw new ArgumentOutOfRangeException(ResourceLookup.fuc(7), ResourceLookup.fuc(8));
@@ -26,29 +28,29 @@ internal readonly struct SequenceIndex : IEquatable<SequenceIndex>
     /// <summary>
     /// Skips validation. Used for Start (raw 0) and End (raw -1, which is ^0).
     /// </summary>
-    private SequenceIndex(int value) => this.rawValue = value;
+    private Index(int value) => this.rawValue = value;
 
-    public static SequenceIndex Start => new SequenceIndex(0);
+    public static Index Start => new Index(0);
 
-    public static SequenceIndex End => new SequenceIndex(-1);
+    public static Index End => new Index(-1);
 
     /// <summary>Create an Index from the start at the given position.</summary>
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public static SequenceIndex FromStart(int value)
+    public static Index FromStart(int value)
     {
         if(value < 0)
             throw new ArgumentOutOfRangeException(ResourceLookup.fuc(7), ResourceLookup.fuc(8));
 
-        return new SequenceIndex(value);
+        return new Index(value);
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public static SequenceIndex FromEnd(int value)
+    public static Index FromEnd(int value)
     {
         if(value < 0)
             throw new ArgumentOutOfRangeException(ResourceLookup.fuc(7), ResourceLookup.fuc(8));
 
-        return new SequenceIndex(~value);
+        return new Index(~value);
     }
 
     public int Value
@@ -76,17 +78,17 @@ internal readonly struct SequenceIndex : IEquatable<SequenceIndex>
 
     /// <summary>Indicates whether the current Index object is equal to another object of the same type.</summary>
     /// <param name="value">An object to compare with this object</param>
-    public override bool Equals(object value) => value is SequenceIndex index && this.rawValue == index.rawValue;
+    public override bool Equals(object value) => value is Index index && this.rawValue == index.rawValue;
 
     /// <summary>Indicates whether the current Index object is equal to another Index object.</summary>
     /// <param name="other">An object to compare with this object</param>
-    public bool Equals(SequenceIndex other) => this.rawValue == other.rawValue;
+    public bool Equals(Index other) => this.rawValue == other.rawValue;
 
     /// <summary>Returns the hash code for this instance.</summary>
     public override int GetHashCode() => this.rawValue;
 
     /// <summary>Converts integer number to an Index.</summary>
-    public static SequenceIndex FromInt(int value) => SequenceIndex.FromStart(value);
+    public static Index FromInt(int value) => Index.FromStart(value);
 
     /// <summary>Converts the value of the current Index object to its equivalent string representation.</summary>
     public override string ToString()

@@ -1,26 +1,28 @@
 using System;
 using System.Runtime.CompilerServices;
 
+namespace System;
+
 /// <summary>Represent a range has start and end indexes.</summary>
-internal readonly struct SequenceRange : IEquatable<SequenceRange>
+internal readonly struct Range : IEquatable<Range>
 {
     /// <summary>
     /// Start is inclusive and end is exclusive. Their order is checked only in GetOffsetAndLength.
     /// </summary>
-    private readonly SequenceIndex start;
+    private readonly Index start;
 
-    private readonly SequenceIndex end;
+    private readonly Index end;
 
     /// <summary>Represent the inclusive start index of the Range.</summary>
-    public SequenceIndex Start => this.start;
+    public Index Start => this.start;
 
     /// <summary>Represent the exclusive end index of the Range.</summary>
-    public SequenceIndex End => this.end;
+    public Index End => this.end;
 
     /// <summary>Construct a Range object using the start and end indexes.</summary>
     /// <param name="start">Represent the inclusive start index of the range.</param>
     /// <param name="end">Represent the exclusive end index of the range.</param>
-    public SequenceRange(SequenceIndex start, SequenceIndex end)
+    public Range(Index start, Index end)
     {
         this.start = start;
         this.end = end;
@@ -28,11 +30,11 @@ internal readonly struct SequenceRange : IEquatable<SequenceRange>
 
     /// <summary>Indicates whether the current Range object is equal to another object of the same type.</summary>
     /// <param name="value">An object to compare with this object</param>
-    public override bool Equals(object value) => value is SequenceRange r && r.Start.Equals(this.Start) && r.End.Equals(this.End);
+    public override bool Equals(object value) => value is Range r && r.Start.Equals(this.Start) && r.End.Equals(this.End);
 
     /// <summary>Indicates whether the current Range object is equal to another Range object.</summary>
     /// <param name="other">An object to compare with this object</param>
-    public bool Equals(SequenceRange other) => other.Start.Equals(this.Start) && other.End.Equals(this.End);
+    public bool Equals(Range other) => other.Start.Equals(this.Start) && other.End.Equals(this.End);
 
     /// <summary>Returns the hash code for this instance.</summary>
     public override int GetHashCode() => this.Start.GetHashCode() * 31 + this.End.GetHashCode();
@@ -41,13 +43,13 @@ internal readonly struct SequenceRange : IEquatable<SequenceRange>
     public override string ToString() => this.Start.ToString() + ".." + this.End.ToString();
 
     /// <summary>Create a Range object starting from start index to the end of the collection.</summary>
-    public static SequenceRange StartingAt(SequenceIndex start) => new SequenceRange(start, SequenceIndex.End);
+    public static Range StartingAt(Index start) => new Range(start, Index.End);
 
     /// <summary>Create a Range object starting from first element in the collection to the end Index.</summary>
-    public static SequenceRange EndingAt(SequenceIndex end) => new SequenceRange(SequenceIndex.Start, end);
+    public static Range EndingAt(Index end) => new Range(Index.Start, end);
 
     /// <summary>Create a Range object starting from first element to the end.</summary>
-    public static SequenceRange All => new SequenceRange(SequenceIndex.Start, SequenceIndex.End);
+    public static Range All => new Range(Index.Start, Index.End);
 
     /// <summary>Calculate the start offset and length of range object using a collection length.</summary>
     /// <param name="length">The length of the collection that the range will be used with. length has to be a positive value.</param>
@@ -60,14 +62,14 @@ internal readonly struct SequenceRange : IEquatable<SequenceRange>
     {
         // Example: with length 10, range 2..^3 gives start 2 and end 7, so the result is (2, 5).
         int start;
-        SequenceIndex startIndex = this.Start;
+        Index startIndex = this.Start;
         if (startIndex.IsFromEnd)
             start = length - startIndex.Value;
         else
             start = startIndex.Value;
 
         int end;
-        SequenceIndex endIndex = this.End;
+        Index endIndex = this.End;
         if (endIndex.IsFromEnd)
             end = length - endIndex.Value;
         else

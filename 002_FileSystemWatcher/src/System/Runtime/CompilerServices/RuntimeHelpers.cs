@@ -5,7 +5,7 @@ namespace System.Runtime.CompilerServices
 {
     internal static class RuntimeHelpers
     {
-        public static T[] GetSubArray<T>(T[] array, SequenceRange range)
+        public static T[] GetSubArray<T>(T[] array, Range range)
         {
             if (array == null)
             {
