@@ -7,6 +7,10 @@ public class StartTests
     [Fact]
     public void ProgramOpensTheMainWindowAndClosesWithExitCodeZero()
     {
+        // The marker asks for an elevated start; as root the process is elevated already, so the
+        // program does not relaunch itself and opens its own window.
+        Assert.Equal(Mono.Unix.Native.Syscall.geteuid() == 0, ArchiveReader.IsAdministrator());
+        SearchSettings.HasCache = true;
         int exitCode = -99;
         bool shown = false;
         var thread = new Thread(() =>
@@ -27,6 +31,7 @@ public class StartTests
         thread.SetApartmentState(ApartmentState.STA);
         thread.Start();
         Assert.True(thread.Join(TimeSpan.FromMinutes(2)));
+        SearchSettings.HasCache = false;
         Assert.True(shown);
         Assert.Equal(0, exitCode);
     }

@@ -1,0 +1,24 @@
+using System;
+using System.IO;
+using Xunit;
+
+public class BenchmarkTests
+{
+    [Fact]
+    public void CodecBenchmarksRunAndPrintOneLinePerRoutine()
+    {
+        TextWriter console = Console.Out;
+        var output = new StringWriter();
+        Console.SetOut(output);
+        try
+        {
+            CodecBenchmark.RunBenchmarks();
+            CodecBenchmark.RunChecksumBenchmark();
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        Assert.Equal(11, output.ToString().Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries).Length);
+    }
+}
