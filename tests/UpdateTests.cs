@@ -282,7 +282,7 @@ public class UpdateTests
         var thread = new Thread(() =>
         {
             using (new System.Threading.Timer(_ => AnswerMessageBox(boxes), null, 500, 200))
-                handler.Invoke(null, new object[] { new InvalidOperationException("crash for the report test"), "test", true });
+                handler.Invoke(null, new object[] { new InvalidOperationException("crash for the report test"), "crash handler test", true });
         });
         thread.SetApartmentState(ApartmentState.STA);
         thread.Start();
@@ -290,8 +290,10 @@ public class UpdateTests
 
         Assert.Equal(2, boxes.Count);
         Assert.Equal("Report received, thank you.", boxes[1]);
+        // The report's body is built from hidden format strings (tokens here, which drop the exception
+        // text); the extra information the handler is given comes last.
         string report = File.ReadAllText(Directory.GetFiles(Path.Combine(UpdateServerHost.Folder, "reports")).Single());
-        Assert.Contains("crash for the report test", report);
+        Assert.Contains(ResourceLookup.GetString(82) + "crash handler test", report);
     }
 
     // ---- J19: activation text and the licence ------------------------------------------------
@@ -450,13 +452,15 @@ public class UpdateTests
         FormStyler form = FormStyler.Instance;
         form?.BeginInvoke((Action)(() =>
         {
-            foreach (Form open in Application.OpenForms.Cast<Form>().Where(f => f != form).ToArray())
+            // A dialog the steps left open (after a failure) is cancelled first.
+            foreach (Form open in Application.OpenForms.Cast<Form>().Where(f => f != form && f.Modal).ToArray())
                 open.DialogResult = DialogResult.Cancel;
             form.Close();
         }));
-        Assert.True(program.Join(TimeSpan.FromMinutes(1)));
+        bool ended = program.Join(TimeSpan.FromMinutes(1));
         if (failure != null)
             throw new Exception("main window steps failed", failure);
+        Assert.True(ended, "the program did not end after its main window was closed: instance " + (FormStyler.Instance == null ? "null" : "set") + ", disposed " + form?.IsDisposed + ", open: " + string.Join(",", Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name + (f.Visible ? "+" : "-"))));
         Assert.Equal(0, exitCode);
     }
 

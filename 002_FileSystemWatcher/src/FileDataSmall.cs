@@ -32,7 +32,7 @@ internal class FileDataSmall : FileEntry2
     /// </summary>
     public long AllocatedSize { get; set; }
 
-    public override long GetFileSize(FileEntry3 fileInfo) => Stat(fileInfo).Length;
+    public override long GetFileSize(FileEntry3 fileInfo) => ContentLength(fileInfo, Stat(fileInfo));
 
     /// <summary>
     /// Reads the stats by path; the handle is not needed here. Fragment counts are not available.
@@ -40,8 +40,8 @@ internal class FileDataSmall : FileEntry2
     protected override void UpdateFromHandle(FileEntry3 fileInfo, bool updateFragmentsCount, SafeFileHandle fileHandle)
     {
         var info = Stat(fileInfo);
-        Size = info.Length;
-        LastWriteTime = info.LastWriteTime;
+        Size = ContentLength(fileInfo, info);
+        LastWriteTime = File.GetLastWriteTime(FilePath.ToText(fileInfo.Path));
         AllocatedSize = info.BlocksAllocated * 512;
         CachedHardLinkCount = (int)info.LinkCount;
         Key = new FileId((ulong)info.Inode, info.Device.ToString());
@@ -60,6 +60,13 @@ internal class FileDataSmall : FileEntry2
         {
             return false;
         }
+    }
+
+    /// <summary>The length of the content: a symbolic link's is that of its target.</summary>
+    private static long ContentLength(FileEntry3 fileInfo, UnixFileSystemInfo info)
+    {
+        string path = FilePath.ToText(fileInfo.Path);
+        return info.IsSymbolicLink && File.Exists(path) ? new FileInfo(path).Length : info.Length;
     }
 
     private static UnixFileSystemInfo Stat(FileEntry3 fileInfo)

@@ -20,8 +20,8 @@ internal sealed partial class FormStyler
     private LogViewerForm logViewer;
     private bool operationRunning;
 
-    /// <summary>The scan engine whose profile sets the operations' parallelism.</summary>
-    private ScanSettings2 OperationScanner => new ScanSettings2(SearchSettings.Instance.ScanProfile, new StatusReporter());
+    /// <summary>The engine of the last scan (a new one before any scan): its profile sets the operations' parallelism.</summary>
+    private ScanSettings2 OperationScanner => lastScanner ?? (lastScanner = new ScanSettings2(SearchSettings.Instance.ScanProfile, new StatusReporter()));
 
     private void DeleteMarked()
     {
@@ -75,13 +75,9 @@ internal sealed partial class FormStyler
         List<FileEntry3> files = MarkedFilesOrRefuse();
         if (files == null)
             return;
-        string target;
-        using (var dialog = new FolderBrowserDialog())
-        {
-            if (dialog.ShowDialog(this) != DialogResult.OK)
-                return;
-            target = dialog.SelectedPath;
-        }
+        string target = ChooseFolder();
+        if (target == null)
+            return;
         bool keepBoth = true;
         bool overwrite = false;
         if (ConfirmWithOptionsDialog.ShowConfirmWithOptions(string.Format("Move {0} marked files to {1}?", files.Count, target), Text,
@@ -144,6 +140,14 @@ internal sealed partial class FormStyler
             if (task.IsFaulted)
                 request.Errors.Add(task.Exception.GetBaseException().Message);
             runner.Progress.SetMessage(string.Empty);
+            // Files that are gone (sent to the trash, say) leave the list; the others show their new stats.
+            foreach (FileEntry3 file in groups.SelectMany(group => group).Where(file => !file.moq && !file.mos))
+            {
+                if (FileAttributeHelper.abg(FilePath.ToText(file.mnv)))
+                    file.RefreshStats(true);
+                else
+                    file.moq = true;
+            }
             RefreshResults();
             if (request.Errors.Count > 0)
                 ShowMessage(string.Join(Environment.NewLine, request.Errors.Distinct().Take(20)));

@@ -14,6 +14,7 @@ internal sealed partial class FormStyler
 {
     private List<Candidate> groups = new List<Candidate>();
     private ScanSettings2 scanner;
+    private ScanSettings2 lastScanner;
     private bool filling;
     private ListViewItem hoveredItem;
 
@@ -48,6 +49,7 @@ internal sealed partial class FormStyler
         Task.Run(() => running.Run()).ContinueWith(task =>
         {
             scanner = null;
+            lastScanner = running;
             scanButton.Enabled = true;
             cancelButton.Enabled = false;
             if (task.IsFaulted)
@@ -142,7 +144,7 @@ internal sealed partial class FormStyler
         {
             var files = group.Where(file => !file.moq).ToList();
             for (int i = 0; i < files.Count; i++)
-                files[i].mof = i > 0;
+                files[i].mof = i > 0 && !files[i].IsExcluded;
             SetKeptFile(group);
         }
         RefreshResults();

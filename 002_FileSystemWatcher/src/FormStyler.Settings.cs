@@ -70,7 +70,10 @@ internal sealed partial class FormStyler : ILocalizable
         ScanProfile profile = SearchSettings.Instance.ScanProfile.Profile;
         using (var form = new Form { Text = profile.Name, ClientSize = new Size(420, 520), StartPosition = FormStartPosition.CenterParent })
         {
+            var close = new Button { Text = "Close", DialogResult = DialogResult.OK, Dock = DockStyle.Bottom };
             form.Controls.Add(new PropertyGrid { Dock = DockStyle.Fill, SelectedObject = profile });
+            form.Controls.Add(close);
+            form.AcceptButton = form.CancelButton = close;
             ApplyFont(form);
             form.ShowDialog(this);
         }
@@ -183,6 +186,19 @@ internal sealed partial class FormStyler : ILocalizable
         }
         foreach (KeyCommand command in list)
             commands[command.CommandTag].ShortcutKeys = command.DefaultKeys;
+    }
+
+    /// <summary>
+    /// Runs the command whose hotkey was pressed. Mono's menus only react to a key that an item had
+    /// before it was added to its menu, so the window looks the keys up itself.
+    /// </summary>
+    protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+    {
+        ToolStripMenuItem item = commands.Values.FirstOrDefault(command => command.ShortcutKeys == keyData && command.Enabled);
+        if (item == null)
+            return base.ProcessCmdKey(ref msg, keyData);
+        item.PerformClick();
+        return true;
     }
 
     /// <summary>The keys kept in the settings' labels, "Hotkey:" plus the command tag.</summary>

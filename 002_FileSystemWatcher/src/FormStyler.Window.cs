@@ -13,6 +13,7 @@ internal sealed partial class FormStyler
 {
     private readonly MenuStrip menu = new MenuStrip();
     private readonly ListBox folderList = new ListBox { Dock = DockStyle.Fill, IntegralHeight = false };
+    private readonly TextBox folderBox = new TextBox { Dock = DockStyle.Top };
     private readonly Button scanButton = new Button { Text = "Scan", Width = 90 };
     private readonly Button cancelButton = new Button { Text = "Cancel", Width = 90, Enabled = false };
     private readonly ResultsView results = new ResultsView();
@@ -39,6 +40,12 @@ internal sealed partial class FormStyler
         buttons.Controls.AddRange(new Control[] { addButton, removeButton, scanButton, cancelButton });
         var top = new Panel { Dock = DockStyle.Top, Height = 130 };
         top.Controls.Add(folderList);
+        top.Controls.Add(folderBox);
+        folderBox.KeyDown += (s, e) =>
+        {
+            if (e.KeyCode == Keys.Enter)
+                AddFolder();
+        };
         top.Controls.Add(buttons);
 
         Controls.Add(results);
@@ -185,14 +192,34 @@ internal sealed partial class FormStyler
         consoleForm.Activate();
     }
 
+    /// <summary>Adds the folder typed above the list, or one chosen in the folder dialog.</summary>
     private void AddFolder()
     {
-        using (var dialog = new FolderBrowserDialog())
-        {
-            if (dialog.ShowDialog(this) == DialogResult.OK && !folderList.Items.Contains(dialog.SelectedPath))
-                folderList.Items.Add(dialog.SelectedPath);
-        }
+        string folder = ChooseFolder();
+        if (folder != null && !folderList.Items.Contains(folder))
+            folderList.Items.Add(folder);
         SearchSettings.Instance.ScanProfile.IncludePaths = folderList.Items.Cast<string>().ToArray();
+    }
+
+    /// <summary>
+    /// The folder typed above the list (which is then cleared), or else one chosen in the folder
+    /// dialog; null when none is chosen or the typed folder does not exist.
+    /// </summary>
+    private string ChooseFolder()
+    {
+        string folder = folderBox.Text.Trim();
+        if (folder.Length == 0)
+        {
+            using (var dialog = new FolderBrowserDialog())
+                return dialog.ShowDialog(this) == DialogResult.OK ? dialog.SelectedPath : null;
+        }
+        if (!System.IO.Directory.Exists(folder))
+        {
+            ShowMessage("The folder does not exist: " + folder);
+            return null;
+        }
+        folderBox.Clear();
+        return folder;
     }
 
     private void RemoveFolder()
