@@ -188,6 +188,9 @@ public class UpdateTests
                 noNewer = MessageBoxText(box);
                 box.DialogResult = DialogResult.OK;
             }));
+            // Mono clears Modal when the box's modal loop has ended; closing the main window inside
+            // that loop would leave the program's own loop waiting.
+            WaitUntil(() => !box.Modal);
         });
 
         Assert.Contains("fixed the frobnicator", notes);

@@ -146,6 +146,8 @@ internal sealed partial class FormStyler : ILocalizable
                 return new ToolEntry(row.Cells[0].Value as string, row.Cells[1].Value as string, row.Cells[2].Value as string, mode);
             }).ToList();
         }
+        // Save writes into the data folder without creating it; before the first settings save it may not exist yet.
+        Directory.CreateDirectory(FilePath.ToText(SearchSettings.DataFolder));
         toolStore.Save();
         BuildToolsMenu();
     }
