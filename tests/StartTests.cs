@@ -2,6 +2,9 @@ using System;
 using System.Threading;
 using Xunit;
 
+// The tests share the program's settings file and its static state, so they run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 public class StartTests
 {
     [Fact]

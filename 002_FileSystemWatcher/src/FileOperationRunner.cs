@@ -1535,13 +1535,13 @@ internal sealed class FileOperationRunner : IDisposable
     private static long GetCompressedLength(byte[] buffer, int length)
     {
         fo counter = new fo();
-        // leaveOpen keeps counter usable past the DeflateStream. Its length is read inside the
-        // using.
+        // leaveOpen keeps counter usable past the DeflateStream. Its length is read after the
+        // using, once disposing has written out the compressed data.
         using (DeflateStream deflateStream = new DeflateStream(counter, CompressionMode.Compress, leaveOpen: true))
         {
             deflateStream.Write(buffer, 0, length);
-            return counter.Length;
         }
+        return counter.Length;
     }
 
     private static string GetTemporaryFileName(DirectoryNode directory, string fileName)

@@ -148,6 +148,8 @@ internal sealed partial class FormStyler
                 else
                     file.moq = true;
             }
+            foreach (FileEntry3 file in groups.SelectMany(group => group).Where(file => file.moq))
+                file.mof = false;
             RefreshResults();
             if (request.Errors.Count > 0)
                 ShowMessage(string.Join(Environment.NewLine, request.Errors.Distinct().Take(20)));
