@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using Xunit;
 
 public class ConsoleTests : IDisposable
@@ -10,6 +11,8 @@ public class ConsoleTests : IDisposable
 
     public ConsoleTests()
     {
+        // Without a synchronization context the results reach the log on the worker thread.
+        SynchronizationContext.SetSynchronizationContext(null);
         Directory.CreateDirectory(Path.Combine(folder, "sub"));
         File.WriteAllText(Path.Combine(folder, "a.txt"), "same content");
         File.WriteAllText(Path.Combine(folder, "sub", "b.txt"), "same content");
@@ -22,6 +25,7 @@ public class ConsoleTests : IDisposable
     {
         var log = new List<string>();
         Assert.True(model.RunCommands(text, false, log.Add));
+        model.Running.Wait();
         return log;
     }
 

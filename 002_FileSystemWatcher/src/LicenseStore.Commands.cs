@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using System.Threading;
+using System.Threading.Tasks;
 
 /// <summary>
 /// The instance side: the model of the command console (<see cref="ConfigForm"/>). Each line is
@@ -38,17 +40,36 @@ internal partial class LicenseStore
     /// <summary>Checks the lines without running them; each line the grammar does not know is reported.</summary>
     public void CancelCommands(string text, Action<string> log) => Parse(text, log);
 
-    /// <summary>Runs the lines; with a line the grammar does not know, nothing runs.</summary>
+    /// <summary>The running commands; finished when none run.</summary>
+    public Task Running { get; private set; } = Task.FromResult(0);
+
+    /// <summary>
+    /// Starts the lines in the background; their results reach the log on the caller's thread, and
+    /// <see cref="IsHideOk"/> is read when a line's results are listed. With a line the grammar
+    /// does not know, nothing runs.
+    /// </summary>
     public bool RunCommands(string text, bool selectionOnly, Action<string> log)
     {
         List<Command> commands = Parse(text, log);
         if (commands == null)
             return false;
-        foreach (Command command in commands)
+        SynchronizationContext context = SynchronizationContext.Current;
+        Action<string> post = context == null ? log : line => context.Post(_ => log(line), null);
+        Running = Task.Run(() =>
         {
-            log(command.Line.Trim());
-            command.Run(this, log);
-        }
+            foreach (Command command in commands)
+            {
+                post(command.Line.Trim());
+                try
+                {
+                    command.Run(this, post);
+                }
+                catch (Exception ex)
+                {
+                    post(ex.Message);
+                }
+            }
+        });
         return true;
     }
 
