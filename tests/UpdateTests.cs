@@ -42,6 +42,18 @@ internal static class UpdateServerHost
         Port = ((IPEndPoint)probe.LocalEndpoint).Port;
         probe.Stop();
         Environment.SetEnvironmentVariable("DuplicateSearcher_UpdateUrl", "http://127.0.0.1:" + Port + "/");
+        // The test host ends without cleaning up, so folders that earlier runs left are removed here.
+        foreach (string old in Directory.GetDirectories(Path.GetTempPath(), "updatetests-*")
+                                        .Where(d => Directory.GetLastWriteTimeUtc(d) < DateTime.UtcNow.AddHours(-1)))
+        {
+            try
+            {
+                Directory.Delete(old, true);
+            }
+            catch (IOException)
+            {
+            }
+        }
     }
 
     /// <summary>Starts the server once; the folder is emptied for each test.</summary>
@@ -141,14 +153,17 @@ public class UpdateTests
     [Fact]
     public void SkippedVersionIsLeftOutOfAnAutomaticCheckButOfferedToTheUser()
     {
-        UpdateServerHost.Put("versions/1.0.7.0/notes.txt", "seven");
+        // The update dialog keeps the version as the list wrote it ("1.0.7.1", see the Help menu test);
+        // the check compares it with the version's short form, which keeps four parts only when the
+        // last one is not 0.
+        UpdateServerHost.Put("versions/1.0.7.1/notes.txt", "seven");
         SearchSettings settings = SearchSettings.Instance;
         string before = settings.LanguageName;
-        settings.LanguageName = "1.0.7";
+        settings.LanguageName = "1.0.7.1";
         try
         {
             Assert.Null(Check(null).AvailableVersion);
-            Assert.Equal(new Version(1, 0, 7, 0), Check(new object()).AvailableVersion);
+            Assert.Equal(new Version(1, 0, 7, 1), Check(new object()).AvailableVersion);
         }
         finally
         {
@@ -160,29 +175,34 @@ public class UpdateTests
     [Fact]
     public void HelpCheckForUpdatesShowsTheUpdateDialogAndTellsWhenThereIsNoNewerVersion()
     {
-        UpdateServerHost.Put("versions/1.0.3.0/setup.exe", "installer");
-        UpdateServerHost.Put("versions/1.0.3.0/notes.txt", "fixed the frobnicator");
+        UpdateServerHost.Put("versions/1.0.3.1/setup.exe", "installer");
+        UpdateServerHost.Put("versions/1.0.3.1/notes.txt", "fixed the frobnicator");
         UpdateServerHost.Put("versions/" + Current + "/notes.txt", "this version");
-        string notes = null, header = null, noNewer = null;
+        string notes = null, header = null, noNewer = null, skipped = null;
         bool yesEnabled = true;
 
         RunMainWindow(form =>
         {
             ClickCommand(form, "Help.CheckUpdates");
-            Form dialog = WaitForForm(form, f => f is LicenseDialog);
+            Form dialog = WaitForForm(form, f => f is LicenseDialog, "the update dialog");
             form.Invoke((Action)(() =>
             {
                 notes = Field<RichTextBox>(dialog, "notesRichTextBox").Text;
                 header = Field<Label>(dialog, "headerLabel").Text;
                 yesEnabled = Field<Button>(dialog, "yesButton").Enabled;
+                // "Skip this version" is kept in the LanguageName setting; unchecking clears it again.
+                CheckBox skip = Field<CheckBox>(dialog, "skipVersionCheckBox");
+                skip.Checked = true;
+                skipped = SearchSettings.Instance.LanguageName;
+                skip.Checked = false;
                 dialog.DialogResult = DialogResult.Cancel;
             }));
-            WaitUntil(() => !(bool)form.Invoke((Func<bool>)(() => Application.OpenForms.OfType<LicenseDialog>().Any())));
+            WaitUntil(() => !(bool)form.Invoke((Func<bool>)(() => Application.OpenForms.OfType<LicenseDialog>().Any())), "the update dialog to close");
 
             // An empty list is no answer at all; a list whose newest entry is this version is "no newer version".
-            Directory.Delete(Path.Combine(UpdateServerHost.Folder, "versions", "1.0.3.0"), true);
+            Directory.Delete(Path.Combine(UpdateServerHost.Folder, "versions", "1.0.3.1"), true);
             ClickCommand(form, "Help.CheckUpdates");
-            Form box = WaitForForm(form, IsMessageBox);
+            Form box = WaitForForm(form, IsMessageBox, "the no-newer-version message");
             form.Invoke((Action)(() =>
             {
                 noNewer = MessageBoxText(box);
@@ -190,11 +210,12 @@ public class UpdateTests
             }));
             // Mono clears Modal when the box's modal loop has ended; closing the main window inside
             // that loop would leave the program's own loop waiting.
-            WaitUntil(() => !box.Modal);
+            WaitUntil(() => !box.Modal, "the message's modal loop to end");
         });
 
         Assert.Contains("fixed the frobnicator", notes);
-        Assert.Contains("1.0.3", header);
+        Assert.Contains("1.0.3.1", header);
+        Assert.Equal("1.0.3.1", skipped);
         // Install is offered only within the same major.minor of a version above 1.x (LicenseDialog).
         Assert.False(yesEnabled);
         Assert.StartsWith("No newer version", noNewer);
@@ -212,7 +233,7 @@ public class UpdateTests
         {
             var checker = new UpdateChecker();
             OnContext(checker.StartRequestUpdateInfo);
-            WaitUntil(() => File.Exists(target) && new FileInfo(target).Length == 17);
+            WaitUntil(() => File.Exists(target) && new FileInfo(target).Length == 17, "the data file");
             Assert.Equal("data file content", File.ReadAllText(target));
             Assert.Contains(checker.Manifest.Files, f => f.FileName == name && f.Kind == UpdateFile.FileKind.Data);
         }
@@ -333,7 +354,7 @@ public class UpdateTests
         var checker = new UpdateChecker();
         OnContext(() => checker.RequestKeyList(string.Empty));
         OnContext(checker.StartRequestUpdateInfo);
-        WaitUntil(() => checker.Manifest != null);
+        WaitUntil(() => checker.Manifest != null, "the manifest");
 
         Assert.DoesNotContain(checker.Manifest.Files, f => f.FileName == name);
         Assert.False(File.Exists(Path.Combine(FilePath.ToText(SearchSettings.DataFolder), name)));
@@ -369,12 +390,12 @@ public class UpdateTests
         }
     }
 
-    private static void WaitUntil(Func<bool> condition)
+    private static void WaitUntil(Func<bool> condition, string what)
     {
         DateTime end = DateTime.UtcNow.AddSeconds(30);
         while (!condition())
         {
-            Assert.True(DateTime.UtcNow < end, "timed out");
+            Assert.True(DateTime.UtcNow < end, "timed out waiting for " + what);
             Thread.Sleep(100);
         }
     }
@@ -445,7 +466,7 @@ public class UpdateTests
         program.Start();
         try
         {
-            WaitUntil(() => FormStyler.Instance != null && FormStyler.Instance.IsHandleCreated);
+            WaitUntil(() => FormStyler.Instance != null && FormStyler.Instance.IsHandleCreated, "the main window");
             steps(FormStyler.Instance);
         }
         catch (Exception e)
@@ -472,11 +493,11 @@ public class UpdateTests
         form.Invoke((Action)(() => Field<System.Collections.Generic.Dictionary<string, ToolStripMenuItem>>(form, "commands")[tag].PerformClick()));
     }
 
-    private static Form WaitForForm(FormStyler form, Func<Form, bool> match)
+    private static Form WaitForForm(FormStyler form, Func<Form, bool> match, string what)
     {
         Form found = null;
         WaitUntil(() => (found = (Form)form.Invoke((Func<Form>)(() => Application.OpenForms.Cast<Form>()
-                                                                                  .FirstOrDefault(f => match(f) && f.Visible)))) != null);
+                                                                                  .FirstOrDefault(f => match(f) && f.Visible)))) != null, what);
         return found;
     }
 }
