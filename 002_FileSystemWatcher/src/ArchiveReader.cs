@@ -80,8 +80,7 @@ internal static class ArchiveReader
     /// </summary>
     public enum cs : uint
     {
-        ChunkFinished = 0,
-        StreamSwitch = 1
+        ChunkFinished = 0
     }
 
     /// <summary>
@@ -395,8 +394,7 @@ internal static class ArchiveReader
     /// </summary>
     public static bool IsMountPoint(string path)
     {
-        string fullPath = Path.GetFullPath(path);
-        fullPath = fullPath.Length > 1 ? fullPath.TrimEnd('/') : fullPath;
+        string fullPath = FilePath.TrimTrailingSeparator(Path.GetFullPath(path));
         return ReadMounts().Any(mount => mount.Item2 == fullPath);
     }
 
@@ -489,7 +487,7 @@ internal static class ArchiveReader
     {
         foreach (string item in paths)
         {
-            string path = Path.GetFullPath(item.Length > 1 ? item.TrimEnd('/') : item);
+            string path = Path.GetFullPath(FilePath.TrimTrailingSeparator(item));
             try
             {
                 if (!allowUndo)

@@ -178,12 +178,6 @@ internal sealed class FileEntry : FileEntry3
 
     public int UnknownCount => GetLinkCount();
 
-    public FileState HashKind
-    {
-        get => _data.Hash;
-        set => _data.Hash = value;
-    }
-
     public MediaInfoBase Fragments => _metadata;
 
     public bool HasFragments => _metadata != null;

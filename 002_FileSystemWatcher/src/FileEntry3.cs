@@ -108,8 +108,6 @@ internal interface FileEntry3
     /// <summary>Current hard-link count.</summary>
     int UnknownCount { get; }
 
-    FileState HashKind { get; set; }
-
     MediaInfoBase Fragments { get; }
 
     /// <summary>A metadata object (holding the SHA key) exists.</summary>

@@ -83,7 +83,7 @@ internal sealed partial class FormStyler
             var files = group.Where(file => !file.moq).ToList();
             if (files.Count == 0)
                 continue;
-            var header = new ListViewItem(string.Format("{0} x {1}", files.Count, FormatSize(files[0].mnx)))
+            var header = new ListViewItem(string.Format("{0} x {1}", files.Count, NumberFormatter.fla(files[0].mnx)))
             {
                 Font = new Font(results.Font, FontStyle.Bold),
                 BackColor = SystemColors.Control,
@@ -99,7 +99,7 @@ internal sealed partial class FormStyler
                     ImageKey = GetIconKey(file)
                 };
                 item.SubItems.Add(file.mnr?.ToString() ?? string.Empty);
-                item.SubItems.Add(FormatSize(file.mnx));
+                item.SubItems.Add(NumberFormatter.fla(file.mnx));
                 item.SubItems.Add(file.LastWriteTime.ToString("g"));
                 item.SubItems.Add(file.mom ? "->" : file.mox.ToString());
                 item.SubItems.Add(GetTagText(file));
@@ -194,8 +194,6 @@ internal sealed partial class FormStyler
 
     /// <summary>The tag text of a media file (J22), empty for other files.</summary>
     private static string GetTagText(FileEntry3 file) => (file.Fragments as FileMetadata)?.TagText ?? string.Empty;
-
-    private static string FormatSize(long size) => NumberFormatter.fla(size);
 
     /// <summary>The results list of the main window.</summary>
     internal sealed class ResultsView : ListView

@@ -223,11 +223,7 @@ internal sealed class ScanSettings2
         return patterns.Where(StringExtensions.HasValue).Select(p => new Regex("^" + WildcardConverter.ToRegexPattern(p) + "$", options)).ToArray();
     }
 
-    private static string FullPath(string path)
-    {
-        string full = Path.GetFullPath(path);
-        return full.Length > 1 ? full.TrimEnd('/') : full;
-    }
+    private static string FullPath(string path) => FilePath.TrimTrailingSeparator(Path.GetFullPath(path));
 
     /// <summary>A media file: one whose extension TagLib reads.</summary>
     private static bool IsMedia(FileEntry3 file)
