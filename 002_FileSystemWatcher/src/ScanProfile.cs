@@ -191,6 +191,7 @@ internal class ScanProfile
             return this.ThreadCount;
         }
     }
+    [System.ComponentModel.Browsable(false)]
     public int lhn => ActiveThreads;
     /// <summary>
     /// Gets a value that indicates how many threads are able to run in this <see cref="ScanProfile"/>.
