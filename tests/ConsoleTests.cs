@@ -11,8 +11,6 @@ public class ConsoleTests : IDisposable
 
     public ConsoleTests()
     {
-        // Without a synchronization context the results reach the log on the worker thread.
-        SynchronizationContext.SetSynchronizationContext(null);
         Directory.CreateDirectory(Path.Combine(folder, "sub"));
         File.WriteAllText(Path.Combine(folder, "a.txt"), "same content");
         File.WriteAllText(Path.Combine(folder, "sub", "b.txt"), "same content");
@@ -24,6 +22,8 @@ public class ConsoleTests : IDisposable
     private static List<string> Run(LicenseStore model, string text)
     {
         var log = new List<string>();
+        // Without a synchronization context the results reach the log on the worker thread.
+        SynchronizationContext.SetSynchronizationContext(null);
         Assert.True(model.RunCommands(text, false, log.Add));
         model.Running.Wait();
         return log;
