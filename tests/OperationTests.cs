@@ -8,9 +8,9 @@ using Mono.Unix;
 using Xunit;
 
 /// <summary>
-/// The file operations (J4-J11) through FileOperationRunner's entry points, with the groups of a
-/// real scan, the marks set as the main window sets them and the requests built as
-/// FormStyler.Actions builds them; then the rules they rest on.
+/// The file operations and the operation log through FileOperationRunner's entry points, with
+/// the groups of a real scan, the marks set as the main window sets them and the requests built
+/// as FormStyler.Actions builds them; then the rules they rest on.
 /// </summary>
 public class OperationTests : IDisposable
 {
@@ -95,7 +95,7 @@ public class OperationTests : IDisposable
         }
     }
 
-    // ---- J4-J11: one test per job ----------------------------------------------------------
+    // ---- one test per operation --------------------------------------------------------------
 
     [Fact]
     public void DeleteRemovesTheMarkedFilesAndLogsThem()

@@ -2,11 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
 using DuplicateSearcher.Enums;
 using Mono.Unix;
 using Xunit;
 
-/// <summary>The scan job (J2, J22) through ScanSettings2.Run on temporary folders.</summary>
+/// <summary>The scan for duplicates, media files by content without their tags, through ScanSettings2.Run on temporary folders.</summary>
 public class ScanTests : IDisposable
 {
     private readonly string root = Path.Combine(Path.GetTempPath(), "scan-" + Guid.NewGuid().ToString("N"));
@@ -157,5 +159,23 @@ public class ScanTests : IDisposable
 
         Assert.Equal(new[] { "t1.mp3,t2.mp3" }, Names(p => p.CompareContents = true));
         Assert.NotEmpty(((FileMetadata)Scan().Groups.Single().Single(file => file.Name == "t1.mp3").Fragments).TagText);
+    }
+
+    [Fact]
+    public void ResultsListOfTheRunningProgramShowsAnIconForFilesWithAndWithoutAnExtension()
+    {
+        Write("a.txt", "same");
+        Write("b.txt", "same");
+        Write("noext_a", "other");
+        Write("noext_b", "other");
+        FileIndex found = Scan().Groups;
+        var shown = new List<string>();
+        UpdateTests.RunMainWindow(form => form.Invoke((Action)(() =>
+        {
+            form.ShowGroups(found);
+            var list = (ListView)typeof(FormStyler).GetField("results", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+            shown.AddRange(list.Items.Cast<ListViewItem>().Where(item => item.Tag is FileEntry3 && list.SmallImageList.Images.ContainsKey(item.ImageKey)).Select(item => item.Text));
+        })));
+        Assert.Equal(new[] { "a.txt", "b.txt", "noext_a", "noext_b" }, shown.OrderBy(n => n, StringComparer.Ordinal));
     }
 }

@@ -7,7 +7,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
-/// <summary>Settings (J13), index files (J12), profile names (J14) and hotkeys (J16) through the program's own classes.</summary>
+/// <summary>Settings, index files, profile names and hotkeys through the program's own classes.</summary>
 public class SettingsTests : IDisposable
 {
     private readonly string root = Path.Combine(Path.GetTempPath(), "settings-" + Guid.NewGuid().ToString("N"));

@@ -111,7 +111,7 @@ public class UpdateTests
         UpdateServerHost.Reset();
     }
 
-    // ---- J18: the interactive check ----------------------------------------------------------
+    // ---- the interactive update check --------------------------------------------------------
 
     [Fact]
     public void CheckFindsTheNewestReleaseAboveThisVersionWithItsNotes()
@@ -221,7 +221,7 @@ public class UpdateTests
         Assert.StartsWith("No newer version", noNewer);
     }
 
-    // ---- J18: download and verification ------------------------------------------------------
+    // ---- update download and verification ----------------------------------------------------
 
     [Fact]
     public void ManifestDownloadsTheDataFilesItLists()
@@ -258,8 +258,10 @@ public class UpdateTests
             Assert.Null(Download(Entry("pack.bin", content.Length, ""), target));
             Assert.Empty(Directory.GetFiles(target));
 
-            string saved = Download(Entry("pack.bin", content.Length, sha1.ToLowerInvariant()), target);
-            Assert.Equal(Path.Combine(target, "pack.bin"), saved);
+            // A target folder that does not exist yet is created.
+            string folder = Path.Combine(target, "new");
+            string saved = Download(Entry("pack.bin", content.Length, sha1.ToLowerInvariant()), folder);
+            Assert.Equal(Path.Combine(folder, "pack.bin"), saved);
             Assert.Equal(content, File.ReadAllText(saved));
         }
         finally
@@ -287,7 +289,7 @@ public class UpdateTests
         Assert.Equal(dataBefore, Directory.GetFileSystemEntries(data).OrderBy(p => p).ToArray());
     }
 
-    // ---- J17: the error report ---------------------------------------------------------------
+    // ---- the error report --------------------------------------------------------------------
 
     [Fact]
     public void ErrorReportReachesTheServerAndItsReplyComesBack()
@@ -320,7 +322,7 @@ public class UpdateTests
         Assert.Contains(ResourceLookup.GetString(82) + "crash handler test", report);
     }
 
-    // ---- J19: activation text and the licence ------------------------------------------------
+    // ---- activation text and the licence -----------------------------------------------------
 
     [Fact]
     public void ActivationTextIsAcceptedOnlyWhenItsChecksumPasses()
@@ -457,7 +459,7 @@ public class UpdateTests
     }
 
     /// <summary>Starts the program as its users do, runs the steps once the main window shows, then closes it.</summary>
-    private static void RunMainWindow(Action<FormStyler> steps)
+    internal static void RunMainWindow(Action<FormStyler> steps)
     {
         int exitCode = -99;
         Exception failure = null;

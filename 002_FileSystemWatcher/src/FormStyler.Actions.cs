@@ -81,7 +81,7 @@ internal sealed partial class FormStyler
         bool keepBoth = true;
         bool overwrite = false;
         if (ConfirmWithOptionsDialog.ShowConfirmWithOptions(string.Format("Move {0} marked files to {1}?", files.Count, target), Text,
-                "Keep both when the name is taken", ref keepBoth, null, "Overwrite", ref overwrite) != DialogResult.Yes)
+                "Keep both when the name is taken", ref keepBoth, null, "Remove source folders left empty", ref overwrite) != DialogResult.Yes)
             return;
         var pairs = files.Select(file => new KeyValuePair<FileEntry3, string>(file, Path.Combine(target, file.mno))).ToList();
         var request = new FileOperationRunner.RenameRequest(pairs, target, operationLog, operationStatistics, OperationScanner)

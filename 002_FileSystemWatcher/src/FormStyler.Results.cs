@@ -182,6 +182,9 @@ internal sealed partial class FormStyler
     private string GetIconKey(FileEntry3 file)
     {
         string key = Path.GetExtension(file.mno).ToLowerInvariant();
+        // An empty key means "no image" to the list, so files without an extension share the key ".".
+        if (key.Length == 0)
+            key = ".";
         if (!results.SmallImageList.Images.ContainsKey(key))
         {
             Icon icon = file.mos ? null : IconExtractor.GetIcon(FilePath.ToText(file.mnv));
@@ -192,7 +195,7 @@ internal sealed partial class FormStyler
         return key;
     }
 
-    /// <summary>The tag text of a media file (J22), empty for other files.</summary>
+    /// <summary>The tag text of a media file, empty for other files.</summary>
     private static string GetTagText(FileEntry3 file) => (file.Fragments as FileMetadata)?.TagText ?? string.Empty;
 
     /// <summary>The results list of the main window.</summary>

@@ -7,9 +7,8 @@ using System.Linq;
 using System.Windows.Forms;
 
 /// <summary>
-/// The main window's Profiles, Tools and Options menus and its index files: scan profiles (J14),
-/// external tools (J15), saving and loading an index (J12), hotkeys (J16) and the language texts
-/// of the menus (J24).
+/// The main window's Profiles, Tools and Options menus and its index files: scan profiles,
+/// external tools, saving and loading an index, hotkeys and the language texts of the menus.
 /// </summary>
 internal sealed partial class FormStyler : ILocalizable
 {

@@ -83,7 +83,7 @@ internal sealed class ScanSettings2
             files.UnionWith(found.Select(item => item.File));
         RegisterDrives();
 
-        // Tags are not content (J22): a media file is compared over the span its tag reader reports.
+        // Tags are not content: a media file is compared over the span its tag reader reports.
         ForEachParallel(found.Where(item => IsMedia(item.File)).ToList(), "Reading media tags", item =>
         {
             var metadata = (FileMetadata)item.File.EnsureFragments();

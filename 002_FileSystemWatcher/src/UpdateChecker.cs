@@ -376,6 +376,7 @@ internal sealed class UpdateChecker
             if (sendData?.Data != null)
             {
                 var newFilePath = FilePath.ToText(newVersionDirectory.Combine(fileInfo.LocalFileName));
+                Directory.CreateDirectory(FilePath.ToText(newVersionDirectory));
                 File.WriteAllBytes(newFilePath, sendData.Data);
                 return newFilePath;
             }
