@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using DuplicateSearcher.Enums;
 using Mono.Unix;
@@ -173,7 +172,7 @@ public class ScanTests : IDisposable
         UpdateTests.RunMainWindow(form => form.Invoke((Action)(() =>
         {
             form.ShowGroups(found);
-            var list = (ListView)typeof(FormStyler).GetField("results", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+            ListView list = UpdateTests.Field<ListView>(form, "results");
             shown.AddRange(list.Items.Cast<ListViewItem>().Where(item => item.Tag is FileEntry3 && list.SmallImageList.Images.ContainsKey(item.ImageKey)).Select(item => item.Text));
         })));
         Assert.Equal(new[] { "a.txt", "b.txt", "noext_a", "noext_b" }, shown.OrderBy(n => n, StringComparer.Ordinal));

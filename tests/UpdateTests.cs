@@ -427,7 +427,7 @@ public class UpdateTests
         return payload.Concat(BitConverter.GetBytes(hash)).Concat(BitConverter.GetBytes(5)).ToArray();
     }
 
-    private static T Field<T>(object owner, string name)
+    internal static T Field<T>(object owner, string name)
     {
         return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
     }
