@@ -20,5 +20,7 @@ public class BenchmarkTests
             Console.SetOut(console);
         }
         Assert.Equal(11, output.ToString().Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries).Length);
+        // The benchmarked comparison answers as SequenceEqual does: a prefix is not equal.
+        Assert.False(ByteArrayComparison.BytesEqual(new byte[] { 1, 2 }, new byte[] { 1 }));
     }
 }

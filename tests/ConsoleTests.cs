@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Windows.Forms;
 using Xunit;
 
 public class ConsoleTests : IDisposable
@@ -69,5 +70,18 @@ public class ConsoleTests : IDisposable
         log.Clear();
         model.CancelCommands("file [ maxParallelSearch:0, " + folder + " ]", log.Add);
         Assert.Single(log);
+    }
+
+    [Fact]
+    public void ADisposedConsoleLeavesTheQueuedLinesToTheNextOne()
+    {
+        // A disposed console lets go of the model, so the next one the main window makes gets the queued lines.
+        var model = new LicenseStore();
+        new ConfigForm(model).Dispose();
+        using (var console = new ConfigForm(model))
+        {
+            model.RequestCommands(new[] { "file [ " + folder + " ]" });
+            Assert.Equal(new[] { "file [ " + folder + " ]" }, UpdateTests.Field<TextBox>(console, "inpuTextBox").Lines);
+        }
     }
 }

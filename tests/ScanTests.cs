@@ -135,6 +135,8 @@ public class ScanTests : IDisposable
         Assert.Equal(1, scanner.Statistics.SymLinkCount);
         Assert.True(groups.Single().Single(file => file.Name == "sym.txt").mom);
         Assert.Equal(new[] { "a.txt,b.txt,copy.txt" }, Names(p => p.FollowLinks = false));
+        // A file's final path keeps its name.
+        Assert.Equal(a, FilePath.ToText(PathResolver.ResolveFinalPath(FilePath.FromText(a))));
     }
 
     [Fact]

@@ -82,6 +82,8 @@ public class SettingsTests : IDisposable
     {
         using (var dialog = new NameEntryDialog())
         {
+            // The dialog opens with an empty name, which OK must not take.
+            Assert.False(Field<Button>(dialog, "okButton").Enabled);
             Field<TextBox>(dialog, "nameTextBox").Text = "x";
             Field<TextBox>(dialog, "nameTextBox").Text = name;
 
@@ -96,16 +98,28 @@ public class SettingsTests : IDisposable
         {
             new KeyCommand("File.SaveIndex", Keys.Control | Keys.S, "Save index..."),
             new KeyCommand("File.LoadIndex", Keys.None, "Load index..."),
+            new KeyCommand("Edit.MarkAll", Keys.None, "Mark all but the first file") { CurrentKeys = Keys.Control | Keys.M },
         };
         using (var picker = new HotkeyPickerForm(list))
         {
+            // Every typed word starts a word of the caption, whatever its case.
+            Field<TextBox>(picker, "findTextBox").Text = "ma fi";
+            Assert.Equal(new object[] { list[2] }, Field<ListBox>(picker, "typeList").Items.Cast<object>());
+            Field<TextBox>(picker, "findTextBox").Text = string.Empty;
+
             Field<ListBox>(picker, "typeList").SelectedItem = list[1];
             Invoke(Field<TextBox>(picker, "newHotkey"), "OnKeyDown", new KeyEventArgs(Keys.Control | Keys.S));
             Assert.Equal("Save index...", Field<TextBox>(picker, "oldHotkeys").Text);
             Invoke(Field<Button>(picker, "assignButton"), "OnClick", EventArgs.Empty);
+
+            // A customised key is taken from its command too.
+            Field<ListBox>(picker, "typeList").SelectedItem = list[0];
+            Invoke(Field<TextBox>(picker, "newHotkey"), "OnKeyDown", new KeyEventArgs(Keys.Control | Keys.M));
+            Invoke(Field<Button>(picker, "assignButton"), "OnClick", EventArgs.Empty);
         }
 
-        Assert.Equal(Keys.None, list.Single(command => command.CommandTag == "File.SaveIndex").DefaultKeys);
+        Assert.Equal(Keys.Control | Keys.M, list.Single(command => command.CommandTag == "File.SaveIndex").DefaultKeys);
         Assert.Equal(Keys.Control | Keys.S, list.Single(command => command.CommandTag == "File.LoadIndex").DefaultKeys);
+        Assert.Equal(Keys.None, list.Single(command => command.CommandTag == "Edit.MarkAll").CurrentKeys);
     }
 }

@@ -148,6 +148,8 @@ public class UpdateTests
         Assert.True(MiscExtensions.ParseVersion("1.0.10.0") > MiscExtensions.ParseVersion("1.0.9.0"));
         Assert.Equal("1.0.10", MiscExtensions.ToShortString(new Version(1, 0, 10, 0)));
         Assert.Equal("1.2", MiscExtensions.ToShortString(new Version(1, 2, 0, 0)));
+        // The 0.0 that unparsable text gives has undefined build and revision parts.
+        Assert.Equal("0.0", MiscExtensions.ToShortString(MiscExtensions.ParseVersion("")));
     }
 
     [Fact]
@@ -263,6 +265,13 @@ public class UpdateTests
             string saved = Download(Entry("pack.bin", content.Length, sha1.ToLowerInvariant()), folder);
             Assert.Equal(Path.Combine(folder, "pack.bin"), saved);
             Assert.Equal(content, File.ReadAllText(saved));
+
+            // A package download that fails is reported to the caller as not saved.
+            bool? downloaded = null;
+            var reported = new ManualResetEventSlim();
+            OnContext(() => new UpdateChecker().DownloadUpdate(result => { downloaded = result; reported.Set(); }));
+            Assert.True(reported.Wait(TimeSpan.FromSeconds(30)), "the download was never reported");
+            Assert.False(downloaded);
         }
         finally
         {

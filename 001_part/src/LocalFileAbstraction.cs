@@ -62,6 +62,9 @@ public sealed class LocalFileAbstraction : TagLib.File.IFileAbstraction
             // stream is gone.
             _position = stream.Position;
             stream.Close();
+            // The next ReadStream opens the file again instead of returning the closed stream.
+            if (ReferenceEquals(stream, _stream))
+                _stream = null;
         }
     }
 }

@@ -103,9 +103,10 @@ internal static class ByteArrayComparison
     /// </summary>
     public static bool BytesEqual(byte[] a, byte[] b)
     {
-        // Only the common prefix is compared, so arrays of different length whose shorter one is a
-        // prefix, including an empty one, return true.
-        for (int i = 0; i < a.Length && i < b.Length; i++)
+        // Arrays of different length differ, as with SequenceEqual.
+        if (a.Length != b.Length)
+            return false;
+        for (int i = 0; i < a.Length; i++)
             if (a[i] != b[i])
                 return false;
         return true;

@@ -232,6 +232,8 @@ partial class ConfigForm
                     lines[line] = ResourceLookup.GetString(1891) + command;
                 }
             }
+
+            inpuTextBox.Lines = lines;
         });
         // 
         // tableLayoutPanel1

@@ -19,7 +19,9 @@ internal partial class ConfigForm : Form, ILocalizable
             // The handler runs only when the store raises a request. Queued lines are appended
             // below the current input and the queue is then emptied, so each request is inserted
             // once. Reading Lines, adding and assigning back replaces the whole text in one step.
-            mainModel.AddCommandRequest += () =>
+            // The handler is removed when the form is disposed, so a closed console neither stays
+            // alive through the store nor takes the lines meant for the next one.
+            Action addCommandRequest = () =>
             {
                 if (this.mainModel == null)
                 {
@@ -32,6 +34,8 @@ internal partial class ConfigForm : Form, ILocalizable
                 inpuTextBox.Lines = lines.ToArray();
                 this.mainModel.AddCommandRequests.Clear();
             };
+            mainModel.AddCommandRequest += addCommandRequest;
+            Disposed += (sender, e) => mainModel.AddCommandRequest -= addCommandRequest;
         }
 
         if (Localizer.DictionaryLangTexts != null)

@@ -49,7 +49,7 @@ sealed class ConfirmDialog : Form {
 
     private static readonly Dictionary<MessageBoxIcon, Icon> IconByImage = new Dictionary<MessageBoxIcon, Icon>
     {
-        { MessageBoxIcon.None, SystemIcons.Information },
+        { MessageBoxIcon.None, null },
         { MessageBoxIcon.Hand, SystemIcons.Error },
         { MessageBoxIcon.Question, SystemIcons.Question },
         { MessageBoxIcon.Exclamation, SystemIcons.Exclamation },
@@ -57,7 +57,7 @@ sealed class ConfirmDialog : Form {
     };
 
     public static DialogResult ShowConfirm(string message, string caption, string checkBoxText, ref bool isChecked, string checkBoxToolTip = null, MessageBoxButtons buttons = MessageBoxButtons.YesNo, MessageBoxIcon icon = MessageBoxIcon.Question) {
-        var form = new ConfirmDialog();
+        using var form = new ConfirmDialog();
         form.Text = caption;
         form.labelText.Text = message;
         form.checkBox.Visible = StringExtensions.HasValue(checkBoxText);
@@ -74,8 +74,17 @@ sealed class ConfirmDialog : Form {
             mf.btnNo.Visible = true;
             mf.btnYes.Text = StringTable.Message005;
             mf.btnNo.Text = StringTable.Message006;
-            mf.btnOk.Visible = false;
+            // Yes/No/Cancel shows the OK button as Cancel, right of Yes and No, which move left.
+            mf.btnOk.Visible = buttons == MessageBoxButtons.YesNoCancel;
             mf.AcceptButton = mf.btnYes;
+            if (mf.btnOk.Visible) {
+                mf.btnOk.Text = "Cancel";
+                mf.btnOk.DialogResult = DialogResult.Cancel;
+                mf.CancelButton = mf.btnOk;
+                int step = mf.btnNo.Left - mf.btnYes.Left;
+                mf.btnYes.Left -= step;
+                mf.btnNo.Left -= step;
+            }
         } else if (buttons == MessageBoxButtons.OK || buttons == MessageBoxButtons.OKCancel) {
             mf.btnYes.Visible = false;
             mf.btnNo.Visible = false;
@@ -139,7 +148,8 @@ sealed class ConfirmDialog : Form {
         labelText.TabIndex = 1;
         labelText.Text = "Message";
         labelText.TextChanged += (sender, e) => {
-            var realSize = TextRenderer.MeasureText("", labelText.Font);
+            // One line of text; an empty string measures as zero.
+            var realSize = TextRenderer.MeasureText("X", labelText.Font);
             var calcSize = TextRenderer.MeasureText(labelText.Text, labelText.Font, labelText.Size, TextFormatFlags.TextBoxControl | TextFormatFlags.WordBreak);
 
             if ((realSize.Height * 2 - 1) < calcSize.Height) {

@@ -132,21 +132,28 @@ internal static class FileLocator
 	/// </summary>
 	public static string FindFileInSubfolder(string searchPattern, string subfolder)
 	{
-		string text = System.IO.Directory.EnumerateFiles(System.IO.Path.Combine(FilePath.ToText(BaseDirectory), subfolder), searchPattern).FirstOrDefault();
+		string text = FirstFileIn(System.IO.Path.Combine(FilePath.ToText(BaseDirectory), subfolder), searchPattern);
 		if(StringExtensions.HasValue(text))
 			return text;
 
 		if(FilePath.ToText(RootDirectory) != FilePath.ToText(BaseDirectory))
 			if(RootDirectory.IsExistingDirectory)
 			{
-				text = System.IO.Directory.EnumerateFiles(System.IO.Path.Combine(FilePath.ToText(RootDirectory), subfolder), searchPattern).FirstOrDefault();
+				text = FirstFileIn(System.IO.Path.Combine(FilePath.ToText(RootDirectory), subfolder), searchPattern);
 				if(StringExtensions.HasValue(text))
 					return text;
 			}
 
 		if(FilePath.ToText(CurrentDirectory) != FilePath.ToText(RootDirectory) && FilePath.ToText(CurrentDirectory) != FilePath.ToText(BaseDirectory))
-			text = System.IO.Directory.EnumerateFiles(System.IO.Path.Combine(FilePath.ToText(CurrentDirectory), subfolder), searchPattern).FirstOrDefault();
+			text = FirstFileIn(System.IO.Path.Combine(FilePath.ToText(CurrentDirectory), subfolder), searchPattern);
 
 		return StringExtensions.ToStringOrEmpty(text);
 	}
+
+	/// <summary>
+	/// The first match in the folder, or null when the folder does not exist, so that the search
+	/// goes on in the next folder.
+	/// </summary>
+	private static string FirstFileIn(string folder, string searchPattern) =>
+		System.IO.Directory.Exists(folder) ? System.IO.Directory.EnumerateFiles(folder, searchPattern).FirstOrDefault() : null;
 }

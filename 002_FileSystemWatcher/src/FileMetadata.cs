@@ -79,14 +79,15 @@ internal sealed partial class FileMetadata : MediaInfoBase
 
     /// <summary>
     /// Returns the cached length unless recalculate is set or nothing is cached yet. A recompute
-    /// first resets Length to the full file size, so a file whose tags cannot be read keeps its
-    /// whole size.
+    /// first resets the span to the whole file, so a file whose tags cannot be read keeps its
+    /// whole size from offset 0.
     /// </summary>
     public long GetLength(bool recalculate = false)
     {
         if (!recalculate && Length >= 0)
             return Length;
         Length = FileInfo.Size;
+        StartOffset = 0;
         FetchContentIfApplicable();
         return Length;
     }

@@ -183,6 +183,7 @@ internal sealed class FileOperationRunner : IDisposable
                 string key = linkedFileGroup.Key;
                 // Update mode needs a stream that can be read, written and sought, hence
                 // ReadWrite.
+                var deletedFiles = new List<DelegatingFileInfo>();
                 using (FileStream stream = new FileStream(key, FileMode.Open, FileAccess.ReadWrite))
                 {
                     using (ZipArchive archive = new ZipArchive(stream, ZipArchiveMode.Update))
@@ -198,6 +199,7 @@ internal sealed class FileOperationRunner : IDisposable
                             if (entry != null)
                             {
                                 entry.Delete();
+                                deletedFiles.Add(linkedFile);
                                 continue;
                             }
 
@@ -210,8 +212,9 @@ internal sealed class FileOperationRunner : IDisposable
                     }
                 }
                 // Runs only after the archive has been disposed, which is when Update mode writes
-                // the changes. If that throws, no entry of the group is marked or counted.
-                foreach (DelegatingFileInfo linkedFile2 in linkedFileGroup)
+                // the changes. If that throws, no entry of the group is marked or counted; entries
+                // that were not found are left out.
+                foreach (DelegatingFileInfo linkedFile2 in deletedFiles)
                 {
                     linkedFile2.IsSymbolicLink = true;
                     linkedFile2.IsHidden = false;
@@ -472,13 +475,17 @@ internal sealed class FileOperationRunner : IDisposable
                 {
                     return;
                 }
-                if (!replacedFile.mow || !replacedFile.mof)
+                // mof is checked and cleared under the entry's lock before any other check, so a
+                // file listed under several targets is handled at most once, even by groups that
+                // run in parallel. The progress tick counts it even when it is skipped.
+                lock (replacedFile)
                 {
-                    continue;
+                    if (!replacedFile.mow || !replacedFile.mof)
+                    {
+                        continue;
+                    }
+                    replacedFile.mof = false;
                 }
-                // mof is cleared before any check, so a file listed under several targets is
-                // handled at most once. The progress tick counts it even when it is skipped.
-                replacedFile.mof = false;
                 Progress.Timing.caq();
                 FileEntry3 targetFile = group.TargetFile;
                 string targetPath = FilePath.ToText(targetFile.mnw);
@@ -537,7 +544,8 @@ internal sealed class FileOperationRunner : IDisposable
                 AppLog.TraceFormat(ResourceLookup.fuc(997), replacedPath, temporaryPath);
                 FileAttributeHelper.abk(replacedPath, temporaryPath);
                 AppLog.TraceFormat(ResourceLookup.fuc(998), replacedPath, targetPath);
-                if (ArchiveReader.aqg(replacedPath, targetPath, IntPtr.Zero))
+                bool linked = ArchiveReader.aqg(replacedPath, targetPath, IntPtr.Zero);
+                if (linked)
                 {
                     AppLog.TraceFormat(ResourceLookup.fuc(999), replacedPath);
                     targetFile.ReadFileId();
@@ -564,7 +572,8 @@ internal sealed class FileOperationRunner : IDisposable
                 {
                     AppLog.TraceFormat(ResourceLookup.fuc(1001), temporaryPath);
                     FileAttributeHelper.abl(temporaryPath);
-                    if (oldReferenceCount <= 1)
+                    // A copy that was renamed back after a failed link was not removed.
+                    if (linked && oldReferenceCount <= 1)
                     {
                         request.Statistics.ThirdCounter.caa();
                         if (oldReferenceCount == 1)
@@ -718,6 +727,8 @@ internal sealed class FileOperationRunner : IDisposable
                         FileAttributeHelper.abk(temporaryPath, path);
                         string message = StringExtensions.FormatWith(StringTable.Message015, path, linkError);
                         request.Errors.Add(message);
+                        // The file is back under its own name: nothing to delete or count.
+                        continue;
                     }
                     try
                     {
@@ -1212,7 +1223,7 @@ internal sealed class FileOperationRunner : IDisposable
                                 }
 
                                 AppLog.Info(string.Concat(ResourceLookup.fuc(2096), arguments));
-                                Process process = Process.Start(new ProcessStartInfo(ResourceLookup.fuc(2097), arguments)
+                                using Process process = Process.Start(new ProcessStartInfo(ResourceLookup.fuc(2097), arguments)
                                 {
                                     RedirectStandardOutput = true,
                                     RedirectStandardError = true,
@@ -1222,12 +1233,15 @@ internal sealed class FileOperationRunner : IDisposable
                                     StandardOutputEncoding = encoding,
                                     StandardErrorEncoding = encoding
                                 });
+                                // Both pipes are drained before the wait, so a tool that writes
+                                // much cannot block on a full pipe; the error output is dropped.
+                                process?.BeginErrorReadLine();
+                                string output = process?.StandardOutput.ReadToEnd();
                                 process?.WaitForExit();
                                 // Only exit code 0 counts as compressed. A process that did not
                                 // start leaves compressed false.
                                 compressed = (process?.ExitCode == 0);
                                 AppLog.Info(string.Format(ResourceLookup.fuc(2098), process?.ExitCode));
-                                string output = process?.StandardOutput.ReadToEnd();
                                 AppLog.TraceFormat(ResourceLookup.fuc(264), output);
                             }
                             catch (Exception ex2)
@@ -1254,7 +1268,7 @@ internal sealed class FileOperationRunner : IDisposable
                                 foreach (FileEntry3 linkedFile in candidate.Where((FileEntry3 other) => other.mnz == file.mnz))
                                 {
                                     linkedFile.RefreshStats(true);
-                                    file.mof = false;
+                                    linkedFile.mof = false;
                                 }
                             }
                             // The saving is the drop in mou between the values read before and
@@ -1414,7 +1428,7 @@ internal sealed class FileOperationRunner : IDisposable
                     }
                     if (rule.HasDeny)
                     {
-                        FileSystemAccessRule denyRule = new FileSystemAccessRule(rule.Identity, rule.AllowRights, AccessControlType.Deny);
+                        FileSystemAccessRule denyRule = new FileSystemAccessRule(rule.Identity, rule.DenyRights, AccessControlType.Deny);
                         fileSecurity.SetAccessRule(denyRule);
                         changed = true;
                     }

@@ -222,11 +222,14 @@ partial class HotkeyPickerForm
                     return;
                 if (newKey != Keys.None)
                 {
-                    var conflict = hotkeyList.FirstOrDefault(i => i.DefaultKeys == newKey);
+                    var conflict = hotkeyList.FirstOrDefault(i => i.DefaultKeys == newKey || i.CurrentKeys == newKey);
                     if (conflict != null && conflict != actionHotkey)
                     {
-                        // remove conflict
-                        ListExtensions.ReplaceItem(hotkeyList, conflict, conflict.WithKeys(Keys.None));
+                        // remove conflict: the other command gives up the key, as its default or as its customised one
+                        var freed = conflict.WithKeys(conflict.DefaultKeys == newKey ? Keys.None : conflict.DefaultKeys);
+                        if (freed.CurrentKeys == newKey)
+                            freed.CurrentKeys = Keys.None;
+                        ListExtensions.ReplaceItem(hotkeyList, conflict, freed);
                     }
                 }
                 // change to new

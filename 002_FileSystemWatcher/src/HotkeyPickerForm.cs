@@ -50,7 +50,7 @@ internal sealed partial class HotkeyPickerForm : Form, ILocalizable {
         var items = hotkeyList.Select(x => (key: x.Caption, value: x.Caption.Split(' '), x)).Where(
             x => StringExtensions.ContainsIgnoreCase(x.key, input) ||
                 StringExtensions.ContainsIgnoreCase(x.key, terms2) ||
-                (terms.All(i => x.value.Any(c => c.StartsWith(i)))));
+                (terms.All(i => x.value.Any(c => c.StartsWith(i, System.StringComparison.OrdinalIgnoreCase)))));
         typeList.Items.AddRange(items.Select(i => (object) i.x).ToArray());
     }
 

@@ -4,6 +4,7 @@ using System.Drawing;
 using System.IO;
 using System.Runtime.InteropServices;
 using System.Security.Cryptography;
+using System.Threading;
 
 /// <summary>
 /// Icons are cached by icon index. Callers with the same index get the same Icon object, so
@@ -32,6 +33,11 @@ internal static class IconExtractor
 		}
 		else
 		{
+			// While this thread builds the fallback, the temp folder's own failed query has no
+			// fallback to fall back on.
+			if(Monitor.IsEntered(IconExtractor.syncRoot))
+				return null;
+
 			// The check is repeated inside the lock so only one thread builds the fallback icon.
 			object obj = IconExtractor.syncRoot;
 			lock(obj)
@@ -96,11 +102,12 @@ internal static class IconExtractor
 		IconExtractor.IconContext context = new IconExtractor.IconContext();
 		context.iconInfo = default;
 		Icon result;
-		// On a zero result the index is 0, and cache slot 0 holds the fallback icon.
+		// On a zero result the index is 0 and the fallback icon is returned. It is kept apart from
+		// the cache, so slot 0 stays free for a real icon, and a missing fallback is tried again.
 		if(ArchiveReader.aqs(filePath, 0u, ref context.iconInfo, 257u) == IntPtr.Zero)
 		{
 			iconIndex = 0;
-			result = IconExtractor.iconCache.GetOrAdd(iconIndex, _ => IconExtractor.GetFallbackIcon());
+			result = IconExtractor.GetFallbackIcon();
 			return result;
 		}
 

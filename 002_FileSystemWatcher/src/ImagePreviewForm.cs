@@ -109,7 +109,12 @@ internal sealed class ImagePreviewForm : Form
     return entry.Value;
   }
 
-  public void ClearCache() => this.cache.Clear();
+  public void ClearCache()
+  {
+    foreach (KeyValuePair<int, Image> entry in this.cache)
+      entry.Value.Dispose();
+    this.cache.Clear();
+  }
 
   private void AddToCache(int id, Image image)
   {
@@ -239,8 +244,8 @@ internal sealed class ImagePreviewForm : Form
           int maxHeight = this.owner.MaximumSize.Height - this.owner.Padding.Vertical;
           if (screen != null)
           {
-            maxWidth = Math.Min(maxWidth, screen.Bounds.Height / 2 - 24);
-            maxHeight = Math.Min(maxHeight, screen.Bounds.Width / 2 - 24);
+            maxWidth = Math.Min(maxWidth, screen.Bounds.Width / 2 - 24);
+            maxHeight = Math.Min(maxHeight, screen.Bounds.Height / 2 - 24);
           }
           Image image;
           if (fromFile.Width > maxWidth || fromFile.Height > maxHeight)
@@ -255,9 +260,12 @@ internal sealed class ImagePreviewForm : Form
             image = (Image) new Bitmap(fromFile);
           this.owner.BeginInvoke((Delegate) (Action) (() =>
           {
-            // Drops the result if the pointer moved to another item while loading.
+            // Drops and disposes the result if the pointer moved to another item while loading.
             if (this.item != this.owner.CurrentItem)
+            {
+              image.Dispose();
               return;
+            }
             this.owner.AddToCache(this.owner.CurrentItem.Id, image);
             this.owner.DisplayImage(image);
           }));

@@ -265,7 +265,7 @@ internal sealed class IndexFileSerializer
             foreach (var fileElement in fileNodes.OfType<XmlElement>())
             {
                 var inArchive = GetAttributeValue(fileElement.Attributes[ResourceLookup.GetString(16)]) == "1";
-                // A missing SHA reads as -1. Only positive values are attached below.
+                // A SHA is attached below whenever its attribute is there, negative values included.
                 var sha = GetHexInt(fileElement.Attributes[ResourceLookup.GetString(24)], -1);
                 FileEntry3 entry = new FileEntry
                 {
@@ -289,7 +289,7 @@ internal sealed class IndexFileSerializer
                         archived.LoadKey();
                     }
                 }
-                if (sha > 0)
+                if (fileElement.Attributes[ResourceLookup.GetString(24)] != null)
                 {
                     entry.EnsureFragments().Sha = sha;
                 }

@@ -137,7 +137,7 @@ internal sealed class LicenseDialog : Form, ILocalizable
         // Strips trailing '*' and '.' characters, e.g. "10.5.*" becomes "10.5". This is the prefix
         // remembered by the skip check box.
         var ss = supportedVersion.TrimEnd('*', '.');
-        var dlg = new LicenseDialog();
+        using var dlg = new LicenseDialog();
         dlg.headerLabel.Text = headerText;
         // Must be set before the check box is changed below. Its CheckedChanged handler writes
         // skippedVersion, and an unset field would store an empty string.

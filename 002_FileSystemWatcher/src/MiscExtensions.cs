@@ -15,10 +15,11 @@ internal static class MiscExtensions
 			return string.Empty;
 		}
 		int num = 4;
-		if (arg0.Revision == 0)
+		// An undefined component is -1 and is left out like a zero one.
+		if (arg0.Revision <= 0)
 		{
 			num--;
-			if (arg0.Build == 0)
+			if (arg0.Build <= 0)
 			{
 				num--;
 			}

@@ -37,6 +37,8 @@ internal sealed class NameEntryDialog : Form, ILocalizable
         FormStyler.Apply(this);
 
         nameTextBox.Text = profileName;
+        // An unchanged (empty) text raises no TextChanged, so OK is set here for the first text.
+        okButton.Enabled = IsInputValid();
 
         // ApplyTranslations here has no null check of its own, so it is only called when a
         // dictionary is loaded.

@@ -28,13 +28,13 @@ internal static class PathResolver
             return FilePath.FromText(resolved);
 
         var attributes = ArchiveReader.GetAttributes(FilePath.ToText(path), true);
-        // A path that is not a folder resolves through its containing folder. A root whose parent
-        // equals itself is returned unchanged.
+        // A path that is not a folder resolves its containing folder and keeps its own name. A root
+        // whose parent equals itself is returned unchanged.
         if (!attributes.HasFlag(FileAttributes.Directory))
         {
             if (FilePath.ToText(path.GetDirectory(false)) == FilePath.ToText(path))
                 return path;
-            return ResolveFinalPath(path.GetDirectory(false));
+            return ResolveFinalPath(path.GetDirectory(false)).Combine(FilePath.ToText(path.GetFileName()));
         }
 
         if (FileAttributeExtensions.IsLink(attributes))
@@ -66,11 +66,11 @@ internal static class PathResolver
             // root is kept.
             if (path.Length == 3 && text[1] == ':')
             {
-                if (driveMappings == null)
-                    driveMappings = ArchiveReader.GetDosDeviceMappings();
+                // Read once into a local, so a ClearCache on another thread cannot empty it mid-loop.
+                var mappings = driveMappings ??= ArchiveReader.GetDosDeviceMappings();
 
                 resolved = FilePath.ToText(path);
-                foreach (var mapping in driveMappings)
+                foreach (var mapping in mappings)
                 {
                     if (text.StartsWith(mapping.Item1, StringComparison.OrdinalIgnoreCase) &&
                         mapping.Item2.StartsWith(ResourceLookup.GetString(99), StringComparison.Ordinal))

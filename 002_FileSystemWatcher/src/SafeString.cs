@@ -83,7 +83,7 @@ public readonly struct SafeString
     public void CopyToBuffer(int sourceIndex, char[] destination, int destinationIndex, int count) => Value.CopyTo(sourceIndex, destination, destinationIndex, count);
     public bool EndsWithText(string other) => Value.EndsWith(other);
     public bool EndsWithTextComparison(string other, StringComparison comparison) => Value.EndsWith(other, comparison);
-    public override bool Equals(object? obj) => Value.Equals(obj);
+    public override bool Equals(object? obj) => obj is SafeString other ? Value.Equals(other.Value) : Value.Equals(obj);
     public bool IsSameText(string other) => Value.Equals(other);
     public bool IsSameTextComparedWith(string other, StringComparison comparison) => Value.Equals(other, comparison);
     /// <summary>

@@ -627,8 +627,8 @@ internal sealed class SearchSettings
         string[] effExceptedDirs = FileFactory.mco.Except(IgnoredFolders).ToArray();
         string[] effExceptedSiblings = FileFactory.mcn.Except(IgnoredNames).ToArray();
         string[] effRelativeSiblingKnownDirs = FileFactory.mcp.Except(IgnoredNames).Except(IgnoredFolders).ToArray();
-        HashSetExtensions.AddRange(IgnoredNames, effExceptedDirs);
-        HashSetExtensions.AddRange(IgnoredFolders, effExceptedSiblings);
+        HashSetExtensions.AddRange(IgnoredFolders, effExceptedDirs);
+        HashSetExtensions.AddRange(IgnoredNames, effExceptedSiblings);
         HashSetExtensions.AddRange(ProtectedFolders, effRelativeSiblingKnownDirs);
 
         if (!Directory.Exists(FilePath.ToText(DataFolder)))

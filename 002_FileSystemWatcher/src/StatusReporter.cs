@@ -24,6 +24,8 @@ internal sealed class ThreadStatus
     private string format;
     private object[] args;
     private Func<string> textProvider;
+    // A lock of its own: args is replaced under the lock, and the initial empty array is shared.
+    private readonly object syncRoot = new object();
 
     public ThreadStatus(int id)
     {
@@ -49,7 +51,7 @@ internal sealed class ThreadStatus
 
     public void SetTextProvider(Func<string> provider)
     {
-      lock (this.args.SyncRoot)
+      lock (this.syncRoot)
       {
         this.format = string.Empty;
         ThreadStatus status = this;
@@ -61,7 +63,7 @@ internal sealed class ThreadStatus
 
     public void SetText(string text)
     {
-      lock (this.args.SyncRoot)
+      lock (this.syncRoot)
       {
         this.format = text;
         // args holds either no slots (initial or after SetTextProvider) or four (after SetArgs),
@@ -87,7 +89,7 @@ internal sealed class ThreadStatus
       // A new message drops any earlier bar. GetReport draws a bar only for Level above zero, so
       // SetThreadLevel has to follow AddThreadMessage.
       this.Level = -1;
-      lock (this.args.SyncRoot)
+      lock (this.syncRoot)
       {
         this.format = format;
         // A length under four also covers the initial empty array, which is a string[] seen as
@@ -104,7 +106,7 @@ internal sealed class ThreadStatus
 
     public StringBuilder AppendTo(StringBuilder builder)
     {
-      lock (this.args.SyncRoot)
+      lock (this.syncRoot)
       {
         try
         {

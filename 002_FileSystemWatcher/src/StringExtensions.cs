@@ -331,7 +331,7 @@ internal static class StringExtensions
 		{
 			string[] singleString = s_singleString ?? (s_singleString = new string[1]);
 			singleString[0] = arg1;
-			result = arg0.Split(singleString, arg3);
+			result = arg0.Split(singleString, arg2, arg3);
 		}
 		return result;
 	}

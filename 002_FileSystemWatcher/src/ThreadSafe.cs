@@ -203,7 +203,7 @@ internal sealed class Counter
 	/// </returns>
 	public override bool Equals(object obj)
 	{
-		return _value.Equals(obj);
+		return obj is Counter other ? _value == other._value : _value.Equals(obj);
 	}
 
 	/// <summary>
@@ -418,7 +418,7 @@ internal sealed class LongCounter : IFormattable
 	/// </returns>
 	public override bool Equals(object obj)
 	{
-		return _value.Equals(obj);
+		return obj is LongCounter other ? _value == other._value : _value.Equals(obj);
 	}
 
 	/// <summary>

@@ -366,7 +366,7 @@ internal sealed class UpdateChecker
     {
         if (ShouldSkipDownload(fileInfo, newVersionDirectory))
         {
-            return FilePath.ToText(newVersionDirectory.Combine(fileInfo.FileName));
+            return FilePath.ToText(newVersionDirectory.Combine(fileInfo.LocalFileName));
         }
 
         try
@@ -827,6 +827,7 @@ internal sealed class UpdateChecker
                 if (data != null && data.Length > 0)
                 {
                     SaveDownloadedUpdate(result.Data, result.FileName, onDownloaded);
+                    return;
                 }
             }
             catch (WebException)
@@ -836,6 +837,9 @@ internal sealed class UpdateChecker
             {
                 AppLog.LogError("Error " + e.Message + " by downloading of the new version");
             }
+
+            // A failed request or one without data is reported as not saved.
+            onDownloaded?.Invoke(false);
         });
     }
 
@@ -843,6 +847,7 @@ internal sealed class UpdateChecker
     {
         if (data == null || StringExtensions.IsNullOrEmpty(fileName))
         {
+            onSaved?.Invoke(false);
             return;
         }
 
@@ -976,12 +981,13 @@ internal sealed class UpdateChecker
         }
     }
 
-    public static void CleanupTemporaryFiles()
+    /// <param name="keepDownloads">Leaves the temp update folder alone, as the backup before an install must: it holds the package.</param>
+    public static void CleanupTemporaryFiles(bool keepDownloads = false)
     {
         var updateDirectory = FilePath.GetTempDirectory().Combine(ResourceLookup.GetString(176));
         try
         {
-            if (Directory.Exists(FilePath.ToText(updateDirectory)))
+            if (!keepDownloads && Directory.Exists(FilePath.ToText(updateDirectory)))
             {
                 Directory.Delete(FilePath.ToText(updateDirectory), true);
             }
@@ -1211,7 +1217,7 @@ internal sealed class UpdateChecker
                                 singlePackageStream.CopyTo(outFile);
                             }
 
-                            File.SetLastAccessTimeUtc(entryTargetFilePath, entry.LastWriteTime.UtcDateTime);
+                            File.SetLastWriteTimeUtc(entryTargetFilePath, entry.LastWriteTime.UtcDateTime);
                         }
                     }
 
@@ -1249,7 +1255,7 @@ internal sealed class UpdateChecker
         {
             var rootDirectory = FileLocator.RootDirectory;
             var backupDirectory = rootDirectory.Combine(ResourceLookup.GetString(196));
-            CleanupTemporaryFiles();
+            CleanupTemporaryFiles(true);
             if (!Directory.Exists(FilePath.ToText(backupDirectory))
                 || Directory.GetFileSystemEntries(FilePath.ToText(backupDirectory)).Length == 0)
             {
@@ -1914,7 +1920,7 @@ internal sealed class UpdateChecker
 
         try
         {
-            var process = Process.Start(new ProcessStartInfo(ResourceLookup.GetString(240), ResourceLookup.GetString(241))
+            using var process = Process.Start(new ProcessStartInfo(ResourceLookup.GetString(240), ResourceLookup.GetString(241))
             {
                 RedirectStandardOutput = true,
                 UseShellExecute = false,

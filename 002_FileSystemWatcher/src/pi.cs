@@ -353,9 +353,11 @@ internal static class Program
     {
         try
         {
+            using var searcher = new ManagementObjectSearcher(ResourceLookup.GetString(87));
+            using var results = searcher.Get();
             return StringExtensions.ToStringSafe(
-                new ManagementObjectSearcher(ResourceLookup.GetString(87)).Get().Cast<ManagementObject>()
-                                                                          .Select(mo => mo.GetPropertyValue(ResourceLookup.GetString(1035))).FirstOrDefault());
+                results.Cast<ManagementObject>()
+                       .Select(mo => mo.GetPropertyValue(ResourceLookup.GetString(1035))).FirstOrDefault());
         }
         catch
         {
