@@ -40,7 +40,7 @@ internal static class AppLog
 			uint num = c;
 			if (num > 255U)
 			{
-				string value = num.ToString(ResourceLookup.fuc(1388), CultureInfo.InvariantCulture);
+				string value = num.ToString(ResourceLookup.GetString(1388), CultureInfo.InvariantCulture);
 				arg0[i] = '\\';
 				arg0.Insert(i + 1, 'x');
 				arg0.Insert(i + 2, value);

@@ -16,7 +16,7 @@ using Mono.Unix.Native;
 /// <summary>
 /// The program's native-call class (the name is not about archives). On Windows these were Win32
 /// calls; here each member does the same job with POSIX calls through Mono.Posix. Failing calls
-/// leave errno where <see cref="Marshal.GetLastWin32Error"/> finds it, and <see cref="arw"/> turns
+/// leave errno where <see cref="Marshal.GetLastWin32Error"/> finds it, and <see cref="GetErrorText"/> turns
 /// it into text. This machine's file systems have no transparent compression, so
 /// <see cref="SetCompression"/> always reports failure (a stand-in).
 /// </summary>
@@ -59,10 +59,6 @@ internal static class ArchiveReader
         public IntPtr IconHandle;
 
         public int IconIndex;
-
-        public IntPtr axz => IconHandle;
-
-        public int aya => IconIndex;
     }
 
     /// <summary>
@@ -222,14 +218,10 @@ internal static class ArchiveReader
         }
     }
 
-    public static string are(string path) => GetFinalPathName(path);
-
     /// <summary>
     /// The target text stored in a symbolic link, or null when the path is not a link.
     /// </summary>
     public static string GetLinkTarget(string path) => UnixPath.TryReadLink(path);
-
-    public static string arf(string path) => GetLinkTarget(path);
 
     /// <summary>
     /// Drive letters mapped to other paths (subst drives). Linux has none.
@@ -270,36 +262,26 @@ internal static class ArchiveReader
     /// </summary>
     public static bool CreateHardLink(string newPath, string existingPath, IntPtr securityAttributes) => Syscall.link(existingPath, newPath) == 0;
 
-    public static bool aqg(string newPath, string existingPath, IntPtr securityAttributes) => CreateHardLink(newPath, existingPath, securityAttributes);
-
     /// <summary>
     /// Makes <paramref name="linkPath"/> a symbolic link to <paramref name="targetPath"/>.
     /// </summary>
     public static bool CreateSymbolicLink(string linkPath, string targetPath, bool isFile) => Syscall.symlink(targetPath, linkPath) == 0;
-
-    public static bool asp(string linkPath, string targetPath, bool isFile) => CreateSymbolicLink(linkPath, targetPath, isFile);
 
     /// <summary>
     /// True when a file, folder or link (even a broken one) is at the path.
     /// </summary>
     public static bool PathExists(string path) => Syscall.lstat(path, out _) == 0;
 
-    public static bool ari(string path) => PathExists(path);
-
     /// <summary>
     /// The text of an error number as read by Marshal.GetLastWin32Error (errno here).
     /// </summary>
     public static string GetErrorText(int errorCode) => UnixMarshal.GetErrorDescription((Errno)errorCode);
-
-    public static string arw(int errorCode) => GetErrorText(errorCode);
 
     /// <summary>
     /// Turns transparent compression on or off. This machine's file systems have none, so it
     /// always fails, which the callers treat as "not compressed".
     /// </summary>
     public static bool SetCompression(string path, bool compress) => false;
-
-    public static bool asd(string path, bool compress) => SetCompression(path, compress);
 
     /// <summary>
     /// Moves a file. Across file systems it is copied and the source deleted, if
@@ -324,13 +306,11 @@ internal static class ArchiveReader
         return true;
     }
 
-    public static bool aqr(string sourcePath, string targetPath, bu progress, IntPtr data, cq flags) => MoveWithProgress(sourcePath, targetPath, progress, data, flags);
-
     /// <summary>
     /// Fills the icon of a path: index 1 and the theme's folder icon for folders, index 2 and its
     /// generic document icon for files. A path that does not exist gives IntPtr.Zero, unless
     /// flag 0x10 (use the given attributes) says to take <paramref name="fileAttributes"/>
-    /// instead. The handle must be given back through <see cref="aqi"/>.
+    /// instead. The handle must be given back through <see cref="DestroyIcon"/>.
     /// </summary>
     public static IntPtr GetShellFileInfo(string path, uint fileAttributes, ref ShellFileInfo info, uint flags)
     {
@@ -359,8 +339,6 @@ internal static class ArchiveReader
         return new IntPtr(1);
     }
 
-    public static IntPtr aqs(string path, uint fileAttributes, ref ShellFileInfo info, uint flags) => GetShellFileInfo(path, fileAttributes, ref info, flags);
-
     private static Icon LoadThemeIcon(bool isDirectory)
     {
         string name = isDirectory ? "places/folder.png" : "mimetypes/text-x-generic.png";
@@ -387,8 +365,6 @@ internal static class ArchiveReader
         }
     }
 
-    public static void aqi(IntPtr iconHandle) => DestroyIcon(iconHandle);
-
     /// <summary>
     /// True when the path is a mount point, the Linux form of a drive root.
     /// </summary>
@@ -397,8 +373,6 @@ internal static class ArchiveReader
         string fullPath = FilePath.TrimTrailingSeparator(Path.GetFullPath(path));
         return ReadMounts().Any(mount => mount.Item2 == fullPath);
     }
-
-    public static bool aqv(string path) => IsMountPoint(path);
 
     /// <summary>
     /// The UUID of the file system mounted at or above the path, or "" when the system lists
@@ -416,14 +390,10 @@ internal static class ArchiveReader
         return Directory.EnumerateFileSystemEntries("/dev/disk/by-uuid").Where(link => GetFinalPathName(link) == realDevice).Select(Path.GetFileName).FirstOrDefault() ?? string.Empty;
     }
 
-    public static string asj(string path) => GetVolumeName(path);
-
     /// <summary>
     /// The device number of the file system holding the path, in hex ("" when unreadable).
     /// </summary>
     public static string GetVolumeId(string path) => Syscall.stat(path, out Stat status) == 0 ? status.st_dev.ToString("X", CultureInfo.InvariantCulture) : string.Empty;
-
-    public static string arv(string path) => GetVolumeId(path);
 
     /// <summary>
     /// Mounted file systems as (device, mount point), from /proc/self/mounts.
@@ -462,8 +432,6 @@ internal static class ArchiveReader
         return path.IndexOfAny(invalid) < 0 ? path : new string(path.Where(c => Array.IndexOf(invalid, c) < 0).ToArray());
     }
 
-    public static string asm(string path) => RemoveInvalidPathChars(path);
-
     /// <summary>
     /// True when the desktop trash (freedesktop.org Trash in the user's data folder) can take the
     /// path, that is when its folders exist or can be made and are writable.
@@ -475,8 +443,6 @@ internal static class ArchiveReader
         Directory.CreateDirectory(Path.Combine(trash, "info"));
         return Syscall.access(Path.Combine(trash, "files"), AccessModes.W_OK) == 0 && Syscall.access(Path.Combine(trash, "info"), AccessModes.W_OK) == 0;
     }
-
-    public static bool arh(string path) => CanRecycle(path);
 
     /// <summary>
     /// Sends files and folders (a trailing separator marks a folder) to the desktop trash, or with
@@ -512,8 +478,6 @@ internal static class ArchiveReader
             }
         }
     }
-
-    public static void arz(IList<string> paths, bool allowUndo) => Recycle(paths, allowUndo);
 
     private static string GetTrashDirectory()
     {

@@ -23,10 +23,4 @@ internal sealed class Candidate : List<FileEntry3>
 
     /// <summary>The SHA hash key of the group.</summary>
     public int ShaHash { get; set; }
-
-    public int mue => QuickHash;
-
-    public int muf => ShaHash;
-
-    public int kpa(FileEntry3 file) => IndexOf(file);
 }

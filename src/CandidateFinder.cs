@@ -17,7 +17,7 @@ internal static class CandidateFinder
 		{
 			specific = arg0.FirstOrDefault(item =>
 			{
-				return item.muf == arg1.mob;
+				return item.ShaHash == arg1.mob;
 			});
 
 		}
@@ -26,14 +26,14 @@ internal static class CandidateFinder
 
 		specific = arg0.FirstOrDefault(item =>
 		{
-			return item.mue == arg1.moa;
+			return item.QuickHash == arg1.moa;
 		});
 		if (specific != null)
 			return specific;
 
 		return arg0.FirstOrDefault((item) =>
 		{
-			return item.kpa(arg1) >= 0;
+			return item.IndexOf(arg1) >= 0;
 		});
 	}
 }

@@ -10,11 +10,7 @@ internal static class DirectoryHelper
 {
     public static bool Exists(string path) => Directory.Exists(path);
 
-    public static bool zv(string path) => Exists(path);
-
     public static IEnumerable<string> EnumerateEntries(string path, string pattern) => Directory.EnumerateFileSystemEntries(path, pattern);
-
-    public static IEnumerable<string> zt(string path, string pattern) => EnumerateEntries(path, pattern);
 
     /// <summary>
     /// The full paths of a folder's entries, each subfolder with a trailing separator, the form in
@@ -25,20 +21,12 @@ internal static class DirectoryHelper
         return Directory.EnumerateFiles(path).Concat(Directory.EnumerateDirectories(path).Select(directory => directory + Path.DirectorySeparatorChar));
     }
 
-    public static IEnumerable<string> zn(string path) => GetEntries(path);
-
     public static bool HasEntries(string path) => Directory.EnumerateFileSystemEntries(path).Any();
 
-    public static bool zr(string path) => HasEntries(path);
-
     public static void Create(string path) => Directory.CreateDirectory(path);
-
-    public static void zw(string path) => Create(path);
 
     /// <summary>
     /// Deletes an empty folder.
     /// </summary>
     public static void Delete(string path) => Directory.Delete(path);
-
-    public static void zx(string path) => Delete(path);
 }

@@ -37,8 +37,6 @@ internal class DirectoryNode : IComparable<DirectoryNode>, IComparable
 
     public DirectoryNode Parent { get; }
 
-    public DirectoryNode muw => Parent;
-
     public string FullPath { get; }
 
     /// <summary>Folder lies under a folder that is scanned as well.</summary>
@@ -60,8 +58,6 @@ internal class DirectoryNode : IComparable<DirectoryNode>, IComparable
     /// <summary>Volume identity (hard links need the same one).</summary>
     public string Id => GetRoot().Device.ToString();
 
-    public string mux => Id;
-
     public string VolumeName => Id;
 
     /// <summary>The drive could not be read.</summary>
@@ -78,8 +74,6 @@ internal class DirectoryNode : IComparable<DirectoryNode>, IComparable
             node = node.Parent;
         return node;
     }
-
-    public DirectoryNode ksi() => GetRoot();
 
     public string RootName => GetRoot().FullPath;
 
@@ -126,8 +120,6 @@ internal class DirectoryNode : IComparable<DirectoryNode>, IComparable
 
     /// <summary>Full path of the entry <paramref name="name"/> in this folder.</summary>
     public string ResolveFullPath(string name) => IsInArchive ? FullPath + name : Path.Combine(FullPath, name);
-
-    public string ksg(string name) => ResolveFullPath(name);
 
     public int CompareTo(DirectoryNode other) => string.CompareOrdinal(FullPath, other?.FullPath);
 

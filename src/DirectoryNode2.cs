@@ -11,8 +11,6 @@ internal sealed class DirectoryNode2
     /// <summary>The tree of the live file system.</summary>
     public static DirectoryNode2 Instance { get; } = new DirectoryNode2();
 
-    public static DirectoryNode2 mvl => Instance;
-
     /// <summary>The nodes were loaded from an index.</summary>
     public bool IsVirtual { get; set; }
 
@@ -35,8 +33,6 @@ internal sealed class DirectoryNode2
         var parent = string.IsNullOrEmpty(parentPath) ? null : GetOrAddDirectory(parentPath);
         return Add(trimmed, new DirectoryNode(this, parent, trimmed, false));
     }
-
-    public DirectoryNode kto(string path) => GetOrAddDirectory(path);
 
     /// <summary>
     /// The node of the folder <paramref name="path"/> inside the archive <paramref name="bracedKey"/>

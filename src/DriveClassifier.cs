@@ -54,7 +54,7 @@ internal class DriveClassifier
 		// An empty volume name, as from a drive that was not ready in time, gives (false, false).
 		if (StringExtensions.HasValue(volumeName))
 		{
-			bool item = SearchSettings.Instance.ScanProfile.cox(volumeName);
+			bool item = SearchSettings.Instance.ScanProfile.IsSsdOverridden(volumeName);
 			return new global::System.ValueTuple<bool, bool>(false, item);
 		}
 		return new global::System.ValueTuple<bool, bool>(false, false);

@@ -29,9 +29,9 @@ internal class DriveEntry
 				if (isReady)
 				{
 					this.IsLoaded = true;
-					string text2 = ArchiveReader.asj(text);
+					string text2 = ArchiveReader.GetVolumeName(text);
 					// Falls back to a second lookup when the first gives no value.
-					this.VolumeName = (StringExtensions.HasValue(text2) ? StringExtensions.TrimChar(text2.Replace(ResourceLookup.fuc(104), string.Empty), '\\') : ArchiveReader.arv(text));
+					this.VolumeName = (StringExtensions.HasValue(text2) ? StringExtensions.TrimChar(text2.Replace(ResourceLookup.GetString(104), string.Empty), '\\') : ArchiveReader.GetVolumeId(text));
 				}
 			}
 			catch (Exception)

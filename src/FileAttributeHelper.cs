@@ -12,26 +12,16 @@ internal static class FileAttributeHelper
 {
     public static bool Exists(string path) => File.Exists(path);
 
-    public static bool abg(string path) => Exists(path);
-
     public static FileAttributes GetAttributes(string path) => File.GetAttributes(path);
-
-    public static FileAttributes abi(string path) => GetAttributes(path);
 
     public static void SetAttributes(string path, FileAttributes attributes) => File.SetAttributes(path, attributes);
 
-    public static void abj(string path, FileAttributes attributes) => SetAttributes(path, attributes);
-
     public static void Move(string sourcePath, string targetPath) => File.Move(sourcePath, targetPath);
-
-    public static void abk(string sourcePath, string targetPath) => Move(sourcePath, targetPath);
 
     /// <summary>
     /// Deletes a file; a missing file is no error.
     /// </summary>
     public static void DeleteFile(string path) => File.Delete(path);
-
-    public static void abl(string path) => DeleteFile(path);
 
     /// <summary>
     /// Deletes a file if it can, without reporting anything.
@@ -47,21 +37,15 @@ internal static class FileAttributeHelper
         }
     }
 
-    public static void abm(string path) => DeleteQuietly(path);
-
     /// <summary>
     /// Copies a file to a path that must not exist yet.
     /// </summary>
     public static void Copy(string sourcePath, string targetPath) => File.Copy(sourcePath, targetPath);
 
-    public static void abn(string sourcePath, string targetPath) => Copy(sourcePath, targetPath);
-
     /// <summary>
     /// Replaces the text of the stream <paramref name="streamName"/> of a file.
     /// </summary>
     public static void WriteStream(string path, string streamName, string text) => File.WriteAllText(path + ":" + streamName, text);
-
-    public static void abo(string path, string streamName, string text) => WriteStream(path, streamName, text);
 
     /// <summary>
     /// The text of the stream <paramref name="streamName"/> of a file. Without
@@ -78,8 +62,6 @@ internal static class FileAttributeHelper
             return null;
         }
     }
-
-    public static string abq(string path, string streamName, bool throwOnError) => ReadStream(path, streamName, throwOnError);
 
     /// <summary>
     /// An archive key is valid while the archive file it names exists.

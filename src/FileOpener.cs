@@ -10,6 +10,4 @@ internal static class FileOpener
     public static FileStream Open(string path, FileMode mode, FileAccess access, FileShare share) => new FileStream(path, mode, access, share);
 
     public static FileStream MaybeUseFileStreamUi(string path, FileMode mode, FileAccess access, FileShare share) => Open(path, mode, access, share);
-
-    public static FileStream abr(string path, FileMode mode, FileAccess access, FileShare share) => Open(path, mode, access, share);
 }

@@ -25,7 +25,7 @@ internal sealed class FileOperationRunner : IDisposable
 
     private static bool IsHardLinkCandidate(FileEntry3 file, FileEntry3 targetFile)
     {
-        return file.mof && !file.IsChildOf(targetFile) && file.mnr.ksi().mux == targetFile.mnr.ksi().mux;
+        return file.mof && !file.IsChildOf(targetFile) && file.mnr.GetRoot().Id == targetFile.mnr.GetRoot().Id;
     }
 
     public FileOperationRunner()
@@ -40,23 +40,23 @@ internal sealed class FileOperationRunner : IDisposable
 
     public void ExecuteDeleteRequest(DeleteRequest request)
     {
-        AppLog.TraceMessage(ResourceLookup.fuc(977));
+        AppLog.TraceMessage(ResourceLookup.GetString(977));
 
         List<FileEntry3> selectedFiles = request.Files.Where((FileEntry3 file) => !file.mos).ToList();
         bool hasParallelDrive = selectedFiles.Any((FileEntry3 file) => file.mnu.mvh);
         // With no Scanner the processor count is used. The degree drops to 1 unless some file has
         // mnu.mvh.
-        int degree = request.Scanner?.mhi.lhn ?? Environment.ProcessorCount;
+        int degree = request.Scanner?.mhi.ActiveThreads ?? Environment.ProcessorCount;
         degree = hasParallelDrive ? degree : 1;
         // With nothing selected the increment is infinite, but the loop body never runs.
         float increment = 100f / (float)selectedFiles.Count;
         FileOperation operationType = FileOperation.Delete;
         Progress.Count = selectedFiles.Count;
-        Progress.Timing.cap();
+        Progress.Timing.Reset();
         object syncLock = new object();
         try
         {
-            ParallelScope.gwt();
+            ParallelScope.BeginOperation();
             ParallelOptions op = new ParallelOptions
             {
                 MaxDegreeOfParallelism = degree
@@ -82,7 +82,7 @@ internal sealed class FileOperationRunner : IDisposable
                     string path = FilePath.ToText(file.mnv);
                     try
                     {
-                        if (!FileAttributeHelper.abg(path))
+                        if (!FileAttributeHelper.Exists(path))
                         {
                             // A file that no longer exists returns here without a progress tick.
                             return;
@@ -91,42 +91,42 @@ internal sealed class FileOperationRunner : IDisposable
                         ScanSettings2.mhk.gwo(file);
                         // Read-only or system files are set to Normal first, as Windows refuses to
                         // delete a read-only file.
-                        if ((FileAttributeHelper.abi(path) & (FileAttributes.ReadOnly | FileAttributes.System)) != 0)
+                        if ((FileAttributeHelper.GetAttributes(path) & (FileAttributes.ReadOnly | FileAttributes.System)) != 0)
                         {
-                            AppLog.TraceFormat(ResourceLookup.fuc(2088), path);
-                            FileAttributeHelper.abj(path, FileAttributes.Normal);
+                            AppLog.TraceFormat(ResourceLookup.GetString(2088), path);
+                            FileAttributeHelper.SetAttributes(path, FileAttributes.Normal);
                         }
 
                         ElapsedTimer timer = ElapsedTimer.StartNew();
-                        AppLog.TraceFormat(ResourceLookup.fuc(2089), path);
+                        AppLog.TraceFormat(ResourceLookup.GetString(2089), path);
                         // The link count is read before the file is gone. Its size counts toward
                         // ThirdTally only for the last link, since removing one of several hard
                         // links frees no data.
                         int linkCount = file.GetLinkCount();
-                        FileAttributeHelper.abl(path);
-                        AppLog.TraceFormat(ResourceLookup.fuc(2090), path, timer.ElapsedMilliseconds);
+                        FileAttributeHelper.DeleteFile(path);
+                        AppLog.TraceFormat(ResourceLookup.GetString(2090), path, timer.ElapsedMilliseconds);
                         file.moq = true;
                         FileOperationLogExtensions.AddEntry(request.Completed, operationType, path);
-                        request.Statistics.FirstCounter.caa();
-                        request.Statistics.SecondTally.caq();
+                        request.Statistics.FirstCounter.Increment();
+                        request.Statistics.SecondTally.Increment();
                         if (linkCount == 1)
                         {
-                            request.Statistics.ThirdTally.cas(file.mou);
+                            request.Statistics.ThirdTally.Add(file.mou);
                         }
                     }
                     catch (Exception ex)
                     {
-                        AppLog.TraceFormat(ResourceLookup.fuc(2091), path, ex.Message);
+                        AppLog.TraceFormat(ResourceLookup.GetString(2091), path, ex.Message);
                         request.Errors.Add(ex.Message);
                         // gwp is called only if the file is still there after the failure.
-                        if (FileAttributeHelper.abg(path))
+                        if (FileAttributeHelper.Exists(path))
                         {
                             ScanSettings2.mhk.gwp(file);
                         }
                     }
 
-                    Progress.Timing.caq();
-                    Progress.SetPercent(Progress.Timing.lei * increment);
+                    Progress.Timing.Increment();
+                    Progress.SetPercent(Progress.Timing.Value * increment);
                 }
                 finally
                 {
@@ -159,9 +159,9 @@ internal sealed class FileOperationRunner : IDisposable
         finally
         {
             // Runs on every exit, a throw from the loop or cleanup included.
-            ParallelScope.gwu(TimeSpan.FromSeconds(5.0));
+            ParallelScope.EndOperation(TimeSpan.FromSeconds(5.0));
             Progress.SetMessage("");
-            AppLog.TraceMessage(ResourceLookup.fuc(978));
+            AppLog.TraceMessage(ResourceLookup.GetString(978));
         }
     }
 
@@ -175,7 +175,7 @@ internal sealed class FileOperationRunner : IDisposable
             return;
         }
 
-        OperationScope.krs();
+        OperationScope.CloseArchives();
         foreach (IGrouping<string, DelegatingFileInfo> linkedFileGroup in linkedFileGroups)
         {
             try
@@ -203,12 +203,12 @@ internal sealed class FileOperationRunner : IDisposable
                                 continue;
                             }
 
-                            AppLog.LogError(string.Format(ResourceLookup.fuc(979), linkedFile));
-                            request.Errors.Add(string.Format(ResourceLookup.fuc(979), linkedFile));
+                            AppLog.LogError(string.Format(ResourceLookup.GetString(979), linkedFile));
+                            request.Errors.Add(string.Format(ResourceLookup.GetString(979), linkedFile));
                         }
 
-                        AppLog.TraceMessage(ResourceLookup.fuc(980) + key + "'");
-                        Progress.SetMessage(ResourceLookup.fuc(980) + key + "'");
+                        AppLog.TraceMessage(ResourceLookup.GetString(980) + key + "'");
+                        Progress.SetMessage(ResourceLookup.GetString(980) + key + "'");
                     }
                 }
                 // Runs only after the archive has been disposed, which is when Update mode writes
@@ -219,13 +219,13 @@ internal sealed class FileOperationRunner : IDisposable
                     linkedFile2.IsSymbolicLink = true;
                     linkedFile2.IsHidden = false;
                     FileOperationLogExtensions.AddEntry(request.Completed, FileOperation.Delete, FilePath.ToText(linkedFile2.Path));
-                    request.Statistics.FirstCounter.caa();
-                    request.Statistics.SecondTally.caq();
+                    request.Statistics.FirstCounter.Increment();
+                    request.Statistics.SecondTally.Increment();
                 }
             }
             catch (Exception ex)
             {
-                AppLog.LogError(ResourceLookup.fuc(3) + ex.Message + ResourceLookup.fuc(981));
+                AppLog.LogError(ResourceLookup.GetString(3) + ex.Message + ResourceLookup.GetString(981));
                 request.Errors.Add(ex.Message);
             }
         }
@@ -240,25 +240,25 @@ internal sealed class FileOperationRunner : IDisposable
     {
         while (true)
         {
-            if (directory?.muw == null)
+            if (directory?.Parent == null)
             {
                 break;
             }
             string directoryPath = directory.ToString();
-            if (DirectoryHelper.zv(directoryPath))
+            if (DirectoryHelper.Exists(directoryPath))
             {
-                if (ArchiveReader.aqv(directoryPath))
+                if (ArchiveReader.IsMountPoint(directoryPath))
                 {
                     break;
                 }
-                if (DirectoryHelper.zt(directoryPath, "*").Any())
+                if (DirectoryHelper.EnumerateEntries(directoryPath, "*").Any())
                 {
                     break;
                 }
                 try
                 {
-                    AppLog.TraceFormat(ResourceLookup.fuc(982), directoryPath);
-                    DirectoryHelper.zx(directoryPath);
+                    AppLog.TraceFormat(ResourceLookup.GetString(982), directoryPath);
+                    DirectoryHelper.Delete(directoryPath);
                     onRemoved?.Invoke(directoryPath);
                 }
                 catch
@@ -268,11 +268,11 @@ internal sealed class FileOperationRunner : IDisposable
 
             // The walk goes up only if this level is gone, since a folder still present keeps its
             // parents non-empty.
-            if (DirectoryHelper.zv(directoryPath))
+            if (DirectoryHelper.Exists(directoryPath))
             {
                 break;
             }
-            directory = directory.muw;
+            directory = directory.Parent;
         }
     }
 
@@ -282,12 +282,12 @@ internal sealed class FileOperationRunner : IDisposable
         {
             return;
         }
-        AppLog.TraceMessage(ResourceLookup.fuc(983));
+        AppLog.TraceMessage(ResourceLookup.GetString(983));
 
         List<string> skippedFolders = new List<string>();
         // Sorted by parent, then name, so the files of one folder are adjacent.
         List<FileEntry3> list = EnumerableExtensions.ToListWithCapacity(request.Files.OrderBy((FileEntry3 file) => file.mnr).ThenBy((FileEntry3 file) => file.mno), request.Files.Count);
-        AppLog.TraceMessage(ResourceLookup.fuc(984));
+        AppLog.TraceMessage(ResourceLookup.GetString(984));
         double step = 100.0 / list.Count;
         for (int i = 0; i < list.Count; i++)
         {
@@ -300,26 +300,26 @@ internal sealed class FileOperationRunner : IDisposable
             try
             {
                 bool attributesChanged = false;
-                FileAttributes fileAttributes = FileAttributeHelper.abi(FilePath.ToText(filePath));
+                FileAttributes fileAttributes = FileAttributeHelper.GetAttributes(FilePath.ToText(filePath));
                 try
                 {
                     if ((fileAttributes & FileAttributes.ReadOnly) != 0)
                     {
-                        AppLog.TraceFormat(ResourceLookup.fuc(985), filePath);
-                        FileAttributeHelper.abj(FilePath.ToText(filePath), FileAttributes.Normal);
+                        AppLog.TraceFormat(ResourceLookup.GetString(985), filePath);
+                        FileAttributeHelper.SetAttributes(FilePath.ToText(filePath), FileAttributes.Normal);
                         attributesChanged = true;
                     }
 
                     // Files for which arh holds are not opened but gathered for arz after the
                     // loop.
-                    if (ArchiveReader.arh(FilePath.ToText(filePath)))
+                    if (ArchiveReader.CanRecycle(FilePath.ToText(filePath)))
                     {
-                        AppLog.TraceFormat(ResourceLookup.fuc(986), filePath);
+                        AppLog.TraceFormat(ResourceLookup.GetString(986), filePath);
                         skippedFolders.Add(FilePath.ToText(filePath));
                     }
                     else
                     {
-                        AppLog.TraceFormat(ResourceLookup.fuc(987), filePath);
+                        AppLog.TraceFormat(ResourceLookup.GetString(987), filePath);
                         // Opening for write and closing at once tests access without changing the
                         // contents.
                         using (new FileStream(FilePath.ToText(filePath), FileMode.Open, FileAccess.Write))
@@ -332,14 +332,14 @@ internal sealed class FileOperationRunner : IDisposable
                     // Attributes are restored whether or not the open succeeded.
                     if (attributesChanged)
                     {
-                        AppLog.TraceFormat(ResourceLookup.fuc(988), filePath);
-                        FileAttributeHelper.abj(FilePath.ToText(filePath), fileAttributes);
+                        AppLog.TraceFormat(ResourceLookup.GetString(988), filePath);
+                        FileAttributeHelper.SetAttributes(FilePath.ToText(filePath), fileAttributes);
                     }
                 }
             }
             catch (Exception ex)
             {
-                AppLog.LogError(string.Format(ResourceLookup.fuc(989), ex.Message, filePath));
+                AppLog.LogError(string.Format(ResourceLookup.GetString(989), ex.Message, filePath));
                 request.Errors.Add(ex.Message);
             }
         }
@@ -351,13 +351,13 @@ internal sealed class FileOperationRunner : IDisposable
                 // Folders whose contents are all listed are collapsed into the folder itself
                 // before arz.
                 skippedFolders = CollapseEmptyDirectories(skippedFolders);
-                ArchiveReader.arz(skippedFolders, true);
+                ArchiveReader.Recycle(skippedFolders, true);
             }
             finally
             {
                 // In finally, so each path that no longer exists is logged even if arz throws. A
                 // trailing separator marks a folder.
-                foreach (string item in skippedFolders.Where((string path) => !FileAttributeHelper.abg(path)))
+                foreach (string item in skippedFolders.Where((string path) => !FileAttributeHelper.Exists(path)))
                 {
                     FileOperation key = FileOperation.Recycle;
                     if (item.EndsWith(FilePath.DirectorySeparator, StringComparison.OrdinalIgnoreCase))
@@ -366,18 +366,18 @@ internal sealed class FileOperationRunner : IDisposable
                     }
 
                     FileOperationLogExtensions.AddEntry(request.Completed, key, item);
-                    request.Statistics.SecondCounter.caa();
-                    request.Statistics.SecondTally.caq();
+                    request.Statistics.SecondCounter.Increment();
+                    request.Statistics.SecondTally.Increment();
                 }
             }
         }
-        AppLog.TraceMessage(ResourceLookup.fuc(990));
+        AppLog.TraceMessage(ResourceLookup.GetString(990));
     }
 
     public void ProcessSelectedGroups(GroupRequest request)
     {
-        string text = ((request.Mode == rl.mso) ? ResourceLookup.fuc(992) : ResourceLookup.fuc(991));
-        AppLog.TraceMessage(ResourceLookup.fuc(993) + text + ".");
+        string text = ((request.Mode == rl.mso) ? ResourceLookup.GetString(992) : ResourceLookup.GetString(991));
+        AppLog.TraceMessage(ResourceLookup.GetString(993) + text + ".");
 
         List<Candidate> selectedGroups = request.Groups.Where((Candidate candidate) => candidate.Any((FileEntry3 file) => file.mog)).ToList();
         List<DuplicateGroup> duplicateGroups = new List<DuplicateGroup>();
@@ -389,12 +389,12 @@ internal sealed class FileOperationRunner : IDisposable
             IEnumerable<DuplicateGroup> collection = from target in item.Where((FileEntry3 file) => file.mog).ToArray()
                 select request.Mode == rl.mso
                     ? new DuplicateGroup(target, item, item.Where((FileEntry3 file) => IsHardLinkCandidate(file, target)).ToList())
-                    : new DuplicateGroup(target, item, item.Where((FileEntry3 file) => file.mof && AccessRuleExtensions.IsVirtualDrive(file.mnr.ksi())).ToList());
+                    : new DuplicateGroup(target, item, item.Where((FileEntry3 file) => file.mof && AccessRuleExtensions.IsVirtualDrive(file.mnr.GetRoot())).ToList());
             duplicateGroups.AddRange(collection);
         }
 
         int total = duplicateGroups.Sum((DuplicateGroup duplicateGroup) => duplicateGroup.FilesToReplace.Count);
-        int degreeOfParallelism = request.FileScanner.mhi.lhn;
+        int degreeOfParallelism = request.FileScanner.mhi.ActiveThreads;
         // With fewer than two groups there is nothing to run side by side.
         if (duplicateGroups.Count < 2)
         {
@@ -406,14 +406,14 @@ internal sealed class FileOperationRunner : IDisposable
         {
             if (degreeOfParallelism > 1)
             {
-                return duplicateGroup.FilesToReplace.All((FileEntry3 file) => file.mnt.ksi().mvh);
+                return duplicateGroup.FilesToReplace.All((FileEntry3 file) => file.mnt.GetRoot().mvh);
             }
             return false;
         }).ToList();
         List<DuplicateGroup> sequentialGroups = duplicateGroups.Except(parallelGroups).ToList();
         float increment = 100f / (float)total;
         Progress.Count = total;
-        Progress.Timing.cap();
+        Progress.Timing.Reset();
 
         void ProcessGroup(DuplicateGroup duplicateGroup, double progressStep)
         {
@@ -428,12 +428,12 @@ internal sealed class FileOperationRunner : IDisposable
                 ReplaceWithSymbolicLinks(request, duplicateGroup.OriginalGroup);
             }
 
-            Progress.SetPercent(Progress.Timing.lei * progressStep);
+            Progress.SetPercent(Progress.Timing.Value * progressStep);
         }
 
         try
         {
-            ParallelScope.gwt();
+            ParallelScope.BeginOperation();
             ParallelOptions op = new ParallelOptions
             {
                 MaxDegreeOfParallelism = degreeOfParallelism
@@ -460,9 +460,9 @@ internal sealed class FileOperationRunner : IDisposable
         }
         finally
         {
-            ParallelScope.gwu(TimeSpan.FromSeconds(5.0));
+            ParallelScope.EndOperation(TimeSpan.FromSeconds(5.0));
         }
-        AppLog.TraceMessage(ResourceLookup.fuc(994));
+        AppLog.TraceMessage(ResourceLookup.GetString(994));
     }
 
     private void ReplaceWithHardLinks(GroupRequest request, DuplicateGroup group)
@@ -486,7 +486,7 @@ internal sealed class FileOperationRunner : IDisposable
                     }
                     replacedFile.mof = false;
                 }
-                Progress.Timing.caq();
+                Progress.Timing.Increment();
                 FileEntry3 targetFile = group.TargetFile;
                 string targetPath = FilePath.ToText(targetFile.mnw);
                 if (replacedFile.IsChildOf(targetFile))
@@ -508,7 +508,7 @@ internal sealed class FileOperationRunner : IDisposable
                 // still linked elsewhere is not freed.
                 int oldReferenceCount = replacedFile.GetLinkCount();
                 string replacedPath = FilePath.ToText(replacedFile.mnw);
-                AppLog.TraceFormat(ResourceLookup.fuc(995), replacedPath, targetPath);
+                AppLog.TraceFormat(ResourceLookup.GetString(995), replacedPath, targetPath);
                 Progress.AddThreadMessage(replacedPath, null, null, null, null);
                 if (HasAccessMismatch(request, replacedFile, targetFile))
                 {
@@ -518,19 +518,19 @@ internal sealed class FileOperationRunner : IDisposable
                 // Attributes are cleared only for files flagged moi or moj.
                 if (replacedFile.moi || replacedFile.moj)
                 {
-                    targetOriginalAttributes = FileAttributeHelper.abi(replacedPath);
-                    AppLog.TraceFormat(ResourceLookup.fuc(996), replacedPath);
-                    FileAttributeHelper.abj(replacedPath, FileAttributes.Normal);
+                    targetOriginalAttributes = FileAttributeHelper.GetAttributes(replacedPath);
+                    AppLog.TraceFormat(ResourceLookup.GetString(996), replacedPath);
+                    FileAttributeHelper.SetAttributes(replacedPath, FileAttributes.Normal);
                 }
 
                 // With mor set, the saved attributes are put back and an error is reported.
                 // Nothing is renamed.
                 if (replacedFile.mor)
                 {
-                    string errorText = ArchiveReader.arw(Marshal.GetLastWin32Error()).Trim();
+                    string errorText = ArchiveReader.GetErrorText(Marshal.GetLastWin32Error()).Trim();
                     if (targetOriginalAttributes != FileAttributes.Normal)
                     {
-                        FileAttributeHelper.abj(replacedPath, targetOriginalAttributes);
+                        FileAttributeHelper.SetAttributes(replacedPath, targetOriginalAttributes);
                     }
 
                     string message = StringExtensions.FormatWith(StringTable.Message014, replacedPath, errorText);
@@ -541,13 +541,13 @@ internal sealed class FileOperationRunner : IDisposable
                 // link while its data stay on disk until the link exists. If linking fails, the
                 // rename is undone.
                 string temporaryPath = GetTemporaryFileName(replacedFile.mnr, replacedFile.mno);
-                AppLog.TraceFormat(ResourceLookup.fuc(997), replacedPath, temporaryPath);
-                FileAttributeHelper.abk(replacedPath, temporaryPath);
-                AppLog.TraceFormat(ResourceLookup.fuc(998), replacedPath, targetPath);
-                bool linked = ArchiveReader.aqg(replacedPath, targetPath, IntPtr.Zero);
+                AppLog.TraceFormat(ResourceLookup.GetString(997), replacedPath, temporaryPath);
+                FileAttributeHelper.Move(replacedPath, temporaryPath);
+                AppLog.TraceFormat(ResourceLookup.GetString(998), replacedPath, targetPath);
+                bool linked = ArchiveReader.CreateHardLink(replacedPath, targetPath, IntPtr.Zero);
                 if (linked)
                 {
-                    AppLog.TraceFormat(ResourceLookup.fuc(999), replacedPath);
+                    AppLog.TraceFormat(ResourceLookup.GetString(999), replacedPath);
                     targetFile.ReadFileId();
                     FileOperationLogExtensions.AddEntry(request.Completed, FileOperation.HardLink, FilePath.ToText(replacedFile.mnv), FilePath.ToText(targetFile.mnv));
                     // Every entry sharing the replaced file's key, the file itself included, takes
@@ -561,40 +561,40 @@ internal sealed class FileOperationRunner : IDisposable
                 }
                 else
                 {
-                    string errorText = ArchiveReader.arw(Marshal.GetLastWin32Error()).Trim();
-                    AppLog.TraceFormat(ResourceLookup.fuc(1000), errorText, temporaryPath, replacedPath);
-                    FileAttributeHelper.abk(temporaryPath, replacedPath);
+                    string errorText = ArchiveReader.GetErrorText(Marshal.GetLastWin32Error()).Trim();
+                    AppLog.TraceFormat(ResourceLookup.GetString(1000), errorText, temporaryPath, replacedPath);
+                    FileAttributeHelper.Move(temporaryPath, replacedPath);
                     string message = StringExtensions.FormatWith(StringTable.Message014, replacedPath, errorText);
                     request.Errors.Add(message);
                 }
-                request.Statistics.SecondTally.caq();
+                request.Statistics.SecondTally.Increment();
                 try
                 {
-                    AppLog.TraceFormat(ResourceLookup.fuc(1001), temporaryPath);
-                    FileAttributeHelper.abl(temporaryPath);
+                    AppLog.TraceFormat(ResourceLookup.GetString(1001), temporaryPath);
+                    FileAttributeHelper.DeleteFile(temporaryPath);
                     // A copy that was renamed back after a failed link was not removed.
                     if (linked && oldReferenceCount <= 1)
                     {
-                        request.Statistics.ThirdCounter.caa();
+                        request.Statistics.ThirdCounter.Increment();
                         if (oldReferenceCount == 1)
                         {
-                            request.Statistics.FourthTally.cas(replacedFile.mou);
+                            request.Statistics.FourthTally.Add(replacedFile.mou);
                         }
                     }
                 }
                 catch (Exception)
                 {
-                    AppLog.TraceMessage(ResourceLookup.fuc(1002));
+                    AppLog.TraceMessage(ResourceLookup.GetString(1002));
                     // If the temporary file still exists, the user is told its name. Otherwise the
                     // Win32 error of the failed call is reported.
-                    if (ArchiveReader.ari(temporaryPath))
+                    if (ArchiveReader.PathExists(temporaryPath))
                     {
                         string message = StringExtensions.FormatWith(StringTable.Message042, replacedPath) + " " + StringExtensions.FormatWith(StringTable.Message043, Path.GetFileName(temporaryPath));
                         request.Errors.Add(message);
                     }
                     else
                     {
-                        string errorText = ArchiveReader.arw(Marshal.GetLastWin32Error()).Trim();
+                        string errorText = ArchiveReader.GetErrorText(Marshal.GetLastWin32Error()).Trim();
                         string message = StringExtensions.FormatWith(StringTable.Message016, temporaryPath, errorText);
                         request.Errors.Add(message);
                     }
@@ -624,7 +624,7 @@ internal sealed class FileOperationRunner : IDisposable
             if (item.mof)
             {
                 item.mof = false;
-                Progress.Timing.caq();
+                Progress.Timing.Increment();
                 // Once PendingSavings is zero or less, the rest of the group is dropped with
                 // Message124, and the file just unmarked is not linked.
                 if (SearchSettings.Instance.PendingSavings <= 0)
@@ -651,42 +651,42 @@ internal sealed class FileOperationRunner : IDisposable
                         continue;
                     }
                     string path = FilePath.ToText(item.mnw);
-                    AppLog.TraceFormat(ResourceLookup.fuc(1003), path, referenceFile.mnw);
+                    AppLog.TraceFormat(ResourceLookup.GetString(1003), path, referenceFile.mnw);
                     Progress.AddThreadMessage(path, null, null, null, null);
                     if (HasAccessMismatch(request, item, referenceFile))
                     {
                         continue;
                     }
-                    FileAttributes fileAttributes = FileAttributeHelper.abi(path);
+                    FileAttributes fileAttributes = FileAttributeHelper.GetAttributes(path);
                     if ((fileAttributes & (FileAttributes.ReadOnly | FileAttributes.System)) != 0)
                     {
-                        AppLog.TraceFormat(ResourceLookup.fuc(996), path);
-                        FileAttributeHelper.abj(path, FileAttributes.Normal);
+                        AppLog.TraceFormat(ResourceLookup.GetString(996), path);
+                        FileAttributeHelper.SetAttributes(path, FileAttributes.Normal);
                     }
                     if (item.mor)
                     {
-                        string errorText = ArchiveReader.arw(Marshal.GetLastWin32Error()).Trim();
+                        string errorText = ArchiveReader.GetErrorText(Marshal.GetLastWin32Error()).Trim();
                         if ((fileAttributes & (FileAttributes.ReadOnly | FileAttributes.System)) != 0)
                         {
-                            FileAttributeHelper.abj(path, fileAttributes);
+                            FileAttributeHelper.SetAttributes(path, fileAttributes);
                         }
                         string message = StringExtensions.FormatWith(StringTable.Message015, path, errorText);
                         request.Errors.Add(message);
                         continue;
                     }
-                    request.Statistics.SecondTally.caq();
+                    request.Statistics.SecondTally.Increment();
                     // The size is taken before the rename, since the entry's stats change once it
                     // is linked.
                     long size = item.mou;
                     string temporaryPath = GetTemporaryFileName(item.mnr, item.mno);
-                    AppLog.TraceFormat(ResourceLookup.fuc(997), path, temporaryPath);
-                    FileAttributeHelper.abk(path, temporaryPath);
+                    AppLog.TraceFormat(ResourceLookup.GetString(997), path, temporaryPath);
+                    FileAttributeHelper.Move(path, temporaryPath);
                     bool linked = false;
                     string linkError = null;
                     try
                     {
-                        AppLog.TraceFormat(ResourceLookup.fuc(1004), path, referenceFile.mnw);
-                        linked = ArchiveReader.asp(path, FilePath.ToText(referenceFile.mnw), true);
+                        AppLog.TraceFormat(ResourceLookup.GetString(1004), path, referenceFile.mnw);
+                        linked = ArchiveReader.CreateSymbolicLink(path, FilePath.ToText(referenceFile.mnw), true);
                     }
                     catch (Exception ex)
                     {
@@ -694,17 +694,17 @@ internal sealed class FileOperationRunner : IDisposable
                     }
                     if (linked)
                     {
-                        AppLog.TraceFormat(ResourceLookup.fuc(1005), path);
-                        string directoryPath = ArchiveReader.are(path);
+                        AppLog.TraceFormat(ResourceLookup.GetString(1005), path);
+                        string directoryPath = ArchiveReader.GetFinalPathName(path);
                         // A failure here is only logged. The link stays and is counted.
-                        if (FileAttributeHelper.abg(directoryPath))
+                        if (FileAttributeHelper.Exists(directoryPath))
                         {
-                            AppLog.TraceFormat(ResourceLookup.fuc(1006), directoryPath);
+                            AppLog.TraceFormat(ResourceLookup.GetString(1006), directoryPath);
                         }
                         else
                         {
-                            string linkTarget = ArchiveReader.arf(path);
-                            AppLog.LogError(ResourceLookup.fuc(1007) + directoryPath + ResourceLookup.fuc(1008) + linkTarget + ResourceLookup.fuc(1009));
+                            string linkTarget = ArchiveReader.GetLinkTarget(path);
+                            AppLog.LogError(ResourceLookup.GetString(1007) + directoryPath + ResourceLookup.GetString(1008) + linkTarget + ResourceLookup.GetString(1009));
                         }
 
                         SearchSettings.Instance.ReportedSavings++;
@@ -723,8 +723,8 @@ internal sealed class FileOperationRunner : IDisposable
                     }
                     else
                     {
-                        AppLog.TraceFormat(ResourceLookup.fuc(1010), linkError, temporaryPath, path);
-                        FileAttributeHelper.abk(temporaryPath, path);
+                        AppLog.TraceFormat(ResourceLookup.GetString(1010), linkError, temporaryPath, path);
+                        FileAttributeHelper.Move(temporaryPath, path);
                         string message = StringExtensions.FormatWith(StringTable.Message015, path, linkError);
                         request.Errors.Add(message);
                         // The file is back under its own name: nothing to delete or count.
@@ -732,22 +732,22 @@ internal sealed class FileOperationRunner : IDisposable
                     }
                     try
                     {
-                        AppLog.TraceFormat(ResourceLookup.fuc(1001), temporaryPath);
-                        FileAttributeHelper.abl(temporaryPath);
-                        request.Statistics.FourthCounter.caa();
-                        request.Statistics.FifthTally.cas(size);
+                        AppLog.TraceFormat(ResourceLookup.GetString(1001), temporaryPath);
+                        FileAttributeHelper.DeleteFile(temporaryPath);
+                        request.Statistics.FourthCounter.Increment();
+                        request.Statistics.FifthTally.Add(size);
                     }
                     catch (Exception)
                     {
-                        AppLog.TraceMessage(ResourceLookup.fuc(1002));
-                        if (ArchiveReader.ari(temporaryPath))
+                        AppLog.TraceMessage(ResourceLookup.GetString(1002));
+                        if (ArchiveReader.PathExists(temporaryPath))
                         {
                             string message = StringExtensions.FormatWith(StringTable.Message042, path) + " " + StringExtensions.FormatWith(StringTable.Message043, Path.GetFileName(temporaryPath));
                             request.Errors.Add(message);
                         }
                         else
                         {
-                            string errorText = ArchiveReader.arw(Marshal.GetLastWin32Error()).Trim();
+                            string errorText = ArchiveReader.GetErrorText(Marshal.GetLastWin32Error()).Trim();
                             string message = StringExtensions.FormatWith(StringTable.Message016, temporaryPath, errorText);
                             request.Errors.Add(message);
                         }
@@ -763,27 +763,27 @@ internal sealed class FileOperationRunner : IDisposable
 
     public void ProcessGroupsInParallel(GroupRequest request)
     {
-        AppLog.TraceMessage(ResourceLookup.fuc(1011));
+        AppLog.TraceMessage(ResourceLookup.GetString(1011));
         List<Candidate> groups = request.Groups;
         int total = EnumerableExtensions.FlattenLists<FileEntry3>(groups).Count((FileEntry3 file) => file.mof);
         Progress.Count = total;
-        Progress.Timing.cap();
+        Progress.Timing.Reset();
         float increment = 100f / (float)total;
-        int degree = request.FileScanner.mhi.lhn;
+        int degree = request.FileScanner.mhi.ActiveThreads;
         // Groups with any file whose parent has ksi().mvh run in parallel when degree > 1. The
         // others run one by one afterwards.
         List<Candidate> parallelGroups = groups.Where((Candidate candidate) =>
         {
             if (degree > 1)
             {
-                return candidate.Any((FileEntry3 file) => file.mnr.ksi().mvh);
+                return candidate.Any((FileEntry3 file) => file.mnr.GetRoot().mvh);
             }
             return false;
         }).ToList();
         List<Candidate> sequentialGroups = groups.Except(parallelGroups).ToList();
         try
         {
-            ParallelScope.gwt();
+            ParallelScope.BeginOperation();
             ParallelOptions op = new ParallelOptions
             {
                 MaxDegreeOfParallelism = degree
@@ -810,8 +810,8 @@ internal sealed class FileOperationRunner : IDisposable
         }
         finally
         {
-            ParallelScope.gwu(TimeSpan.FromSeconds(5.0));
-            AppLog.TraceMessage(ResourceLookup.fuc(1012));
+            ParallelScope.EndOperation(TimeSpan.FromSeconds(5.0));
+            AppLog.TraceMessage(ResourceLookup.GetString(1012));
             Progress.ClearThreadMessage();
         }
     }
@@ -829,7 +829,7 @@ internal sealed class FileOperationRunner : IDisposable
             file.mof = false;
             try
             {
-                Progress.Timing.caq();
+                Progress.Timing.Increment();
                 if (Progress.Completed)
                 {
                     break;
@@ -845,54 +845,54 @@ internal sealed class FileOperationRunner : IDisposable
                 bool isHardLink = file.GetLinkCount() > 1;
                 if (!isSymbolicLink && !isHardLink)
                 {
-                    AppLog.TraceMessage(ResourceLookup.fuc(1013));
+                    AppLog.TraceMessage(ResourceLookup.GetString(1013));
                     continue;
                 }
                 string path = FilePath.ToText(file.mnw);
                 bool attributesChanged = false;
-                FileAttributes fileAttributes = FileAttributeHelper.abi(path);
+                FileAttributes fileAttributes = FileAttributeHelper.GetAttributes(path);
                 if ((fileAttributes & (FileAttributes.ReadOnly | FileAttributes.System)) != 0)
                 {
-                    FileAttributeHelper.abj(path, FileAttributes.Normal);
+                    FileAttributeHelper.SetAttributes(path, FileAttributes.Normal);
                     attributesChanged = true;
                 }
                 if (file.mor)
                 {
-                    string errorText = ArchiveReader.arw(Marshal.GetLastWin32Error()).Trim();
+                    string errorText = ArchiveReader.GetErrorText(Marshal.GetLastWin32Error()).Trim();
                     string message = StringExtensions.FormatWith(StringTable.Message016, path, errorText);
                     request.Errors.Add(message);
                     if (fileAttributes != FileAttributes.Normal)
                     {
-                        FileAttributeHelper.abj(path, fileAttributes);
+                        FileAttributeHelper.SetAttributes(path, fileAttributes);
                     }
 
                     continue;
                 }
                 Progress.AddThreadMessage(path, null, null, null, null);
-                Progress.SetPercent(Progress.Timing.lei * increment);
+                Progress.SetPercent(Progress.Timing.Value * increment);
                 // Only an entry with the same key as the one right before it is skipped. This
                 // relies on entries that share a key being adjacent in the group.
                 if (i > 0 && file.CompareKey(group[i - 1]))
                 {
                     continue;
                 }
-                AppLog.TraceFormat(ResourceLookup.fuc(1014), path);
-                request.Statistics.SecondTally.caq();
+                AppLog.TraceFormat(ResourceLookup.GetString(1014), path);
+                request.Statistics.SecondTally.Increment();
                 string temporaryPath = GetTemporaryFileName(file.mnr, file.mno);
-                AppLog.TraceFormat(ResourceLookup.fuc(1015), path, temporaryPath);
+                AppLog.TraceFormat(ResourceLookup.GetString(1015), path, temporaryPath);
                 // The path is renamed to a temporary name, and abn rebuilds the path from it. On
                 // failure the rename is reversed and the exception is rethrown to the outer catch,
                 // which records it.
-                FileAttributeHelper.abk(path, temporaryPath);
+                FileAttributeHelper.Move(path, temporaryPath);
                 try
                 {
-                    AppLog.TraceFormat(ResourceLookup.fuc(1016), temporaryPath, path);
-                    FileAttributeHelper.abn(temporaryPath, path);
+                    AppLog.TraceFormat(ResourceLookup.GetString(1016), temporaryPath, path);
+                    FileAttributeHelper.Copy(temporaryPath, path);
                 }
                 catch (Exception)
                 {
-                    AppLog.TraceFormat(ResourceLookup.fuc(1017), temporaryPath, path);
-                    FileAttributeHelper.abk(temporaryPath, path);
+                    AppLog.TraceFormat(ResourceLookup.GetString(1017), temporaryPath, path);
+                    FileAttributeHelper.Move(temporaryPath, path);
                     throw;
                 }
 
@@ -915,36 +915,36 @@ internal sealed class FileOperationRunner : IDisposable
                 FileOperationLogExtensions.AddEntry(request.Completed, key, FilePath.ToText(file.mnv));
                 if (attributesChanged)
                 {
-                    FileAttributeHelper.abj(path, fileAttributes);
+                    FileAttributeHelper.SetAttributes(path, fileAttributes);
                 }
 
                 file.RefreshStats(true);
                 if (isHardLink)
                 {
-                    request.Statistics.FifthCounter.caa();
+                    request.Statistics.FifthCounter.Increment();
                     // Negative amounts take back the savings counted when the link was made.
-                    request.Statistics.FourthTally.cas(-file.mou);
+                    request.Statistics.FourthTally.Add(-file.mou);
                 }
                 else if (isSymbolicLink)
                 {
-                    request.Statistics.SixthCounter.caa();
-                    request.Statistics.FifthTally.cas(-file.mou);
+                    request.Statistics.SixthCounter.Increment();
+                    request.Statistics.FifthTally.Add(-file.mou);
                 }
 
                 try
                 {
-                    FileAttributeHelper.abl(temporaryPath);
+                    FileAttributeHelper.DeleteFile(temporaryPath);
                 }
                 catch (Exception)
                 {
-                    if (ArchiveReader.ari(temporaryPath))
+                    if (ArchiveReader.PathExists(temporaryPath))
                     {
                         string message = StringExtensions.FormatWith(StringTable.Message042, path) + " " + StringExtensions.FormatWith(StringTable.Message043, Path.GetFileName(temporaryPath));
                         request.Errors.Add(message);
                     }
                     else
                     {
-                        string errorText = ArchiveReader.arw(Marshal.GetLastWin32Error()).Trim();
+                        string errorText = ArchiveReader.GetErrorText(Marshal.GetLastWin32Error()).Trim();
                         string message = StringExtensions.FormatWith(StringTable.Message016, temporaryPath, errorText);
                         request.Errors.Add(message);
                     }
@@ -967,7 +967,7 @@ internal sealed class FileOperationRunner : IDisposable
         {
             return;
         }
-        AppLog.TraceMessage(ResourceLookup.fuc(1018));
+        AppLog.TraceMessage(ResourceLookup.GetString(1018));
         // Returning ncd stops the running copy once the operation is cancelled, and ndc lets it go
         // on. Level is the percentage of the current file, so 750 of 3000 bytes gives 25.
         ArchiveReader.bu procedure = delegate (long total, long transferred, long streamSize, long streamTransferred, uint streamNumber, ArchiveReader.cs reason, nint sourceHandle, nint destinationHandle, nint data)
@@ -985,11 +985,11 @@ internal sealed class FileOperationRunner : IDisposable
         float step = 100f / (float)request.Pairs.Count;
         float percent = 0f;
         Progress.Count = request.Pairs.Count;
-        Progress.Timing.cap();
+        Progress.Timing.Reset();
         ConcurrentDictionary<string, DirectoryNode> directoryCache = new ConcurrentDictionary<string, DirectoryNode>();
         try
         {
-            ParallelScope.gwt();
+            ParallelScope.BeginOperation();
             // Pairs run one at a time, in list order.
             for (int i = 0; i < request.Pairs.Count && !Progress.Completed; i++)
             {
@@ -1005,12 +1005,12 @@ internal sealed class FileOperationRunner : IDisposable
                     string targetDirectory = FilePath.GetParentPath(targetPath, false);
                     if (StringExtensions.HasValue(targetDirectory))
                     {
-                        if (!DirectoryHelper.zv(targetDirectory))
+                        if (!DirectoryHelper.Exists(targetDirectory))
                         {
-                            AppLog.TraceFormat(ResourceLookup.fuc(1019), targetDirectory);
-                            DirectoryHelper.zw(targetDirectory);
+                            AppLog.TraceFormat(ResourceLookup.GetString(1019), targetDirectory);
+                            DirectoryHelper.Create(targetDirectory);
                         }
-                        if (FileAttributeHelper.abg(targetPath))
+                        if (FileAttributeHelper.Exists(targetPath))
                         {
                             // An existing target is left alone unless KeepBoth is set, which tries
                             // numbered names from 1 upward until one is free.
@@ -1022,34 +1022,34 @@ internal sealed class FileOperationRunner : IDisposable
                             string extension = Path.GetExtension(targetPath);
                             string parentDirectory = FilePath.GetParentPath(targetPath, false);
                             int copyNumber = 1;
-                            string uniqueFileName = FilePath.CombinePaths(parentDirectory, string.Format(ResourceLookup.fuc(1020), fileNameWithoutExtension, copyNumber, extension));
-                            while (FileAttributeHelper.abg(uniqueFileName))
+                            string uniqueFileName = FilePath.CombinePaths(parentDirectory, string.Format(ResourceLookup.GetString(1020), fileNameWithoutExtension, copyNumber, extension));
+                            while (FileAttributeHelper.Exists(uniqueFileName))
                             {
                                 copyNumber++;
-                                uniqueFileName = FilePath.CombinePaths(parentDirectory, string.Format(ResourceLookup.fuc(1020), fileNameWithoutExtension, copyNumber, extension));
+                                uniqueFileName = FilePath.CombinePaths(parentDirectory, string.Format(ResourceLookup.GetString(1020), fileNameWithoutExtension, copyNumber, extension));
                             }
                             targetPath = uniqueFileName;
                         }
 
                         string sourcePath = FilePath.ToText(file.mnv);
                         Progress.SetMessageArgs(StringTable.Message050, sourcePath, targetPath, null, null);
-                        request.Statistics.SecondTally.caq();
-                        AppLog.TraceFormat(ResourceLookup.fuc(1021), sourcePath, targetPath);
-                        if (!ArchiveReader.aqr(sourcePath, targetPath, procedure, IntPtr.Zero, ArchiveReader.cq.CopyAllowed))
+                        request.Statistics.SecondTally.Increment();
+                        AppLog.TraceFormat(ResourceLookup.GetString(1021), sourcePath, targetPath);
+                        if (!ArchiveReader.MoveWithProgress(sourcePath, targetPath, procedure, IntPtr.Zero, ArchiveReader.cq.CopyAllowed))
                         {
-                            string errorText = ArchiveReader.arw(Marshal.GetLastWin32Error()).Trim();
+                            string errorText = ArchiveReader.GetErrorText(Marshal.GetLastWin32Error()).Trim();
                             errorText = StringExtensions.FormatWith(StringTable.Message052, errorText, file, targetPath);
                             AppLog.LogError(errorText);
                             request.Errors.Add(errorText);
                         }
                         else
                         {
-                            AppLog.TraceMessage(ResourceLookup.fuc(1022));
+                            AppLog.TraceMessage(ResourceLookup.GetString(1022));
                             FileOperationLogExtensions.AddEntry(request.Completed, FileOperation.Move, sourcePath, targetPath);
-                            request.Statistics.SeventhCounter.caa();
+                            request.Statistics.SeventhCounter.Increment();
                             // One DirectoryNode is built per target folder and shared by every
                             // file moved there.
-                            DirectoryNode node = directoryCache.GetOrAdd(targetDirectory, (string directoryPath) => DirectoryNode2.mvl.kto(directoryPath));
+                            DirectoryNode node = directoryCache.GetOrAdd(targetDirectory, (string directoryPath) => DirectoryNode2.Instance.GetOrAddDirectory(directoryPath));
                             file.mnr = node;
                             file.mno = FilePath.GetLastSegment(targetPath);
                             file.mof = false;
@@ -1066,9 +1066,9 @@ internal sealed class FileOperationRunner : IDisposable
                                     int suffixLength = targetPath.Length - request.TargetPath.Length;
                                     string sourceRoot = sourcePath.Substring(0, sourcePath.Length - suffixLength);
                                     string directory = FilePath.EnsureTrailingSeparator(FilePath.GetParentPath(sourcePath, false));
-                                    while (sourceRoot.Length <= directory.Length && Directory.Exists(directory) && !DirectoryHelper.zr(directory))
+                                    while (sourceRoot.Length <= directory.Length && Directory.Exists(directory) && !DirectoryHelper.HasEntries(directory))
                                     {
-                                        DirectoryHelper.zx(directory);
+                                        DirectoryHelper.Delete(directory);
                                         string parent = FilePath.EnsureTrailingSeparator(FilePath.GetParentPath(directory, false));
                                         // The parent of a drive root is itself, which ends the
                                         // climb.
@@ -1092,23 +1092,23 @@ internal sealed class FileOperationRunner : IDisposable
                     request.Errors.Add(ex.Message);
                 }
                 percent += step;
-                Progress.Timing.caq();
+                Progress.Timing.Increment();
                 Progress.Percent = percent;
             }
         }
         finally
         {
-            ParallelScope.gwu(TimeSpan.FromSeconds(5.0));
-            AppLog.TraceMessage(ResourceLookup.fuc(1023));
+            ParallelScope.EndOperation(TimeSpan.FromSeconds(5.0));
+            AppLog.TraceMessage(ResourceLookup.GetString(1023));
         }
     }
 
     public void OverwriteGroupFiles(List<Candidate> groups, bool checkExtensions, bool useExternalTool, ScanSettings2 settings, FileOperationLog completed, UsageSummary statistics)
     {
-        AppLog.TraceMessage(ResourceLookup.fuc(1024));
+        AppLog.TraceMessage(ResourceLookup.GetString(1024));
         int total = EnumerableExtensions.FlattenLists<FileEntry3>(groups).Count((FileEntry3 file) => file.mof);
         Progress.Count = total;
-        Progress.Timing.cap();
+        Progress.Timing.Reset();
         float progressStep = 100f / (float)total;
         string[] extensions = EmptyArray<string>.Empty;
         if (checkExtensions)
@@ -1129,10 +1129,10 @@ internal sealed class FileOperationRunner : IDisposable
         try
         {
             object syncLock = new object();
-            ParallelScope.gwt();
+            ParallelScope.BeginOperation();
             List<Candidate> pendingGroups = groups.Where((Candidate candidate) => candidate.Any((FileEntry3 file) => file.mof && !file.mol)).ToList();
             bool hasParallelDrive = EnumerableExtensions.FlattenLists<FileEntry3>(pendingGroups).Any((FileEntry3 file) => file.mnu.mvh);
-            int degree = settings.mhi.lhn;
+            int degree = settings.mhi.ActiveThreads;
             // More than one thread is used only when at least one pending file has mnu.mvh.
             // Otherwise the degree is 1 and the lock is never taken.
             degree = hasParallelDrive ? degree : 1;
@@ -1151,9 +1151,9 @@ internal sealed class FileOperationRunner : IDisposable
                         return;
                     }
                     bool lockTaken = false;
-                    Progress.Timing.caq();
-                    Progress.Percent = Progress.Timing.lei * progressStep;
-                    DirectoryNode drive = file.mns.ksi();
+                    Progress.Timing.Increment();
+                    Progress.Percent = Progress.Timing.Value * progressStep;
+                    DirectoryNode drive = file.mns.GetRoot();
                     long clusterSize = drive.mvi;
                     string path = FilePath.ToText(file.mnv);
                     // On a multi-threaded run, files on a drive without mvh are handled one at a
@@ -1189,27 +1189,27 @@ internal sealed class FileOperationRunner : IDisposable
                             }
                         }
                         long sizeBefore = file.mou;
-                        AppLog.TraceFormat(ResourceLookup.fuc(2092), path);
-                        statistics.SecondTally.caq();
+                        AppLog.TraceFormat(ResourceLookup.GetString(2092), path);
+                        statistics.SecondTally.Increment();
                         bool compressed = false;
                         if (!useExternalTool)
                         {
-                            compressed = ArchiveReader.asd(path, true);
+                            compressed = ArchiveReader.SetCompression(path, true);
                         }
                         else
                         {
                             try
                             {
-                                string arguments = ResourceLookup.fuc(2093);
+                                string arguments = ResourceLookup.GetString(2093);
                                 string entryType = file.mnq;
-                                if (entryType == ResourceLookup.fuc(186) || entryType == ResourceLookup.fuc(69))
+                                if (entryType == ResourceLookup.GetString(186) || entryType == ResourceLookup.GetString(69))
                                 {
-                                    arguments = ResourceLookup.fuc(2094);
+                                    arguments = ResourceLookup.GetString(2094);
                                 }
 
                                 // Quotes are stripped from the path before it is wrapped in
                                 // quotes, so the path cannot close the argument early.
-                                arguments = arguments + ResourceLookup.fuc(66) + path.Replace("\"", string.Empty) + "\"";
+                                arguments = arguments + ResourceLookup.GetString(66) + path.Replace("\"", string.Empty) + "\"";
                                 Encoding encoding = Encoding.Default;
                                 try
                                 {
@@ -1219,11 +1219,11 @@ internal sealed class FileOperationRunner : IDisposable
                                 }
                                 catch (Exception ex)
                                 {
-                                    AppLog.LogError(ex, ResourceLookup.fuc(2095));
+                                    AppLog.LogError(ex, ResourceLookup.GetString(2095));
                                 }
 
-                                AppLog.Info(string.Concat(ResourceLookup.fuc(2096), arguments));
-                                using Process process = Process.Start(new ProcessStartInfo(ResourceLookup.fuc(2097), arguments)
+                                AppLog.Info(string.Concat(ResourceLookup.GetString(2096), arguments));
+                                using Process process = Process.Start(new ProcessStartInfo(ResourceLookup.GetString(2097), arguments)
                                 {
                                     RedirectStandardOutput = true,
                                     RedirectStandardError = true,
@@ -1241,17 +1241,17 @@ internal sealed class FileOperationRunner : IDisposable
                                 // Only exit code 0 counts as compressed. A process that did not
                                 // start leaves compressed false.
                                 compressed = (process?.ExitCode == 0);
-                                AppLog.Info(string.Format(ResourceLookup.fuc(2098), process?.ExitCode));
-                                AppLog.TraceFormat(ResourceLookup.fuc(264), output);
+                                AppLog.Info(string.Format(ResourceLookup.GetString(2098), process?.ExitCode));
+                                AppLog.TraceFormat(ResourceLookup.GetString(264), output);
                             }
                             catch (Exception ex2)
                             {
-                                AppLog.LogError(ex2, ResourceLookup.fuc(2095));
+                                AppLog.LogError(ex2, ResourceLookup.GetString(2095));
                             }
                         }
                         if (compressed)
                         {
-                            AppLog.TraceFormat(ResourceLookup.fuc(2099), path);
+                            AppLog.TraceFormat(ResourceLookup.GetString(2099), path);
                             file.RefreshStats(true);
 
                             file.mof = false;
@@ -1259,7 +1259,7 @@ internal sealed class FileOperationRunner : IDisposable
                             // called again with false and the stats are re-read before counting.
                             if (checkExtensions && file.mou >= file.mnx)
                             {
-                                ArchiveReader.asd(path, false);
+                                ArchiveReader.SetCompression(path, false);
                                 file.RefreshStats(true);
                             }
 
@@ -1273,8 +1273,8 @@ internal sealed class FileOperationRunner : IDisposable
                             }
                             // The saving is the drop in mou between the values read before and
                             // after compression.
-                            statistics.SixthTally.cas(sizeBefore - file.mou);
-                            statistics.EighthCounter.caa();
+                            statistics.SixthTally.Add(sizeBefore - file.mou);
+                            statistics.EighthCounter.Increment();
                             FileOperationLogExtensions.AddEntry(completed, FileOperation.Compress, path);
                         }
                     }
@@ -1290,8 +1290,8 @@ internal sealed class FileOperationRunner : IDisposable
         }
         finally
         {
-            ParallelScope.gwu(TimeSpan.FromSeconds(5.0));
-            AppLog.TraceMessage(ResourceLookup.fuc(1025));
+            ParallelScope.EndOperation(TimeSpan.FromSeconds(5.0));
+            AppLog.TraceMessage(ResourceLookup.GetString(1025));
             Progress.ClearThreads();
         }
     }
@@ -1318,7 +1318,7 @@ internal sealed class FileOperationRunner : IDisposable
             }
             if (!matches)
             {
-                AppLog.TraceFormat(ResourceLookup.fuc(1026), file, reference);
+                AppLog.TraceFormat(ResourceLookup.GetString(1026), file, reference);
                 bool allowed = false;
                 // A mismatch passes only through Restrictions keyed by the file's mnw text: msj if
                 // copying the rules succeeds, msi as it is. Otherwise the pair (reference, file)
@@ -1347,7 +1347,7 @@ internal sealed class FileOperationRunner : IDisposable
         catch (Exception ex)
         {
             // An error while reading rules is logged and treated as no mismatch.
-            AppLog.LogError(ex, ResourceLookup.fuc(1027));
+            AppLog.LogError(ex, ResourceLookup.GetString(1027));
         }
         return false;
     }
@@ -1375,12 +1375,12 @@ internal sealed class FileOperationRunner : IDisposable
             {
                 string key = item.Key;
                 // Parents for which aqv holds are never collapsed into.
-                if (ArchiveReader.aqv(key))
+                if (ArchiveReader.IsMountPoint(key))
                 {
                     continue;
                 }
                 List<string> children = item.ToList();
-                if (EnumerableExtensions.IsNullOrEmpty(DirectoryHelper.zn(key).Except(children, StringComparer.OrdinalIgnoreCase)))
+                if (EnumerableExtensions.IsNullOrEmpty(DirectoryHelper.GetEntries(key).Except(children, StringComparer.OrdinalIgnoreCase)))
                 {
                     result = result.Except(children);
                     result = EnumerableExtensions.AppendItem(result, key);
@@ -1409,7 +1409,7 @@ internal sealed class FileOperationRunner : IDisposable
     {
         try
         {
-            AppLog.TraceFormat(ResourceLookup.fuc(1028), source, target);
+            AppLog.TraceFormat(ResourceLookup.GetString(1028), source, target);
             bool changed = false;
             FileSecurity fileSecurity = AccessRuleExtensions.GetFileSecurity(target);
             IList<AccessRuleSummary> targetRules = AccessRuleExtensions.GetCachedAccessRules(target, true);
@@ -1461,9 +1461,9 @@ internal sealed class FileOperationRunner : IDisposable
     {
         try
         {
-            AppLog.TraceFormat(ResourceLookup.fuc(1029), path);
+            AppLog.TraceFormat(ResourceLookup.GetString(1029), path);
             long compressedLength = 0L;
-            using (FileStream fileStream = FileOpener.abr(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+            using (FileStream fileStream = FileOpener.Open(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             {
                 // Files under 160 KiB are compressed whole instead of sampled.
                 if (fileStream.Length < 163840)
@@ -1477,7 +1477,7 @@ internal sealed class FileOperationRunner : IDisposable
                     // clusterSize throws and ends in the null return.
                     double allocatedLength = (readLength + clusterSize - 1) / clusterSize * clusterSize;
                     double smallRatio = (double)((compressedLength + clusterSize - 1) / clusterSize * clusterSize) / allocatedLength;
-                    AppLog.TraceFormat(ResourceLookup.fuc(1030), smallRatio);
+                    AppLog.TraceFormat(ResourceLookup.GetString(1030), smallRatio);
                     wn.kqi(buffer, false);
                     return smallRatio;
                 }
@@ -1518,11 +1518,11 @@ internal sealed class FileOperationRunner : IDisposable
                 compressedLength += GetCompressedLength(chunk, 32768);
                 if (totalRead == 0)
                 {
-                    AppLog.TraceMessage(ResourceLookup.fuc(1031));
+                    AppLog.TraceMessage(ResourceLookup.GetString(1031));
                     return null;
                 }
                 double ratio = (double)compressedLength / (double)totalRead;
-                AppLog.TraceFormat(ResourceLookup.fuc(1030), ratio);
+                AppLog.TraceFormat(ResourceLookup.GetString(1030), ratio);
                 return ratio;
             }
         }
@@ -1560,14 +1560,14 @@ internal sealed class FileOperationRunner : IDisposable
 
     private static string GetTemporaryFileName(DirectoryNode directory, string fileName)
     {
-        string basePath = directory.ksg(StringExtensions.OrEmpty(Path.GetFileNameWithoutExtension(fileName))).ToString();
-        string candidate = basePath + ResourceLookup.fuc(1032);
+        string basePath = directory.ResolveFullPath(StringExtensions.OrEmpty(Path.GetFileNameWithoutExtension(fileName))).ToString();
+        string candidate = basePath + ResourceLookup.GetString(1032);
         int number = 1;
-        // Tries basePath with fuc(1032) first, then numbered variants from 1 while a file of that
+        // Tries basePath with GetString(1032) first, then numbered variants from 1 while a file of that
         // name exists.
-        while (FileAttributeHelper.abg(candidate))
+        while (FileAttributeHelper.Exists(candidate))
         {
-            candidate = basePath + ResourceLookup.fuc(1033) + number.ToString(CultureInfo.InvariantCulture) + ResourceLookup.fuc(127);
+            candidate = basePath + ResourceLookup.GetString(1033) + number.ToString(CultureInfo.InvariantCulture) + ResourceLookup.GetString(127);
             number++;
         }
         return candidate;

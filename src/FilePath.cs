@@ -110,7 +110,7 @@ internal readonly struct FilePath : IComparable
 		if(StringExtensions.IsNullOrEmpty(second))
 			return StringExtensions.ToStringSafe(first);
 
-		return System.IO.Path.Combine(ArchiveReader.asm(first), ArchiveReader.asm(second));
+		return System.IO.Path.Combine(ArchiveReader.RemoveInvalidPathChars(first), ArchiveReader.RemoveInvalidPathChars(second));
 	}
 
 	public static string GetRootPart(string path)
@@ -123,15 +123,15 @@ internal readonly struct FilePath : IComparable
 		// up.
 		if(path.Length >= 260)
 		{
-			path = ArchiveReader.asm(path);
+			path = ArchiveReader.RemoveInvalidPathChars(path);
 			int lastIndexOfAny = path.LastIndexOfAny(FilePath.SeparatorChars, 259);
 			path = path.Substring(0, lastIndexOfAny);
 		}
 
 		// For this prefix the root runs up to and including the next backslash.
-		if(path.StartsWith(ResourceLookup.fuc(6)))
+		if(path.StartsWith(ResourceLookup.GetString(6)))
 		{
-			int index = path.IndexOf('\\', ResourceLookup.fuc(6).Length);
+			int index = path.IndexOf('\\', ResourceLookup.GetString(6).Length);
 			if(index > 0)
 				return path.Substring(0, index + 1);
 		}

@@ -16,7 +16,7 @@ internal static class FontExtensions
 		}
 		catch (Exception loggerEx)
 		{
-			AppLog.LogError(loggerEx, ResourceLookup.fuc(1379));
+			AppLog.LogError(loggerEx, ResourceLookup.GetString(1379));
 		}
 		return arg0;
 	}
@@ -33,7 +33,7 @@ internal static class FontExtensions
 		}
 		catch (Exception loggerEx)
 		{
-			AppLog.LogError(loggerEx, ResourceLookup.fuc(1380));
+			AppLog.LogError(loggerEx, ResourceLookup.GetString(1380));
 		}
 		return arg0;
 	}

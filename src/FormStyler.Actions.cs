@@ -143,7 +143,7 @@ internal sealed partial class FormStyler
             // Files that are gone (sent to the trash, say) leave the list; the others show their new stats.
             foreach (FileEntry3 file in groups.SelectMany(group => group).Where(file => !file.moq && !file.mos))
             {
-                if (FileAttributeHelper.abg(FilePath.ToText(file.mnv)))
+                if (FileAttributeHelper.Exists(FilePath.ToText(file.mnv)))
                     file.RefreshStats(true);
                 else
                     file.moq = true;

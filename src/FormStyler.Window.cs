@@ -80,8 +80,6 @@ internal sealed partial class FormStyler
 
     public static FormStyler MainForm => Instance;
 
-    public static FormStyler mrn => Instance;
-
     /// <summary>The application-wide font settings: the main window's font and its change event.</summary>
     public static FormStyler AppSettings => Instance;
 

@@ -18,7 +18,7 @@ public static class GraphicsExtensions
 		}
 		catch (Exception loggerEx)
 		{
-			AppLog.LogError(loggerEx, ResourceLookup.fuc(1381));
+			AppLog.LogError(loggerEx, ResourceLookup.GetString(1381));
 		}
 	}
 
@@ -30,7 +30,7 @@ public static class GraphicsExtensions
 		}
 		catch (Exception loggerEx)
 		{
-			AppLog.LogError(loggerEx, ResourceLookup.fuc(1382));
+			AppLog.LogError(loggerEx, ResourceLookup.GetString(1382));
 		}
 	}
 
@@ -46,7 +46,7 @@ public static class GraphicsExtensions
 		{
 			// Shares message key 1382 with the other image overloads, so the log entry alone does
 			// not tell which overload failed.
-			AppLog.LogError(loggerEx, ResourceLookup.fuc(1382));
+			AppLog.LogError(loggerEx, ResourceLookup.GetString(1382));
 		}
 	}
 
@@ -58,7 +58,7 @@ public static class GraphicsExtensions
 		}
 		catch (Exception loggerEx)
 		{
-			AppLog.LogError(loggerEx, ResourceLookup.fuc(1382));
+			AppLog.LogError(loggerEx, ResourceLookup.GetString(1382));
 		}
 	}
 
@@ -70,7 +70,7 @@ public static class GraphicsExtensions
 		}
 		catch (Exception loggerEx)
 		{
-			AppLog.LogError(loggerEx, ResourceLookup.fuc(1383));
+			AppLog.LogError(loggerEx, ResourceLookup.GetString(1383));
 		}
 	}
 
@@ -82,7 +82,7 @@ public static class GraphicsExtensions
 		}
 		catch (Exception loggerEx)
 		{
-			AppLog.LogError(loggerEx, ResourceLookup.fuc(1384));
+			AppLog.LogError(loggerEx, ResourceLookup.GetString(1384));
 		}
 	}
 
@@ -94,7 +94,7 @@ public static class GraphicsExtensions
 		}
 		catch (Exception loggerEx)
 		{
-			AppLog.LogError(loggerEx, ResourceLookup.fuc(1385));
+			AppLog.LogError(loggerEx, ResourceLookup.GetString(1385));
 		}
 	}
 
@@ -110,7 +110,7 @@ public static class GraphicsExtensions
 		}
 		catch (Exception loggerEx)
 		{
-			AppLog.LogError(loggerEx, ResourceLookup.fuc(1386));
+			AppLog.LogError(loggerEx, ResourceLookup.GetString(1386));
 		}
 	}
 
@@ -122,7 +122,7 @@ public static class GraphicsExtensions
 		}
 		catch (Exception loggerEx)
 		{
-			AppLog.LogError(loggerEx, ResourceLookup.fuc(1387));
+			AppLog.LogError(loggerEx, ResourceLookup.GetString(1387));
 		}
 	}
 }

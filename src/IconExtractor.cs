@@ -78,15 +78,15 @@ internal static class IconExtractor
 		Icon result;
 		try
 		{
-			ArchiveReader.aqs(filePath, 0u, ref info, 1297u);
-			iconIndex = info.aya;
+			ArchiveReader.GetShellFileInfo(filePath, 0u, ref info, 1297u);
+			iconIndex = info.IconIndex;
 			// The clone is taken before the finally block passes the handle to aqi, so the
 			// returned icon does not depend on it.
-			result = (Icon)Icon.FromHandle(info.axz).Clone();
+			result = (Icon)Icon.FromHandle(info.IconHandle).Clone();
 		}
 		finally
 		{
-			ArchiveReader.aqi(info.axz);
+			ArchiveReader.DestroyIcon(info.IconHandle);
 		}
 		return result;
 	}
@@ -104,7 +104,7 @@ internal static class IconExtractor
 		Icon result;
 		// On a zero result the index is 0 and the fallback icon is returned. It is kept apart from
 		// the cache, so slot 0 stays free for a real icon, and a missing fallback is tried again.
-		if(ArchiveReader.aqs(filePath, 0u, ref context.iconInfo, 257u) == IntPtr.Zero)
+		if(ArchiveReader.GetShellFileInfo(filePath, 0u, ref context.iconInfo, 257u) == IntPtr.Zero)
 		{
 			iconIndex = 0;
 			result = IconExtractor.GetFallbackIcon();
@@ -113,16 +113,16 @@ internal static class IconExtractor
 
 		try
 		{
-			iconIndex = context.iconInfo.aya;
+			iconIndex = context.iconInfo.IconIndex;
 			// On major version 6 and later, when aqv accepts the path, the index is negated so it
 			// gets its own slot: 5 becomes -5.
 			if(Environment.OSVersion.Version.Major >= 6)
-				if(ArchiveReader.aqv(filePath))
+				if(ArchiveReader.IsMountPoint(filePath))
 					iconIndex = -iconIndex;
 
 			// Returns a fresh clone and leaves the cache untouched. The finally block still runs.
 			if(uncached)
-				return (Icon.FromHandle(context.iconInfo.axz).Clone() as Icon);
+				return (Icon.FromHandle(context.iconInfo.IconHandle).Clone() as Icon);
 
 			// GetOrAdd may run the factory more than once under contention. Only one result is
 			// stored and returned to everyone.
@@ -130,7 +130,7 @@ internal static class IconExtractor
 		}
 		finally
 		{
-			ArchiveReader.aqi(context.iconInfo.axz);
+			ArchiveReader.DestroyIcon(context.iconInfo.IconHandle);
 		}
 
 		return result;
@@ -151,10 +151,10 @@ internal static class IconExtractor
 		internal Icon CreateIcon(int iconIndex) 
 		{
 			// Returns null when no handle was obtained.
-			if(this.iconInfo.axz == IntPtr.Zero)
+			if(this.iconInfo.IconHandle == IntPtr.Zero)
 				return null;
 
-			return (Icon.FromHandle(this.iconInfo.axz).Clone() as Icon);
+			return (Icon.FromHandle(this.iconInfo.IconHandle).Clone() as Icon);
 		}
 	}
 }

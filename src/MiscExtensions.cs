@@ -46,10 +46,10 @@ internal static class MiscExtensions
 			switch (num)
 			{
 				case 1:
-					arg0 += ResourceLookup.fuc(1389);
+					arg0 += ResourceLookup.GetString(1389);
 					break;
 				case 2:
-					arg0 += ResourceLookup.fuc(1390);
+					arg0 += ResourceLookup.GetString(1390);
 					break;
 			}
 			try
@@ -58,7 +58,7 @@ internal static class MiscExtensions
 			}
 			catch (Exception loggerEx)
 			{
-				AppLog.LogError(loggerEx, ResourceLookup.fuc(1391));
+				AppLog.LogError(loggerEx, ResourceLookup.GetString(1391));
 			}
 		}
 		return new Version();
@@ -91,37 +91,37 @@ internal static class MiscExtensions
 		stringBuilder.AppendLine();
 		if (arg0.InternalName.HasValue())
 		{
-			stringBuilder.Append(ResourceLookup.fuc(1392));
+			stringBuilder.Append(ResourceLookup.GetString(1392));
 			stringBuilder.AppendLine(arg0.InternalName);
 		}
 		if (arg0.OriginalFilename.HasValue())
 		{
-			stringBuilder.Append(ResourceLookup.fuc(1393));
+			stringBuilder.Append(ResourceLookup.GetString(1393));
 			stringBuilder.AppendLine(arg0.OriginalFilename);
 		}
 		if (arg0.FileVersion.HasValue())
 		{
-			stringBuilder.Append(ResourceLookup.fuc(1394));
+			stringBuilder.Append(ResourceLookup.GetString(1394));
 			stringBuilder.AppendLine(arg0.FileVersion);
 		}
 		if (arg0.FileDescription.HasValue())
 		{
-			stringBuilder.Append(ResourceLookup.fuc(1395));
+			stringBuilder.Append(ResourceLookup.GetString(1395));
 			stringBuilder.AppendLine(arg0.FileDescription);
 		}
 		if (arg0.ProductName.HasValue())
 		{
-			stringBuilder.Append(ResourceLookup.fuc(1396));
+			stringBuilder.Append(ResourceLookup.GetString(1396));
 			stringBuilder.AppendLine(arg0.ProductName);
 		}
 		if (arg0.ProductVersion.HasValue())
 		{
-			stringBuilder.Append(ResourceLookup.fuc(1397));
+			stringBuilder.Append(ResourceLookup.GetString(1397));
 			stringBuilder.AppendLine(arg0.ProductVersion);
 		}
 		if (arg0.Language.HasValue())
 		{
-			stringBuilder.Append(ResourceLookup.fuc(1398));
+			stringBuilder.Append(ResourceLookup.GetString(1398));
 			stringBuilder.Append(arg0.Language);
 		}
 		return stringBuilder.ToString();

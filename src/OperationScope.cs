@@ -5,7 +5,7 @@ using System.IO.Compression;
 
 /// <summary>
 /// Keeps the zip archives of a loaded index open for reading their entries, one per archive path.
-/// <see cref="krs"/> closes them all before an archive is rewritten; the next read opens it again.
+/// <see cref="CloseArchives"/> closes them all before an archive is rewritten; the next read opens it again.
 /// </summary>
 internal static class OperationScope
 {
@@ -78,8 +78,6 @@ internal static class OperationScope
             OpenArchives.Clear();
         }
     }
-
-    public static void krs() => CloseArchives();
 
     private static ZipArchive GetArchive(string archivePath)
     {

@@ -3,7 +3,7 @@ using System.Threading;
 using NLog;
 
 /// <summary>
-/// Brackets every bulk file operation: <see cref="gwt"/> when one starts, <see cref="gwu"/> when
+/// Brackets every bulk file operation: <see cref="BeginOperation"/> when one starts, <see cref="EndOperation"/> when
 /// it ends. When the last running one ends, the log is flushed, waiting at most the given time, so
 /// the operation's trace is on disk. <see cref="StartHasFailed"/> records that the program failed
 /// to start; the crash handler then only shows a message.
@@ -16,8 +16,6 @@ internal static class ParallelScope
 
     public static void BeginOperation() => Interlocked.Increment(ref runningOperations);
 
-    public static void gwt() => BeginOperation();
-
     public static void EndOperation(TimeSpan flushTimeout)
     {
         if (Interlocked.Decrement(ref runningOperations) == 0)
@@ -25,6 +23,4 @@ internal static class ParallelScope
             LogManager.Flush(flushTimeout);
         }
     }
-
-    public static void gwu(TimeSpan flushTimeout) => EndOperation(flushTimeout);
 }

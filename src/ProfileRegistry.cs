@@ -17,14 +17,6 @@ internal sealed class ProfileRegistry
     /// </summary>
     public ScanProfile DefaultProfile => defaultProfile;
 
-    public ScanProfile lhx => DefaultProfile;
-
-    public List<ScanProfile> lia => AllProfiles;
-
-    public IEnumerable<ScanProfile> cmz() => SortedProfilesWithDefault();
-
-    public void cna(ScanProfile profile) => AddProfile(profile);
-
     /// <summary>
     /// Holds user and built-in profiles only. The default profile is kept separately and is
     /// prepended by AllProfiles and SortedProfilesWithDefault.

@@ -3,6 +3,4 @@
 internal static class ResourceLookup
 {
     public static string GetString(int id) => "S" + id;
-
-    public static string fuc(int id) => GetString(id);
 }

@@ -192,7 +192,6 @@ internal class ScanProfile
         }
     }
     [System.ComponentModel.Browsable(false)]
-    public int lhn => ActiveThreads;
     /// <summary>
     /// Gets a value that indicates how many threads are able to run in this <see cref="ScanProfile"/>.
     /// </summary>

@@ -117,7 +117,6 @@ internal sealed class ScanSettings
             };
         }
     }
-    public bool cox(string name) => IsSsdOverridden(name);
 
     public bool IsSsdOverridden(string name)
     {

@@ -243,8 +243,8 @@ internal sealed class SearchSettings
     {
         get
         {
-            string appDataDirectory = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), ResourceLookup.fuc(251));
-            string oldAppDataDirectory = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), ResourceLookup.fuc(252));
+            string appDataDirectory = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), ResourceLookup.GetString(251));
+            string oldAppDataDirectory = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), ResourceLookup.GetString(252));
             if (Directory.Exists(oldAppDataDirectory) && !Directory.Exists(appDataDirectory))
             {
                 try
@@ -257,7 +257,7 @@ internal sealed class SearchSettings
                 }
                 catch (Exception ex)
                 {
-                    AppLog.LogError(ex, ResourceLookup.fuc(253));
+                    AppLog.LogError(ex, ResourceLookup.GetString(253));
                 }
                 return oldAppDataDirectory;
             }
@@ -267,8 +267,8 @@ internal sealed class SearchSettings
 
     /// <summary>
     /// The result is computed once per process and cached, including a false result after an
-    /// exception. If the file fuc(254) is found, the answer is always true. Otherwise the root
-    /// directory must be outside Program Files and the file fuc(255) must be absent.
+    /// exception. If the file GetString(254) is found, the answer is always true. Otherwise the root
+    /// directory must be outside Program Files and the file GetString(255) must be absent.
     /// </summary>
     public static bool CanWriteCache()
     {
@@ -277,7 +277,7 @@ internal sealed class SearchSettings
             return canWriteCache.Value;
         }
         bool result = false;
-        if (StringExtensions.HasValue(FileLocator.FindFile(ResourceLookup.fuc(254), false)))
+        if (StringExtensions.HasValue(FileLocator.FindFile(ResourceLookup.GetString(254), false)))
         {
             canWriteCache = true;
             return true;
@@ -286,12 +286,12 @@ internal sealed class SearchSettings
         {
             if (!FileLocator.RootDirectory.StartsWithText(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles), false))
             {
-                result = !StringExtensions.HasValue(FileLocator.FindFile(ResourceLookup.fuc(255), false));
+                result = !StringExtensions.HasValue(FileLocator.FindFile(ResourceLookup.GetString(255), false));
             }
         }
         catch (Exception ex)
         {
-            AppLog.LogError(ex, ResourceLookup.fuc(256));
+            AppLog.LogError(ex, ResourceLookup.GetString(256));
         }
         canWriteCache = result;
         return result;
@@ -306,7 +306,7 @@ internal sealed class SearchSettings
             // AppDataFolder is used. Whichever folder is chosen is cached.
             if (dataFolderPath == null && CanWriteCache())
             {
-                FilePath dir = FileLocator.RootDirectory.Combine(ResourceLookup.fuc(195));
+                FilePath dir = FileLocator.RootDirectory.Combine(ResourceLookup.GetString(195));
                 try
                 {
                     Directory.CreateDirectory(FilePath.ToText(dir));
@@ -332,7 +332,7 @@ internal sealed class SearchSettings
     /// </summary>
     public static string SettingsFilePath()
     {
-        return settingsFilePath ??= Path.Combine(dataFolderPath ?? string.Empty, ResourceLookup.fuc(257));
+        return settingsFilePath ??= Path.Combine(dataFolderPath ?? string.Empty, ResourceLookup.GetString(257));
     }
 
     public static string[] BackupFilePaths()
@@ -340,11 +340,11 @@ internal sealed class SearchSettings
         string dir = dataFolderPath ?? string.Empty;
         return
         [
-            Path.Combine(dir, ResourceLookup.fuc(258)),
-            Path.Combine(dir, ResourceLookup.fuc(259)),
-            Path.Combine(dir, ResourceLookup.fuc(260)),
-            Path.Combine(dir, ResourceLookup.fuc(261)),
-            Path.Combine(dir, ResourceLookup.fuc(262)),
+            Path.Combine(dir, ResourceLookup.GetString(258)),
+            Path.Combine(dir, ResourceLookup.GetString(259)),
+            Path.Combine(dir, ResourceLookup.GetString(260)),
+            Path.Combine(dir, ResourceLookup.GetString(261)),
+            Path.Combine(dir, ResourceLookup.GetString(262)),
         ];
     }
 
@@ -359,58 +359,58 @@ internal sealed class SearchSettings
         {
             IFormatProvider cultureInfo = CultureInfo.InvariantCulture;
 
-            XElement xsRoot = new XElement(ResourceLookup.fuc(263));
-            rd.hmd(xsRoot, ResourceLookup.fuc(167), string.Format(ResourceLookup.fuc(264), Program.AssemblyVersion));
+            XElement xsRoot = new XElement(ResourceLookup.GetString(263));
+            rd.hmd(xsRoot, ResourceLookup.GetString(167), string.Format(ResourceLookup.GetString(264), Program.AssemblyVersion));
 
             #region WINDOW POSITION SECTION
 
-            if (FormStyler.mrn != null)
+            if (FormStyler.Instance != null)
             {
-                XElement xsPos = new XElement(ResourceLookup.fuc(265));
+                XElement xsPos = new XElement(ResourceLookup.GetString(265));
                 xsRoot.Add(xsPos);
                 Rectangle wb;
                 // For a maximized window the restore bounds are stored, so the next start gets
                 // back the normal size and position.
-                if (FormStyler.mrn.WindowState == FormWindowState.Maximized)
+                if (FormStyler.Instance.WindowState == FormWindowState.Maximized)
                 {
-                    xsPos.Add(new XAttribute(ResourceLookup.fuc(266), ResourceLookup.fuc(267)));
-                    wb = FormStyler.mrn.RestoreBounds;
+                    xsPos.Add(new XAttribute(ResourceLookup.GetString(266), ResourceLookup.GetString(267)));
+                    wb = FormStyler.Instance.RestoreBounds;
                 }
                 else
                 {
-                    wb = FormStyler.mrn.Bounds;
+                    wb = FormStyler.Instance.Bounds;
                 }
                 // Written with the invariant culture because Load parses the values with the
                 // invariant culture. Load splits on ',' and needs exactly four parts.
-                xsPos.Add(new XAttribute(ResourceLookup.fuc(268), string.Format(cultureInfo, ResourceLookup.fuc(269), wb.Left, wb.Top, wb.Width, wb.Height)));
+                xsPos.Add(new XAttribute(ResourceLookup.GetString(268), string.Format(cultureInfo, ResourceLookup.GetString(269), wb.Left, wb.Top, wb.Width, wb.Height)));
                 if (StringExtensions.HasValue(LeftFolder))
                 {
-                    xsPos.Add(new XAttribute(ResourceLookup.fuc(270), LeftFolder));
+                    xsPos.Add(new XAttribute(ResourceLookup.GetString(270), LeftFolder));
                 }
                 if (StringExtensions.HasValue(RightFolder))
                 {
-                    xsPos.Add(new XAttribute(ResourceLookup.fuc(271), RightFolder));
+                    xsPos.Add(new XAttribute(ResourceLookup.GetString(271), RightFolder));
                 }
                 if (StringExtensions.HasValue(OutputFolder))
                 {
-                    xsPos.Add(new XAttribute(ResourceLookup.fuc(272), OutputFolder));
+                    xsPos.Add(new XAttribute(ResourceLookup.GetString(272), OutputFolder));
                 }
-                int zoom = FormStyler.mrn.jcw();
+                int zoom = FormStyler.Instance.jcw();
                 if (zoom > 0)
                 {
-                    xsPos.Add(new XAttribute(ResourceLookup.fuc(273), zoom.ToString(CultureInfo.InvariantCulture)));
+                    xsPos.Add(new XAttribute(ResourceLookup.GetString(273), zoom.ToString(CultureInfo.InvariantCulture)));
                 }
                 if (FormSizes.Count > 0)
                 {
-                    XElement xsEls = new XElement(ResourceLookup.fuc(274));
+                    XElement xsEls = new XElement(ResourceLookup.GetString(274));
                     xsPos.Add(xsEls);
                     foreach (KeyValuePair<string, Size> kvWhSize in FormSizes)
                     {
-                        XElement xWhSize = new XElement(ResourceLookup.fuc(275));
+                        XElement xWhSize = new XElement(ResourceLookup.GetString(275));
                         xsEls.Add(xWhSize);
-                        xWhSize.Add(new XAttribute(ResourceLookup.fuc(276), kvWhSize.Key));
+                        xWhSize.Add(new XAttribute(ResourceLookup.GetString(276), kvWhSize.Key));
                         Size siz = kvWhSize.Value;
-                        xWhSize.Add(new XAttribute(ResourceLookup.fuc(144), string.Format(cultureInfo, ResourceLookup.fuc(277), siz.Width, siz.Height)));
+                        xWhSize.Add(new XAttribute(ResourceLookup.GetString(144), string.Format(cultureInfo, ResourceLookup.GetString(277), siz.Width, siz.Height)));
                     }
                 }
             }
@@ -419,129 +419,129 @@ internal sealed class SearchSettings
 
             if (StringExtensions.HasValue(LastReportPath))
             {
-                xsRoot.Add(new XElement(ResourceLookup.fuc(278), LastReportPath));
+                xsRoot.Add(new XElement(ResourceLookup.GetString(278), LastReportPath));
             }
 
-            rd.hmf(xsRoot, ResourceLookup.fuc(279), IsLoaded, null);
-            rd.hmf(xsRoot, ResourceLookup.fuc(280), ConfirmOnExit, null);
-            xsRoot.Add(new XAttribute(ResourceLookup.fuc(281), HistoryLimit));
+            rd.hmf(xsRoot, ResourceLookup.GetString(279), IsLoaded, null);
+            rd.hmf(xsRoot, ResourceLookup.GetString(280), ConfirmOnExit, null);
+            xsRoot.Add(new XAttribute(ResourceLookup.GetString(281), HistoryLimit));
             // At most one of these two attributes is written. LastRunDate is stored only when
             // RememberWindow still has its constructor default.
             if (RememberWindow != def.RememberWindow)
             {
-                rd.hme(xsRoot, ResourceLookup.fuc(282), RememberWindow);
+                rd.hme(xsRoot, ResourceLookup.GetString(282), RememberWindow);
             }
             else if (!DateTimeExtensions.IsDefault(LastRunDate))
             {
                 // Short date in the current culture. Load uses DateTime.TryParse, which also reads
                 // in the current culture. If the text does not parse, LastRunDate becomes
                 // default(DateTime).
-                xsRoot.Add(new XAttribute(ResourceLookup.fuc(283), LastRunDate.ToShortDateString()));
+                xsRoot.Add(new XAttribute(ResourceLookup.GetString(283), LastRunDate.ToShortDateString()));
             }
             if (StringExtensions.HasValue(LanguageName))
             {
-                xsRoot.Add(new XAttribute(ResourceLookup.fuc(284), LanguageName));
+                xsRoot.Add(new XAttribute(ResourceLookup.GetString(284), LanguageName));
             }
-            rd.hmf(xsRoot, ResourceLookup.fuc(285), HasChanged, false);
-            rd.hmf(xsRoot, ResourceLookup.fuc(286), IsPortable, false);
-            rd.hmf(xsRoot, ResourceLookup.fuc(287), SkipHiddenFiles, false);
-            rd.hmf(xsRoot, ResourceLookup.fuc(288), SkipEmptyFiles, false);
-            rd.hmf(xsRoot, ResourceLookup.fuc(289), ShowTips, false);
-            rd.hmf(xsRoot, ResourceLookup.fuc(290), KeepLog, true);
-            rd.hmf(xsRoot, ResourceLookup.fuc(291), AutoCheckUpdates, false);
-            rd.hmf(xsRoot, ResourceLookup.fuc(292), CompareContents, false);
-            XElement xsDelList = new XElement(ResourceLookup.fuc(293));
+            rd.hmf(xsRoot, ResourceLookup.GetString(285), HasChanged, false);
+            rd.hmf(xsRoot, ResourceLookup.GetString(286), IsPortable, false);
+            rd.hmf(xsRoot, ResourceLookup.GetString(287), SkipHiddenFiles, false);
+            rd.hmf(xsRoot, ResourceLookup.GetString(288), SkipEmptyFiles, false);
+            rd.hmf(xsRoot, ResourceLookup.GetString(289), ShowTips, false);
+            rd.hmf(xsRoot, ResourceLookup.GetString(290), KeepLog, true);
+            rd.hmf(xsRoot, ResourceLookup.GetString(291), AutoCheckUpdates, false);
+            rd.hmf(xsRoot, ResourceLookup.GetString(292), CompareContents, false);
+            XElement xsDelList = new XElement(ResourceLookup.GetString(293));
             xsRoot.Add(xsDelList);
-            XElement xsList = new XElement(ResourceLookup.fuc(294));
+            XElement xsList = new XElement(ResourceLookup.GetString(294));
             xsDelList.Add(xsList);
             #region PROFILE LIST
 
             ScanProfile defFind = new ScanProfile(true);
-            foreach (ScanProfile findReplace in ScanProfile.Profiles.cmz())
+            foreach (ScanProfile findReplace in ScanProfile.Profiles.SortedProfilesWithDefault())
             {
-                XElement xFR = new XElement(ResourceLookup.fuc(295));
+                XElement xFR = new XElement(ResourceLookup.GetString(295));
                 xsList.Add(xFR);
                 // The default profile is written without a name and is identified only by this
                 // flag. Load relies on the flag to merge it into the existing default instead of
                 // creating a new profile.
                 if (findReplace.IsDefault)
                 {
-                    rd.hme(xFR, ResourceLookup.fuc(296), true);
+                    rd.hme(xFR, ResourceLookup.GetString(296), true);
                 }
                 else
                 {
-                    xFR.Add(new XAttribute(ResourceLookup.fuc(276), findReplace.Name));
+                    xFR.Add(new XAttribute(ResourceLookup.GetString(276), findReplace.Name));
                     if (findReplace.RuleKind != 0)
                     {
-                        rd.hmb(xFR, ResourceLookup.fuc(297), (int)findReplace.RuleKind);
+                        rd.hmb(xFR, ResourceLookup.GetString(297), (int)findReplace.RuleKind);
                     }
                     // Reference comparison. Only the profile object that is currently selected
                     // gets the selection flag.
                     if ((object)ScanProfile.Profile == findReplace)
                     {
-                        rd.hme(xFR, ResourceLookup.fuc(298), true);
+                        rd.hme(xFR, ResourceLookup.GetString(298), true);
                     }
                 }
                 if (findReplace.IncludePaths.Length > 0)
                 {
                     // Load splits these lists on '|'. An entry containing '|' would come back as
                     // several entries.
-                    xFR.Add(new XAttribute(ResourceLookup.fuc(299), StringExtensions.JoinWith(findReplace.IncludePaths, "|")));
+                    xFR.Add(new XAttribute(ResourceLookup.GetString(299), StringExtensions.JoinWith(findReplace.IncludePaths, "|")));
                 }
                 if (findReplace.IncludeTypes.Length > 0)
                 {
-                    xFR.Add(new XAttribute(ResourceLookup.fuc(300), StringExtensions.JoinWith(findReplace.IncludeTypes, "|")));
+                    xFR.Add(new XAttribute(ResourceLookup.GetString(300), StringExtensions.JoinWith(findReplace.IncludeTypes, "|")));
                 }
                 if (findReplace.ExcludeTypes.Length > 0)
                 {
-                    xFR.Add(new XAttribute(ResourceLookup.fuc(301), StringExtensions.JoinWith(findReplace.ExcludeTypes, "|")));
+                    xFR.Add(new XAttribute(ResourceLookup.GetString(301), StringExtensions.JoinWith(findReplace.ExcludeTypes, "|")));
                 }
                 // MinimumSize is written only when above 0 and MaximumSize only when below
                 // long.MaxValue. When an attribute is absent, Load keeps the profile's current
                 // value.
                 if (findReplace.MinimumSize > 0)
                 {
-                    rd.hmc(xFR, ResourceLookup.fuc(302), findReplace.MinimumSize);
+                    rd.hmc(xFR, ResourceLookup.GetString(302), findReplace.MinimumSize);
                 }
                 if (findReplace.MaximumSize < long.MaxValue)
                 {
-                    rd.hmc(xFR, ResourceLookup.fuc(303), findReplace.MaximumSize);
+                    rd.hmc(xFR, ResourceLookup.GetString(303), findReplace.MaximumSize);
                 }
-                rd.hme(xFR, ResourceLookup.fuc(304), findReplace.SkipHiddenFiles);
-                rd.hme(xFR, ResourceLookup.fuc(305), findReplace.FollowLinks);
-                rd.hme(xFR, ResourceLookup.fuc(306), findReplace.ScanSubfolders);
-                rd.hme(xFR, ResourceLookup.fuc(307), findReplace.IgnoreCase);
+                rd.hme(xFR, ResourceLookup.GetString(304), findReplace.SkipHiddenFiles);
+                rd.hme(xFR, ResourceLookup.GetString(305), findReplace.FollowLinks);
+                rd.hme(xFR, ResourceLookup.GetString(306), findReplace.ScanSubfolders);
+                rd.hme(xFR, ResourceLookup.GetString(307), findReplace.IgnoreCase);
 
                 if (!EnumerableExtensions.IsEmptyCollection(findReplace.PathPatterns))
                 {
-                    xFR.Add(new XAttribute(ResourceLookup.fuc(308), ug.kaz(findReplace.PathPatterns)));
+                    xFR.Add(new XAttribute(ResourceLookup.GetString(308), ug.kaz(findReplace.PathPatterns)));
                 }
                 if (!EnumerableExtensions.IsEmptyCollection(findReplace.NamePatterns))
                 {
-                    xFR.Add(new XAttribute(ResourceLookup.fuc(309), ug.kaz(findReplace.NamePatterns)));
+                    xFR.Add(new XAttribute(ResourceLookup.GetString(309), ug.kaz(findReplace.NamePatterns)));
                 }
-                rd.hme(xFR, ResourceLookup.fuc(310), findReplace.CompareContents);
-                rd.hme(xFR, ResourceLookup.fuc(311), findReplace.ReportProgress);
-                rd.hme(xFR, ResourceLookup.fuc(312), findReplace.SkipEmptyFiles);
-                rd.hme(xFR, ResourceLookup.fuc(313), findReplace.ConfirmDeletion);
-                rd.hme(xFR, ResourceLookup.fuc(314), findReplace.ShowPreview);
-                rd.hme(xFR, ResourceLookup.fuc(315), findReplace.CaseSensitive);
-                rd.hme(xFR, ResourceLookup.fuc(316), findReplace.UseMultithreading);
-                rd.hmb(xFR, ResourceLookup.fuc(317), findReplace.ThreadCount);
-                rd.hmd(xFR, ResourceLookup.fuc(318), findReplace.AutoMode.ToString());
-                rd.hme(xFR, ResourceLookup.fuc(319), findReplace.Verbose);
-                rd.hmb(xFR, ResourceLookup.fuc(320), findReplace.BufferSize);
-                rd.hmd(xFR, ResourceLookup.fuc(321), findReplace.HashAlgorithm.ToString());
-                rd.hmf(xFR, ResourceLookup.fuc(322), findReplace.IsBuiltIn, defFind.IsBuiltIn);
+                rd.hme(xFR, ResourceLookup.GetString(310), findReplace.CompareContents);
+                rd.hme(xFR, ResourceLookup.GetString(311), findReplace.ReportProgress);
+                rd.hme(xFR, ResourceLookup.GetString(312), findReplace.SkipEmptyFiles);
+                rd.hme(xFR, ResourceLookup.GetString(313), findReplace.ConfirmDeletion);
+                rd.hme(xFR, ResourceLookup.GetString(314), findReplace.ShowPreview);
+                rd.hme(xFR, ResourceLookup.GetString(315), findReplace.CaseSensitive);
+                rd.hme(xFR, ResourceLookup.GetString(316), findReplace.UseMultithreading);
+                rd.hmb(xFR, ResourceLookup.GetString(317), findReplace.ThreadCount);
+                rd.hmd(xFR, ResourceLookup.GetString(318), findReplace.AutoMode.ToString());
+                rd.hme(xFR, ResourceLookup.GetString(319), findReplace.Verbose);
+                rd.hmb(xFR, ResourceLookup.GetString(320), findReplace.BufferSize);
+                rd.hmd(xFR, ResourceLookup.GetString(321), findReplace.HashAlgorithm.ToString());
+                rd.hmf(xFR, ResourceLookup.GetString(322), findReplace.IsBuiltIn, defFind.IsBuiltIn);
             }
 
             #endregion PROFILE LIST
 
             #region RECENT PANEL SECTION
 
-            XElement xsRecent = new XElement(ResourceLookup.fuc(323));
-            rd.hme(xsRecent, ResourceLookup.fuc(324), ShowStatusBar);
-            rd.hme(xsRecent, ResourceLookup.fuc(325), ShowPreview);
+            XElement xsRecent = new XElement(ResourceLookup.GetString(323));
+            rd.hme(xsRecent, ResourceLookup.GetString(324), ShowStatusBar);
+            rd.hme(xsRecent, ResourceLookup.GetString(325), ShowPreview);
             xsRoot.Add(xsRecent);
 
             #endregion RECENT PANEL SECTION
@@ -549,10 +549,10 @@ internal sealed class SearchSettings
             #region TEXT BOXES SECTION
 
             {
-                XElement xsTextBoxes = new XElement(ResourceLookup.fuc(326));
+                XElement xsTextBoxes = new XElement(ResourceLookup.GetString(326));
                 foreach (KeyValuePair<string, string> kvTb in labels)
                 {
-                    xsTextBoxes.Add(new XElement(ResourceLookup.fuc(327), [new XAttribute(ResourceLookup.fuc(328), kvTb.Key), kvTb.Value]));
+                    xsTextBoxes.Add(new XElement(ResourceLookup.GetString(327), [new XAttribute(ResourceLookup.GetString(328), kvTb.Key), kvTb.Value]));
                 }
                 xsRoot.Add(xsTextBoxes);
             }
@@ -562,26 +562,26 @@ internal sealed class SearchSettings
             #region EXCLUDED DIRECTORIES SECTION
 
             {
-                XElement xExcludedDirectories = new XElement(ResourceLookup.fuc(329));
+                XElement xExcludedDirectories = new XElement(ResourceLookup.GetString(329));
                 foreach (KeyValuePair<string, bool> kvDir in ScanProfile.SsdOverrides)
                 {
-                    xExcludedDirectories.Add(new XElement("D", [new XAttribute(ResourceLookup.fuc(330), kvDir.Value), kvDir.Key]));
+                    xExcludedDirectories.Add(new XElement("D", [new XAttribute(ResourceLookup.GetString(330), kvDir.Value), kvDir.Key]));
                 }
                 xsRoot.Add(xExcludedDirectories);
             }
             if (recentFolders.Count > 0)
             {
-                XElement xPrevSearchRoots = new XElement(ResourceLookup.fuc(331));
+                XElement xPrevSearchRoots = new XElement(ResourceLookup.GetString(331));
                 foreach (string searchRoot in recentFolders)
                 {
-                    xPrevSearchRoots.Add(new XElement(ResourceLookup.fuc(125), searchRoot));
+                    xPrevSearchRoots.Add(new XElement(ResourceLookup.GetString(125), searchRoot));
                 }
                 xsRoot.Add(xPrevSearchRoots);
             }
 
             #endregion EXCLUDED DIRECTORIES SECTION
 
-            XDocument xdStg = new XDocument(new XDeclaration(ResourceLookup.fuc(332), ResourceLookup.fuc(333), null!), xsRoot);
+            XDocument xdStg = new XDocument(new XDeclaration(ResourceLookup.GetString(332), ResourceLookup.GetString(333), null!), xsRoot);
 
             // The folder is created first so that Save works even when it was deleted, or never
             // existed, since Load ran.
@@ -595,14 +595,14 @@ internal sealed class SearchSettings
                 // Load parses this with the same CurrentCulture format and splits it on ','. The
                 // date text plus the separator must therefore give exactly two comma-separated
                 // parts, or the stamp is ignored on load.
-                string vs = today.ToString(ResourceLookup.fuc(155), CultureInfo.CurrentCulture) + ResourceLookup.fuc(334) + ReportedSavings.ToString(CultureInfo.CurrentCulture);
-                FileAttributeHelper.abo(fileName, stampName, vs);
+                string vs = today.ToString(ResourceLookup.GetString(155), CultureInfo.CurrentCulture) + ResourceLookup.GetString(334) + ReportedSavings.ToString(CultureInfo.CurrentCulture);
+                FileAttributeHelper.WriteStream(fileName, stampName, vs);
                 foreach (string existingStgFile in BackupFilePaths().Where(File.Exists))
                 {
                     // Backups last written more than 120 days ago are passed to abm.
                     if ((DateTime.Now - File.GetLastWriteTime(existingStgFile)).TotalDays > 120)
                     {
-                        FileAttributeHelper.abm(existingStgFile);
+                        FileAttributeHelper.DeleteQuietly(existingStgFile);
                     }
                 }
             }
@@ -613,7 +613,7 @@ internal sealed class SearchSettings
         }
         catch (Exception ex)
         {
-            AppLog.LogError(ResourceLookup.fuc(3) + ex.Message + ResourceLookup.fuc(335));
+            AppLog.LogError(ResourceLookup.GetString(3) + ex.Message + ResourceLookup.GetString(335));
             MessageBox.Show(ex.Message);
         }
     }
@@ -656,23 +656,23 @@ internal sealed class SearchSettings
             // loading.
             xd.XmlResolver = null;
             xd.Load(fileName);
-            XmlElement? rootEl = xd[ResourceLookup.fuc(263)];
+            XmlElement? rootEl = xd[ResourceLookup.GetString(263)];
             // Without the expected root element the constructor defaults stay in place.
             if (rootEl == null)
             {
                 return;
             }
-            string? versionString = rootEl.Attributes[ResourceLookup.fuc(167)]?.Value;
+            string? versionString = rootEl.Attributes[ResourceLookup.GetString(167)]?.Value;
 
-            XmlElement? xsPos = rootEl[ResourceLookup.fuc(265)];
+            XmlElement? xsPos = rootEl[ResourceLookup.GetString(265)];
             // Read only when the main form exists, matching Save, which writes this section only
             // in that case.
-            if (xsPos != null && FormStyler.mrn != null)
+            if (xsPos != null && FormStyler.Instance != null)
             {
-                WindowTheme = ReadIntAttribute(xsPos.Attributes[ResourceLookup.fuc(273)], 0);
+                WindowTheme = ReadIntAttribute(xsPos.Attributes[ResourceLookup.GetString(273)], 0);
                 #region WINDOW POSITION TO RESTORE
 
-                XmlAttribute? attWindowBounds = xsPos.Attributes[ResourceLookup.fuc(268)];
+                XmlAttribute? attWindowBounds = xsPos.Attributes[ResourceLookup.GetString(268)];
                 if (attWindowBounds != null)
                 {
                     string[] coords = attWindowBounds.Value.Split(',');
@@ -687,40 +687,40 @@ internal sealed class SearchSettings
                         }
                         catch (Exception ex)
                         {
-                            AppLog.LogError(ResourceLookup.fuc(3) + ex.Message + ResourceLookup.fuc(336));
+                            AppLog.LogError(ResourceLookup.GetString(3) + ex.Message + ResourceLookup.GetString(336));
                         }
                     }
                 }
-                if (xsPos.Attributes[ResourceLookup.fuc(266)]?.Value == ResourceLookup.fuc(267))
+                if (xsPos.Attributes[ResourceLookup.GetString(266)]?.Value == ResourceLookup.GetString(267))
                 {
                     WindowState = FormWindowState.Maximized;
                 }
                 #endregion WINDOW POSITION TO RESTORE
-                LeftFolder = xsPos.Attributes[ResourceLookup.fuc(270)]?.Value ?? LeftFolder;
-                RightFolder = xsPos.Attributes[ResourceLookup.fuc(271)]?.Value ?? RightFolder;
-                OutputFolder = xsPos.Attributes[ResourceLookup.fuc(272)]?.Value ?? OutputFolder;
+                LeftFolder = xsPos.Attributes[ResourceLookup.GetString(270)]?.Value ?? LeftFolder;
+                RightFolder = xsPos.Attributes[ResourceLookup.GetString(271)]?.Value ?? RightFolder;
+                OutputFolder = xsPos.Attributes[ResourceLookup.GetString(272)]?.Value ?? OutputFolder;
 
                 #region WINDOWS SIZES
 
-                foreach (XmlElement xSiz in EnumerableExtensions.OfTypeUntyped<XmlElement>(xsPos.SelectNodes(ResourceLookup.fuc(337))))
+                foreach (XmlElement xSiz in EnumerableExtensions.OfTypeUntyped<XmlElement>(xsPos.SelectNodes(ResourceLookup.GetString(337))))
                 {
                     // A missing name stores the size under an empty key. A repeated name
                     // overwrites the earlier size.
-                    string szRef = xSiz.Attributes[ResourceLookup.fuc(276)]?.Value ?? string.Empty;
+                    string szRef = xSiz.Attributes[ResourceLookup.GetString(276)]?.Value ?? string.Empty;
                     // A missing value gives Size(0,0). Parts that do not parse count as 0, and a
                     // single number gives a height of 0. For example, "800,x" becomes Size(800,0).
-                    int[] sizeVals = xSiz.Attributes[ResourceLookup.fuc(144)]?.Value.Split(',').Select(ParseInt).ToArray() ?? new int[2];
+                    int[] sizeVals = xSiz.Attributes[ResourceLookup.GetString(144)]?.Value.Split(',').Select(ParseInt).ToArray() ?? new int[2];
                     FormSizes[szRef] = new Size(sizeVals.FirstOrDefault(), sizeVals.ElementAtOrDefault(1));
                 }
 
                 #endregion WINDOWS SIZES
             }
 
-            LastReportPath = rootEl[ResourceLookup.fuc(278)]?.InnerText ?? LastReportPath;
-            IsLoaded = ReadBoolAttribute(rootEl.Attributes[ResourceLookup.fuc(279)], IsLoaded);
-            ConfirmOnExit = ReadBoolAttribute(rootEl.Attributes[ResourceLookup.fuc(280)], ConfirmOnExit);
+            LastReportPath = rootEl[ResourceLookup.GetString(278)]?.InnerText ?? LastReportPath;
+            IsLoaded = ReadBoolAttribute(rootEl.Attributes[ResourceLookup.GetString(279)], IsLoaded);
+            ConfirmOnExit = ReadBoolAttribute(rootEl.Attributes[ResourceLookup.GetString(280)], ConfirmOnExit);
             {
-                XmlAttribute? xBetaDupNoFunc = rootEl.Attributes[ResourceLookup.fuc(281)];
+                XmlAttribute? xBetaDupNoFunc = rootEl.Attributes[ResourceLookup.GetString(281)];
                 // Applied only when the attribute exists. A non-numeric value keeps the current
                 // limit, which is then clamped with the bounds 1 and 100. For example, 250 becomes
                 // 100.
@@ -730,32 +730,32 @@ internal sealed class SearchSettings
                     HistoryLimit = ClampHelper.Clamp(1, HistoryLimit, 100);
                 }
             }
-            RememberWindow = ReadBoolAttribute(rootEl.Attributes[ResourceLookup.fuc(282)], RememberWindow);
-            DateTime.TryParse(rootEl.Attributes[ResourceLookup.fuc(283)]?.Value, out DateTime dtValue);
+            RememberWindow = ReadBoolAttribute(rootEl.Attributes[ResourceLookup.GetString(282)], RememberWindow);
+            DateTime.TryParse(rootEl.Attributes[ResourceLookup.GetString(283)]?.Value, out DateTime dtValue);
             LastRunDate = dtValue;
-            LanguageName = rootEl.Attributes[ResourceLookup.fuc(284)]?.Value ?? string.Empty;
+            LanguageName = rootEl.Attributes[ResourceLookup.GetString(284)]?.Value ?? string.Empty;
             // These one-argument reads return false when the attribute is missing, rather than
             // keeping the current value.
-            HasChanged = ReadBoolAttribute(rootEl.Attributes[ResourceLookup.fuc(285)]);
-            SkipEmptyFiles = ReadBoolAttribute(rootEl.Attributes[ResourceLookup.fuc(288)]);
-            SkipHiddenFiles = ReadBoolAttribute(rootEl.Attributes[ResourceLookup.fuc(287)]);
-            IsPortable = ReadBoolAttribute(rootEl.Attributes[ResourceLookup.fuc(286)]);
-            ShowTips = ReadBoolAttribute(rootEl.Attributes[ResourceLookup.fuc(289)]);
-            CompareContents = ReadBoolAttribute(rootEl.Attributes[ResourceLookup.fuc(292)]);
-            KeepLog = ReadBoolAttribute(rootEl.Attributes[ResourceLookup.fuc(290)], KeepLog);
-            AutoCheckUpdates = ReadBoolAttribute(rootEl.Attributes[ResourceLookup.fuc(291)], AutoCheckUpdates);
+            HasChanged = ReadBoolAttribute(rootEl.Attributes[ResourceLookup.GetString(285)]);
+            SkipEmptyFiles = ReadBoolAttribute(rootEl.Attributes[ResourceLookup.GetString(288)]);
+            SkipHiddenFiles = ReadBoolAttribute(rootEl.Attributes[ResourceLookup.GetString(287)]);
+            IsPortable = ReadBoolAttribute(rootEl.Attributes[ResourceLookup.GetString(286)]);
+            ShowTips = ReadBoolAttribute(rootEl.Attributes[ResourceLookup.GetString(289)]);
+            CompareContents = ReadBoolAttribute(rootEl.Attributes[ResourceLookup.GetString(292)]);
+            KeepLog = ReadBoolAttribute(rootEl.Attributes[ResourceLookup.GetString(290)], KeepLog);
+            AutoCheckUpdates = ReadBoolAttribute(rootEl.Attributes[ResourceLookup.GetString(291)], AutoCheckUpdates);
 
             #region RULE LIST
 
-            XmlElement? findReplaceList = rootEl[ResourceLookup.fuc(293)];
+            XmlElement? findReplaceList = rootEl[ResourceLookup.GetString(293)];
             if (findReplaceList != null)
             {
-                ScanProfile defData = ScanProfile.Profiles.lhx;
+                ScanProfile defData = ScanProfile.Profiles.DefaultProfile;
                 ReadProfile(findReplaceList, defData);
 
-                foreach (XmlElement xFR in EnumerableExtensions.OfTypeUntyped<XmlElement>(findReplaceList.SelectNodes(ResourceLookup.fuc(338))))
+                foreach (XmlElement xFR in EnumerableExtensions.OfTypeUntyped<XmlElement>(findReplaceList.SelectNodes(ResourceLookup.GetString(338))))
                 {
-                    XmlAttribute? xAtrGen = xFR.Attributes[ResourceLookup.fuc(296)];
+                    XmlAttribute? xAtrGen = xFR.Attributes[ResourceLookup.GetString(296)];
                     if (xAtrGen != null)
                     {
                         ReadProfile(xFR, defData);
@@ -768,16 +768,16 @@ internal sealed class SearchSettings
                         // The error is logged and the next profile is still read.
                         try
                         {
-                            ScanProfile.Profiles.cna(findReplace);
-                            findReplace.RuleKind = (RuleKind)ReadIntAttribute(xFR.Attributes[ResourceLookup.fuc(297)], 0);
-                            if (xFR.Attributes[ResourceLookup.fuc(298)] != null)
+                            ScanProfile.Profiles.AddProfile(findReplace);
+                            findReplace.RuleKind = (RuleKind)ReadIntAttribute(xFR.Attributes[ResourceLookup.GetString(297)], 0);
+                            if (xFR.Attributes[ResourceLookup.GetString(298)] != null)
                             {
                                 ScanProfile.Profile = findReplace;
                             }
                         }
                         catch (Exception ex)
                         {
-                            AppLog.LogError(ResourceLookup.fuc(3) + ex.Message + ResourceLookup.fuc(339));
+                            AppLog.LogError(ResourceLookup.GetString(3) + ex.Message + ResourceLookup.GetString(339));
                         }
                     }
                 }
@@ -786,7 +786,7 @@ internal sealed class SearchSettings
                 // lack it.
                 if (StringExtensions.HasNoLength(versionString))
                 {
-                    foreach (ScanProfile findReplace in ScanProfile.Profiles.lia)
+                    foreach (ScanProfile findReplace in ScanProfile.Profiles.AllProfiles)
                     {
                         if (findReplace.BufferSize == 250)
                         {
@@ -796,34 +796,34 @@ internal sealed class SearchSettings
                 }
                 // These three are taken from attributes on the list element itself. Where an
                 // attribute is absent, the current values stay.
-                ScanProfile.IncludePaths = findReplaceList.Attributes[ResourceLookup.fuc(299)]?.Value?.Split('|') ?? ScanProfile.IncludePaths;
-                ScanProfile.IncludeTypes = findReplaceList.Attributes[ResourceLookup.fuc(300)]?.Value?.Split('|') ?? ScanProfile.IncludeTypes;
-                ScanProfile.ExcludeTypes = findReplaceList.Attributes[ResourceLookup.fuc(301)]?.Value?.Split('|') ?? ScanProfile.ExcludeTypes;
+                ScanProfile.IncludePaths = findReplaceList.Attributes[ResourceLookup.GetString(299)]?.Value?.Split('|') ?? ScanProfile.IncludePaths;
+                ScanProfile.IncludeTypes = findReplaceList.Attributes[ResourceLookup.GetString(300)]?.Value?.Split('|') ?? ScanProfile.IncludeTypes;
+                ScanProfile.ExcludeTypes = findReplaceList.Attributes[ResourceLookup.GetString(301)]?.Value?.Split('|') ?? ScanProfile.ExcludeTypes;
             }
 
             #endregion RULE LIST
 
             #region RECENT PANEL SECTION
 
-            XmlElement? xsRecent = rootEl[ResourceLookup.fuc(323)];
+            XmlElement? xsRecent = rootEl[ResourceLookup.GetString(323)];
             if (xsRecent != null)
             {
-                ShowStatusBar = ReadBoolAttribute(xsRecent.Attributes[ResourceLookup.fuc(324)], ShowStatusBar);
-                ShowPreview = ReadBoolAttribute(xsRecent.Attributes[ResourceLookup.fuc(325)], ShowPreview);
+                ShowStatusBar = ReadBoolAttribute(xsRecent.Attributes[ResourceLookup.GetString(324)], ShowStatusBar);
+                ShowPreview = ReadBoolAttribute(xsRecent.Attributes[ResourceLookup.GetString(325)], ShowPreview);
             }
 
             #endregion RECENT PANEL SECTION
 
             #region SAVED TEXT BOXES SECTION
 
-            XmlElement? xTextBoxes = rootEl[ResourceLookup.fuc(326)];
+            XmlElement? xTextBoxes = rootEl[ResourceLookup.GetString(326)];
             if (xTextBoxes != null)
             {
                 // ToDictionary throws on a repeated key. That exception reaches the outer catch
                 // and skips everything read after this point (excluded folders, recent roots,
                 // savings stamp). Entries with empty text are dropped, so an empty text box is not
                 // restored.
-                labels = xTextBoxes.OfType<XmlElement>().Where(arg0 => arg0.Name == ResourceLookup.fuc(327) && StringExtensions.HasValue(arg0.InnerText) && arg0.HasAttribute(ResourceLookup.fuc(328))).Select(r => new MutablePair<string, string>(r.Attributes[ResourceLookup.fuc(328)]?.Value ?? string.Empty, r.InnerText))
+                labels = xTextBoxes.OfType<XmlElement>().Where(arg0 => arg0.Name == ResourceLookup.GetString(327) && StringExtensions.HasValue(arg0.InnerText) && arg0.HasAttribute(ResourceLookup.GetString(328))).Select(r => new MutablePair<string, string>(r.Attributes[ResourceLookup.GetString(328)]?.Value ?? string.Empty, r.InnerText))
                     .Where(r => StringExtensions.HasValue(r.Key))
                     .ToDictionary(r => r.Key, r => r.Value);
             }
@@ -832,20 +832,20 @@ internal sealed class SearchSettings
 
             #region EXCLUDED DIRECTORIES SECTION
 
-            XmlElement? excludedDirs = rootEl[ResourceLookup.fuc(329)];
+            XmlElement? excludedDirs = rootEl[ResourceLookup.GetString(329)];
             if (excludedDirs != null)
             {
                 // As with the text boxes, a folder listed twice throws and ends Load early through
                 // the outer catch. A flag that does not parse becomes false.
-                ScanProfile.SsdOverrides = excludedDirs.OfType<XmlElement>().Where(r => r.Name == "D" && StringExtensions.HasValue(r.InnerText) && r.HasAttribute(ResourceLookup.fuc(330))).Select(r => new MutablePair<string, bool>(r.InnerText, StringExtensions.ToBoolOrDefault(r.Attributes[ResourceLookup.fuc(330)]?.Value, false)))
+                ScanProfile.SsdOverrides = excludedDirs.OfType<XmlElement>().Where(r => r.Name == "D" && StringExtensions.HasValue(r.InnerText) && r.HasAttribute(ResourceLookup.GetString(330))).Select(r => new MutablePair<string, bool>(r.InnerText, StringExtensions.ToBoolOrDefault(r.Attributes[ResourceLookup.GetString(330)]?.Value, false)))
                     .ToDictionary(r => r.Key, r => r.Value);
             }
 
-            XmlElement? prevSearchRoots = rootEl[ResourceLookup.fuc(331)];
+            XmlElement? prevSearchRoots = rootEl[ResourceLookup.GetString(331)];
             if (prevSearchRoots != null)
             {
                 // Replaces the whole list. Entries with empty text are dropped.
-                recentFolders = prevSearchRoots.OfType<XmlElement>().Where(r => r.Name == ResourceLookup.fuc(125) && StringExtensions.HasValue(r.InnerText)).Select(r => r.InnerText).ToList();
+                recentFolders = prevSearchRoots.OfType<XmlElement>().Where(r => r.Name == ResourceLookup.GetString(125) && StringExtensions.HasValue(r.InnerText)).Select(r => r.InnerText).ToList();
             }
 
             #endregion EXCLUDED DIRECTORIES SECTION
@@ -858,11 +858,11 @@ internal sealed class SearchSettings
                 // the day it was written, so ReportedSavings starts again from its default every
                 // day. The value must also split on ',' into exactly two parts, and the second
                 // part must be a positive number.
-                string? recentLoadTime = FileAttributeHelper.abq(fileName, stampName, false);
+                string? recentLoadTime = FileAttributeHelper.ReadStream(fileName, stampName, false);
                 if (StringExtensions.HasValue(recentLoadTime))
                 {
                     string[] vsTimeAndSize = recentLoadTime.Split(',');
-                    if (vsTimeAndSize.Length == 2 && DateTime.TryParseExact(vsTimeAndSize.First(), ResourceLookup.fuc(155), CultureInfo.CurrentCulture, DateTimeStyles.None, out DateTime dataExpiryDate) && dataExpiryDate == DateTime.Today && long.TryParse(vsTimeAndSize.ElementAtOrDefault(1), out long maxReValList) && maxReValList > 0)
+                    if (vsTimeAndSize.Length == 2 && DateTime.TryParseExact(vsTimeAndSize.First(), ResourceLookup.GetString(155), CultureInfo.CurrentCulture, DateTimeStyles.None, out DateTime dataExpiryDate) && dataExpiryDate == DateTime.Today && long.TryParse(vsTimeAndSize.ElementAtOrDefault(1), out long maxReValList) && maxReValList > 0)
                     {
                         ReportedSavings = maxReValList;
                     }
@@ -877,7 +877,7 @@ internal sealed class SearchSettings
         }
         catch (Exception ex)
         {
-            AppLog.LogError(ex, ResourceLookup.fuc(340));
+            AppLog.LogError(ex, ResourceLookup.GetString(340));
         }
     }
 
@@ -891,17 +891,17 @@ internal sealed class SearchSettings
     {
         try
         {
-            ExcludedExtensions = File.ReadAllLines(ResourceLookup.fuc(341));
+            ExcludedExtensions = File.ReadAllLines(ResourceLookup.GetString(341));
         }
         catch
         {
         }
         ExcludedExtensions ??= [];
-        IgnoredNames = ExcludedExtensions.SkipWhile(arg0 => arg0 != ResourceLookup.fuc(2085)).Skip(1).Where(arg0 => StringExtensions.HasValue(arg0)).TakeWhile(arg0 => !arg0.StartsWith(";")).Select(ToDotExtension).ToHashSet();
-        IgnoredFolders = ExcludedExtensions.SkipWhile(arg0 => arg0 != ResourceLookup.fuc(2086)).Skip(1).Where(arg0 => StringExtensions.HasValue(arg0)).TakeWhile(arg0 => !arg0.StartsWith(";")).Select(ToDotExtension).ToHashSet();
+        IgnoredNames = ExcludedExtensions.SkipWhile(arg0 => arg0 != ResourceLookup.GetString(2085)).Skip(1).Where(arg0 => StringExtensions.HasValue(arg0)).TakeWhile(arg0 => !arg0.StartsWith(";")).Select(ToDotExtension).ToHashSet();
+        IgnoredFolders = ExcludedExtensions.SkipWhile(arg0 => arg0 != ResourceLookup.GetString(2086)).Skip(1).Where(arg0 => StringExtensions.HasValue(arg0)).TakeWhile(arg0 => !arg0.StartsWith(";")).Select(ToDotExtension).ToHashSet();
         // This entry is always present, whatever the file contains.
-        IgnoredFolders.Add(ResourceLookup.fuc(342));
-        ProtectedFolders = ExcludedExtensions.SkipWhile(arg0 => arg0 != ResourceLookup.fuc(2087)).Skip(1).Where(arg0 => StringExtensions.HasValue(arg0)).TakeWhile(arg0 => !arg0.StartsWith(";")).Select(ToDotExtension).ToHashSet();
+        IgnoredFolders.Add(ResourceLookup.GetString(342));
+        ProtectedFolders = ExcludedExtensions.SkipWhile(arg0 => arg0 != ResourceLookup.GetString(2087)).Skip(1).Where(arg0 => StringExtensions.HasValue(arg0)).TakeWhile(arg0 => !arg0.StartsWith(";")).Select(ToDotExtension).ToHashSet();
     }
 
     /// <summary>
@@ -913,7 +913,7 @@ internal sealed class SearchSettings
     {
         if (argFrData == null)
         {
-            if (argXForFindReplace.Attributes[ResourceLookup.fuc(276)] is XmlAttribute findAtr && !StringExtensions.IsNullOrWhiteSpace(findAtr.Value))
+            if (argXForFindReplace.Attributes[ResourceLookup.GetString(276)] is XmlAttribute findAtr && !StringExtensions.IsNullOrWhiteSpace(findAtr.Value))
             {
                 argFrData = new ScanProfile(findAtr.Value);
             }
@@ -922,89 +922,89 @@ internal sealed class SearchSettings
                 return null;
             }
         }
-        if (long.TryParse(argXForFindReplace.Attributes[ResourceLookup.fuc(302)]?.Value, out long l1))
+        if (long.TryParse(argXForFindReplace.Attributes[ResourceLookup.GetString(302)]?.Value, out long l1))
         {
             argFrData.MinimumSize = l1;
         }
-        if (long.TryParse(argXForFindReplace.Attributes[ResourceLookup.fuc(303)]?.Value, out long l2))
+        if (long.TryParse(argXForFindReplace.Attributes[ResourceLookup.GetString(303)]?.Value, out long l2))
         {
             argFrData.MaximumSize = l2;
         }
-        // The attribute fuc(343) is accepted when fuc(305) is absent.
-        string? cMatchedLinkHandling = argXForFindReplace.Attributes[ResourceLookup.fuc(305)]?.Value ?? argXForFindReplace.Attributes[ResourceLookup.fuc(343)]?.Value;
+        // The attribute GetString(343) is accepted when GetString(305) is absent.
+        string? cMatchedLinkHandling = argXForFindReplace.Attributes[ResourceLookup.GetString(305)]?.Value ?? argXForFindReplace.Attributes[ResourceLookup.GetString(343)]?.Value;
         string[]? vsParts;
-        if (argXForFindReplace.Attributes[ResourceLookup.fuc(299)]?.Value is string s0)
+        if (argXForFindReplace.Attributes[ResourceLookup.GetString(299)]?.Value is string s0)
         {
             vsParts = (s0).Split('|');
             argFrData.IncludePaths = vsParts ?? argFrData.IncludePaths;
         }
-        if (argXForFindReplace.Attributes[ResourceLookup.fuc(300)]?.Value is string s1)
+        if (argXForFindReplace.Attributes[ResourceLookup.GetString(300)]?.Value is string s1)
         {
             vsParts = (s1).Split('|');
             argFrData.IncludeTypes = vsParts ?? argFrData.IncludeTypes;
         }
-        if (argXForFindReplace.Attributes[ResourceLookup.fuc(301)]?.Value is string s2)
+        if (argXForFindReplace.Attributes[ResourceLookup.GetString(301)]?.Value is string s2)
         {
             vsParts = (s2).Split('|');
             argFrData.ExcludeTypes = vsParts ?? argFrData.ExcludeTypes;
         }
         argFrData.FollowLinks = ParseBool(cMatchedLinkHandling, argFrData.FollowLinks);
-        argFrData.IgnoreCase = ReadBoolAttribute(argXForFindReplace.Attributes[ResourceLookup.fuc(307)], argFrData.IgnoreCase);
-        argFrData.SkipHiddenFiles = ReadBoolAttribute(argXForFindReplace.Attributes[ResourceLookup.fuc(304)], argFrData.SkipHiddenFiles);
-        argFrData.ScanSubfolders = ReadBoolAttribute(argXForFindReplace.Attributes[ResourceLookup.fuc(306)], argFrData.ScanSubfolders);
-        if (argXForFindReplace.Attributes[ResourceLookup.fuc(308)]?.Value is string s3)
+        argFrData.IgnoreCase = ReadBoolAttribute(argXForFindReplace.Attributes[ResourceLookup.GetString(307)], argFrData.IgnoreCase);
+        argFrData.SkipHiddenFiles = ReadBoolAttribute(argXForFindReplace.Attributes[ResourceLookup.GetString(304)], argFrData.SkipHiddenFiles);
+        argFrData.ScanSubfolders = ReadBoolAttribute(argXForFindReplace.Attributes[ResourceLookup.GetString(306)], argFrData.ScanSubfolders);
+        if (argXForFindReplace.Attributes[ResourceLookup.GetString(308)]?.Value is string s3)
         {
             vsParts = (s3).Split(';');
             argFrData.PathPatterns = vsParts ?? argFrData.PathPatterns;
         }
-        if (argXForFindReplace.Attributes[ResourceLookup.fuc(309)]?.Value is string s4)
+        if (argXForFindReplace.Attributes[ResourceLookup.GetString(309)]?.Value is string s4)
         {
             vsParts = (s4).Split(';');
             argFrData.NamePatterns = vsParts ?? argFrData.NamePatterns;
         }
-        argFrData.CompareContents = ReadBoolAttribute(argXForFindReplace.Attributes[ResourceLookup.fuc(310)], argFrData.CompareContents);
-        argFrData.ReportProgress = ReadBoolAttribute(argXForFindReplace.Attributes[ResourceLookup.fuc(311)], argFrData.ReportProgress);
-        argFrData.SkipEmptyFiles = ReadBoolAttribute(argXForFindReplace.Attributes[ResourceLookup.fuc(312)], argFrData.SkipEmptyFiles);
-        argFrData.ConfirmDeletion = ReadBoolAttribute(argXForFindReplace.Attributes[ResourceLookup.fuc(313)], argFrData.ConfirmDeletion);
-        argFrData.ShowPreview = ReadBoolAttribute(argXForFindReplace.Attributes[ResourceLookup.fuc(314)], argFrData.ShowPreview);
-        argFrData.CaseSensitive = ReadBoolAttribute(argXForFindReplace.Attributes[ResourceLookup.fuc(315)], argFrData.CaseSensitive);
-        argFrData.UseMultithreading = ReadBoolAttribute(argXForFindReplace.Attributes[ResourceLookup.fuc(316)], argFrData.UseMultithreading);
-        if (int.TryParse(argXForFindReplace.Attributes[ResourceLookup.fuc(317)]?.Value, out int i1))
+        argFrData.CompareContents = ReadBoolAttribute(argXForFindReplace.Attributes[ResourceLookup.GetString(310)], argFrData.CompareContents);
+        argFrData.ReportProgress = ReadBoolAttribute(argXForFindReplace.Attributes[ResourceLookup.GetString(311)], argFrData.ReportProgress);
+        argFrData.SkipEmptyFiles = ReadBoolAttribute(argXForFindReplace.Attributes[ResourceLookup.GetString(312)], argFrData.SkipEmptyFiles);
+        argFrData.ConfirmDeletion = ReadBoolAttribute(argXForFindReplace.Attributes[ResourceLookup.GetString(313)], argFrData.ConfirmDeletion);
+        argFrData.ShowPreview = ReadBoolAttribute(argXForFindReplace.Attributes[ResourceLookup.GetString(314)], argFrData.ShowPreview);
+        argFrData.CaseSensitive = ReadBoolAttribute(argXForFindReplace.Attributes[ResourceLookup.GetString(315)], argFrData.CaseSensitive);
+        argFrData.UseMultithreading = ReadBoolAttribute(argXForFindReplace.Attributes[ResourceLookup.GetString(316)], argFrData.UseMultithreading);
+        if (int.TryParse(argXForFindReplace.Attributes[ResourceLookup.GetString(317)]?.Value, out int i1))
         {
             argFrData.ThreadCount = i1;
         }
-        string? fetchAlgName = argXForFindReplace.Attributes[ResourceLookup.fuc(318)] is XmlAttribute autoAtr ? StringExtensions.ToStringOrEmpty(autoAtr.Value).ToLower() : null;
-        // "1" or fuc(344) gives Yes, and fuc(345) gives No. Any other value, or no attribute,
+        string? fetchAlgName = argXForFindReplace.Attributes[ResourceLookup.GetString(318)] is XmlAttribute autoAtr ? StringExtensions.ToStringOrEmpty(autoAtr.Value).ToLower() : null;
+        // "1" or GetString(344) gives Yes, and GetString(345) gives No. Any other value, or no attribute,
         // leaves AutoMode as it was.
-        if (fetchAlgName == "1" || ResourceLookup.fuc(344).Equals(fetchAlgName, StringComparison.OrdinalIgnoreCase))
+        if (fetchAlgName == "1" || ResourceLookup.GetString(344).Equals(fetchAlgName, StringComparison.OrdinalIgnoreCase))
         {
             argFrData.AutoMode = AutoBool.Yes;
         }
-        else if (ResourceLookup.fuc(345).Equals(fetchAlgName, StringComparison.OrdinalIgnoreCase))
+        else if (ResourceLookup.GetString(345).Equals(fetchAlgName, StringComparison.OrdinalIgnoreCase))
         {
             argFrData.AutoMode = AutoBool.No;
         }
-        argFrData.Verbose = ReadBoolAttribute(argXForFindReplace.Attributes[ResourceLookup.fuc(319)], argFrData.Verbose);
-        if (int.TryParse(argXForFindReplace.Attributes[ResourceLookup.fuc(320)]?.Value, out int i2))
+        argFrData.Verbose = ReadBoolAttribute(argXForFindReplace.Attributes[ResourceLookup.GetString(319)], argFrData.Verbose);
+        if (int.TryParse(argXForFindReplace.Attributes[ResourceLookup.GetString(320)]?.Value, out int i2))
         {
             argFrData.BufferSize = i2;
         }
         // An unrecognised or missing name keeps the current HashAlgorithm.
-        string? hashAlgName = argXForFindReplace.Attributes[ResourceLookup.fuc(321)] is XmlAttribute hashAtr ? StringExtensions.ToStringOrEmpty(hashAtr.Value).ToLowerInvariant() : null;
-        if (ResourceLookup.fuc(346).Equals(hashAlgName, StringComparison.OrdinalIgnoreCase))
+        string? hashAlgName = argXForFindReplace.Attributes[ResourceLookup.GetString(321)] is XmlAttribute hashAtr ? StringExtensions.ToStringOrEmpty(hashAtr.Value).ToLowerInvariant() : null;
+        if (ResourceLookup.GetString(346).Equals(hashAlgName, StringComparison.OrdinalIgnoreCase))
         {
             argFrData.HashAlgorithm = HashAlg.SHA1;
         }
-        else if (ResourceLookup.fuc(347).Equals(hashAlgName, StringComparison.OrdinalIgnoreCase))
+        else if (ResourceLookup.GetString(347).Equals(hashAlgName, StringComparison.OrdinalIgnoreCase))
         {
             argFrData.HashAlgorithm = HashAlg.SHA256;
         }
-        else if (ResourceLookup.fuc(348).Equals(hashAlgName, StringComparison.OrdinalIgnoreCase))
+        else if (ResourceLookup.GetString(348).Equals(hashAlgName, StringComparison.OrdinalIgnoreCase))
         {
             argFrData.HashAlgorithm = HashAlg.XxHash128;
         }
-        // fuc(349) takes precedence over fuc(322) when both are present.
-        XmlAttribute? matchQueryParam = argXForFindReplace.Attributes[ResourceLookup.fuc(349)] ?? argXForFindReplace.Attributes[ResourceLookup.fuc(322)];
+        // GetString(349) takes precedence over GetString(322) when both are present.
+        XmlAttribute? matchQueryParam = argXForFindReplace.Attributes[ResourceLookup.GetString(349)] ?? argXForFindReplace.Attributes[ResourceLookup.GetString(322)];
         argFrData.IsBuiltIn = ReadBoolAttribute(matchQueryParam, argFrData.IsBuiltIn);
         return argFrData;
     }
@@ -1013,13 +1013,13 @@ internal sealed class SearchSettings
     /// If the name already exists, the size will be replaced.</summary>
     public void SetFormSize(string argName, Size argWhSize)
     {
-        FormSizes[argName + ResourceLookup.fuc(350)] = argWhSize;
+        FormSizes[argName + ResourceLookup.GetString(350)] = argWhSize;
     }
 
     /// <summary>Return the size which was remembered for the form of the given name, or an empty size.</summary>
     public Size GetFormSize(string langName)
     {
-        return DictionaryExtensions.GetValueOrFallback(FormSizes, langName + ResourceLookup.fuc(350), default(Size));
+        return DictionaryExtensions.GetValueOrFallback(FormSizes, langName + ResourceLookup.GetString(350), default(Size));
     }
 
     /// <summary>
@@ -1037,20 +1037,20 @@ internal sealed class SearchSettings
 
     private static bool IsTrueText(string? argAtrVal)
     {
-        return argAtrVal == "1" || StringExtensions.EqualsIgnoreCase(argAtrVal, ResourceLookup.fuc(351));
+        return argAtrVal == "1" || StringExtensions.EqualsIgnoreCase(argAtrVal, ResourceLookup.GetString(351));
     }
 
     /// <summary>
-    /// "1" or fuc(351) gives true, and "0" or fuc(352) gives false. Anything else, including null,
+    /// "1" or GetString(351) gives true, and "0" or GetString(352) gives false. Anything else, including null,
     /// returns argDefVal.
     /// </summary>
     private static bool ParseBool(string? argAtrVal, bool argDefVal)
     {
-        if (argAtrVal == "1" || StringExtensions.EqualsIgnoreCase(argAtrVal, ResourceLookup.fuc(351)))
+        if (argAtrVal == "1" || StringExtensions.EqualsIgnoreCase(argAtrVal, ResourceLookup.GetString(351)))
         {
             return true;
         }
-        else if (argAtrVal == "0" || StringExtensions.EqualsIgnoreCase(argAtrVal, ResourceLookup.fuc(352)))
+        else if (argAtrVal == "0" || StringExtensions.EqualsIgnoreCase(argAtrVal, ResourceLookup.GetString(352)))
         {
             return false;
         }
@@ -1080,7 +1080,7 @@ internal sealed class SearchSettings
     }
 
     /// <summary>
-    /// The flag is the presence of the file fuc(353) in DataFolder. Errors are logged, and the
+    /// The flag is the presence of the file GetString(353) in DataFolder. Errors are logged, and the
     /// getter then returns false. Setting true creates an empty file, and setting false deletes it.
     /// </summary>
     public static bool HasCache
@@ -1091,11 +1091,11 @@ internal sealed class SearchSettings
             try
             {
                 FilePath dir = DataFolder;
-                rb = Directory.Exists(FilePath.ToText(dir)) && File.Exists(FilePath.ToText(dir.Combine(ResourceLookup.fuc(353))));
+                rb = Directory.Exists(FilePath.ToText(dir)) && File.Exists(FilePath.ToText(dir.Combine(ResourceLookup.GetString(353))));
             }
             catch (Exception ex)
             {
-                AppLog.LogError(ResourceLookup.fuc(3) + ex.Message + ResourceLookup.fuc(354));
+                AppLog.LogError(ResourceLookup.GetString(3) + ex.Message + ResourceLookup.GetString(354));
             }
             return rb;
         }
@@ -1105,7 +1105,7 @@ internal sealed class SearchSettings
             try
             {
                 FilePath dir = DataFolder;
-                FilePath fileCheckUserStatus = dir.Combine(ResourceLookup.fuc(353));
+                FilePath fileCheckUserStatus = dir.Combine(ResourceLookup.GetString(353));
                 if (!value)
                 {
                     if (File.Exists(FilePath.ToText(fileCheckUserStatus)))
@@ -1123,7 +1123,7 @@ internal sealed class SearchSettings
             }
             catch (Exception ex)
             {
-                AppLog.LogError(ResourceLookup.fuc(3) + ex.Message + ResourceLookup.fuc(355));
+                AppLog.LogError(ResourceLookup.GetString(3) + ex.Message + ResourceLookup.GetString(355));
             }
         }
     }
@@ -1144,12 +1144,12 @@ internal sealed class SearchSettings
         LanguageName = string.Empty;
         // 100 * 9 / 10 = 90.
         HistoryLimit = 100 * 9 / 10;
-        ExcludedExtensions = ResourceLookup.fuc(358).Split(';');
+        ExcludedExtensions = ResourceLookup.GetString(358).Split(';');
         IgnoredNames = [];
         IgnoredFolders = [];
         ProtectedFolders = [];
         MinimumFileSize = 4;
-        stampName = ResourceLookup.fuc(359);
+        stampName = ResourceLookup.GetString(359);
         FormSizes = new Dictionary<string, Size>();
         LastReportPath = string.Empty;
         ScanProfile = new ScanSettings();
@@ -1166,7 +1166,7 @@ internal sealed class SearchSettings
             {
                 instance = new SearchSettings();
                 instance.Load();
-                if (CultureInfo.CurrentCulture.Name == ResourceLookup.fuc(356) || instance.LastReportPath == ResourceLookup.fuc(357))
+                if (CultureInfo.CurrentCulture.Name == ResourceLookup.GetString(356) || instance.LastReportPath == ResourceLookup.GetString(357))
                 {
                     instance.MinimumFileSize = Math.Max(instance.MinimumFileSize, 20);
                 }

@@ -122,9 +122,9 @@ internal sealed class ThreadStatus
           // raw format text and is logged instead of propagating.
           builder.Append(this.format);
           if (StringExtensions.HasValue(this.format))
-            AppLog.LogError(ex, ResourceLookup.fuc(975) + this.format);
+            AppLog.LogError(ex, ResourceLookup.GetString(975) + this.format);
           else
-            AppLog.LogError(ex, ResourceLookup.fuc(976));
+            AppLog.LogError(ex, ResourceLookup.GetString(976));
         }
       }
       return builder;
@@ -645,7 +645,7 @@ internal sealed class StatusReporter : IDisposable
           this.report.AppendLine();
           if (entry.Level > 0)
           {
-            this.report.AppendFormat(ResourceLookup.fuc(974), (object) entry.Level);
+            this.report.AppendFormat(ResourceLookup.GetString(974), (object) entry.Level);
             this.report.Append('■', entry.Level / 2);
             // Fifty cells, each worth two levels. Level 37 gives 18 filled and 32 empty. Level 101
             // or less keeps the empty count at zero or more. From 102 the count is negative and

@@ -16,8 +16,6 @@ internal sealed class Counter
 	/// </summary>
 	public int Value => _value;
 
-	public int caa() => Increment();
-
 	/// <summary>
 	/// Initializes a new instance of the <see cref="Counter" /> class.
 	/// </summary>
@@ -232,14 +230,6 @@ internal sealed class LongCounter : IFormattable
 	/// Gets the value.
 	/// </summary>
 	public long Value => _value;
-
-	public long lei => Value;
-
-	public long caq() => Increment();
-
-	public long cas(long arg0) => Add(arg0);
-
-	public void cap() => Reset();
 
 	/// <summary>
 	/// Initializes a new instance of the <see cref="LongCounter" /> class.

@@ -24,11 +24,11 @@ internal sealed class ToolConfigStore
 		foreach (ToolEntry tool in this.Tools)
 		{
 			Dictionary<string, string> dictionary = new Dictionary<string, string>();
-			dictionary.Add(ResourceLookup.fuc(1035), tool.Caption);
-			dictionary.Add(ResourceLookup.fuc(1036), tool.Path);
-			dictionary.Add(ResourceLookup.fuc(1037), tool.Arguments);
+			dictionary.Add(ResourceLookup.GetString(1035), tool.Caption);
+			dictionary.Add(ResourceLookup.GetString(1036), tool.Path);
+			dictionary.Add(ResourceLookup.GetString(1037), tool.Arguments);
 			// The run mode is stored by its enum name so that Load can parse it back.
-			dictionary.Add(ResourceLookup.fuc(742), tool.RunMode.ToString());
+			dictionary.Add(ResourceLookup.GetString(742), tool.RunMode.ToString());
 			list.Add(dictionary);
 		}
 		string contents = System.Text.Json.JsonSerializer.Serialize<List<object>>(list, null);
@@ -39,24 +39,24 @@ internal sealed class ToolConfigStore
 		{
 			folder = FileLocator.RootDirectory;
 		}
-		string text = Path.Combine(FilePath.ToText(folder), ResourceLookup.fuc(1038));
+		string text = Path.Combine(FilePath.ToText(folder), ResourceLookup.GetString(1038));
 		// With no tools, nothing is written and the path is passed to abm instead.
 		if (this.Tools.Count > 0)
 		{
 			File.WriteAllText(text, contents);
 			return;
 		}
-		FileAttributeHelper.abm(text);
+		FileAttributeHelper.DeleteQuietly(text);
 	}
 
 	public void Load()
 	{
 		try
 		{
-			string text = Path.Combine(FilePath.ToText(SearchSettings.DataFolder), ResourceLookup.fuc(1038));
+			string text = Path.Combine(FilePath.ToText(SearchSettings.DataFolder), ResourceLookup.GetString(1038));
 			if (SearchSettings.CanWriteCache())
 			{
-				text = FileLocator.FindFile(ResourceLookup.fuc(1038), false);
+				text = FileLocator.FindFile(ResourceLookup.GetString(1038), false);
 			}
 			if (!File.Exists(text))
 			{
@@ -71,8 +71,8 @@ internal sealed class ToolConfigStore
 			{
 				rn runMode;
 				// A missing or unknown run mode leaves runMode at its default value.
-				Enum.TryParse<rn>(DictionaryExtensions.GetValueOrNull<string, string>(dictionary, ResourceLookup.fuc(742)), out runMode);
-				ToolEntry item = new ToolEntry(DictionaryExtensions.GetValueOrNull<string, string>(dictionary, ResourceLookup.fuc(1035)), DictionaryExtensions.GetValueOrNull<string, string>(dictionary, ResourceLookup.fuc(1036)), DictionaryExtensions.GetValueOrNull<string, string>(dictionary, ResourceLookup.fuc(1037)), runMode);
+				Enum.TryParse<rn>(DictionaryExtensions.GetValueOrNull<string, string>(dictionary, ResourceLookup.GetString(742)), out runMode);
+				ToolEntry item = new ToolEntry(DictionaryExtensions.GetValueOrNull<string, string>(dictionary, ResourceLookup.GetString(1035)), DictionaryExtensions.GetValueOrNull<string, string>(dictionary, ResourceLookup.GetString(1036)), DictionaryExtensions.GetValueOrNull<string, string>(dictionary, ResourceLookup.GetString(1037)), runMode);
 				// Appends to the current list, so loading twice duplicates entries.
 				this.Tools.Add(item);
 			}
@@ -81,7 +81,7 @@ internal sealed class ToolConfigStore
 		{
 			// Any read or parse error is logged and stops loading; entries added before the
 			// failure remain.
-			AppLog.LogError(ex, ResourceLookup.fuc(1039));
+			AppLog.LogError(ex, ResourceLookup.GetString(1039));
 		}
 	}
 

@@ -31,7 +31,7 @@ internal readonly struct VolumeName
 	/// </summary>
 	public static VolumeName Create(string? text)
 	{
-		if (text != null && text.StartsWith(ResourceLookup.fuc(6)) && text.Length == ResourceLookup.fuc(1034).Length)
+		if (text != null && text.StartsWith(ResourceLookup.GetString(6)) && text.Length == ResourceLookup.GetString(1034).Length)
 		{
 			return new VolumeName(text);
 		}

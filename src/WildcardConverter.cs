@@ -18,7 +18,7 @@ public static class WildcardConverter
 			switch (c)
 			{
 				case '*':
-					sb.Append(ResourceLookup.fuc(1045));
+					sb.Append(ResourceLookup.GetString(1045));
 					break;
 				case '?':
 					sb.Append(".");

@@ -35,9 +35,9 @@ public class ModelTests : IDisposable
         Assert.False(first.CompareKey(second));
 
         // A taken name is refused; a free one becomes a second name of the same file.
-        Assert.False(ArchiveReader.aqg(b, a, IntPtr.Zero));
+        Assert.False(ArchiveReader.CreateHardLink(b, a, IntPtr.Zero));
         File.Delete(b);
-        Assert.True(ArchiveReader.aqg(b, a, IntPtr.Zero));
+        Assert.True(ArchiveReader.CreateHardLink(b, a, IntPtr.Zero));
         first.ReadFileId();
         second.RefreshStats(true);
 

@@ -19,7 +19,7 @@ internal readonly struct Index : IEquatable<Index>
     public Index(int value, bool fromEnd = false)
     {
         if (value < 0)
-            throw new ArgumentOutOfRangeException(ResourceLookup.fuc(7), ResourceLookup.fuc(8));
+            throw new ArgumentOutOfRangeException(ResourceLookup.GetString(7), ResourceLookup.GetString(8));
 
         // The complement maps 0, 1, 2 to -1, -2, -3, so it never collides with a from-start value.
         this.rawValue = fromEnd ? ~value : value;
@@ -39,7 +39,7 @@ internal readonly struct Index : IEquatable<Index>
     public static Index FromStart(int value)
     {
         if(value < 0)
-            throw new ArgumentOutOfRangeException(ResourceLookup.fuc(7), ResourceLookup.fuc(8));
+            throw new ArgumentOutOfRangeException(ResourceLookup.GetString(7), ResourceLookup.GetString(8));
 
         return new Index(value);
     }
@@ -48,7 +48,7 @@ internal readonly struct Index : IEquatable<Index>
     public static Index FromEnd(int value)
     {
         if(value < 0)
-            throw new ArgumentOutOfRangeException(ResourceLookup.fuc(7), ResourceLookup.fuc(8));
+            throw new ArgumentOutOfRangeException(ResourceLookup.GetString(7), ResourceLookup.GetString(8));
 
         return new Index(~value);
     }

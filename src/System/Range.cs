@@ -79,7 +79,7 @@ internal readonly struct Range : IEquatable<Range>
         // end, an end past length, and a start after end. For example, ^11 on length 10 gives -1
         // and throws.
         if ((uint)end > (uint)length || (uint)start > (uint)end)
-            throw new ArgumentOutOfRangeException(ResourceLookup.fuc(9));
+            throw new ArgumentOutOfRangeException(ResourceLookup.GetString(9));
 
         // Length is 0 when start equals end, as in 4..4.
         return (start, end - start);
