@@ -9,8 +9,6 @@ internal static class AppLog
 {
 	public static readonly NLog.Logger Log;
 
-	public static NLog.Logger Logger => Log;
-
 	/// <summary>
 	/// Read once in the static constructor, so later NLog configuration changes do not switch the
 	/// Trace helpers on or off.

@@ -37,7 +37,7 @@ internal static class CodecBenchmark
         // 250 ms.
         var largeDifferenceMessage = string.Format(ResourceLookup.GetString(37), ResourceLookup.GetString(38), 1000d * largeDifferenceTimer.ElapsedTicks / Stopwatch.Frequency);
         results.Add(largeDifferenceMessage);
-        AppLog.Logger.Info(largeDifferenceMessage);
+        AppLog.Log.Info(largeDifferenceMessage);
         Console.WriteLine(largeDifferenceMessage);
         var largePrefixTimer = ElapsedTimer.StartNew();
         for (var i = 0; i < iterations; i++)
@@ -48,7 +48,7 @@ internal static class CodecBenchmark
         largePrefixTimer.Stop();
         var largePrefixMessage = string.Format(ResourceLookup.GetString(37), ResourceLookup.GetString(39), 1000d * largePrefixTimer.ElapsedTicks / Stopwatch.Frequency);
         results.Add(largePrefixMessage);
-        AppLog.Logger.Info(largePrefixMessage);
+        AppLog.Log.Info(largePrefixMessage);
         Console.WriteLine(largePrefixMessage);
 
         left = new byte[20];
@@ -69,7 +69,7 @@ internal static class CodecBenchmark
         twentyBytesTimer.Stop();
         var twentyBytesMessage = string.Format(ResourceLookup.GetString(37), ResourceLookup.GetString(40), 1000d * twentyBytesTimer.ElapsedTicks / Stopwatch.Frequency);
         results.Add(twentyBytesMessage);
-        AppLog.Logger.Info(twentyBytesMessage);
+        AppLog.Log.Info(twentyBytesMessage);
         Console.WriteLine(twentyBytesMessage);
         var twentySequenceTimer = ElapsedTimer.StartNew();
         for (var i = 0; i < iterations; i++)
@@ -80,7 +80,7 @@ internal static class CodecBenchmark
         twentySequenceTimer.Stop();
         var twentySequenceMessage = string.Format(ResourceLookup.GetString(37), ResourceLookup.GetString(39), 1000d * twentySequenceTimer.ElapsedTicks / Stopwatch.Frequency);
         results.Add(twentySequenceMessage);
-        AppLog.Logger.Info(twentySequenceMessage);
+        AppLog.Log.Info(twentySequenceMessage);
         Console.WriteLine(twentySequenceMessage);
         var twentyCompareTimer = ElapsedTimer.StartNew();
         for (var i = 0; i < iterations; i++)
@@ -91,7 +91,7 @@ internal static class CodecBenchmark
         twentyCompareTimer.Stop();
         var twentyCompareMessage = string.Format(ResourceLookup.GetString(41), ResourceLookup.GetString(42), 1000d * twentyCompareTimer.ElapsedTicks / Stopwatch.Frequency);
         results.Add(twentyCompareMessage);
-        AppLog.Logger.Info(twentyCompareMessage);
+        AppLog.Log.Info(twentyCompareMessage);
         Console.WriteLine(twentyCompareMessage);
         var twentyDifferenceTimer = ElapsedTimer.StartNew();
         for (var i = 0; i < iterations; i++)
@@ -102,7 +102,7 @@ internal static class CodecBenchmark
         twentyDifferenceTimer.Stop();
         var twentyDifferenceMessage = string.Format(ResourceLookup.GetString(41), ResourceLookup.GetString(38), 1000d * twentyDifferenceTimer.ElapsedTicks / Stopwatch.Frequency);
         results.Add(twentyDifferenceMessage);
-        AppLog.Logger.Info(twentyDifferenceMessage);
+        AppLog.Log.Info(twentyDifferenceMessage);
         Console.WriteLine(twentyDifferenceMessage);
 
         left = new byte[32];
@@ -120,7 +120,7 @@ internal static class CodecBenchmark
         vectorTimer.Stop();
         var vectorMessage = string.Format(ResourceLookup.GetString(43), ResourceLookup.GetString(44), 1000d * vectorTimer.ElapsedTicks / Stopwatch.Frequency);
         results.Add(vectorMessage);
-        AppLog.Logger.Info(vectorMessage);
+        AppLog.Log.Info(vectorMessage);
         Console.WriteLine(vectorMessage);
         var thirtyTwoSpanTimer = ElapsedTimer.StartNew();
         for (var i = 0; i < iterations; i++)
@@ -131,7 +131,7 @@ internal static class CodecBenchmark
         thirtyTwoSpanTimer.Stop();
         var thirtyTwoSpanMessage = string.Format(ResourceLookup.GetString(43), ResourceLookup.GetString(45), 1000d * thirtyTwoSpanTimer.ElapsedTicks / Stopwatch.Frequency);
         results.Add(thirtyTwoSpanMessage);
-        AppLog.Logger.Info(thirtyTwoSpanMessage);
+        AppLog.Log.Info(thirtyTwoSpanMessage);
         Console.WriteLine(thirtyTwoSpanMessage);
         var thirtyTwoSequenceTimer = ElapsedTimer.StartNew();
         for (var i = 0; i < iterations; i++)
@@ -142,7 +142,7 @@ internal static class CodecBenchmark
         thirtyTwoSequenceTimer.Stop();
         var thirtyTwoSequenceMessage = string.Format(ResourceLookup.GetString(43), ResourceLookup.GetString(39), 1000d * thirtyTwoSequenceTimer.ElapsedTicks / Stopwatch.Frequency);
         results.Add(thirtyTwoSequenceMessage);
-        AppLog.Logger.Info(thirtyTwoSequenceMessage);
+        AppLog.Log.Info(thirtyTwoSequenceMessage);
         Console.WriteLine(thirtyTwoSequenceMessage);
         var bytesEqualTimer = ElapsedTimer.StartNew();
         for (var i = 0; i < iterations; i++)
@@ -153,7 +153,7 @@ internal static class CodecBenchmark
         bytesEqualTimer.Stop();
         var bytesEqualMessage = string.Format(ResourceLookup.GetString(46), ResourceLookup.GetString(47), 1000d * bytesEqualTimer.ElapsedTicks / Stopwatch.Frequency);
         results.Add(bytesEqualMessage);
-        AppLog.Logger.Info(bytesEqualMessage);
+        AppLog.Log.Info(bytesEqualMessage);
         Console.WriteLine(bytesEqualMessage);
     }
 
@@ -169,7 +169,7 @@ internal static class CodecBenchmark
         stopwatch.Stop();
         var message = string.Format(ResourceLookup.GetString(48), 1000.0 * stopwatch.ElapsedTicks / Stopwatch.Frequency, checksum);
         results.Add(message);
-        AppLog.Logger.Info(message);
+        AppLog.Log.Info(message);
         Console.WriteLine(message);
     }
 

@@ -442,10 +442,10 @@ partial class ConfigForm
                 return;
             }
 
-            if (FormStyler.AppSettings != null)
+            if (FormStyler.Instance != null)
             {
-                FormStyler.AppSettings.FontChanged -= ConfigForm_FontChanged;
-                FormStyler.AppSettings.FontChanged += ConfigForm_FontChanged;
+                FormStyler.Instance.FontChanged -= ConfigForm_FontChanged;
+                FormStyler.Instance.FontChanged += ConfigForm_FontChanged;
             }
 
             Localization();

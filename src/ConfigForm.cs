@@ -38,9 +38,9 @@ internal partial class ConfigForm : Form, ILocalizable
             Disposed += (sender, e) => mainModel.AddCommandRequest -= addCommandRequest;
         }
 
-        if (Localizer.DictionaryLangTexts != null)
+        if (Localizer.CurrentTexts != null)
         {
-            ApplyLanguage(Localizer.DictionaryLangTexts);
+            ApplyLanguage(Localizer.CurrentTexts);
         }
 
         // Runs the text-changed logic once so the run button and clear item start disabled for the
@@ -317,13 +317,13 @@ internal partial class ConfigForm : Form, ILocalizable
     /// </summary>
     private void Localization()
     {
-        if (FormStyler.AppSettings == null)
+        if (FormStyler.Instance == null)
         {
             return;
         }
 
         FormStyler.ApplyFont(this);
-        aboutmenuStrip.Font = FormStyler.AppSettings.Font;
+        aboutmenuStrip.Font = FormStyler.Instance.Font;
     }
 
     /// <summary>
@@ -332,9 +332,9 @@ internal partial class ConfigForm : Form, ILocalizable
     /// </summary>
     protected override void Dispose(bool disposing)
     {
-        if (disposing && FormStyler.AppSettings != null)
+        if (disposing && FormStyler.Instance != null)
         {
-            FormStyler.AppSettings.FontChanged -= ConfigForm_FontChanged;
+            FormStyler.Instance.FontChanged -= ConfigForm_FontChanged;
         }
         base.Dispose(disposing);
     }

@@ -19,7 +19,7 @@ sealed class ConfirmDialog : Form {
         InitializeComponent();
         pictureIcon.Image = null;
 
-        FormStyler.StyleForm(this);
+        FormStyler.ApplyFont(this);
 
         if (Environment.OSVersion.Version.Major < 6) {
             BackColor = SystemColors.Control;

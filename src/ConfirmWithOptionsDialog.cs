@@ -21,7 +21,7 @@ sealed class ConfirmWithOptionsDialog : Form {
         InitializeComponent();
         pictureIcon.Image = null;
 
-        FormStyler.StyleForm(this);
+        FormStyler.ApplyFont(this);
 
         if (Environment.OSVersion.Version.Major < 6) {
             BackColor = SystemColors.Control;

@@ -40,7 +40,7 @@ internal sealed class FileChoiceDialog : Form, ILocalizable
     {
         InitializeComponent();
 
-        FormStyler.Apply(this);
+        FormStyler.ApplyFont(this);
 
         // ApplyTranslations here has no null check, so it is only called with a loaded dictionary.
         if (Localizer.CurrentTexts != null)

@@ -8,6 +8,4 @@ using System.IO;
 internal static class FileOpener
 {
     public static FileStream Open(string path, FileMode mode, FileAccess access, FileShare share) => new FileStream(path, mode, access, share);
-
-    public static FileStream MaybeUseFileStreamUi(string path, FileMode mode, FileAccess access, FileShare share) => Open(path, mode, access, share);
 }

@@ -76,13 +76,6 @@ internal sealed partial class FormStyler
 
     public static FormStyler Instance { get; private set; }
 
-    public static FormStyler Current => Instance;
-
-    public static FormStyler MainForm => Instance;
-
-    /// <summary>The application-wide font settings: the main window's font and its change event.</summary>
-    public static FormStyler AppSettings => Instance;
-
     public StatusView StatusPanel { get; }
 
     /// <summary>The reporter of the running job, shown in the status panel.</summary>
@@ -90,14 +83,10 @@ internal sealed partial class FormStyler
 
     public ResultsView ActiveView => results;
 
-    public static void Apply(Form form) => ApplyFont(form);
-
-    public static void StyleForm(Form form) => ApplyFont(form);
-
     public static void ApplyFont(Form form)
     {
-        if (AppSettings != null && form != AppSettings)
-            form.Font = AppSettings.Font;
+        if (Instance != null && form != Instance)
+            form.Font = Instance.Font;
     }
 
     public void ShowMessage(string message) => MessageBox.Show(this, message, Text);

@@ -19,9 +19,9 @@ internal sealed partial class HotkeyPickerForm : Form, ILocalizable {
     /// </summary>
     public HotkeyPickerForm(System.Collections.Generic.List<KeyCommand> list) {
         InitializeComponent();
-        FormStyler.Apply(this);
-        if (Localizer.Translation != null)
-            UpdateTranslations(Localizer.Translation);
+        FormStyler.ApplyFont(this);
+        if (Localizer.CurrentTexts != null)
+            UpdateTranslations(Localizer.CurrentTexts);
 
         // Initialise
         hotkeyList = list ?? Items;
@@ -66,7 +66,7 @@ internal sealed partial class HotkeyPickerForm : Form, ILocalizable {
 
     public void UpdateTranslations(Dictionary<string, string> translations) {
         foreach (var control in getControls()) {
-            var text = Localizer.GetTranslation(translations, control.Tag as string, null, null);
+            var text = Localizer.GetText(translations, control.Tag as string, null, null);
             // An empty translation keeps the current text.
             if (StringExtensions.HasValue(text))
                 control.Text = text;

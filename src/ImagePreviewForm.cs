@@ -137,7 +137,7 @@ internal sealed class ImagePreviewForm : Form
     if (cached != null)
     {
       this.DisplayImage(cached);
-      FormStyler.MainForm?.Activate();
+      FormStyler.Instance?.Activate();
     }
     else
       BackgroundTasks.RunLogged(new Action(loader.LoadImage));

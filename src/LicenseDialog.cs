@@ -44,7 +44,7 @@ internal sealed class LicenseDialog : Form, ILocalizable
 
         // This ApplyTranslations returns early on null, so no guard is needed here.
         ApplyTranslations(Localizer.CurrentTexts);
-        FormStyler.Apply(this);
+        FormStyler.ApplyFont(this);
     }
 
     #endregion
@@ -65,7 +65,7 @@ internal sealed class LicenseDialog : Form, ILocalizable
         {
             var url = UpdateChecker.AppFolderPath;
             // The localized suffix goes between the base path and the final page part.
-            if (Localizer.UsesLocalizedSite())
+            if (Localizer.UsesAlternateLanguage())
                 url += ResourceLookup.GetString(225);
 
             Process.Start(new ProcessStartInfo(url + ResourceLookup.GetString(1870)) { UseShellExecute = true });

@@ -34,9 +34,6 @@ internal static class Localizer
 
     /// <summary>The loaded language texts by key, or null when no language file was found.</summary>
     public static Dictionary<string, string> CurrentTexts { get; private set; }
-    public static Dictionary<string, string> DictionaryLangTexts => CurrentTexts;
-    public static Dictionary<string, string> Translation => CurrentTexts;
-    public static Dictionary<string, string> CurrentResources => CurrentTexts;
 
     /// <summary>The code of the loaded language, or DefaultLanguageCode when none is loaded.</summary>
     public static string Cult { get; private set; } = DefaultLanguageCode;
@@ -54,15 +51,12 @@ internal static class Localizer
         return args == null ? text : string.Format(CultureInfo.CurrentCulture, text, args);
     }
 
-    public static string GetTranslation(Dictionary<string, string> texts, string key, string fallback, object[] args) => GetText(texts, key, fallback, args);
-    public static string GetResourceOrEmpty(Dictionary<string, string> texts, string key, string fallback, object[] args) => GetText(texts, key, fallback, args);
     public static string GetLangText(Dictionary<string, string> texts, string key) => GetText(texts, key, null, null);
     public static string GetTranslation(string key, string fallback, object[] args) => GetText(CurrentTexts, key, fallback, args);
     public static string GetLangText(string key) => GetText(CurrentTexts, key, null, null);
 
     /// <summary>True when the windows show a language other than DefaultLanguageCode (a guess at its meaning).</summary>
     public static bool UsesAlternateLanguage() => Cult != DefaultLanguageCode;
-    public static bool UsesLocalizedSite() => UsesAlternateLanguage();
 
     public static bool IsWindowsPlatform() => Environment.OSVersion.Platform == PlatformID.Win32NT;
 

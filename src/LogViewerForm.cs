@@ -49,7 +49,7 @@ internal sealed partial class LogViewerForm : Form, ILocalizable
             [FileOperation.Warn] = _nlogCheckbox,
             [FileOperation.Trace] = _nlavidCheckbox,
         };
-        FormStyler.Apply(this);
+        FormStyler.ApplyFont(this);
     }
 
     IEnumerable<Control> _GetControls()

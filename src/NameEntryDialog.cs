@@ -34,7 +34,7 @@ internal sealed class NameEntryDialog : Form, ILocalizable
     {
         InitializeComponent();
 
-        FormStyler.Apply(this);
+        FormStyler.ApplyFont(this);
 
         nameTextBox.Text = profileName;
         // An unchanged (empty) text raises no TextChanged, so OK is set here for the first text.

@@ -124,7 +124,7 @@ internal static class Program
                 }
                 catch (Exception e)
                 {
-                    AppLog.Logger.Error(ResourceLookup.GetString(57) + e.Message);
+                    AppLog.Log.Error(ResourceLookup.GetString(57) + e.Message);
                 }
             }
 
@@ -138,7 +138,7 @@ internal static class Program
             _ = Task.Run(() =>
             {
                 MB = ReadHardwareId();
-                AppLog.Logger.Info(string.Format(ResourceLookup.GetString(2079), FrameworkDescription, MB, osVersion, 8 * IntPtr.Size,
+                AppLog.Log.Info(string.Format(ResourceLookup.GetString(2079), FrameworkDescription, MB, osVersion, 8 * IntPtr.Size,
                                                  Vector<byte>.Count, Vector.IsHardwareAccelerated));
             });
 
@@ -159,7 +159,7 @@ internal static class Program
             // This call blocks until the main form closes.
             Application.Run(new FormStyler());
 
-            AppLog.Logger.Trace(ResourceLookup.GetString(58));
+            AppLog.Log.Trace(ResourceLookup.GetString(58));
             return 0;
         }
         catch (Exception e)
@@ -246,7 +246,7 @@ internal static class Program
         // there is no form), and a full collection is forced.
         if (ex is ExternalException && (ex.HResult == E_FAIL || ex.Message.Contains(ResourceLookup.GetString(74))))
         {
-            var i = FormStyler.Current?.GetGdiObjectCount();
+            var i = FormStyler.Instance?.GetGdiObjectCount();
             overridingSizeMsg = string.Format(ResourceLookup.GetString(75), i ?? 0);
             GC.Collect();
         }
@@ -289,11 +289,11 @@ internal static class Program
             // still lets the report go out.
             try
             {
-                var dax = FormStyler.Current?.ActiveView;
+                var dax = FormStyler.Instance?.ActiveView;
                 if (dax != null && !dax.IsClosed)
                     msgBody += ResourceLookup.GetString(83) + dax.Text + ResourceLookup.GetString(84) + dax.GetSelectionInfo() + "'";
 
-                var vid = FormStyler.Current?.StatusPanel.Reporter;
+                var vid = FormStyler.Instance?.StatusPanel.Reporter;
 
                 if (vid != null)
                 {

@@ -1108,7 +1108,7 @@ internal sealed class UpdateChecker
             try
             {
                 Process.Start(DownloadedFilePath);
-                FormStyler.MainForm?.Close();
+                FormStyler.Instance?.Close();
                 return true;
             }
             catch (Exception e)
@@ -1574,7 +1574,7 @@ internal sealed class UpdateChecker
         {
             if (!(licenseValid = LicenseValidator.Validate()))
             {
-                AppLog.Logger.Fatal(ResourceLookup.GetString(218));
+                AppLog.Log.Fatal(ResourceLookup.GetString(218));
             }
         }
         catch (Exception e)

@@ -12,9 +12,9 @@ sealed class UpdateForm : Form, ILocalizable {
 
     public UpdateForm() {
         InitializeComponent();
-        FormStyler.StyleForm(this);
-        if (Localizer.CurrentResources != null) {
-            ApplyResourcesWithCulture(Localizer.CurrentResources);
+        FormStyler.ApplyFont(this);
+        if (Localizer.CurrentTexts != null) {
+            ApplyResourcesWithCulture(Localizer.CurrentTexts);
         }
     }
 
@@ -26,7 +26,7 @@ sealed class UpdateForm : Form, ILocalizable {
 
     public void ApplyResourcesWithCulture(Dictionary<string, string> resources) {
         foreach (Control control in enumerateCurrentAndButtons()) {
-            string text = Localizer.GetResourceOrEmpty(resources, control.Tag as string, null, null);
+            string text = Localizer.GetText(resources, control.Tag as string, null, null);
             if (StringExtensions.HasValue(text)) {
                 control.Text = text;
             }

@@ -29,7 +29,7 @@ public sealed class LocalFileAbstraction : TagLib.File.IFileAbstraction
             // Opened lazily on first access and reused afterwards.
             if (_stream == null)
             {
-                _stream = FileOpener.MaybeUseFileStreamUi(FilePath, FileMode.Open, FileAccess.Read, FileShare.Read);
+                _stream = FileOpener.Open(FilePath, FileMode.Open, FileAccess.Read, FileShare.Read);
 
                 // Zero or negative leaves the stream unbuffered.
                 if (BufferSize > 0)
