@@ -49,7 +49,7 @@ public sealed class LocalFileAbstraction : TagLib.File.IFileAbstraction
 
     public LocalFileAbstraction(string path, bool leaveStreamOpen = false)
     {
-        _name = path ?? throw new ArgumentNullException("Coetkjkdfj");
+        _name = path ?? throw new ArgumentNullException(nameof(path));
         _leaveOpen = leaveStreamOpen;
     }
 
