@@ -1,4 +1,5 @@
 using System;
+using System.Buffers;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -1469,7 +1470,7 @@ internal sealed class FileOperationRunner : IDisposable
                 if (fileStream.Length < 163840)
                 {
                     int length = (int)fileStream.Length;
-                    byte[] buffer = wn.kqg(length);
+                    byte[] buffer = ArrayPool<byte>.Shared.Rent(length);
                     int readLength = StreamExtensions.ReadFully(fileStream, buffer, length);
                     compressedLength = GetCompressedLength(buffer, length);
                     // The division is integer, which rounds up to whole clusters. With 4096-byte
@@ -1478,7 +1479,7 @@ internal sealed class FileOperationRunner : IDisposable
                     double allocatedLength = (readLength + clusterSize - 1) / clusterSize * clusterSize;
                     double smallRatio = (double)((compressedLength + clusterSize - 1) / clusterSize * clusterSize) / allocatedLength;
                     AppLog.TraceFormat(ResourceLookup.GetString(1030), smallRatio);
-                    wn.kqi(buffer, false);
+                    ArrayPool<byte>.Shared.Return(buffer, false);
                     return smallRatio;
                 }
                 long start = 0L;
@@ -1548,7 +1549,7 @@ internal sealed class FileOperationRunner : IDisposable
 
     private static long GetCompressedLength(byte[] buffer, int length)
     {
-        fo counter = new fo();
+        CountingStream counter = new CountingStream();
         // leaveOpen keeps counter usable past the DeflateStream. Its length is read after the
         // using, once disposing has written out the compressed data.
         using (DeflateStream deflateStream = new DeflateStream(counter, CompressionMode.Compress, leaveOpen: true))

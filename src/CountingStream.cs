@@ -4,7 +4,7 @@ using System.IO;
 /// <summary>
 /// A write-only stream that keeps nothing and only counts the bytes written to it.
 /// </summary>
-internal sealed class fo : Stream
+internal sealed class CountingStream : Stream
 {
     private long _length;
 
