@@ -74,7 +74,7 @@ internal static class ArchiveReader
     /// <summary>
     /// Why the move progress callback runs (CALLBACK_REASON).
     /// </summary>
-    public enum cs : uint
+    public enum MoveProgressReason : uint
     {
         ChunkFinished = 0
     }
@@ -82,19 +82,17 @@ internal static class ArchiveReader
     /// <summary>
     /// What the move progress callback asks for (PROGRESS_*).
     /// </summary>
-    public enum cr : uint
+    public enum MoveProgressResult : uint
     {
         Continue = 0,
-        Cancel = 1,
-        ndc = Continue,
-        ncd = Cancel
+        Cancel = 1
     }
 
     /// <summary>
     /// Move options (MOVEFILE_*).
     /// </summary>
     [Flags]
-    public enum cq : uint
+    public enum MoveOptions : uint
     {
         CopyAllowed = 2
     }
@@ -102,7 +100,7 @@ internal static class ArchiveReader
     /// <summary>
     /// Progress callback of a move (LPPROGRESS_ROUTINE).
     /// </summary>
-    public delegate cr bu(long totalSize, long transferred, long streamSize, long streamTransferred, uint streamNumber, cs reason, IntPtr sourceHandle, IntPtr destinationHandle, IntPtr data);
+    public delegate MoveProgressResult MoveProgressCallback(long totalSize, long transferred, long streamSize, long streamTransferred, uint streamNumber, MoveProgressReason reason, IntPtr sourceHandle, IntPtr destinationHandle, IntPtr data);
 
     public static class NativeMethods
     {
@@ -288,11 +286,11 @@ internal static class ArchiveReader
     /// <paramref name="flags"/> allow it. The progress callback runs once, when the data are in
     /// place. On failure errno is left for the caller.
     /// </summary>
-    public static bool MoveWithProgress(string sourcePath, string targetPath, bu progress, IntPtr data, cq flags)
+    public static bool MoveWithProgress(string sourcePath, string targetPath, MoveProgressCallback progress, IntPtr data, MoveOptions flags)
     {
         if (Syscall.rename(sourcePath, targetPath) != 0)
         {
-            if ((Errno)Marshal.GetLastWin32Error() != Errno.EXDEV || (flags & cq.CopyAllowed) == 0)
+            if ((Errno)Marshal.GetLastWin32Error() != Errno.EXDEV || (flags & MoveOptions.CopyAllowed) == 0)
             {
                 return false;
             }
@@ -302,7 +300,7 @@ internal static class ArchiveReader
         }
 
         long size = new FileInfo(targetPath).Length;
-        progress?.Invoke(size, size, size, size, 1u, cs.ChunkFinished, IntPtr.Zero, IntPtr.Zero, data);
+        progress?.Invoke(size, size, size, size, 1u, MoveProgressReason.ChunkFinished, IntPtr.Zero, IntPtr.Zero, data);
         return true;
     }
 

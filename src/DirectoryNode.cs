@@ -80,7 +80,7 @@ internal class DirectoryNode : IComparable<DirectoryNode>, IComparable
     public string GetRootPath() => RootName;
 
     /// <summary>The drive is a solid-state disk (parallel I/O pays off).</summary>
-    public bool mvh
+    public bool IsSolidState
     {
         get
         {
@@ -90,7 +90,7 @@ internal class DirectoryNode : IComparable<DirectoryNode>, IComparable
     }
 
     /// <summary>Allocation unit of the drive in bytes (0 when unknown).</summary>
-    public long mvi
+    public long ClusterSize
     {
         get
         {

@@ -8,11 +8,11 @@ using System.IO;
 /// </summary>
 internal static class FileFactory
 {
-    public static readonly string[] mco = new string[0];
+    public static readonly string[] BuiltInIgnoredFolders = new string[0];
 
-    public static readonly string[] mcn = new string[0];
+    public static readonly string[] BuiltInIgnoredNames = new string[0];
 
-    public static readonly string[] mcp = new string[0];
+    public static readonly string[] BuiltInProtectedFolders = new string[0];
 
     /// <summary>
     /// With <paramref name="leaveStreamOpen"/> the read stream stays open when TagLib is done, so

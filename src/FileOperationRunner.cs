@@ -44,10 +44,10 @@ internal sealed class FileOperationRunner : IDisposable
         AppLog.TraceMessage(ResourceLookup.GetString(977));
 
         List<FileEntry3> selectedFiles = request.Files.Where((FileEntry3 file) => !file.mos).ToList();
-        bool hasParallelDrive = selectedFiles.Any((FileEntry3 file) => file.mnu.mvh);
+        bool hasParallelDrive = selectedFiles.Any((FileEntry3 file) => file.mnu.IsSolidState);
         // With no Scanner the processor count is used. The degree drops to 1 unless some file has
         // mnu.mvh.
-        int degree = request.Scanner?.mhi.ActiveThreads ?? Environment.ProcessorCount;
+        int degree = request.Scanner?.Profile.ActiveThreads ?? Environment.ProcessorCount;
         degree = hasParallelDrive ? degree : 1;
         // With nothing selected the increment is infinite, but the loop body never runs.
         float increment = 100f / (float)selectedFiles.Count;
@@ -73,7 +73,7 @@ internal sealed class FileOperationRunner : IDisposable
 
                 // Files whose parent lacks mvh are serialized through syncLock even on a parallel
                 // run.
-                if (degree > 1 && !file.mnr.mvh)
+                if (degree > 1 && !file.mnr.IsSolidState)
                 {
                     Monitor.Enter(syncLock, ref lockTaken);
                 }
@@ -89,7 +89,7 @@ internal sealed class FileOperationRunner : IDisposable
                             return;
                         }
                         Progress.AddThreadMessage(path, null, null, null, null);
-                        ScanSettings2.mhk.gwo(file);
+                        ScanSettings2.Latest.ForgetFile(file);
                         // Read-only or system files are set to Normal first, as Windows refuses to
                         // delete a read-only file.
                         if ((FileAttributeHelper.GetAttributes(path) & (FileAttributes.ReadOnly | FileAttributes.System)) != 0)
@@ -122,7 +122,7 @@ internal sealed class FileOperationRunner : IDisposable
                         // gwp is called only if the file is still there after the failure.
                         if (FileAttributeHelper.Exists(path))
                         {
-                            ScanSettings2.mhk.gwp(file);
+                            ScanSettings2.Latest.RestoreFile(file);
                         }
                     }
 
@@ -377,7 +377,7 @@ internal sealed class FileOperationRunner : IDisposable
 
     public void ProcessSelectedGroups(GroupRequest request)
     {
-        string text = ((request.Mode == rl.mso) ? ResourceLookup.GetString(992) : ResourceLookup.GetString(991));
+        string text = ((request.Mode == LinkKind.HardLink) ? ResourceLookup.GetString(992) : ResourceLookup.GetString(991));
         AppLog.TraceMessage(ResourceLookup.GetString(993) + text + ".");
 
         List<Candidate> selectedGroups = request.Groups.Where((Candidate candidate) => candidate.Any((FileEntry3 file) => file.mog)).ToList();
@@ -388,14 +388,14 @@ internal sealed class FileOperationRunner : IDisposable
             // is replaced only if it is marked (mof), is not IsChildOf the target and has the same
             // ksi().mux on its parent.
             IEnumerable<DuplicateGroup> collection = from target in item.Where((FileEntry3 file) => file.mog).ToArray()
-                select request.Mode == rl.mso
+                select request.Mode == LinkKind.HardLink
                     ? new DuplicateGroup(target, item, item.Where((FileEntry3 file) => IsHardLinkCandidate(file, target)).ToList())
                     : new DuplicateGroup(target, item, item.Where((FileEntry3 file) => file.mof && AccessRuleExtensions.IsVirtualDrive(file.mnr.GetRoot())).ToList());
             duplicateGroups.AddRange(collection);
         }
 
         int total = duplicateGroups.Sum((DuplicateGroup duplicateGroup) => duplicateGroup.FilesToReplace.Count);
-        int degreeOfParallelism = request.FileScanner.mhi.ActiveThreads;
+        int degreeOfParallelism = request.FileScanner.Profile.ActiveThreads;
         // With fewer than two groups there is nothing to run side by side.
         if (duplicateGroups.Count < 2)
         {
@@ -407,7 +407,7 @@ internal sealed class FileOperationRunner : IDisposable
         {
             if (degreeOfParallelism > 1)
             {
-                return duplicateGroup.FilesToReplace.All((FileEntry3 file) => file.mnt.GetRoot().mvh);
+                return duplicateGroup.FilesToReplace.All((FileEntry3 file) => file.mnt.GetRoot().IsSolidState);
             }
             return false;
         }).ToList();
@@ -418,7 +418,7 @@ internal sealed class FileOperationRunner : IDisposable
 
         void ProcessGroup(DuplicateGroup duplicateGroup, double progressStep)
         {
-            if (request.Mode == rl.mso)
+            if (request.Mode == LinkKind.HardLink)
             {
                 ReplaceWithHardLinks(request, duplicateGroup);
             }
@@ -770,14 +770,14 @@ internal sealed class FileOperationRunner : IDisposable
         Progress.Count = total;
         Progress.Timing.Reset();
         float increment = 100f / (float)total;
-        int degree = request.FileScanner.mhi.ActiveThreads;
+        int degree = request.FileScanner.Profile.ActiveThreads;
         // Groups with any file whose parent has ksi().mvh run in parallel when degree > 1. The
         // others run one by one afterwards.
         List<Candidate> parallelGroups = groups.Where((Candidate candidate) =>
         {
             if (degree > 1)
             {
-                return candidate.Any((FileEntry3 file) => file.mnr.GetRoot().mvh);
+                return candidate.Any((FileEntry3 file) => file.mnr.GetRoot().IsSolidState);
             }
             return false;
         }).ToList();
@@ -971,17 +971,17 @@ internal sealed class FileOperationRunner : IDisposable
         AppLog.TraceMessage(ResourceLookup.GetString(1018));
         // Returning ncd stops the running copy once the operation is cancelled, and ndc lets it go
         // on. Level is the percentage of the current file, so 750 of 3000 bytes gives 25.
-        ArchiveReader.bu procedure = delegate (long total, long transferred, long streamSize, long streamTransferred, uint streamNumber, ArchiveReader.cs reason, nint sourceHandle, nint destinationHandle, nint data)
+        ArchiveReader.MoveProgressCallback procedure = delegate (long total, long transferred, long streamSize, long streamTransferred, uint streamNumber, ArchiveReader.MoveProgressReason reason, nint sourceHandle, nint destinationHandle, nint data)
         {
             if (Progress.Completed)
             {
-                return ArchiveReader.cr.ncd;
+                return ArchiveReader.MoveProgressResult.Cancel;
             }
             if (total > 0)
             {
                 Progress.Level = (int)(transferred * 100 / total);
             }
-            return ArchiveReader.cr.ndc;
+            return ArchiveReader.MoveProgressResult.Continue;
         };
         float step = 100f / (float)request.Pairs.Count;
         float percent = 0f;
@@ -1036,7 +1036,7 @@ internal sealed class FileOperationRunner : IDisposable
                         Progress.SetMessageArgs(StringTable.Message050, sourcePath, targetPath, null, null);
                         request.Statistics.SecondTally.Increment();
                         AppLog.TraceFormat(ResourceLookup.GetString(1021), sourcePath, targetPath);
-                        if (!ArchiveReader.MoveWithProgress(sourcePath, targetPath, procedure, IntPtr.Zero, ArchiveReader.cq.CopyAllowed))
+                        if (!ArchiveReader.MoveWithProgress(sourcePath, targetPath, procedure, IntPtr.Zero, ArchiveReader.MoveOptions.CopyAllowed))
                         {
                             string errorText = ArchiveReader.GetErrorText(Marshal.GetLastWin32Error()).Trim();
                             errorText = StringExtensions.FormatWith(StringTable.Message052, errorText, file, targetPath);
@@ -1132,8 +1132,8 @@ internal sealed class FileOperationRunner : IDisposable
             object syncLock = new object();
             ParallelScope.BeginOperation();
             List<Candidate> pendingGroups = groups.Where((Candidate candidate) => candidate.Any((FileEntry3 file) => file.mof && !file.mol)).ToList();
-            bool hasParallelDrive = EnumerableExtensions.FlattenLists<FileEntry3>(pendingGroups).Any((FileEntry3 file) => file.mnu.mvh);
-            int degree = settings.mhi.ActiveThreads;
+            bool hasParallelDrive = EnumerableExtensions.FlattenLists<FileEntry3>(pendingGroups).Any((FileEntry3 file) => file.mnu.IsSolidState);
+            int degree = settings.Profile.ActiveThreads;
             // More than one thread is used only when at least one pending file has mnu.mvh.
             // Otherwise the degree is 1 and the lock is never taken.
             degree = hasParallelDrive ? degree : 1;
@@ -1155,11 +1155,11 @@ internal sealed class FileOperationRunner : IDisposable
                     Progress.Timing.Increment();
                     Progress.Percent = Progress.Timing.Value * progressStep;
                     DirectoryNode drive = file.mns.GetRoot();
-                    long clusterSize = drive.mvi;
+                    long clusterSize = drive.ClusterSize;
                     string path = FilePath.ToText(file.mnv);
                     // On a multi-threaded run, files on a drive without mvh are handled one at a
                     // time under syncLock while files on mvh drives go on in parallel.
-                    if (degree > 1 && !drive.mvh)
+                    if (degree > 1 && !drive.IsSolidState)
                     {
                         Monitor.Enter(syncLock, ref lockTaken);
                     }
@@ -1326,14 +1326,14 @@ internal sealed class FileOperationRunner : IDisposable
                 // goes to Collisions and the file is skipped.
                 if (request.Restrictions != null && request.Restrictions.ContainsKey(FilePath.ToText(file.mnw)))
                 {
-                    ro restriction = request.Restrictions[FilePath.ToText(file.mnw)];
+                    AccessRuleChoice restriction = request.Restrictions[FilePath.ToText(file.mnw)];
                     // Called with the reference as target, so the file's rules are merged into the
                     // reference's security.
-                    if (restriction == ro.msj && TryCopyAccessRules(reference, file, request))
+                    if (restriction == AccessRuleChoice.CopyAccessRules && TryCopyAccessRules(reference, file, request))
                     {
                         allowed = true;
                     }
-                    else if (restriction == ro.msi)
+                    else if (restriction == AccessRuleChoice.LinkAsIs)
                     {
                         allowed = true;
                     }
@@ -1645,11 +1645,11 @@ internal sealed class FileOperationRunner : IDisposable
 
         private List<MutablePair<FileEntry3, FileEntry3>> collisions;
 
-        private rl mode;
+        private LinkKind mode;
 
         private bool checkAttributes;
 
-        private Dictionary<string, ro> restrictions;
+        private Dictionary<string, AccessRuleChoice> restrictions;
 
         public List<Candidate> Groups
         {
@@ -1669,7 +1669,7 @@ internal sealed class FileOperationRunner : IDisposable
             set => collisions = value;
         }
 
-        public rl Mode
+        public LinkKind Mode
         {
             get => mode;
             set => mode = value;
@@ -1681,7 +1681,7 @@ internal sealed class FileOperationRunner : IDisposable
             set => checkAttributes = value;
         }
 
-        public Dictionary<string, ro> Restrictions
+        public Dictionary<string, AccessRuleChoice> Restrictions
         {
             get => restrictions;
             set => restrictions = value;

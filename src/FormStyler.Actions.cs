@@ -13,7 +13,7 @@ using System.Windows.Forms;
 internal sealed partial class FormStyler
 {
     /// <summary>The link mode that makes symbolic links: any mode other than the hard-link one.</summary>
-    private const rl SymbolicLinkMode = (rl)1;
+    private const LinkKind SymbolicLinkMode = (LinkKind)1;
 
     private readonly FileOperationLog operationLog = new FileOperationLog();
     private readonly UsageSummary operationStatistics = new UsageSummary();
@@ -54,7 +54,7 @@ internal sealed partial class FormStyler
         RunOperation(request, runner => runner.CheckFileAccess(request));
     }
 
-    private void LinkMarked(rl mode)
+    private void LinkMarked(LinkKind mode)
     {
         if (MarkedFilesOrRefuse() == null)
             return;

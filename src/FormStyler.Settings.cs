@@ -128,7 +128,7 @@ internal sealed partial class FormStyler : ILocalizable
             grid.Columns.Add("Caption", "Caption");
             grid.Columns.Add("Path", "Path");
             grid.Columns.Add("Arguments", "Arguments");
-            grid.Columns.Add(new DataGridViewComboBoxColumn { HeaderText = "Run mode", DataSource = Enum.GetNames(typeof(rn)) });
+            grid.Columns.Add(new DataGridViewComboBoxColumn { HeaderText = "Run mode", DataSource = Enum.GetNames(typeof(ToolRunMode)) });
             foreach (ToolEntry tool in toolStore.Tools)
                 grid.Rows.Add(tool.Caption, tool.Path, tool.Arguments, tool.RunMode.ToString());
             var ok = new Button { Text = "OK", DialogResult = DialogResult.OK, Dock = DockStyle.Bottom };
@@ -141,7 +141,7 @@ internal sealed partial class FormStyler : ILocalizable
             grid.EndEdit();
             toolStore.Tools = grid.Rows.Cast<DataGridViewRow>().Where(row => !row.IsNewRow).Select(row =>
             {
-                Enum.TryParse(row.Cells[3].Value as string, out rn mode);
+                Enum.TryParse(row.Cells[3].Value as string, out ToolRunMode mode);
                 return new ToolEntry(row.Cells[0].Value as string, row.Cells[1].Value as string, row.Cells[2].Value as string, mode);
             }).ToList();
         }

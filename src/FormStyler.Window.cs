@@ -115,7 +115,7 @@ internal sealed partial class FormStyler
         var actions = AddMenu("Actions");
         AddCommand(actions, "Actions.Delete", "Delete marked files", DeleteMarked);
         AddCommand(actions, "Actions.Recycle", "Send marked files to trash", RecycleMarked);
-        AddCommand(actions, "Actions.HardLink", "Replace marked files with hard links", () => LinkMarked(rl.mso));
+        AddCommand(actions, "Actions.HardLink", "Replace marked files with hard links", () => LinkMarked(LinkKind.HardLink));
         AddCommand(actions, "Actions.SymbolicLink", "Replace marked files with symbolic links", () => LinkMarked(SymbolicLinkMode));
         AddCommand(actions, "Actions.BreakLinks", "Break links of marked files", BreakLinks);
         AddCommand(actions, "Actions.Move", "Move marked files...", MoveMarked);

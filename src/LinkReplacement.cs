@@ -10,7 +10,7 @@ internal sealed class LinkReplacement
 
 	private FileEntry3 replacementFile;
 
-	public ro Context;
+	public AccessRuleChoice Context;
 
 	public LinkReplacement(FileEntry3 targetLinkFile, FileEntry3 toReplaceFile)
 	{

@@ -26,21 +26,21 @@ internal sealed class ScanSettings2
     private DriveThrottler throttler = new DriveThrottler();
 
     /// <summary>The engine created last; file operations tell it about the files they delete.</summary>
-    public static ScanSettings2 mhk { get; private set; }
+    public static ScanSettings2 Latest { get; private set; }
 
     public ScanSettings2(ScanSettings settings, StatusReporter progress)
     {
         this.settings = settings;
         Progress = progress;
-        mhi = settings.Profile;
-        mhk = this;
+        Profile = settings.Profile;
+        Latest = this;
     }
 
     /// <summary>Progress and cancel (<c>Progress.Completed = true</c>) of the scan.</summary>
     public StatusReporter Progress { get; }
 
     /// <summary>The profile the scan runs with.</summary>
-    public ScanProfile mhi { get; }
+    public ScanProfile Profile { get; }
 
     /// <summary>The totals of the last <see cref="Run"/>.</summary>
     public ScanStatistics Statistics { get; private set; }
@@ -59,14 +59,14 @@ internal sealed class ScanSettings2
     }
 
     /// <summary>A file is being deleted: it leaves the engine's file list.</summary>
-    public void gwo(FileEntry3 file)
+    public void ForgetFile(FileEntry3 file)
     {
         lock (files)
             files.Remove(file);
     }
 
     /// <summary>Deleting the file failed: it is put back into the file list.</summary>
-    public void gwp(FileEntry3 file)
+    public void RestoreFile(FileEntry3 file)
     {
         lock (files)
             files.Add(file);
@@ -108,7 +108,7 @@ internal sealed class ScanSettings2
             // identity alone: hard links of one file are still a group.
             var digests = lengthGroup.GroupBy(item => item.Identity).ToDictionary(identity => identity.Key, identity => identity.First().Digest);
             var sameHash = lengthGroup.GroupBy(item => digests[item.Identity] == null ? (object)item.Identity : Convert.ToBase64String(digests[item.Identity]));
-            foreach (var hashGroup in sameHash.SelectMany(group => mhi.CompareContents ? SplitByContent(group.ToList()) : new List<List<Item>> { group.ToList() }))
+            foreach (var hashGroup in sameHash.SelectMany(group => Profile.CompareContents ? SplitByContent(group.ToList()) : new List<List<Item>> { group.ToList() }))
             {
                 if (hashGroup.Count < 2)
                     continue;
@@ -146,7 +146,7 @@ internal sealed class ScanSettings2
 
     private List<Item> FindFiles()
     {
-        var profile = mhi;
+        var profile = Profile;
         settings.Profiles.EnsureBuiltInRules();
         Regex[] Rules(RuleKind kind) => ToRegexes(settings.Profiles.AllProfiles.Where(p => p.RuleKind == kind).SelectMany(p => p.PathPatterns), !profile.CaseSensitive);
         var ignoredNames = Rules(RuleKind.IgnoredNames);
@@ -241,7 +241,7 @@ internal sealed class ScanSettings2
         throttler = new DriveThrottler();
         var drives = new DriveClassifier(WmiDriveInfoLoader.LoadHddInfoAsync().Result).GetDrives();
         foreach (var drive in drives.OrderByDescending(drive => drive.Name.Length))
-            throttler.RegisterMountPoints(new[] { drive.Name }, drive.IsSolidState ? mhi.ActiveThreads : 1, drive.IsSolidState);
+            throttler.RegisterMountPoints(new[] { drive.Name }, drive.IsSolidState ? Profile.ActiveThreads : 1, drive.IsSolidState);
     }
 
     /// <summary>Runs <paramref name="action"/> on the items with the profile's threads, with progress and cancel.</summary>
@@ -249,7 +249,7 @@ internal sealed class ScanSettings2
     {
         Progress.SetMessage(message);
         int done = 0;
-        Parallel.ForEach(items, new ParallelOptions { MaxDegreeOfParallelism = mhi.ActiveThreads }, (item, loop) =>
+        Parallel.ForEach(items, new ParallelOptions { MaxDegreeOfParallelism = Profile.ActiveThreads }, (item, loop) =>
         {
             if (Progress.Completed)
             {
@@ -282,14 +282,14 @@ internal sealed class ScanSettings2
         using (var stream = OpenRead(item.File.ToString()))
         {
             stream.Position = item.Start;
-            if (mhi.HashAlgorithm == HashAlg.XxHash128)
+            if (Profile.HashAlgorithm == HashAlg.XxHash128)
             {
                 var xxHash = new System.IO.Hashing.XxHash128();
                 for (long left = ReadLength(item), n; left > 0 && (n = stream.Read(buffer, 0, (int)Math.Min(left, buffer.Length))) > 0; left -= n)
                     xxHash.Append(new ReadOnlySpan<byte>(buffer, 0, (int)n));
                 return xxHash.GetCurrentHash();
             }
-            using (HashAlgorithm hash = mhi.HashAlgorithm == HashAlg.SHA256 ? SHA256.Create() : SHA1.Create())
+            using (HashAlgorithm hash = Profile.HashAlgorithm == HashAlg.SHA256 ? SHA256.Create() : SHA1.Create())
             {
                 for (long left = ReadLength(item), n; left > 0 && (n = stream.Read(buffer, 0, (int)Math.Min(left, buffer.Length))) > 0; left -= n)
                     hash.TransformBlock(buffer, 0, (int)n, null, 0);

@@ -624,9 +624,9 @@ internal sealed class SearchSettings
         // The built-in lists are merged before the data folder is checked. They therefore apply
         // even when no settings file exists. Entries the user already has are left out by Except
         // before being added.
-        string[] effExceptedDirs = FileFactory.mco.Except(IgnoredFolders).ToArray();
-        string[] effExceptedSiblings = FileFactory.mcn.Except(IgnoredNames).ToArray();
-        string[] effRelativeSiblingKnownDirs = FileFactory.mcp.Except(IgnoredNames).Except(IgnoredFolders).ToArray();
+        string[] effExceptedDirs = FileFactory.BuiltInIgnoredFolders.Except(IgnoredFolders).ToArray();
+        string[] effExceptedSiblings = FileFactory.BuiltInIgnoredNames.Except(IgnoredNames).ToArray();
+        string[] effRelativeSiblingKnownDirs = FileFactory.BuiltInProtectedFolders.Except(IgnoredNames).Except(IgnoredFolders).ToArray();
         HashSetExtensions.AddRange(IgnoredFolders, effExceptedDirs);
         HashSetExtensions.AddRange(IgnoredNames, effExceptedSiblings);
         HashSetExtensions.AddRange(ProtectedFolders, effRelativeSiblingKnownDirs);

@@ -69,9 +69,9 @@ internal sealed class ToolConfigStore
 			}
 			foreach (Dictionary<string, string> dictionary in list)
 			{
-				rn runMode;
+				ToolRunMode runMode;
 				// A missing or unknown run mode leaves runMode at its default value.
-				Enum.TryParse<rn>(DictionaryExtensions.GetValueOrNull<string, string>(dictionary, ResourceLookup.GetString(742)), out runMode);
+				Enum.TryParse<ToolRunMode>(DictionaryExtensions.GetValueOrNull<string, string>(dictionary, ResourceLookup.GetString(742)), out runMode);
 				ToolEntry item = new ToolEntry(DictionaryExtensions.GetValueOrNull<string, string>(dictionary, ResourceLookup.GetString(1035)), DictionaryExtensions.GetValueOrNull<string, string>(dictionary, ResourceLookup.GetString(1036)), DictionaryExtensions.GetValueOrNull<string, string>(dictionary, ResourceLookup.GetString(1037)), runMode);
 				// Appends to the current list, so loading twice duplicates entries.
 				this.Tools.Add(item);

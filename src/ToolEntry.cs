@@ -8,7 +8,7 @@ internal sealed class ToolEntry
 
 	private readonly string arguments;
 
-	private readonly rn runMode;
+	private readonly ToolRunMode runMode;
 
 	public string Caption
 	{
@@ -34,7 +34,7 @@ internal sealed class ToolEntry
 		}
 	}
 
-	public rn RunMode
+	public ToolRunMode RunMode
 	{
 		get
 		{
@@ -45,7 +45,7 @@ internal sealed class ToolEntry
 	/// <summary>
 	/// Null arguments become empty strings, so Caption, Path and Arguments are never null.
 	/// </summary>
-	public ToolEntry(string caption, string path, string @params, rn toolRunMode)
+	public ToolEntry(string caption, string path, string @params, ToolRunMode toolRunMode)
 	{
 		this.caption = (caption ?? string.Empty);
 		this.path = (path ?? string.Empty);

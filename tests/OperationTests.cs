@@ -73,7 +73,7 @@ public class OperationTests : IDisposable
         log.AsList().Where(entry => entry.Operation == operation).Select(entry => entry.OriginalPath + (entry.SecondPath == null ? "" : ">" + entry.SecondPath))
            .OrderBy(text => text, StringComparer.Ordinal).ToArray();
 
-    private FileOperationRunner.GroupRequest LinkRequest(List<Candidate> groups, rl mode) =>
+    private FileOperationRunner.GroupRequest LinkRequest(List<Candidate> groups, LinkKind mode) =>
         new FileOperationRunner.GroupRequest(groups, scanner, log, statistics) { Mode = mode, CheckAttributes = true };
 
     private FileOperationRunner.DeleteRequest DeleteRequest(List<Candidate> groups, bool cleanDirectories) =>
@@ -159,7 +159,7 @@ public class OperationTests : IDisposable
         Write("a.txt", "same");
         Write("sub/b.txt", "same");
         List<Candidate> groups = Scan(new[] { "a.txt", "b.txt" });
-        var request = LinkRequest(groups, rl.mso);
+        var request = LinkRequest(groups, LinkKind.HardLink);
 
         new FileOperationRunner().ProcessSelectedGroups(request);
 
@@ -183,7 +183,7 @@ public class OperationTests : IDisposable
         Write("a.txt", "same");
         Write("sub/b.txt", "same");
         List<Candidate> groups = Scan(new[] { "a.txt", "b.txt" });
-        var request = LinkRequest(groups, rl.msp);
+        var request = LinkRequest(groups, LinkKind.SymbolicLink);
 
         WithQuota(2, () =>
         {
@@ -313,7 +313,7 @@ public class OperationTests : IDisposable
         Write("a.txt", "same");
         Write("b.txt", "same");
         List<Candidate> groups = Scan(new[] { "b.txt" });
-        new FileOperationRunner().ProcessSelectedGroups(LinkRequest(groups, rl.mso));
+        new FileOperationRunner().ProcessSelectedGroups(LinkRequest(groups, LinkKind.HardLink));
         Entry(groups, "a.txt").mof = true;
         SetKept(groups.Single());
         new FileOperationRunner().ExecuteDeleteRequest(DeleteRequest(groups, false));
@@ -360,9 +360,9 @@ public class OperationTests : IDisposable
         Assert.True(Entry(groups, "k1.txt").mog && !Entry(groups, "k1.txt").mof);
         Assert.DoesNotContain(three, file => file.mog);
 
-        var hard = LinkRequest(new List<Candidate> { one, three }, rl.mso);
+        var hard = LinkRequest(new List<Candidate> { one, three }, LinkKind.HardLink);
         new FileOperationRunner().ProcessSelectedGroups(hard);
-        var symbolic = LinkRequest(new List<Candidate> { two, three }, rl.msp);
+        var symbolic = LinkRequest(new List<Candidate> { two, three }, LinkKind.SymbolicLink);
         WithQuota(5, () => new FileOperationRunner().ProcessSelectedGroups(symbolic));
 
         Assert.Empty(hard.Errors.Concat(symbolic.Errors));
@@ -390,7 +390,7 @@ public class OperationTests : IDisposable
         object data = typeof(FileEntry).GetField("_data", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(keep);
         typeof(FileEntry2).GetField("CachedHardLinkCount", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(data, 1023);
         List<FileEntry3> copies = groups.Single().Where(file => file.mof).ToList();
-        var request = LinkRequest(groups, rl.mso);
+        var request = LinkRequest(groups, LinkKind.HardLink);
 
         new FileOperationRunner().ProcessSelectedGroups(request);
 
@@ -409,7 +409,7 @@ public class OperationTests : IDisposable
         Write("b.txt", "same");
         List<Candidate> groups = Scan(new[] { "a.txt", "b.txt" });
         List<FileEntry3> copies = groups.Single().Where(file => file.mof).ToList();
-        var request = LinkRequest(groups, rl.msp);
+        var request = LinkRequest(groups, LinkKind.SymbolicLink);
 
         WithQuota(1, () => new FileOperationRunner().ProcessSelectedGroups(request));
 

@@ -1,7 +1,7 @@
 /// <summary>
 /// How an external tool is run (stored by name in the tool config).
 /// </summary>
-internal enum rn
+internal enum ToolRunMode
 {
     /// <summary>Run on the selected file.</summary>
     Normal = 0,

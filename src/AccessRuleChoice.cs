@@ -1,11 +1,11 @@
 /// <summary>
 /// The user's choice for a file whose access rules differ from its link target's.
 /// </summary>
-internal enum ro
+internal enum AccessRuleChoice
 {
     /// <summary>Link it as it is.</summary>
-    msi = 0,
+    LinkAsIs = 0,
 
     /// <summary>Copy its access rules to the target first.</summary>
-    msj = 1,
+    CopyAccessRules = 1,
 }

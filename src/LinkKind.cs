@@ -1,11 +1,11 @@
 /// <summary>
 /// The kind of link that replaces duplicates.
 /// </summary>
-internal enum rl
+internal enum LinkKind
 {
     /// <summary>Hard links.</summary>
-    mso = 0,
+    HardLink = 0,
 
     /// <summary>Symbolic links.</summary>
-    msp = 1,
+    SymbolicLink = 1,
 }
