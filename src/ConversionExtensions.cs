@@ -5,39 +5,39 @@ using System.Globalization;
 public static class ConversionExtensions
 {
 	/// <summary>
-	/// arg0 is the low word and arg1 the high word. For example, (1, 2) gives 8589934593. A high
+	/// <paramref name="lowWord"/> is the low word and <paramref name="highWord"/> the high word. For example, (1, 2) gives 8589934593. A high
 	/// word of 0x80000000 or more makes the long negative.
 	/// </summary>
-	public static long CombineToLong(this uint arg0, uint arg1)
+	public static long CombineToLong(this uint lowWord, uint highWord)
 	{
-		return (long)((ulong)arg0 | ((ulong)arg1 << 32));
+		return (long)((ulong)lowWord | ((ulong)highWord << 32));
 	}
 
-	public static ulong CombineToULong(this uint arg0, uint arg1)
+	public static ulong CombineToULong(this uint lowWord, uint highWord)
 	{
-		return (ulong)arg0 | ((ulong)arg1 << 32);
+		return (ulong)lowWord | ((ulong)highWord << 32);
 	}
 
-	public static int ToInt(this bool arg0)
+	public static int ToInt(this bool value)
 	{
-		return arg0 ? 1 : 0;
+		return value ? 1 : 0;
 	}
 
-	public static string ToZeroOneString(this bool arg0)
+	public static string ToZeroOneString(this bool value)
 	{
-		return arg0 ? "1" : "0";
+		return value ? "1" : "0";
 	}
 
 	/// <summary>
 	/// An empty list always gives false.
 	/// </summary>
-	public static bool IsAnyOf(this int arg0, params int[] arg1)
+	public static bool IsAnyOf(this int value, params int[] values)
 	{
-		return Array.Exists(arg1, (int elem) => elem == arg0);
+		return Array.Exists(values, (int elem) => elem == value);
 	}
 
-	public static string ToInvariantString(this int arg0)
+	public static string ToInvariantString(this int value)
 	{
-		return arg0.ToString(CultureInfo.InvariantCulture);
+		return value.ToString(CultureInfo.InvariantCulture);
 	}
 }

@@ -7,11 +7,11 @@ internal static class HashSetExtensions
 	/// <summary>
 	/// Items already in the set, or repeated in the input, are ignored without error.
 	/// </summary>
-	public static void AddRange<T>(this HashSet<T> arg0, IEnumerable<T> arg1)
+	public static void AddRange<T>(this HashSet<T> set, IEnumerable<T> items)
 	{
-		foreach (T item in arg1)
+		foreach (T item in items)
 		{
-			arg0.Add(item);
+			set.Add(item);
 		}
 	}
 }

@@ -8,57 +8,57 @@ using System.Text;
 
 internal static class MiscExtensions
 {
-	public static string ToShortString(Version arg0)
+	public static string ToShortString(Version version)
 	{
-		if (arg0 == (Version)null)
+		if (version == null)
 		{
 			return string.Empty;
 		}
-		int num = 4;
+		int fieldCount = 4;
 		// An undefined component is -1 and is left out like a zero one.
-		if (arg0.Revision <= 0)
+		if (version.Revision <= 0)
 		{
-			num--;
-			if (arg0.Build <= 0)
+			fieldCount--;
+			if (version.Build <= 0)
 			{
-				num--;
+				fieldCount--;
 			}
 		}
-		return arg0.ToString(num);
+		return version.ToString(fieldCount);
 	}
 
 	/// <summary>
 	/// Pads inputs with one or two dots with components from resource keys before parsing. Empty or
 	/// unparsable input gives version 0.0.
 	/// </summary>
-	public static Version ParseVersion(string arg0)
+	public static Version ParseVersion(string text)
 	{
-		if (arg0.HasValue())
+		if (text.HasValue())
 		{
-			int num = 0;
-			foreach (char c in arg0)
+			int dotCount = 0;
+			foreach (char c in text)
 			{
 				if (c == '.')
 				{
-					num++;
+					dotCount++;
 				}
 			}
-			switch (num)
+			switch (dotCount)
 			{
 				case 1:
-					arg0 += ResourceLookup.GetString(1389);
+					text += ResourceLookup.GetString(1389);
 					break;
 				case 2:
-					arg0 += ResourceLookup.GetString(1390);
+					text += ResourceLookup.GetString(1390);
 					break;
 			}
 			try
 			{
-				return new Version(arg0);
+				return new Version(text);
 			}
-			catch (Exception loggerEx)
+			catch (Exception ex)
 			{
-				AppLog.LogError(loggerEx, ResourceLookup.GetString(1391));
+				AppLog.LogError(ex, ResourceLookup.GetString(1391));
 			}
 		}
 		return new Version();
@@ -67,62 +67,62 @@ internal static class MiscExtensions
 	/// <summary>
 	/// Stops at the first '\0' or at the array end, so a buffer with no terminator is taken whole.
 	/// </summary>
-	public static string ToStringFromNullTerminated(char[] arg0)
+	public static string ToStringFromNullTerminated(char[] chars)
 	{
-		int num = 0;
-		while (num < arg0.Length && arg0[num] != '\0')
+		int length = 0;
+		while (length < chars.Length && chars[length] != '\0')
 		{
-			num++;
+			length++;
 		}
-		return new string(arg0, 0, num);
+		return new string(chars, 0, length);
 	}
 
 	/// <summary>
 	/// Lists only non-empty version fields. Language comes last and gets no trailing newline.
 	/// </summary>
-	public static string DescribeFile(this FileVersionInfo arg0, string arg1)
+	public static string DescribeFile(this FileVersionInfo info, string detail)
 	{
 		StringBuilder stringBuilder = new StringBuilder(128);
-		stringBuilder.AppendLine(arg0.FileName);
-		if (arg1.HasValue())
+		stringBuilder.AppendLine(info.FileName);
+		if (detail.HasValue())
 		{
-			stringBuilder.AppendLine("." + StringTable.Message070.FormatWith(arg1));
+			stringBuilder.AppendLine("." + StringTable.Message070.FormatWith(detail));
 		}
 		stringBuilder.AppendLine();
-		if (arg0.InternalName.HasValue())
+		if (info.InternalName.HasValue())
 		{
 			stringBuilder.Append(ResourceLookup.GetString(1392));
-			stringBuilder.AppendLine(arg0.InternalName);
+			stringBuilder.AppendLine(info.InternalName);
 		}
-		if (arg0.OriginalFilename.HasValue())
+		if (info.OriginalFilename.HasValue())
 		{
 			stringBuilder.Append(ResourceLookup.GetString(1393));
-			stringBuilder.AppendLine(arg0.OriginalFilename);
+			stringBuilder.AppendLine(info.OriginalFilename);
 		}
-		if (arg0.FileVersion.HasValue())
+		if (info.FileVersion.HasValue())
 		{
 			stringBuilder.Append(ResourceLookup.GetString(1394));
-			stringBuilder.AppendLine(arg0.FileVersion);
+			stringBuilder.AppendLine(info.FileVersion);
 		}
-		if (arg0.FileDescription.HasValue())
+		if (info.FileDescription.HasValue())
 		{
 			stringBuilder.Append(ResourceLookup.GetString(1395));
-			stringBuilder.AppendLine(arg0.FileDescription);
+			stringBuilder.AppendLine(info.FileDescription);
 		}
-		if (arg0.ProductName.HasValue())
+		if (info.ProductName.HasValue())
 		{
 			stringBuilder.Append(ResourceLookup.GetString(1396));
-			stringBuilder.AppendLine(arg0.ProductName);
+			stringBuilder.AppendLine(info.ProductName);
 		}
-		if (arg0.ProductVersion.HasValue())
+		if (info.ProductVersion.HasValue())
 		{
 			stringBuilder.Append(ResourceLookup.GetString(1397));
-			stringBuilder.AppendLine(arg0.ProductVersion);
+			stringBuilder.AppendLine(info.ProductVersion);
 		}
-		if (arg0.Language.HasValue())
+		if (info.Language.HasValue())
 		{
 			stringBuilder.Append(ResourceLookup.GetString(1398));
-			stringBuilder.Append(arg0.Language);
+			stringBuilder.Append(info.Language);
 		}
 		return stringBuilder.ToString();
 	}
@@ -130,35 +130,35 @@ internal static class MiscExtensions
 	/// <summary>
 	/// Both parameters are typed object, so == compares references even for types that overload it.
 	/// </summary>
-	public static bool IsSameReference(this object arg0, object arg1)
+	public static bool IsSameReference(this object first, object second)
 	{
-		return arg0 == arg1;
+		return first == second;
 	}
 
-	public static bool Contains<T>(this T[] arg0, T arg1)
+	public static bool Contains<T>(this T[] array, T item)
 	{
-		return Array.IndexOf(arg0, arg1) >= 0;
+		return Array.IndexOf(array, item) >= 0;
 	}
 
-	public static int IndexOfItem<T>(this T[] arg0, T arg1)
+	public static int IndexOfItem<T>(this T[] array, T item)
 	{
-		return Array.IndexOf(arg0, arg1);
+		return Array.IndexOf(array, item);
 	}
 
 	/// <summary>
 	/// Copies the source DPI onto the new bitmap. A drawing failure is logged and leaves the bitmap
 	/// undrawn. The caller owns and disposes the result.
 	/// </summary>
-	public static Bitmap Resize(this Image arg0, int arg1, int arg2)
+	public static Bitmap Resize(this Image image, int width, int height)
 	{
-		Bitmap resized = new Bitmap(arg1, arg2);
-		resized.SetResolution(arg0.HorizontalResolution, arg0.VerticalResolution);
+		Bitmap resized = new Bitmap(width, height);
+		resized.SetResolution(image.HorizontalResolution, image.VerticalResolution);
 		using (Graphics g = Graphics.FromImage(resized))
 		{
 			g.CompositingQuality = CompositingQuality.HighQuality;
 			g.InterpolationMode = InterpolationMode.HighQualityBicubic;
 			g.SmoothingMode = SmoothingMode.HighQuality;
-			g.DrawImageSafe(arg0, 0, 0, resized.Width, resized.Height);
+			g.DrawImageSafe(image, 0, 0, resized.Width, resized.Height);
 		}
 		return resized;
 	}
@@ -166,36 +166,35 @@ internal static class MiscExtensions
 	/// <summary>
 	/// Assigns only when the position differs, so an equal position causes no seek.
 	/// </summary>
-	public static void SetPosition(this Stream arg0, long arg1)
+	public static void SetPosition(this Stream stream, long position)
 	{
-		bool flag = arg0.Position != arg1;
-		if (flag)
+		if (stream.Position != position)
 		{
-			arg0.Position = arg1;
+			stream.Position = position;
 		}
 	}
 
 	/// <summary>
 	/// Returns null so that x = x.DisposeAndClear() disposes and resets in one statement.
 	/// </summary>
-	public static T DisposeAndClear<T>(this T arg0) where T : class, IDisposable
+	public static T DisposeAndClear<T>(this T value) where T : class, IDisposable
 	{
-		arg0?.Dispose();
+		value?.Dispose();
 		return default(T);
 	}
 
-	public static object GetSyncRoot(this System.Collections.ICollection arg0)
+	public static object GetSyncRoot(this System.Collections.ICollection collection)
 	{
-		return arg0.SyncRoot;
+		return collection.SyncRoot;
 	}
 
 	/// <summary>
 	/// A plain read followed by a write, not atomic like Interlocked.Exchange.
 	/// </summary>
-	public static T Exchange<T>(ref T arg0, T arg1) where T : class
+	public static T Exchange<T>(ref T location, T value) where T : class
 	{
-		T result = arg0;
-		arg0 = arg1;
+		T result = location;
+		location = value;
 		return result;
 	}
 }

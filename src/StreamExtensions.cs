@@ -5,31 +5,31 @@ using System.IO;
 internal static class StreamExtensions
 {
 	/// <summary>
-	/// Stream.Read may return fewer bytes than asked, so this reads again until arg2 bytes arrive
+	/// Stream.Read may return fewer bytes than asked, so this reads again until <paramref name="count"/> bytes arrive
 	/// or a read returns 0. A first read of 0 returns 0 at once.
 	/// </summary>
-	public static int ReadFully(this Stream arg0, byte[] arg1, int arg2)
+	public static int ReadFully(this Stream stream, byte[] buffer, int count)
 	{
-		int num = arg0.Read(arg1, 0, arg2);
-		int value;
-		while (num > 0 && num < arg2 && (value = arg0.Read(arg1, num, arg2 - num)) > 0)
+		int total = stream.Read(buffer, 0, count);
+		int read;
+		while (total > 0 && total < count && (read = stream.Read(buffer, total, count - total)) > 0)
 		{
-			num += value;
+			total += read;
 		}
-		return num;
+		return total;
 	}
 
 	/// <summary>
-	/// Same as above, but fills from offset arg2. The returned count excludes the offset.
+	/// Same as above, but fills from <paramref name="offset"/>. The returned count excludes the offset.
 	/// </summary>
-	public static int ReadFully(this Stream arg0, byte[] arg1, int arg2, int arg3)
+	public static int ReadFully(this Stream stream, byte[] buffer, int offset, int count)
 	{
-		int num = arg0.Read(arg1, arg2, arg3);
-		int value;
-		while (num > 0 && num < arg3 && (value = arg0.Read(arg1, num + arg2, arg3 - num)) > 0)
+		int total = stream.Read(buffer, offset, count);
+		int read;
+		while (total > 0 && total < count && (read = stream.Read(buffer, total + offset, count - total)) > 0)
 		{
-			num += value;
+			total += read;
 		}
-		return num;
+		return total;
 	}
 }

@@ -8,21 +8,21 @@ internal static class StringBuilderExtensions
 	/// A null builder gives false. A null or empty prefix gives true. The comparison is ordinal,
 	/// char by char.
 	/// </summary>
-	public static bool StartsWith(this StringBuilder arg0, string arg1)
+	public static bool StartsWith(this StringBuilder builder, string prefix)
 	{
-		if (arg0 == null)
+		if (builder == null)
 		{
 			return false;
 		}
-		if (arg1 != null)
+		if (prefix != null)
 		{
-			if (arg0.Length < arg1.Length)
+			if (builder.Length < prefix.Length)
 			{
 				return false;
 			}
-			for (int num = 0; num < arg1.Length; num++)
+			for (int i = 0; i < prefix.Length; i++)
 			{
-				if (arg0[num] != arg1[num])
+				if (builder[i] != prefix[i])
 				{
 					return false;
 				}
@@ -35,41 +35,40 @@ internal static class StringBuilderExtensions
 	/// Trailing arguments that are not supplied are passed as null, and placeholders that refer to
 	/// them print empty.
 	/// </summary>
-	public static StringBuilder AppendFormatLine(this StringBuilder arg0, string arg1, object arg2, object arg3 = null, object arg4 = null)
+	public static StringBuilder AppendFormatLine(this StringBuilder builder, string format, object first, object second = null, object third = null)
 	{
-		arg0.AppendFormat(arg1, arg2, arg3, arg4);
-		arg0.AppendLine();
-		return arg0;
+		builder.AppendFormat(format, first, second, third);
+		builder.AppendLine();
+		return builder;
 	}
 
-	public static StringBuilder AppendFormatLineWithProvider(this StringBuilder arg0, IFormatProvider arg1, string arg2, params object[] arg3)
+	public static StringBuilder AppendFormatLineWithProvider(this StringBuilder builder, IFormatProvider provider, string format, params object[] args)
 	{
-		arg0.AppendFormat(arg1, arg2, arg3);
-		arg0.AppendLine();
-		return arg0;
+		builder.AppendFormat(provider, format, args);
+		builder.AppendLine();
+		return builder;
 	}
 
-	public static StringBuilder AppendFormatLineParams(this StringBuilder arg0, string arg1, params object[] arg2)
+	public static StringBuilder AppendFormatLineParams(this StringBuilder builder, string format, params object[] args)
 	{
-		arg0.AppendFormat(arg1, arg2);
-		arg0.AppendLine();
-		return arg0;
+		builder.AppendFormat(format, args);
+		builder.AppendLine();
+		return builder;
 	}
 
 	/// <summary>
 	/// Returns '\0' for an empty builder instead of throwing.
 	/// </summary>
-	public static char LastChar(this StringBuilder arg0)
+	public static char LastChar(this StringBuilder builder)
 	{
-		bool flag = arg0.Length == 0;
 		char result;
-		if (flag)
+		if (builder.Length == 0)
 		{
 			result = '\0';
 		}
 		else
 		{
-			result = arg0[arg0.Length - 1];
+			result = builder[builder.Length - 1];
 		}
 		return result;
 	}

@@ -19,254 +19,241 @@ internal static class StringExtensions
 	[ThreadStatic]
 	private static string[] s_doubleString;
 
-	public static bool IsNullOrEmpty([ValueFlag(false)] this string arg0)
+	public static bool IsNullOrEmpty([ValueFlag(false)] this string text)
 	{
-		return arg0 == null || arg0.Length == 0;
+		return text == null || text.Length == 0;
 	}
 
-	public static bool HasNoLength([ValueFlag(false)] this string arg0)
+	public static bool HasNoLength([ValueFlag(false)] this string text)
 	{
-		return arg0 == null || arg0.Length == 0;
+		return text == null || text.Length == 0;
 	}
 
-	public static bool HasValue([ValueFlag(true)] this string arg0)
+	public static bool HasValue([ValueFlag(true)] this string text)
 	{
-		return !IsNullOrEmpty(arg0);
+		return !IsNullOrEmpty(text);
 	}
 
-	public static bool IsNullOrWhiteSpace([ValueFlag(false)] this string arg0)
+	public static bool IsNullOrWhiteSpace([ValueFlag(false)] this string text)
 	{
-		return string.IsNullOrWhiteSpace(arg0);
+		return string.IsNullOrWhiteSpace(text);
 	}
 
-	public static string OrEmpty(this string arg0)
+	public static string OrEmpty(this string text)
 	{
-		return arg0 ?? string.Empty;
+		return text ?? string.Empty;
 	}
 
-	public static string ToStringOrEmpty(this object arg0)
+	public static string ToStringOrEmpty(this object value)
 	{
 		// Concatenating with Empty turns a null object, or a null ToString result, into an empty
 		// string.
-		return string.Empty + arg0?.ToString();
+		return string.Empty + value?.ToString();
 	}
 
-	public static string ToStringSafe(this object arg0)
+	public static string ToStringSafe(this object value)
 	{
-		return string.Empty + arg0?.ToString();
+		return string.Empty + value?.ToString();
 	}
 
-	public static string TrimOrEmpty(this string arg0)
+	public static string TrimOrEmpty(this string text)
 	{
-		return (arg0 ?? string.Empty).Trim();
+		return (text ?? string.Empty).Trim();
 	}
 
 	/// <summary>
 	/// The separator defaults to a comma. Null elements become empty text.
 	/// </summary>
-	public static string JoinWith(this string[] arg0, string arg1 = ",")
+	public static string JoinWith(this string[] values, string separator = ",")
 	{
-		return string.Join(arg1, arg0);
+		return string.Join(separator, values);
 	}
 
-	public static string JoinWith(this IEnumerable<string> arg0, string arg1)
+	public static string JoinWith(this IEnumerable<string> values, string separator)
 	{
-		return string.Join(arg1, arg0);
+		return string.Join(separator, values);
 	}
 
 	/// <summary>
-	/// Uses ordinal, culture-independent matching. A null arg0 or arg1 throws.
+	/// Uses ordinal, culture-independent matching. A null text or value throws.
 	/// </summary>
-	public static bool ContainsIgnoreCase(this string arg0, string arg1)
+	public static bool ContainsIgnoreCase(this string text, string value)
 	{
-		return arg0.IndexOf(arg1, StringComparison.OrdinalIgnoreCase) >= 0;
+		return text.IndexOf(value, StringComparison.OrdinalIgnoreCase) >= 0;
 	}
 
 	/// <summary>
 	/// Returns '\0' for an empty string. A null string throws.
 	/// </summary>
-	public static char LastChar(this string arg0)
+	public static char LastChar(this string text)
 	{
-		bool flag = arg0.Length <= 0;
 		char result;
-		if (flag)
+		if (text.Length <= 0)
 		{
 			result = '\0';
 		}
 		else
 		{
-			result = arg0[arg0.Length - 1];
+			result = text[text.Length - 1];
 		}
 		return result;
 	}
 
-	public static bool EqualsIgnoreCase(this string arg0, string arg1)
+	public static bool EqualsIgnoreCase(this string text, string other)
 	{
 		bool result;
-		if (arg0 == null)
+		if (text == null)
 		{
-			result = (arg1 == null);
+			result = (other == null);
 		}
 		else
 		{
 			// A length mismatch returns false before the OrdinalIgnoreCase comparison. Two nulls
 			// count as equal.
-			bool flag = arg1 == null || arg0.Length != arg1.Length;
-			if (flag)
+			if (other == null || text.Length != other.Length)
 			{
 				result = false;
 			}
 			else
 			{
-				result = arg0.Equals(arg1, StringComparison.OrdinalIgnoreCase);
+				result = text.Equals(other, StringComparison.OrdinalIgnoreCase);
 			}
 		}
 		return result;
 	}
 
-	public static int ToIntOrDefault(this string arg0, int arg1 = 0)
+	public static int ToIntOrDefault(this string text, int defaultValue = 0)
 	{
 		// Parsing uses the invariant culture with integer style only, so group separators and
-		// decimals fail. Null, overflow or bad text all return arg1.
-		bool flag = !int.TryParse(arg0, NumberStyles.Integer, CultureInfo.InvariantCulture, out int num);
+		// decimals fail. Null, overflow or bad text all return defaultValue.
 		int result;
-		if (flag)
+		if (!int.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out int value))
 		{
-			result = arg1;
+			result = defaultValue;
 		}
 		else
 		{
-			result = num;
+			result = value;
 		}
 		return result;
 	}
 
-	public static long ToLongOrDefault(this string arg0, long arg1 = 0L)
+	public static long ToLongOrDefault(this string text, long defaultValue = 0L)
 	{
-		bool flag = arg0.IsNullOrEmpty();
 		long result;
-		if (flag)
+		if (text.IsNullOrEmpty())
 		{
-			result = arg1;
+			result = defaultValue;
 		}
 		else
 		{
 			// Spaces and underscores are stripped first, so "1 000_000" parses as 1000000. Other
 			// separators still fail.
-			arg0 = arg0.Replace(" ", string.Empty).Replace("_", string.Empty);
-			bool flag2 = long.TryParse(arg0, NumberStyles.Integer, CultureInfo.InvariantCulture, out long num);
-			if (flag2)
+			text = text.Replace(" ", string.Empty).Replace("_", string.Empty);
+			if (long.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out long value))
 			{
-				result = num;
+				result = value;
 			}
 			else
 			{
-				result = arg1;
+				result = defaultValue;
 			}
 		}
 		return result;
 	}
 
-	public static bool ToBoolOrDefault(this string arg0, bool arg1 = false)
+	public static bool ToBoolOrDefault(this string text, bool defaultValue = false)
 	{
-		bool flag = arg0.HasNoLength();
 		bool result;
-		if (flag)
+		if (text.HasNoLength())
 		{
-			result = arg1;
+			result = defaultValue;
 		}
 		else
 		{
 			// Accepts "1", "0", True and False in any case. Anything else, including text with
-			// surrounding spaces, returns arg1.
-			bool flag2 = arg0 == "1" || arg0.EqualsIgnoreCase(bool.TrueString);
-			if (flag2)
+			// surrounding spaces, returns defaultValue.
+			if (text == "1" || text.EqualsIgnoreCase(bool.TrueString))
 			{
 				result = true;
 			}
 			else
 			{
-				bool flag3 = arg0 == "0" || arg0.EqualsIgnoreCase(bool.FalseString);
-				if (flag3)
+				if (text == "0" || text.EqualsIgnoreCase(bool.FalseString))
 				{
 					result = false;
 				}
 				else
 				{
-					result = arg1;
+					result = defaultValue;
 				}
 			}
 		}
 		return result;
 	}
 
-	public static string FormatWith(this string arg0, params object[] arg1)
+	public static string FormatWith(this string format, params object[] args)
 	{
 		// A null or empty format returns empty without calling string.Format. Malformed
 		// placeholders still throw FormatException.
-		bool flag = arg0.HasNoLength();
 		string result;
-		if (flag)
+		if (format.HasNoLength())
 		{
 			result = string.Empty;
 		}
 		else
 		{
-			result = string.Format(arg0, arg1);
+			result = string.Format(format, args);
 		}
 		return result;
 	}
 
-	public static string FormatWith(this string arg0, object arg1)
+	public static string FormatWith(this string format, object value)
 	{
-		bool flag = arg0.HasNoLength();
 		string result;
-		if (flag)
+		if (format.HasNoLength())
 		{
 			result = string.Empty;
 		}
 		else
 		{
-			result = string.Format(arg0, arg1);
+			result = string.Format(format, value);
 		}
 		return result;
 	}
 
-	public static string FormatWith(this string arg0, object arg1, object arg2)
+	public static string FormatWith(this string format, object first, object second)
 	{
-		bool flag = arg0.HasNoLength();
 		string result;
-		if (flag)
+		if (format.HasNoLength())
 		{
 			result = string.Empty;
 		}
 		else
 		{
-			result = string.Format(arg0, arg1, arg2);
+			result = string.Format(format, first, second);
 		}
 		return result;
 	}
 
-	public static string FormatWith(this string arg0, object arg1, object arg2, object arg3)
+	public static string FormatWith(this string format, object first, object second, object third)
 	{
-		bool flag = arg0.HasNoLength();
 		string result;
-		if (flag)
+		if (format.HasNoLength())
 		{
 			result = string.Empty;
 		}
 		else
 		{
-			result = string.Format(arg0, arg1, arg2, arg3);
+			result = string.Format(format, first, second, third);
 		}
 		return result;
 	}
 
-	public static string[] SplitByChar(this string arg0, char arg1, StringSplitOptions arg2)
+	public static string[] SplitByChar(this string text, char separator, StringSplitOptions options)
 	{
-		bool flag = arg0.HasNoLength();
 		string[] result;
-		if (flag)
+		if (text.HasNoLength())
 		{
 			// Null or empty input gives an empty array. With StringSplitOptions.None, string.Split
 			// would return one empty element instead.
@@ -277,34 +264,32 @@ internal static class StringExtensions
 			// The thread's one-element array is overwritten on every call, so no earlier separator
 			// carries over.
 			char[] singleChar = s_singleChar ?? (s_singleChar = new char[1]);
-			singleChar[0] = arg1;
-			result = arg0.Split(singleChar, arg2);
+			singleChar[0] = separator;
+			result = text.Split(singleChar, options);
 		}
 		return result;
 	}
 
-	public static string[] SplitByString(this string arg0, string arg1, StringSplitOptions arg2)
+	public static string[] SplitByString(this string text, string separator, StringSplitOptions options)
 	{
-		bool flag = arg0.HasNoLength();
 		string[] result;
-		if (flag)
+		if (text.HasNoLength())
 		{
 			result = Array.Empty<string>();
 		}
 		else
 		{
 			string[] singleString = s_singleString ?? (s_singleString = new string[1]);
-			singleString[0] = arg1;
-			result = arg0.Split(singleString, arg2);
+			singleString[0] = separator;
+			result = text.Split(singleString, options);
 		}
 		return result;
 	}
 
-	public static string[] SplitByStrings(this string arg0, string arg1, string arg2, StringSplitOptions arg3)
+	public static string[] SplitByStrings(this string text, string firstSeparator, string secondSeparator, StringSplitOptions options)
 	{
-		bool flag = arg0.HasNoLength();
 		string[] result;
-		if (flag)
+		if (text.HasNoLength())
 		{
 			result = Array.Empty<string>();
 		}
@@ -312,26 +297,25 @@ internal static class StringExtensions
 		{
 			string[] doubleString = s_doubleString ?? (s_doubleString = new string[2]);
 			// Both slots are rewritten on each call, so no separator from an earlier call lingers.
-			doubleString[1] = arg2;
-			doubleString[0] = arg1;
-			result = arg0.Split(doubleString, arg3);
+			doubleString[1] = secondSeparator;
+			doubleString[0] = firstSeparator;
+			result = text.Split(doubleString, options);
 		}
 		return result;
 	}
 
-	public static string[] SplitByStringWithLimit(this string arg0, string arg1, int arg2, StringSplitOptions arg3)
+	public static string[] SplitByStringWithLimit(this string text, string separator, int maxCount, StringSplitOptions options)
 	{
-		bool flag = arg0.HasNoLength();
 		string[] result;
-		if (flag)
+		if (text.HasNoLength())
 		{
 			result = Array.Empty<string>();
 		}
 		else
 		{
 			string[] singleString = s_singleString ?? (s_singleString = new string[1]);
-			singleString[0] = arg1;
-			result = arg0.Split(singleString, arg2, arg3);
+			singleString[0] = separator;
+			result = text.Split(singleString, maxCount, options);
 		}
 		return result;
 	}
@@ -339,19 +323,18 @@ internal static class StringExtensions
 	/// <summary>
 	/// Trims the char from both ends. Null or empty gives empty.
 	/// </summary>
-	public static string TrimChar(this string arg0, char arg1)
+	public static string TrimChar(this string text, char trimChar)
 	{
-		bool flag = arg0.HasNoLength();
 		string result;
-		if (flag)
+		if (text.HasNoLength())
 		{
 			result = string.Empty;
 		}
 		else
 		{
 			char[] singleChar = s_singleChar ?? (s_singleChar = new char[1]);
-			singleChar[0] = arg1;
-			result = arg0.Trim(singleChar);
+			singleChar[0] = trimChar;
+			result = text.Trim(singleChar);
 		}
 		return result;
 	}

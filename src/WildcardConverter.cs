@@ -8,12 +8,12 @@ public static class WildcardConverter
 	/// Only characters in specialChars get a backslash. ? becomes "any one character", and every
 	/// other character is copied as it is.
 	/// </summary>
-	public static string ToRegexPattern(string arg0)
+	public static string ToRegexPattern(string wildcard)
 	{
 		char[] specialChars = new char[] { '\\', '(', ')', '[', '{', '^', '$', '+', '.', '<', '>' };
-		StringBuilder sb = new StringBuilder(arg0.Length * 2);
+		StringBuilder sb = new StringBuilder(wildcard.Length * 2);
 
-		foreach (char c in arg0)
+		foreach (char c in wildcard)
 		{
 			switch (c)
 			{

@@ -8,14 +8,13 @@ internal static class ListExtensions
 	/// Matches by reference, not Equals, and replaces only the first occurrence. No match leaves
 	/// the list unchanged.
 	/// </summary>
-	public static void ReplaceItem<T>(this IList<T> arg0, T arg1, T arg2)
+	public static void ReplaceItem<T>(this IList<T> list, T oldItem, T newItem)
 	{
-		for (int i = 0; i < arg0.Count; i++)
+		for (int i = 0; i < list.Count; i++)
 		{
-			T ts = arg0[i];
-			if (!object.ReferenceEquals(ts, arg1))
+			if (!object.ReferenceEquals(list[i], oldItem))
 				continue;
-			arg0[i] = arg2;
+			list[i] = newItem;
 			break;
 		}
 	}
@@ -25,16 +24,16 @@ internal static class ListExtensions
 public static class ClampHelper
 {
 	/// <summary>
-	/// Bounds arg1 to the range arg0..arg2. For example, Clamp(0, 15, 10) is 10. If arg0 &gt; arg2,
-	/// arg0 wins.
+	/// Bounds value to the range min..max. For example, Clamp(0, 15, 10) is 10. If min &gt; max,
+	/// min wins.
 	/// </summary>
-	public static int Clamp(int arg0, int arg1, int arg2)
+	public static int Clamp(int min, int value, int max)
 	{
-		return Math.Max(arg0, Math.Min(arg1, arg2));
+		return Math.Max(min, Math.Min(value, max));
 	}
 
-	public static long Clamp(long arg0, long arg1, long arg2)
+	public static long Clamp(long min, long value, long max)
 	{
-		return Math.Max(arg0, Math.Min(arg1, arg2));
+		return Math.Max(min, Math.Min(value, max));
 	}
 }
