@@ -22,106 +22,105 @@ internal static class AppLog
 	}
 
 	/// <summary>
-	/// From index arg1 on, each char above 255 is replaced by a backslash, an x and its number
+	/// From index start on, each char above 255 is replaced by a backslash, an x and its number
 	/// formatted with key 1388. The index then skips the inserted text so it is not rescanned. A
 	/// negative start counts as 0.
 	/// </summary>
-	public static StringBuilder EscapeWideChars(StringBuilder arg0, int arg1)
+	public static StringBuilder EscapeWideChars(StringBuilder builder, int start)
 	{
-		if (arg0 == null)
+		if (builder == null)
 		{
-			return arg0;
+			return builder;
 		}
-		for (int i = Math.Max(0, arg1); i < arg0.Length; i++)
+		for (int i = Math.Max(0, start); i < builder.Length; i++)
 		{
-			char c = arg0[i];
-			uint num = c;
-			if (num > 255U)
+			uint code = builder[i];
+			if (code > 255U)
 			{
-				string value = num.ToString(ResourceLookup.GetString(1388), CultureInfo.InvariantCulture);
-				arg0[i] = '\\';
-				arg0.Insert(i + 1, 'x');
-				arg0.Insert(i + 2, value);
+				string value = code.ToString(ResourceLookup.GetString(1388), CultureInfo.InvariantCulture);
+				builder[i] = '\\';
+				builder.Insert(i + 1, 'x');
+				builder.Insert(i + 2, value);
 				i += 1 + value.Length;
 			}
 		}
-		return arg0;
+		return builder;
 	}
 
-	public static void TraceMessage(string arg0)
+	public static void TraceMessage(string message)
 	{
 		if (TraceEnabled)
 		{
-			Log.Trace(arg0);
+			Log.Trace(message);
 		}
 	}
 
-	public static void TraceFormat<T1>(string arg0, T1 arg1)
+	public static void TraceFormat<T1>(string format, T1 argument1)
 	{
 		if (TraceEnabled)
 		{
-			Log.Trace(CultureInfo.InvariantCulture, arg0, arg1);
+			Log.Trace(CultureInfo.InvariantCulture, format, argument1);
 		}
 	}
 
-	public static void TraceFormat<T1, T2>(string arg0, T1 arg1, T2 arg2)
+	public static void TraceFormat<T1, T2>(string format, T1 argument1, T2 argument2)
 	{
 		if (TraceEnabled)
 		{
-			Log.Trace(CultureInfo.InvariantCulture, arg0, arg1, arg2);
+			Log.Trace(CultureInfo.InvariantCulture, format, argument1, argument2);
 		}
 	}
 
-	public static void TraceFormat<T1, T2, T3>(string arg0, T1 arg1, T2 arg2, T3 arg3)
+	public static void TraceFormat<T1, T2, T3>(string format, T1 argument1, T2 argument2, T3 argument3)
 	{
 		if (TraceEnabled)
 		{
-			Log.Trace(CultureInfo.InvariantCulture, arg0, arg1, arg2, arg3);
+			Log.Trace(CultureInfo.InvariantCulture, format, argument1, argument2, argument3);
 		}
 	}
 
-	public static void TraceFormat<T1, T2, T3, T4>(string arg0, T1 arg1, T2 arg2, T3 arg3, T4 arg4)
+	public static void TraceFormat<T1, T2, T3, T4>(string format, T1 argument1, T2 argument2, T3 argument3, T4 argument4)
 	{
 		if (TraceEnabled)
 		{
-			Log.Trace(CultureInfo.InvariantCulture, arg0, new object[] { arg1, arg2, arg3, arg4 });
+			Log.Trace(CultureInfo.InvariantCulture, format, new object[] { argument1, argument2, argument3, argument4 });
 		}
 	}
 
-	public static void Info(string arg0)
+	public static void Info(string message)
 	{
-		Log.Info(arg0);
+		Log.Info(message);
 	}
 
-	public static void InfoIf(bool arg0, string arg1)
+	public static void InfoIf(bool condition, string message)
 	{
-		if (arg0)
+		if (condition)
 		{
-			Log.Info(arg1);
+			Log.Info(message);
 		}
 	}
 
 	/// <summary>
-	/// arg1 defaults, through CallerMemberName, to the calling member's name and is logged as the
+	/// message defaults, through CallerMemberName, to the calling member's name and is logged as the
 	/// message.
 	/// </summary>
-	public static void LogError(Exception arg0, [CallerMemberName] string arg1 = "")
+	public static void LogError(Exception ex, [CallerMemberName] string message = "")
 	{
-		Log.Error(arg0, arg1);
+		Log.Error(ex, message);
 	}
 
-	public static void LogError(string arg0)
+	public static void LogError(string message)
 	{
-		Log.Error(arg0);
+		Log.Error(message);
 	}
 
-	public static void LogFatal(Exception arg0, [CallerMemberName] string arg1 = "")
+	public static void LogFatal(Exception ex, [CallerMemberName] string message = "")
 	{
-		Log.Fatal(arg0, arg1);
+		Log.Fatal(ex, message);
 	}
 
-	public static string GetCallerName([CallerMemberName] string arg0 = "")
+	public static string GetCallerName([CallerMemberName] string callerName = "")
 	{
-		return arg0;
+		return callerName;
 	}
 }

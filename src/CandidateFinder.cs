@@ -6,34 +6,34 @@ internal static class CandidateFinder
 {
 	/// <summary>
 	/// Tries three passes in order, each returning its first hit: muf equal to mob (only when mpb
-	/// is set), then mue equal to moa, then kpa(arg1) &gt;= 0. A null entry gives null.
+	/// is set), then mue equal to moa, then kpa(file) &gt;= 0. A null entry gives null.
 	/// </summary>
-	public static Candidate FindBestMatch(this IList<Candidate> arg0, FileEntry3 arg1)
+	public static Candidate FindBestMatch(this IList<Candidate> candidates, FileEntry3 file)
 	{
 		Candidate specific = null;
-		if (arg1 == null)
+		if (file == null)
 			return null;
-		if (arg1.mpb)
+		if (file.mpb)
 		{
-			specific = arg0.FirstOrDefault(item =>
+			specific = candidates.FirstOrDefault(item =>
 			{
-				return item.ShaHash == arg1.mob;
+				return item.ShaHash == file.mob;
 			});
 
 		}
 		if (specific != null)
 			return specific;
 
-		specific = arg0.FirstOrDefault(item =>
+		specific = candidates.FirstOrDefault(item =>
 		{
-			return item.QuickHash == arg1.moa;
+			return item.QuickHash == file.moa;
 		});
 		if (specific != null)
 			return specific;
 
-		return arg0.FirstOrDefault((item) =>
+		return candidates.FirstOrDefault((item) =>
 		{
-			return item.IndexOf(arg1) >= 0;
+			return item.IndexOf(file) >= 0;
 		});
 	}
 }

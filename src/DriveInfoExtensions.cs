@@ -8,27 +8,27 @@ internal static class DriveInfoExtensions
 	/// <summary>
 	/// The key is PNPDeviceID and SerialNumber joined by "+". A null drive gives an empty key.
 	/// </summary>
-	public static string GetKey(this WmiDiskDriveInfo arg0)
+	public static string GetKey(this WmiDiskDriveInfo drive)
 	{
-		if (arg0 == null)
+		if (drive == null)
 		{
 			return string.Empty;
 		}
-		return arg0.PNPDeviceID + "+" + arg0.SerialNumber;
+		return drive.PNPDeviceID + "+" + drive.SerialNumber;
 	}
 
 	/// <summary>
 	/// Adds the dictionary keys whose value is this drive's key or one of its letters, then sorts
 	/// them together with the drive's letters. Duplicates are kept.
 	/// </summary>
-	public static IEnumerable<string> GetSortedDriveLetters(this WmiDiskDriveInfo arg0, Dictionary<string, string> arg1)
+	public static IEnumerable<string> GetSortedDriveLetters(this WmiDiskDriveInfo drive, Dictionary<string, string> labels)
 	{
-		string[] letters = arg0.DriveLetters;
-		List<string> matched = (from e in arg1
-			where e.Value == arg0.GetKey() || letters.Any(c => c.EqualsIgnoreCase(e.Value))
+		string[] letters = drive.DriveLetters;
+		List<string> matched = (from e in labels
+			where e.Value == drive.GetKey() || letters.Any(letter => letter.EqualsIgnoreCase(e.Value))
 			select e.Key).ToList();
-		return from i in letters.Concat(matched)
-			orderby i
-			select i;
+		return from letter in letters.Concat(matched)
+			orderby letter
+			select letter;
 	}
 }

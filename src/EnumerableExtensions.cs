@@ -9,26 +9,26 @@ internal static class EnumerableExtensions
     /// Lists are checked by Count without enumerating. Other sequences are started once by Any,
     /// which a one-shot sequence cannot repeat.
     /// </summary>
-    public static bool IsNullOrEmpty<T>([ValueFlag(false)] this IEnumerable<T>? self)
+    public static bool IsNullOrEmpty<T>([ValueFlag(false)] this IEnumerable<T>? source)
     {
-        if (self is IList<T> l)
-            return l.Count == 0;
+        if (source is IList<T> list)
+            return list.Count == 0;
 
-        return self == null || !self.Any();
+        return source == null || !source.Any();
     }
 
-    public static bool IsEmptyCollection<T>(this ICollection<T>? self) => self is not { Count: > 0 };
+    public static bool IsEmptyCollection<T>(this ICollection<T>? collection) => collection is not { Count: > 0 };
 
     /// <summary>
     /// Stops reading after count items. A count of zero or less returns true for any non-empty
     /// sequence and false for an empty one.
     /// </summary>
-    public static bool HasAtLeast<T>(this IEnumerable<T>? e, int count)
+    public static bool HasAtLeast<T>(this IEnumerable<T>? source, int count)
     {
-        if (e is null)
+        if (source is null)
             return false;
 
-        foreach (var unused in e)
+        foreach (var unused in source)
         {
             if (--count <= 0)
                 return true;

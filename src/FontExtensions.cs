@@ -8,33 +8,33 @@ internal static class FontExtensions
 	/// A failed Font construction is logged and the input font is returned unchanged, so no
 	/// exception reaches the caller.
 	/// </summary>
-	public static Font WithStyle(this Font arg0, FontStyle arg1)
+	public static Font WithStyle(this Font font, FontStyle style)
 	{
 		try
 		{
-			return new Font(arg0, arg1);
+			return new Font(font, style);
 		}
-		catch (Exception loggerEx)
+		catch (Exception ex)
 		{
-			AppLog.LogError(loggerEx, ResourceLookup.GetString(1379));
+			AppLog.LogError(ex, ResourceLookup.GetString(1379));
 		}
-		return arg0;
+		return font;
 	}
 
 	/// <summary>
 	/// Keeps only the family, so style and unit take the Font constructor defaults. On failure the
 	/// input font comes back.
 	/// </summary>
-	public static Font WithSize(this Font arg0, float arg1)
+	public static Font WithSize(this Font font, float size)
 	{
 		try
 		{
-			return new Font(arg0.FontFamily, arg1);
+			return new Font(font.FontFamily, size);
 		}
-		catch (Exception loggerEx)
+		catch (Exception ex)
 		{
-			AppLog.LogError(loggerEx, ResourceLookup.GetString(1380));
+			AppLog.LogError(ex, ResourceLookup.GetString(1380));
 		}
-		return arg0;
+		return font;
 	}
 }

@@ -10,91 +10,91 @@ using System.Windows.Forms;
 /// </summary>
 public static class GraphicsExtensions
 {
-	public static void DrawIconSafe(this Graphics arg0, Icon arg1, int arg2, int arg3)
+	public static void DrawIconSafe(this Graphics graphics, Icon icon, int x, int y)
 	{
 		try
 		{
-			arg0.DrawIcon(arg1, arg2, arg3);
+			graphics.DrawIcon(icon, x, y);
 		}
-		catch (Exception loggerEx)
+		catch (Exception ex)
 		{
-			AppLog.LogError(loggerEx, ResourceLookup.GetString(1381));
+			AppLog.LogError(ex, ResourceLookup.GetString(1381));
 		}
 	}
 
-	public static void DrawImageSafe(this Graphics arg0, Image arg1, int arg2, int arg3, int arg4, int arg5)
+	public static void DrawImageSafe(this Graphics graphics, Image image, int x, int y, int width, int height)
 	{
 		try
 		{
-			arg0.DrawImage(arg1, arg2, arg3, arg4, arg5);
+			graphics.DrawImage(image, x, y, width, height);
 		}
-		catch (Exception loggerEx)
+		catch (Exception ex)
 		{
-			AppLog.LogError(loggerEx, ResourceLookup.GetString(1382));
+			AppLog.LogError(ex, ResourceLookup.GetString(1382));
 		}
 	}
 
-	public static void DrawImageInRectangle(this Graphics arg0, Image arg1, Rectangle arg2)
+	public static void DrawImageInRectangle(this Graphics graphics, Image image, Rectangle rectangle)
 	{
 		try
 		{
 			// The null-conditional skips drawing for a null Graphics without logging. The other
 			// wrappers would catch and log a NullReferenceException instead.
-			arg0?.DrawImage(arg1, arg2);
+			graphics?.DrawImage(image, rectangle);
 		}
-		catch (Exception loggerEx)
+		catch (Exception ex)
 		{
 			// Shares message key 1382 with the other image overloads, so the log entry alone does
 			// not tell which overload failed.
-			AppLog.LogError(loggerEx, ResourceLookup.GetString(1382));
+			AppLog.LogError(ex, ResourceLookup.GetString(1382));
 		}
 	}
 
-	public static void DrawImageAtPoint(this Graphics arg0, Image arg1, Point arg2)
+	public static void DrawImageAtPoint(this Graphics graphics, Image image, Point point)
 	{
 		try
 		{
-			arg0.DrawImage(arg1, arg2);
+			graphics.DrawImage(image, point);
 		}
-		catch (Exception loggerEx)
+		catch (Exception ex)
 		{
-			AppLog.LogError(loggerEx, ResourceLookup.GetString(1382));
+			AppLog.LogError(ex, ResourceLookup.GetString(1382));
 		}
 	}
 
-	public static void DrawLineSafe(this Graphics arg0, Pen arg1, int arg2, int arg3, int arg4, int arg5)
+	public static void DrawLineSafe(this Graphics graphics, Pen pen, int x1, int y1, int x2, int y2)
 	{
 		try
 		{
-			arg0.DrawLine(arg1, arg2, arg3, arg4, arg5);
+			graphics.DrawLine(pen, x1, y1, x2, y2);
 		}
-		catch (Exception loggerEx)
+		catch (Exception ex)
 		{
-			AppLog.LogError(loggerEx, ResourceLookup.GetString(1383));
+			AppLog.LogError(ex, ResourceLookup.GetString(1383));
 		}
 	}
 
-	public static void FillRectangleSafe(this Graphics arg0, Brush arg1, Rectangle arg2)
+	public static void FillRectangleSafe(this Graphics graphics, Brush brush, Rectangle rectangle)
 	{
 		try
 		{
-			arg0.FillRectangle(arg1, arg2);
+			graphics.FillRectangle(brush, rectangle);
 		}
-		catch (Exception loggerEx)
+		catch (Exception ex)
 		{
-			AppLog.LogError(loggerEx, ResourceLookup.GetString(1384));
+			AppLog.LogError(ex, ResourceLookup.GetString(1384));
 		}
 	}
 
-	public static void DrawRectangleSafe(this Graphics arg0, Pen arg1, Rectangle arg2)
+	public static void DrawRectangleSafe(this Graphics graphics, Pen pen, Rectangle rectangle)
 	{
 		try
 		{
-			arg0.DrawRectangle(arg1, arg2);
+			graphics.DrawRectangle(pen, rectangle);
 		}
-		catch (Exception loggerEx)
+		catch (Exception ex)
 		{
-			AppLog.LogError(loggerEx, ResourceLookup.GetString(1385));
+			AppLog.LogError(ex, ResourceLookup.GetString(1385));
 		}
 	}
 
@@ -102,27 +102,27 @@ public static class GraphicsExtensions
 	/// Takes IDeviceContext, so any device context that TextRenderer accepts works here, not only
 	/// Graphics.
 	/// </summary>
-	public static void DrawTextSafe(this IDeviceContext arg0, string arg1, Font arg2, Rectangle arg3, Color arg4, TextFormatFlags arg5)
+	public static void DrawTextSafe(this IDeviceContext deviceContext, string text, Font font, Rectangle bounds, Color foreColor, TextFormatFlags flags)
 	{
 		try
 		{
-			TextRenderer.DrawText(arg0, arg1, arg2, arg3, arg4, arg5);
+			TextRenderer.DrawText(deviceContext, text, font, bounds, foreColor, flags);
 		}
-		catch (Exception loggerEx)
+		catch (Exception ex)
 		{
-			AppLog.LogError(loggerEx, ResourceLookup.GetString(1386));
+			AppLog.LogError(ex, ResourceLookup.GetString(1386));
 		}
 	}
 
-	public static void DrawLinesSafe(this Graphics arg0, Pen arg1, Point[] arg2)
+	public static void DrawLinesSafe(this Graphics graphics, Pen pen, Point[] points)
 	{
 		try
 		{
-			arg0.DrawLines(arg1, arg2);
+			graphics.DrawLines(pen, points);
 		}
-		catch (Exception loggerEx)
+		catch (Exception ex)
 		{
-			AppLog.LogError(loggerEx, ResourceLookup.GetString(1387));
+			AppLog.LogError(ex, ResourceLookup.GetString(1387));
 		}
 	}
 }

@@ -6,22 +6,22 @@ using System.Drawing;
 /// </summary>
 public static class PointExtensions
 {
-	public static Point OffsetX(this Point arg0, int arg1)
+	public static Point OffsetX(this Point point, int dx)
 	{
-		arg0.X += arg1;
-		return arg0;
+		point.X += dx;
+		return point;
 	}
 
-	public static Point OffsetY(this Point arg0, int arg1)
+	public static Point OffsetY(this Point point, int dy)
 	{
-		arg0.Y += arg1;
-		return arg0;
+		point.Y += dy;
+		return point;
 	}
 
-	public static Point Offset(this Point arg0, Point arg1)
+	public static Point Offset(this Point point, Point offset)
 	{
-		arg0.X += arg1.X;
-		arg0.Y += arg1.Y;
-		return arg0;
+		point.X += offset.X;
+		point.Y += offset.Y;
+		return point;
 	}
 }

@@ -6,15 +6,15 @@ using System.Drawing;
 /// </summary>
 public static class RectangleExtensions
 {
-	public static Rectangle WithLocation(this Rectangle arg0, Point arg1)
+	public static Rectangle WithLocation(this Rectangle rectangle, Point location)
 	{
-		arg0.Location = arg1;
-		return arg0;
+		rectangle.Location = location;
+		return rectangle;
 	}
 
-	public static Rectangle ExpandWidth(this Rectangle arg0, int arg1)
+	public static Rectangle ExpandWidth(this Rectangle rectangle, int extraWidth)
 	{
-		arg0.Width += arg1;
-		return arg0;
+		rectangle.Width += extraWidth;
+		return rectangle;
 	}
 }

@@ -66,49 +66,49 @@ internal sealed class Counter
 		return Interlocked.Decrement(ref _value);
 	}
 
-	public int Add(int arg0)
+	public int Add(int amount)
 	{
 		// Returns the value after adding, and a negative argument subtracts. Example: value 5,
 		// Add(-2) returns 3.
-		return Interlocked.Add(ref _value, arg0);
+		return Interlocked.Add(ref _value, amount);
 	}
 
 	/// <summary>
 	/// The addition.
 	/// </summary>
-	/// <param name="arg0">
-	/// The arg 0.
+	/// <param name="left">
+	/// The left operand.
 	/// </param>
-	/// <param name="arg1">
-	/// The arg 1.
+	/// <param name="right">
+	/// The right operand.
 	/// </param>
 	/// <returns>
 	/// The <see cref="Counter"/>.
 	/// </returns>
-	public static Counter Plus(Counter arg0, Counter arg1)
+	public static Counter Plus(Counter left, Counter right)
 	{
 		// Returns a new counter and leaves both arguments unchanged. Example: 7 and 5 give a
 		// counter holding 12.
-		return new Counter(arg0.Value + arg1.Value);
+		return new Counter(left.Value + right.Value);
 	}
 
 	/// <summary>
 	/// The subtraction.
 	/// </summary>
-	/// <param name="arg0">
-	/// The arg 0.
+	/// <param name="left">
+	/// The left operand.
 	/// </param>
-	/// <param name="arg1">
-	/// The arg 1.
+	/// <param name="right">
+	/// The right operand.
 	/// </param>
 	/// <returns>
 	/// The <see cref="Counter"/>.
 	/// </returns>
-	public static Counter Minus(Counter arg0, Counter arg1)
+	public static Counter Minus(Counter left, Counter right)
 	{
 		// Example: 10 minus 4 gives a new counter holding 6, and a negative result is kept as it
 		// is.
-		return new Counter(arg0.Value - arg1.Value);
+		return new Counter(left.Value - right.Value);
 	}
 
 	/// <summary>
@@ -116,34 +116,34 @@ internal sealed class Counter
 	/// building a second counter. Example: with value 3, IsAtMost(c, 3) is true and IsBelow(c, 3)
 	/// is false.
 	/// </summary>
-	public static bool IsEqual(Counter arg0, int arg1)
+	public static bool IsEqual(Counter counter, int value)
 	{
-		return arg0._value == arg1;
+		return counter._value == value;
 	}
 
-	public static bool IsNotEqual(Counter arg0, int arg1)
+	public static bool IsNotEqual(Counter counter, int value)
 	{
-		return arg0._value != arg1;
+		return counter._value != value;
 	}
 
-	public static bool IsAtMost(Counter arg0, int arg1)
+	public static bool IsAtMost(Counter counter, int value)
 	{
-		return arg0._value <= arg1;
+		return counter._value <= value;
 	}
 
-	public static bool IsAtLeast(Counter arg0, int arg1)
+	public static bool IsAtLeast(Counter counter, int value)
 	{
-		return arg0._value >= arg1;
+		return counter._value >= value;
 	}
 
-	public static bool IsBelow(Counter arg0, int arg1)
+	public static bool IsBelow(Counter counter, int value)
 	{
-		return arg0._value < arg1;
+		return counter._value < value;
 	}
 
-	public static bool IsAbove(Counter arg0, int arg1)
+	public static bool IsAbove(Counter counter, int value)
 	{
-		return arg0._value > arg1;
+		return counter._value > value;
 	}
 
 	/// <summary>
@@ -160,34 +160,34 @@ internal sealed class Counter
 	/// <summary>
 	/// The to string.
 	/// </summary>
-	/// <param name="arg0">
-	/// The arg 0.
+	/// <param name="format">
+	/// The format.
 	/// </param>
 	/// <returns>
 	/// The <see cref="string"/>.
 	/// </returns>
-	public string ToString3(string arg0)
+	public string ToString3(string format)
 	{
-		// arg0 is an int format string applied under the current culture. Example: with an en-US
+		// format is an int format string applied under the current culture. Example: with an en-US
 		// culture, "N0" turns 1234567 into "1,234,567".
-		return _value.ToString(arg0);
+		return _value.ToString(format);
 	}
 
 	/// <summary>
 	/// The to string.
 	/// </summary>
-	/// <param name="arg0">
-	/// The arg 0.
+	/// <param name="format">
+	/// The format.
 	/// </param>
-	/// <param name="arg1">
-	/// The arg 1.
+	/// <param name="provider">
+	/// The format provider.
 	/// </param>
 	/// <returns>
 	/// The <see cref="string"/>.
 	/// </returns>
-	public string ToString2(string arg0, IFormatProvider arg1)
+	public string ToString2(string format, IFormatProvider provider)
 	{
-		return _value.ToString(arg0, arg1);
+		return _value.ToString(format, provider);
 	}
 
 	/// <summary>
@@ -281,75 +281,75 @@ internal sealed class LongCounter : IFormattable
 		return Interlocked.Decrement(ref _value);
 	}
 
-	public long Add(long arg0)
+	public long Add(long amount)
 	{
 		// Returns the total after adding, and a negative argument subtracts. Example: value 100,
 		// Add(50) returns 150.
-		return Interlocked.Add(ref _value, arg0);
+		return Interlocked.Add(ref _value, amount);
 	}
 
 	/// <summary>
 	/// The addition.
 	/// </summary>
-	/// <param name="arg0">
-	/// The arg 0.
+	/// <param name="left">
+	/// The left operand.
 	/// </param>
-	/// <param name="arg1">
-	/// The arg 1.
+	/// <param name="right">
+	/// The right operand.
 	/// </param>
 	/// <returns>
 	/// The <see cref="LongCounter"/>.
 	/// </returns>
-	public static LongCounter Plus(LongCounter arg0, LongCounter arg1)
+	public static LongCounter Plus(LongCounter left, LongCounter right)
 	{
-		return new LongCounter(arg0.Value + arg1.Value);
+		return new LongCounter(left.Value + right.Value);
 	}
 
 	/// <summary>
 	/// The subtraction.
 	/// </summary>
-	/// <param name="arg0">
-	/// The arg 0.
+	/// <param name="left">
+	/// The left operand.
 	/// </param>
-	/// <param name="arg1">
-	/// The arg 1.
+	/// <param name="right">
+	/// The right operand.
 	/// </param>
 	/// <returns>
 	/// The <see cref="LongCounter"/>.
 	/// </returns>
-	public static LongCounter Minus(LongCounter arg0, LongCounter arg1)
+	public static LongCounter Minus(LongCounter left, LongCounter right)
 	{
-		return new LongCounter(arg0.Value - arg1.Value);
+		return new LongCounter(left.Value - right.Value);
 	}
 
-	public static bool IsEqual(LongCounter arg0, long arg1)
+	public static bool IsEqual(LongCounter counter, long value)
 	{
-		return arg0._value == arg1;
+		return counter._value == value;
 	}
 
-	public static bool IsNotEqual(LongCounter arg0, long arg1)
+	public static bool IsNotEqual(LongCounter counter, long value)
 	{
-		return arg0._value != arg1;
+		return counter._value != value;
 	}
 
-	public static bool IsAtMost(LongCounter arg0, long arg1)
+	public static bool IsAtMost(LongCounter counter, long value)
 	{
-		return arg0._value <= arg1;
+		return counter._value <= value;
 	}
 
-	public static bool IsAtLeast(LongCounter arg0, long arg1)
+	public static bool IsAtLeast(LongCounter counter, long value)
 	{
-		return arg0._value >= arg1;
+		return counter._value >= value;
 	}
 
-	public static bool IsBelow(LongCounter arg0, long arg1)
+	public static bool IsBelow(LongCounter counter, long value)
 	{
-		return arg0._value < arg1;
+		return counter._value < value;
 	}
 
-	public static bool IsAbove(LongCounter arg0, long arg1)
+	public static bool IsAbove(LongCounter counter, long value)
 	{
-		return arg0._value > arg1;
+		return counter._value > value;
 	}
 
 	/// <summary>
@@ -366,25 +366,25 @@ internal sealed class LongCounter : IFormattable
 	/// <summary>
 	/// The to string.
 	/// </summary>
-	/// <param name="arg0">
-	/// The arg 0.
+	/// <param name="format">
+	/// The format.
 	/// </param>
 	/// <returns>
 	/// The <see cref="string"/>.
 	/// </returns>
-	public string ToString4(string arg0)
+	public string ToString4(string format)
 	{
-		return _value.ToString(arg0);
+		return _value.ToString(format);
 	}
 
 	/// <summary>
 	/// The to string.
 	/// </summary>
 	/// <param name="format">
-	/// The arg 0.
+	/// The format.
 	/// </param>
 	/// <param name="provider">
-	/// The arg 1.
+	/// The format provider.
 	/// </param>
 	/// <returns>
 	/// The <see cref="string"/>.
