@@ -330,7 +330,7 @@ partial class ConfigForm
                 // open user manual about command
                 var locals = new[]
                 {
-                    Localizer.Cult,
+                    Localizer.LanguageCode,
                     System.Globalization.CultureInfo.CurrentCulture.Name
                     , System.Globalization.CultureInfo.CurrentCulture.TwoLetterISOLanguageName
                     , System.Globalization.CultureInfo.CurrentCulture.Parent.Name

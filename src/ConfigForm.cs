@@ -82,7 +82,7 @@ internal partial class ConfigForm : Form, ILocalizable
 
     /// <summary>
     /// Called from the timer after typing pauses. It clears the log and passes the current input to
-    /// CancelCommands, which reports through AppendLog.
+    /// ValidateCommands, which reports through AppendLog.
     /// </summary>
     private void OnInputPaused()
     {
@@ -93,7 +93,7 @@ internal partial class ConfigForm : Form, ILocalizable
 
         logTextBox.Text = string.Empty;
 
-        mainModel.CancelCommands(inpuTextBox.Text, AppendLog);
+        mainModel.ValidateCommands(inpuTextBox.Text, AppendLog);
     }
 
     void ILocalizable.ApplyTranslations(Dictionary<string, string> texts) => ApplyLanguage(texts);

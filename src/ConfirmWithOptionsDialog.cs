@@ -69,53 +69,52 @@ sealed class ConfirmWithOptionsDialog : Form {
         form.checkBox2.Visible = StringExtensions.HasValue(checkBox2Text);
         form.checkBox2.Text = checkBox2Text;
         form.checkBox2.Checked = isChecked2;
-        ConfirmWithOptionsDialog mf = form;
 
         if (StringExtensions.HasValue(checkBoxToolTip)) {
-            mf.tipInfo.SetToolTip(mf.checkBox, checkBoxToolTip);
+            form.tipInfo.SetToolTip(form.checkBox, checkBoxToolTip);
         }
 
         if (StringExtensions.HasValue(checkBox2ToolTip)) {
-            mf.tipInfo.SetToolTip(mf.checkBox2, checkBox2ToolTip);
+            form.tipInfo.SetToolTip(form.checkBox2, checkBox2ToolTip);
         }
 
         if (buttons == MessageBoxButtons.YesNo || buttons == MessageBoxButtons.YesNoCancel) {
-            mf.btnYes.Visible = true;
-            mf.btnNo.Visible = true;
-            mf.btnYes.Text = StringTable.Message005;
-            mf.btnNo.Text = StringTable.Message006;
+            form.btnYes.Visible = true;
+            form.btnNo.Visible = true;
+            form.btnYes.Text = StringTable.Message005;
+            form.btnNo.Text = StringTable.Message006;
             // Yes/No/Cancel shows the OK button as Cancel, right of Yes and No, which move left.
-            mf.btnOk.Visible = buttons == MessageBoxButtons.YesNoCancel;
-            mf.AcceptButton = mf.btnYes;
-            if (mf.btnOk.Visible) {
-                mf.btnOk.Text = "Cancel";
-                mf.btnOk.DialogResult = DialogResult.Cancel;
-                mf.CancelButton = mf.btnOk;
-                int step = mf.btnNo.Left - mf.btnYes.Left;
-                mf.btnYes.Left -= step;
-                mf.btnNo.Left -= step;
+            form.btnOk.Visible = buttons == MessageBoxButtons.YesNoCancel;
+            form.AcceptButton = form.btnYes;
+            if (form.btnOk.Visible) {
+                form.btnOk.Text = "Cancel";
+                form.btnOk.DialogResult = DialogResult.Cancel;
+                form.CancelButton = form.btnOk;
+                int step = form.btnNo.Left - form.btnYes.Left;
+                form.btnYes.Left -= step;
+                form.btnNo.Left -= step;
             }
         } else if (buttons == MessageBoxButtons.OK || buttons == MessageBoxButtons.OKCancel) {
-            mf.btnYes.Visible = false;
-            mf.btnNo.Visible = false;
-            mf.btnOk.Visible = true;
-            mf.btnOk.Text = StringTable.Message003;
-            mf.AcceptButton = mf.btnOk;
+            form.btnYes.Visible = false;
+            form.btnNo.Visible = false;
+            form.btnOk.Visible = true;
+            form.btnOk.Text = StringTable.Message003;
+            form.AcceptButton = form.btnOk;
         }
 
         if (IconByImage[icon] != null) {
             try {
-                mf.pictureIcon.Image = IconByImage[icon].ToBitmap();
+                form.pictureIcon.Image = IconByImage[icon].ToBitmap();
             } catch(Exception e) {
                 AppLog.LogError(e, ResourceLookup.GetString(1460));
             }
         }
 
-        mf.ShowInTaskbar = System.Threading.Thread.CurrentThread.IsBackground;
-        var result = mf.ShowDialog();
-        isChecked = mf.checkBox.Checked;
+        form.ShowInTaskbar = System.Threading.Thread.CurrentThread.IsBackground;
+        var result = form.ShowDialog();
+        isChecked = form.checkBox.Checked;
 
-        isChecked2 = mf.checkBox2.Checked;
+        isChecked2 = form.checkBox2.Checked;
         return result;
     }
 

@@ -12,9 +12,6 @@ using System.Windows.Forms;
 /// </summary>
 internal sealed partial class FormStyler
 {
-    /// <summary>The link mode that makes symbolic links: any mode other than the hard-link one.</summary>
-    private const LinkKind SymbolicLinkMode = (LinkKind)1;
-
     private readonly FileOperationLog operationLog = new FileOperationLog();
     private readonly UsageSummary operationStatistics = new UsageSummary();
     private LogViewerForm logViewer;

@@ -225,7 +225,7 @@ internal sealed partial class FormStyler : ILocalizable
     private void ExportLanguage()
     {
         string path;
-        using (var dialog = new SaveFileDialog { FileName = Localizer.Cult + Localizer.DictionaryFileExtension })
+        using (var dialog = new SaveFileDialog { FileName = Localizer.LanguageCode + Localizer.DictionaryFileExtension })
         {
             if (dialog.ShowDialog(this) != DialogResult.OK)
                 return;

@@ -94,7 +94,7 @@ internal sealed partial class FormStyler
     public int GetGdiObjectCount() => Process.GetCurrentProcess().HandleCount;
 
     /// <summary>The results list's font size, saved as the zoom level.</summary>
-    public int jcw() => (int)Math.Round(results.Font.Size);
+    public int GetResultsFontSize() => (int)Math.Round(results.Font.Size);
 
     protected override void OnFormClosed(FormClosedEventArgs e)
     {
@@ -116,7 +116,7 @@ internal sealed partial class FormStyler
         AddCommand(actions, "Actions.Delete", "Delete marked files", DeleteMarked);
         AddCommand(actions, "Actions.Recycle", "Send marked files to trash", RecycleMarked);
         AddCommand(actions, "Actions.HardLink", "Replace marked files with hard links", () => LinkMarked(LinkKind.HardLink));
-        AddCommand(actions, "Actions.SymbolicLink", "Replace marked files with symbolic links", () => LinkMarked(SymbolicLinkMode));
+        AddCommand(actions, "Actions.SymbolicLink", "Replace marked files with symbolic links", () => LinkMarked(LinkKind.SymbolicLink));
         AddCommand(actions, "Actions.BreakLinks", "Break links of marked files", BreakLinks);
         AddCommand(actions, "Actions.Move", "Move marked files...", MoveMarked);
         AddCommand(actions, "Actions.Compress", "Compress marked files", CompressMarked);

@@ -38,7 +38,7 @@ internal partial class LicenseStore
     }
 
     /// <summary>Checks the lines without running them; each line the grammar does not know is reported.</summary>
-    public void CancelCommands(string text, Action<string> log) => Parse(text, log);
+    public void ValidateCommands(string text, Action<string> log) => Parse(text, log);
 
     /// <summary>The running commands; finished when none run.</summary>
     public Task Running { get; private set; } = Task.FromResult(0);

@@ -27,7 +27,7 @@ internal static class Localizer
         var culture = CultureInfo.CurrentUICulture;
         var code = new[] { culture.Name, culture.TwoLetterISOLanguageName }.FirstOrDefault(c => File.Exists(LanguageFilePath(c)));
         if (code == null) return;
-        Cult = code;
+        LanguageCode = code;
         DictionaryFile = new FileInfo(LanguageFilePath(code));
         CurrentTexts = ReadLanguageFile(DictionaryFile.FullName);
     }
@@ -36,7 +36,7 @@ internal static class Localizer
     public static Dictionary<string, string> CurrentTexts { get; private set; }
 
     /// <summary>The code of the loaded language, or DefaultLanguageCode when none is loaded.</summary>
-    public static string Cult { get; private set; } = DefaultLanguageCode;
+    public static string LanguageCode { get; private set; } = DefaultLanguageCode;
 
     /// <summary>The loaded language file, or null.</summary>
     public static FileInfo DictionaryFile { get; private set; }
@@ -56,7 +56,7 @@ internal static class Localizer
     public static string GetLangText(string key) => GetText(CurrentTexts, key, null, null);
 
     /// <summary>True when the windows show a language other than DefaultLanguageCode (a guess at its meaning).</summary>
-    public static bool UsesAlternateLanguage() => Cult != DefaultLanguageCode;
+    public static bool UsesAlternateLanguage() => LanguageCode != DefaultLanguageCode;
 
     public static bool IsWindowsPlatform() => Environment.OSVersion.Platform == PlatformID.Win32NT;
 

@@ -108,7 +108,7 @@ internal static class Program
             // and SearchSettings.HasCache is set.
             if (!ArchiveReader.IsAdministrator() && !Debugger.IsAttached && SearchSettings.HasCache)
             {
-                var args2 = string.Join(" ", args.Select(ProcessStartArgumentProcsessed));
+                var args2 = string.Join(" ", args.Select(QuoteArgument));
                 var psi = new ProcessStartInfo(exeFile, args2) { Verb = ResourceLookup.GetString(56), UseShellExecute = true };
                 try
                 {
@@ -131,14 +131,14 @@ internal static class Program
             // These handlers are added only after the relaunch decision, so a process that merely
             // relaunches itself never registers them.
             Application.ThreadException += SwallowApplicationExceptions;
-            AppDomain.CurrentDomain.UnhandledException += MakingWinFormsAppCrash;
+            AppDomain.CurrentDomain.UnhandledException += OnUnhandledException;
 
-            // The WMI query runs without being awaited, so it does not delay the form. MB stays
+            // The WMI query runs without being awaited, so it does not delay the form. HardwareId stays
             // empty until it finishes, and any report sent earlier carries an empty value.
             _ = Task.Run(() =>
             {
-                MB = ReadHardwareId();
-                AppLog.Log.Info(string.Format(ResourceLookup.GetString(2079), FrameworkDescription, MB, osVersion, 8 * IntPtr.Size,
+                HardwareId = ReadHardwareId();
+                AppLog.Log.Info(string.Format(ResourceLookup.GetString(2079), FrameworkDescription, HardwareId, osVersion, 8 * IntPtr.Size,
                                                  Vector<byte>.Count, Vector.IsHardwareAccelerated));
             });
 
@@ -215,14 +215,14 @@ internal static class Program
     /// a leading quote and the suffix from lookup 66. A lone quote character counts as already
     /// quoted.
     /// </summary>
-    private static string ProcessStartArgumentProcsessed(string arg) =>
+    private static string QuoteArgument(string arg) =>
         (arg.StartsWith("\"", StringComparison.Ordinal) && arg.EndsWith("\"", StringComparison.Ordinal) ? arg : "\"" + arg + ResourceLookup.GetString(66));
 
     /// <summary>
     /// ExceptionObject need not be an Exception. In that case it arrives as null and no report is
     /// made.
     /// </summary>
-    private static void MakingWinFormsAppCrash(object sender, UnhandledExceptionEventArgs args) =>
+    private static void OnUnhandledException(object sender, UnhandledExceptionEventArgs args) =>
         SendExceptionReport(args.ExceptionObject as Exception, ResourceLookup.GetString(70), true);
 
     /// <summary>
@@ -235,7 +235,7 @@ internal static class Program
         SendExceptionReport(args.Exception, ResourceLookup.GetString(72), false);
     }
 
-    private static void SendExceptionReport(Exception ex, string additionalInfo, bool ShowMsgBoxsQuestion = true)
+    private static void SendExceptionReport(Exception ex, string additionalInfo, bool askUser = true)
     {
         // A null exception is not even logged.
         if (ex == null)
@@ -261,15 +261,15 @@ internal static class Program
 
         var msg = StringExtensions.FormatWith(StringTable.Message175, ex);
         msg += ResourceLookup.GetString(76) + StringTable.Message176;
-        if (ShowMsgBoxsQuestion)
+        if (askUser)
         {
             // The flag is reused for the user's answer: only Yes sends, while No and Cancel both
             // stop here.
-            ShowMsgBoxsQuestion = MessageBox.Show(msg, StringTable.Message174, MessageBoxButtons.YesNoCancel,
+            askUser = MessageBox.Show(msg, StringTable.Message174, MessageBoxButtons.YesNoCancel,
                                                   MessageBoxIcon.Error) == DialogResult.Yes;
         }
 
-        if (!ShowMsgBoxsQuestion)
+        if (!askUser)
             return;
 
         try
@@ -280,7 +280,7 @@ internal static class Program
                           + string.Format(ResourceLookup.GetString(78), ex)
                           + ResourceLookup.GetString(79) + SearchSettings.Instance.LastSourceFilter + "]"
                           + string.Format(ResourceLookup.GetString(80), dotNetVersion, FrameworkDescription)
-                          + string.Format(ResourceLookup.GetString(81), systemVersion, MB)
+                          + string.Format(ResourceLookup.GetString(81), systemVersion, HardwareId)
                           + ResourceLookup.GetString(82) + additionalInfo;
             if (overridingSizeMsg.Length > 0)
                 msgBody += "\n" + overridingSizeMsg;
@@ -378,7 +378,7 @@ internal static class Program
     /// <summary>
     /// This field is written by the background task in Main_impl and read by crash reports.
     /// </summary>
-    private static string MB = string.Empty;
+    private static string HardwareId = string.Empty;
 
     #endregion
 }
@@ -390,25 +390,25 @@ internal static class Program
 /// </summary>
 internal struct TimerPeriodScope : IDisposable
 {
-    private bool LazyResetTimerResolutionDisposed;
+    private bool periodChanged;
 
-    private uint LazyResetTimerResolutionCode;
+    private uint previousPeriod;
 
     #region [Methods and Operators]
 
     public static TimerPeriodScope Begin()
     {
         var ret = new TimerPeriodScope();
-        ret.LazyResetTimerResolutionDisposed = ArchiveReader.NativeMethods.SetTimerPeriod(1u, out ret.LazyResetTimerResolutionCode);
+        ret.periodChanged = ArchiveReader.NativeMethods.SetTimerPeriod(1u, out ret.previousPeriod);
 
         return ret;
     }
 
     public void Dispose()
     {
-        if (LazyResetTimerResolutionDisposed)
+        if (periodChanged)
         {
-            ArchiveReader.NativeMethods.SetTimerPeriod(LazyResetTimerResolutionCode, out _);
+            ArchiveReader.NativeMethods.SetTimerPeriod(previousPeriod, out _);
         }
     }
 

@@ -395,7 +395,7 @@ internal sealed class SearchSettings
                 {
                     xsPos.Add(new XAttribute(ResourceLookup.GetString(272), OutputFolder));
                 }
-                int zoom = FormStyler.Instance.jcw();
+                int zoom = FormStyler.Instance.GetResultsFontSize();
                 if (zoom > 0)
                 {
                     xsPos.Add(new XAttribute(ResourceLookup.GetString(273), zoom.ToString(CultureInfo.InvariantCulture)));

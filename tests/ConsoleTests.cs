@@ -68,7 +68,7 @@ public class ConsoleTests : IDisposable
         Assert.Contains("unknown option", log[1]);
 
         log.Clear();
-        model.CancelCommands("file [ maxParallelSearch:0, " + folder + " ]", log.Add);
+        model.ValidateCommands("file [ maxParallelSearch:0, " + folder + " ]", log.Add);
         Assert.Single(log);
     }
 
