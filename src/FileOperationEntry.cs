@@ -62,34 +62,34 @@ internal sealed class FileOperationEntry
         string detailsText;
         switch (Operation)
         {
-            case FileOperation.Rename:
+            case FileOperation.Recycle:
                 detailsText = StringExtensions.FormatWith(StringTable.Message116, OriginalPath);
                 break;
             case FileOperation.Delete:
                 detailsText = StringExtensions.FormatWith(StringTable.Message117, OriginalPath);
                 break;
-            case FileOperation.RenameFolder:
+            case FileOperation.RecycleDirectory:
                 detailsText = StringExtensions.FormatWith(StringTable.Message118, OriginalPath);
                 break;
-            case FileOperation.DeleteFolder:
+            case FileOperation.DeleteDirectory:
                 detailsText = StringExtensions.FormatWith(StringTable.Message119, OriginalPath);
                 break;
-            case FileOperation.Write:
+            case FileOperation.HardLink:
                 // Write, Refresh, Restore, MoveFolder, MoveFile and ReplaceReference pass
                 // SecondPath as a second format argument. Entries made with the two-argument
                 // constructor have a null SecondPath there.
                 detailsText = StringExtensions.FormatWith(StringTable.Message120, OriginalPath, SecondPath);
                 break;
-            case FileOperation.Refresh:
+            case FileOperation.SymbolicLink:
                 detailsText = StringExtensions.FormatWith(StringTable.Message121, OriginalPath, SecondPath);
                 break;
-            case FileOperation.Restore:
+            case FileOperation.BreakHardLink:
                 detailsText = StringExtensions.FormatWith(StringTable.Message122, OriginalPath, SecondPath);
                 break;
-            case FileOperation.MoveFolder:
+            case FileOperation.BreakSymbolicLink:
                 detailsText = StringExtensions.FormatWith(StringTable.Message123, OriginalPath, SecondPath);
                 break;
-            case FileOperation.MoveFile:
+            case FileOperation.Move:
                 detailsText = StringExtensions.FormatWith(StringTable.Message125, OriginalPath, SecondPath);
                 break;
             case FileOperation.ReplaceReference:
@@ -97,10 +97,10 @@ internal sealed class FileOperationEntry
                 break;
             // Create and CreateFolder, like the first four cases, format only OriginalPath, and
             // any SecondPath is left out.
-            case FileOperation.Create:
+            case FileOperation.Compress:
                 detailsText = StringExtensions.FormatWith(StringTable.Message128, OriginalPath);
                 break;
-            case FileOperation.CreateFolder:
+            case FileOperation.SkipCompression:
                 detailsText = StringExtensions.FormatWith(StringTable.Message129, OriginalPath);
                 break;
             // Any FileOperation value without its own case lands here and gives empty text, so a

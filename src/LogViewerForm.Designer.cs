@@ -15,20 +15,20 @@ internal sealed partial class LogViewerForm
     private ToolStripMenuItem _checkAllToolStripMenuItem;
     private ToolStripMenuItem uncheckAllToolStripMenuItem;
 
-    private CheckBox _configurationCheckbox;
-    private CheckBox _warnCheckbox;
+    private CheckBox _deleteFilesCheckbox;
+    private CheckBox _moveCheckbox;
     private GroupBox _groupBox1;
-    private CheckBox _nlogCheckbox;
-    private CheckBox _nlavidCheckbox;
+    private CheckBox _compressCheckbox;
+    private CheckBox _skipCompressionCheckbox;
     private Button _saveButton;
     private SaveFileDialog saveFileDialog1;
     private Timer _timer;
-    private CheckBox _dtmCheckbox;
-    private CheckBox _avroCheckbox;
-    private CheckBox _nlogInternalTiraceCheckbox;
-    private CheckBox _debugCheckbox;
-    private CheckBox _jsonCheckbox;
-    private CheckBox _ymlCheckbox;
+    private CheckBox _deleteFoldersCheckbox;
+    private CheckBox _breakSymbolicLinkCheckbox;
+    private CheckBox _replaceReferenceCheckbox;
+    private CheckBox _breakHardLinkCheckbox;
+    private CheckBox _symbolicLinkCheckbox;
+    private CheckBox _hardLinkCheckbox;
 
     protected override void Dispose(bool disposing)
     {
@@ -47,16 +47,16 @@ internal sealed partial class LogViewerForm
         contextMenuStrip1 = new System.Windows.Forms.ContextMenuStrip(components);
         _checkAllToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
         uncheckAllToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-        _configurationCheckbox = new System.Windows.Forms.CheckBox();
-        _dtmCheckbox = new System.Windows.Forms.CheckBox();
-        _ymlCheckbox = new System.Windows.Forms.CheckBox();
-        _jsonCheckbox = new System.Windows.Forms.CheckBox();
-        _avroCheckbox = new System.Windows.Forms.CheckBox();
-        _debugCheckbox = new System.Windows.Forms.CheckBox();
-        _warnCheckbox = new System.Windows.Forms.CheckBox();
-        _nlogInternalTiraceCheckbox = new System.Windows.Forms.CheckBox();
-        _nlogCheckbox = new System.Windows.Forms.CheckBox();
-        _nlavidCheckbox = new System.Windows.Forms.CheckBox();
+        _deleteFilesCheckbox = new System.Windows.Forms.CheckBox();
+        _deleteFoldersCheckbox = new System.Windows.Forms.CheckBox();
+        _hardLinkCheckbox = new System.Windows.Forms.CheckBox();
+        _symbolicLinkCheckbox = new System.Windows.Forms.CheckBox();
+        _breakSymbolicLinkCheckbox = new System.Windows.Forms.CheckBox();
+        _breakHardLinkCheckbox = new System.Windows.Forms.CheckBox();
+        _moveCheckbox = new System.Windows.Forms.CheckBox();
+        _replaceReferenceCheckbox = new System.Windows.Forms.CheckBox();
+        _compressCheckbox = new System.Windows.Forms.CheckBox();
+        _skipCompressionCheckbox = new System.Windows.Forms.CheckBox();
         _groupBox1 = new System.Windows.Forms.GroupBox();
         _saveButton = new System.Windows.Forms.Button();
         saveFileDialog1 = new System.Windows.Forms.SaveFileDialog();
@@ -81,16 +81,16 @@ internal sealed partial class LogViewerForm
         // _flowLayoutPanel
         // 
         _flowLayoutPanel.ContextMenuStrip = contextMenuStrip1;
-        _flowLayoutPanel.Controls.Add(_configurationCheckbox);
-        _flowLayoutPanel.Controls.Add(_dtmCheckbox);
-        _flowLayoutPanel.Controls.Add(_ymlCheckbox);
-        _flowLayoutPanel.Controls.Add(_jsonCheckbox);
-        _flowLayoutPanel.Controls.Add(_avroCheckbox);
-        _flowLayoutPanel.Controls.Add(_debugCheckbox);
-        _flowLayoutPanel.Controls.Add(_warnCheckbox);
-        _flowLayoutPanel.Controls.Add(_nlogInternalTiraceCheckbox);
-        _flowLayoutPanel.Controls.Add(_nlogCheckbox);
-        _flowLayoutPanel.Controls.Add(_nlavidCheckbox);
+        _flowLayoutPanel.Controls.Add(_deleteFilesCheckbox);
+        _flowLayoutPanel.Controls.Add(_deleteFoldersCheckbox);
+        _flowLayoutPanel.Controls.Add(_hardLinkCheckbox);
+        _flowLayoutPanel.Controls.Add(_symbolicLinkCheckbox);
+        _flowLayoutPanel.Controls.Add(_breakSymbolicLinkCheckbox);
+        _flowLayoutPanel.Controls.Add(_breakHardLinkCheckbox);
+        _flowLayoutPanel.Controls.Add(_moveCheckbox);
+        _flowLayoutPanel.Controls.Add(_replaceReferenceCheckbox);
+        _flowLayoutPanel.Controls.Add(_compressCheckbox);
+        _flowLayoutPanel.Controls.Add(_skipCompressionCheckbox);
         _flowLayoutPanel.Dock = DockStyle.Fill;
         _flowLayoutPanel.FlowDirection = FlowDirection.TopDown;
         _flowLayoutPanel.Location = new System.Drawing.Point(3, 16);
@@ -120,151 +120,151 @@ internal sealed partial class LogViewerForm
         uncheckAllToolStripMenuItem.Text = "Uncheck all";
         uncheckAllToolStripMenuItem.Click += context_menu_Click;
         // 
-        // _configurationCheckbox
+        // _deleteFilesCheckbox
         // 
-        _configurationCheckbox.AutoSize = true;
-        _configurationCheckbox.Checked = true;
-        _configurationCheckbox.CheckState = CheckState.Checked;
-        _configurationCheckbox.ContextMenuStrip = contextMenuStrip1;
-        _configurationCheckbox.Location = new System.Drawing.Point(3, 3);
-        _configurationCheckbox.Name = "_configurationCheckbox";
-        _configurationCheckbox.Size = new System.Drawing.Size(57, 17);
-        _configurationCheckbox.TabIndex = 0;
-        _configurationCheckbox.Tag = "config";
-        _configurationCheckbox.Text = "config";
-        _configurationCheckbox.UseVisualStyleBackColor = true;
-        _configurationCheckbox.CheckedChanged += checkbox_CheckedChanged;
+        _deleteFilesCheckbox.AutoSize = true;
+        _deleteFilesCheckbox.Checked = true;
+        _deleteFilesCheckbox.CheckState = CheckState.Checked;
+        _deleteFilesCheckbox.ContextMenuStrip = contextMenuStrip1;
+        _deleteFilesCheckbox.Location = new System.Drawing.Point(3, 3);
+        _deleteFilesCheckbox.Name = "_deleteFilesCheckbox";
+        _deleteFilesCheckbox.Size = new System.Drawing.Size(57, 17);
+        _deleteFilesCheckbox.TabIndex = 0;
+        _deleteFilesCheckbox.Tag = "config";
+        _deleteFilesCheckbox.Text = "config";
+        _deleteFilesCheckbox.UseVisualStyleBackColor = true;
+        _deleteFilesCheckbox.CheckedChanged += checkbox_CheckedChanged;
         // 
-        // _dtmCheckbox
+        // _deleteFoldersCheckbox
         // 
-        _dtmCheckbox.AutoSize = true;
-        _dtmCheckbox.Checked = true;
-        _dtmCheckbox.CheckState = CheckState.Checked;
-        _dtmCheckbox.ContextMenuStrip = contextMenuStrip1;
-        _dtmCheckbox.Location = new System.Drawing.Point(3, 26);
-        _dtmCheckbox.Name = "_dtmCheckbox";
-        _dtmCheckbox.Size = new System.Drawing.Size(133, 17);
-        _dtmCheckbox.TabIndex = 1;
-        _dtmCheckbox.Tag = "dtm";
-        _dtmCheckbox.Text = "Data Transfer Messages";
-        _dtmCheckbox.UseVisualStyleBackColor = true;
-        _dtmCheckbox.CheckedChanged += checkbox_CheckedChanged;
+        _deleteFoldersCheckbox.AutoSize = true;
+        _deleteFoldersCheckbox.Checked = true;
+        _deleteFoldersCheckbox.CheckState = CheckState.Checked;
+        _deleteFoldersCheckbox.ContextMenuStrip = contextMenuStrip1;
+        _deleteFoldersCheckbox.Location = new System.Drawing.Point(3, 26);
+        _deleteFoldersCheckbox.Name = "_deleteFoldersCheckbox";
+        _deleteFoldersCheckbox.Size = new System.Drawing.Size(133, 17);
+        _deleteFoldersCheckbox.TabIndex = 1;
+        _deleteFoldersCheckbox.Tag = "dtm";
+        _deleteFoldersCheckbox.Text = "Data Transfer Messages";
+        _deleteFoldersCheckbox.UseVisualStyleBackColor = true;
+        _deleteFoldersCheckbox.CheckedChanged += checkbox_CheckedChanged;
         // 
-        // _ymlCheckbox
+        // _hardLinkCheckbox
         // 
-        _ymlCheckbox.AutoSize = true;
-        _ymlCheckbox.Checked = true;
-        _ymlCheckbox.CheckState = CheckState.Checked;
-        _ymlCheckbox.ContextMenuStrip = contextMenuStrip1;
-        _ymlCheckbox.Location = new System.Drawing.Point(142, 3);
-        _ymlCheckbox.Name = "_ymlCheckbox";
-        _ymlCheckbox.Size = new System.Drawing.Size(169, 17);
-        _ymlCheckbox.TabIndex = 2;
-        _ymlCheckbox.Tag = "yml";
-        _ymlCheckbox.Text = "Yaml Markup Language";
-        _ymlCheckbox.UseVisualStyleBackColor = true;
-        _ymlCheckbox.CheckedChanged += checkbox_CheckedChanged;
+        _hardLinkCheckbox.AutoSize = true;
+        _hardLinkCheckbox.Checked = true;
+        _hardLinkCheckbox.CheckState = CheckState.Checked;
+        _hardLinkCheckbox.ContextMenuStrip = contextMenuStrip1;
+        _hardLinkCheckbox.Location = new System.Drawing.Point(142, 3);
+        _hardLinkCheckbox.Name = "_hardLinkCheckbox";
+        _hardLinkCheckbox.Size = new System.Drawing.Size(169, 17);
+        _hardLinkCheckbox.TabIndex = 2;
+        _hardLinkCheckbox.Tag = "yml";
+        _hardLinkCheckbox.Text = "Yaml Markup Language";
+        _hardLinkCheckbox.UseVisualStyleBackColor = true;
+        _hardLinkCheckbox.CheckedChanged += checkbox_CheckedChanged;
         // 
-        // _jsonCheckbox
+        // _symbolicLinkCheckbox
         // 
-        _jsonCheckbox.AutoSize = true;
-        _jsonCheckbox.Checked = true;
-        _jsonCheckbox.CheckState = CheckState.Checked;
-        _jsonCheckbox.ContextMenuStrip = contextMenuStrip1;
-        _jsonCheckbox.Location = new System.Drawing.Point(142, 26);
-        _jsonCheckbox.Name = "_jsonCheckbox";
-        _jsonCheckbox.Size = new System.Drawing.Size(115, 17);
-        _jsonCheckbox.TabIndex = 3;
-        _jsonCheckbox.Tag = "json";
-        _jsonCheckbox.Text = "Json serialization";
-        _jsonCheckbox.UseVisualStyleBackColor = true;
-        _jsonCheckbox.CheckedChanged += checkbox_CheckedChanged;
+        _symbolicLinkCheckbox.AutoSize = true;
+        _symbolicLinkCheckbox.Checked = true;
+        _symbolicLinkCheckbox.CheckState = CheckState.Checked;
+        _symbolicLinkCheckbox.ContextMenuStrip = contextMenuStrip1;
+        _symbolicLinkCheckbox.Location = new System.Drawing.Point(142, 26);
+        _symbolicLinkCheckbox.Name = "_symbolicLinkCheckbox";
+        _symbolicLinkCheckbox.Size = new System.Drawing.Size(115, 17);
+        _symbolicLinkCheckbox.TabIndex = 3;
+        _symbolicLinkCheckbox.Tag = "json";
+        _symbolicLinkCheckbox.Text = "Json serialization";
+        _symbolicLinkCheckbox.UseVisualStyleBackColor = true;
+        _symbolicLinkCheckbox.CheckedChanged += checkbox_CheckedChanged;
         // 
-        // _avroCheckbox
+        // _breakSymbolicLinkCheckbox
         // 
-        _avroCheckbox.AutoSize = true;
-        _avroCheckbox.Checked = true;
-        _avroCheckbox.CheckState = CheckState.Checked;
-        _avroCheckbox.ContextMenuStrip = contextMenuStrip1;
-        _avroCheckbox.Location = new System.Drawing.Point(317, 3);
-        _avroCheckbox.Name = "_avroCheckbox";
-        _avroCheckbox.Size = new System.Drawing.Size(53, 17);
-        _avroCheckbox.TabIndex = 4;
-        _avroCheckbox.Tag = "avro";
-        _avroCheckbox.Text = "avro";
-        _avroCheckbox.UseVisualStyleBackColor = true;
-        _avroCheckbox.CheckedChanged += checkbox_CheckedChanged;
+        _breakSymbolicLinkCheckbox.AutoSize = true;
+        _breakSymbolicLinkCheckbox.Checked = true;
+        _breakSymbolicLinkCheckbox.CheckState = CheckState.Checked;
+        _breakSymbolicLinkCheckbox.ContextMenuStrip = contextMenuStrip1;
+        _breakSymbolicLinkCheckbox.Location = new System.Drawing.Point(317, 3);
+        _breakSymbolicLinkCheckbox.Name = "_breakSymbolicLinkCheckbox";
+        _breakSymbolicLinkCheckbox.Size = new System.Drawing.Size(53, 17);
+        _breakSymbolicLinkCheckbox.TabIndex = 4;
+        _breakSymbolicLinkCheckbox.Tag = "avro";
+        _breakSymbolicLinkCheckbox.Text = "avro";
+        _breakSymbolicLinkCheckbox.UseVisualStyleBackColor = true;
+        _breakSymbolicLinkCheckbox.CheckedChanged += checkbox_CheckedChanged;
         // 
-        // _debugCheckbox
+        // _breakHardLinkCheckbox
         // 
-        _debugCheckbox.AutoSize = true;
-        _debugCheckbox.Checked = true;
-        _debugCheckbox.CheckState = CheckState.Checked;
-        _debugCheckbox.ContextMenuStrip = contextMenuStrip1;
-        _debugCheckbox.Location = new System.Drawing.Point(317, 26);
-        _debugCheckbox.Name = "_debugCheckbox";
-        _debugCheckbox.Size = new System.Drawing.Size(66, 17);
-        _debugCheckbox.TabIndex = 5;
-        _debugCheckbox.Tag = "debug";
-        _debugCheckbox.Text = "debug";
-        _debugCheckbox.UseVisualStyleBackColor = true;
-        _debugCheckbox.CheckedChanged += checkbox_CheckedChanged;
+        _breakHardLinkCheckbox.AutoSize = true;
+        _breakHardLinkCheckbox.Checked = true;
+        _breakHardLinkCheckbox.CheckState = CheckState.Checked;
+        _breakHardLinkCheckbox.ContextMenuStrip = contextMenuStrip1;
+        _breakHardLinkCheckbox.Location = new System.Drawing.Point(317, 26);
+        _breakHardLinkCheckbox.Name = "_breakHardLinkCheckbox";
+        _breakHardLinkCheckbox.Size = new System.Drawing.Size(66, 17);
+        _breakHardLinkCheckbox.TabIndex = 5;
+        _breakHardLinkCheckbox.Tag = "debug";
+        _breakHardLinkCheckbox.Text = "debug";
+        _breakHardLinkCheckbox.UseVisualStyleBackColor = true;
+        _breakHardLinkCheckbox.CheckedChanged += checkbox_CheckedChanged;
         // 
-        // _warnCheckbox
+        // _moveCheckbox
         // 
-        _warnCheckbox.AutoSize = true;
-        _warnCheckbox.Checked = true;
-        _warnCheckbox.CheckState = CheckState.Checked;
-        _warnCheckbox.Location = new System.Drawing.Point(389, 3);
-        _warnCheckbox.Name = "_warnCheckbox";
-        _warnCheckbox.Size = new System.Drawing.Size(72, 17);
-        _warnCheckbox.TabIndex = 5;
-        _warnCheckbox.Tag = "warn";
-        _warnCheckbox.Text = "warn";
-        _warnCheckbox.UseVisualStyleBackColor = true;
-        _warnCheckbox.CheckedChanged += checkbox_CheckedChanged;
+        _moveCheckbox.AutoSize = true;
+        _moveCheckbox.Checked = true;
+        _moveCheckbox.CheckState = CheckState.Checked;
+        _moveCheckbox.Location = new System.Drawing.Point(389, 3);
+        _moveCheckbox.Name = "_moveCheckbox";
+        _moveCheckbox.Size = new System.Drawing.Size(72, 17);
+        _moveCheckbox.TabIndex = 5;
+        _moveCheckbox.Tag = "warn";
+        _moveCheckbox.Text = "warn";
+        _moveCheckbox.UseVisualStyleBackColor = true;
+        _moveCheckbox.CheckedChanged += checkbox_CheckedChanged;
         // 
-        // _nlogInternalTiraceCheckbox
+        // _replaceReferenceCheckbox
         // 
-        _nlogInternalTiraceCheckbox.AutoSize = true;
-        _nlogInternalTiraceCheckbox.Checked = true;
-        _nlogInternalTiraceCheckbox.CheckState = CheckState.Checked;
-        _nlogInternalTiraceCheckbox.Location = new System.Drawing.Point(389, 26);
-        _nlogInternalTiraceCheckbox.Name = "_nlogInternalTiraceCheckbox";
-        _nlogInternalTiraceCheckbox.Size = new System.Drawing.Size(65, 17);
-        _nlogInternalTiraceCheckbox.TabIndex = 5;
-        _nlogInternalTiraceCheckbox.Tag = "nlog_trace";
-        _nlogInternalTiraceCheckbox.Text = "nlog_trace";
-        _nlogInternalTiraceCheckbox.UseVisualStyleBackColor = true;
-        _nlogInternalTiraceCheckbox.CheckedChanged += checkbox_CheckedChanged;
+        _replaceReferenceCheckbox.AutoSize = true;
+        _replaceReferenceCheckbox.Checked = true;
+        _replaceReferenceCheckbox.CheckState = CheckState.Checked;
+        _replaceReferenceCheckbox.Location = new System.Drawing.Point(389, 26);
+        _replaceReferenceCheckbox.Name = "_replaceReferenceCheckbox";
+        _replaceReferenceCheckbox.Size = new System.Drawing.Size(65, 17);
+        _replaceReferenceCheckbox.TabIndex = 5;
+        _replaceReferenceCheckbox.Tag = "nlog_trace";
+        _replaceReferenceCheckbox.Text = "nlog_trace";
+        _replaceReferenceCheckbox.UseVisualStyleBackColor = true;
+        _replaceReferenceCheckbox.CheckedChanged += checkbox_CheckedChanged;
         // 
-        // _nlogCheckbox
+        // _compressCheckbox
         // 
-        _nlogCheckbox.AutoSize = true;
-        _nlogCheckbox.Checked = true;
-        _nlogCheckbox.CheckState = CheckState.Checked;
-        _nlogCheckbox.Location = new System.Drawing.Point(467, 3);
-        _nlogCheckbox.Name = "_nlogCheckbox";
-        _nlogCheckbox.Size = new System.Drawing.Size(188, 17);
-        _nlogCheckbox.TabIndex = 2;
-        _nlogCheckbox.Tag = "nlog";
-        _nlogCheckbox.Text = "Nlog internal exception logging";
-        _nlogCheckbox.UseVisualStyleBackColor = true;
-        _nlogCheckbox.CheckedChanged += checkbox_CheckedChanged;
+        _compressCheckbox.AutoSize = true;
+        _compressCheckbox.Checked = true;
+        _compressCheckbox.CheckState = CheckState.Checked;
+        _compressCheckbox.Location = new System.Drawing.Point(467, 3);
+        _compressCheckbox.Name = "_compressCheckbox";
+        _compressCheckbox.Size = new System.Drawing.Size(188, 17);
+        _compressCheckbox.TabIndex = 2;
+        _compressCheckbox.Tag = "nlog";
+        _compressCheckbox.Text = "Nlog internal exception logging";
+        _compressCheckbox.UseVisualStyleBackColor = true;
+        _compressCheckbox.CheckedChanged += checkbox_CheckedChanged;
         // 
-        // _nlavidCheckbox
+        // _skipCompressionCheckbox
         // 
-        _nlavidCheckbox.AutoSize = true;
-        _nlavidCheckbox.Checked = true;
-        _nlavidCheckbox.CheckState = CheckState.Checked;
-        _nlavidCheckbox.Location = new System.Drawing.Point(467, 26);
-        _nlavidCheckbox.Name = "_nlavidCheckbox";
-        _nlavidCheckbox.Size = new System.Drawing.Size(188, 17);
-        _nlavidCheckbox.TabIndex = 2;
-        _nlavidCheckbox.Tag = "nlavid";
-        _nlavidCheckbox.Text = "Nlog unhandled exception logging";
-        _nlavidCheckbox.UseVisualStyleBackColor = true;
-        _nlavidCheckbox.CheckedChanged += checkbox_CheckedChanged;
+        _skipCompressionCheckbox.AutoSize = true;
+        _skipCompressionCheckbox.Checked = true;
+        _skipCompressionCheckbox.CheckState = CheckState.Checked;
+        _skipCompressionCheckbox.Location = new System.Drawing.Point(467, 26);
+        _skipCompressionCheckbox.Name = "_skipCompressionCheckbox";
+        _skipCompressionCheckbox.Size = new System.Drawing.Size(188, 17);
+        _skipCompressionCheckbox.TabIndex = 2;
+        _skipCompressionCheckbox.Tag = "nlavid";
+        _skipCompressionCheckbox.Text = "Nlog unhandled exception logging";
+        _skipCompressionCheckbox.UseVisualStyleBackColor = true;
+        _skipCompressionCheckbox.CheckedChanged += checkbox_CheckedChanged;
         // 
         // _groupBox1
         // 

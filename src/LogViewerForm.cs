@@ -36,18 +36,18 @@ internal sealed partial class LogViewerForm : Form, ILocalizable
         // together. Operations not listed here have no checkbox and are never shown.
         _sourceToControlDict = new Dictionary<FileOperation, CheckBox>
         {
-            [FileOperation.Configuration] = _configurationCheckbox,
-            [FileOperation.StaticConfiguration] = _configurationCheckbox,
-            [FileOperation.Error] = _dtmCheckbox,
-            [FileOperation.Fatal] = _dtmCheckbox,
-            [FileOperation.Info] = _ymlCheckbox,
-            [FileOperation.Debug] = _jsonCheckbox,
-            [FileOperation.LogMessage] = _debugCheckbox,
-            [FileOperation.Panic] = _avroCheckbox,
-            [FileOperation.NLog_Internal_Trace] = _warnCheckbox,
-            [FileOperation.NLog_Internal_Debug] = _nlogInternalTiraceCheckbox,
-            [FileOperation.Warn] = _nlogCheckbox,
-            [FileOperation.Trace] = _nlavidCheckbox,
+            [FileOperation.Recycle] = _deleteFilesCheckbox,
+            [FileOperation.Delete] = _deleteFilesCheckbox,
+            [FileOperation.RecycleDirectory] = _deleteFoldersCheckbox,
+            [FileOperation.DeleteDirectory] = _deleteFoldersCheckbox,
+            [FileOperation.HardLink] = _hardLinkCheckbox,
+            [FileOperation.SymbolicLink] = _symbolicLinkCheckbox,
+            [FileOperation.BreakHardLink] = _breakHardLinkCheckbox,
+            [FileOperation.BreakSymbolicLink] = _breakSymbolicLinkCheckbox,
+            [FileOperation.Move] = _moveCheckbox,
+            [FileOperation.ReplaceReference] = _replaceReferenceCheckbox,
+            [FileOperation.Compress] = _compressCheckbox,
+            [FileOperation.SkipCompression] = _skipCompressionCheckbox,
         };
         FormStyler.ApplyFont(this);
     }
@@ -55,16 +55,16 @@ internal sealed partial class LogViewerForm : Form, ILocalizable
     IEnumerable<Control> _GetControls()
     {
         yield return this;
-        yield return _configurationCheckbox;
-        yield return _dtmCheckbox;
-        yield return _ymlCheckbox;
-        yield return _jsonCheckbox;
-        yield return _debugCheckbox;
-        yield return _avroCheckbox;
-        yield return _warnCheckbox;
-        yield return _nlogInternalTiraceCheckbox;
-        yield return _nlogCheckbox;
-        yield return _nlavidCheckbox;
+        yield return _deleteFilesCheckbox;
+        yield return _deleteFoldersCheckbox;
+        yield return _hardLinkCheckbox;
+        yield return _symbolicLinkCheckbox;
+        yield return _breakHardLinkCheckbox;
+        yield return _breakSymbolicLinkCheckbox;
+        yield return _moveCheckbox;
+        yield return _replaceReferenceCheckbox;
+        yield return _compressCheckbox;
+        yield return _skipCompressionCheckbox;
         yield return _saveButton;
         yield return _groupBox1;
     }

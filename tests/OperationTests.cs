@@ -323,13 +323,13 @@ public class OperationTests : IDisposable
         {
             viewer.ShowLog(log);
             TextBox text = Field<TextBox>(viewer, "_textBox");
-            CheckBox hardLinks = Field<CheckBox>(viewer, "_ymlCheckbox");
+            CheckBox hardLinks = Field<CheckBox>(viewer, "_hardLinkCheckbox");
             string Line(FileOperationEntry entry) => entry.Timestamp.ToLongTimeString() + " " + entry + Environment.NewLine;
 
             Assert.Equal(string.Concat(log.AsList().Select(Line)), text.Text);
             Assert.Equal(StringExtensions.FormatWith(StringTable.Message117, PathOf("a.txt")), log.AsList()[1].ToString());
             Assert.True(hardLinks.Enabled);
-            Assert.False(Field<CheckBox>(viewer, "_nlavidCheckbox").Enabled);
+            Assert.False(Field<CheckBox>(viewer, "_skipCompressionCheckbox").Enabled);
 
             hardLinks.Checked = false;
             Assert.Equal(Line(log.AsList()[1]), text.Text);
