@@ -25,11 +25,11 @@ internal static class ByteArrayComparison
     /// </remarks>
     public static unsafe int GetAlignmentRemainder(byte[] value)
     {
-        fixed (byte* a = value)
+        fixed (byte* start = value)
         {
             // Result is in 0..Vector<byte>.Count-1, and 0 means the array data starts on a vector
             // boundary. With 16-byte vectors, an address ending in 0x28 (40) gives 8.
-            return (int)((ulong)a % (uint)Vector<byte>.Count);
+            return (int)((ulong)start % (uint)Vector<byte>.Count);
         }
     }
     /// <summary>
@@ -46,18 +46,18 @@ internal static class ByteArrayComparison
             int i = 0;
             // Compares whole 8-byte words first, then single bytes. For arrayLength 20, words
             // cover bytes 0..15 and the byte loop covers 16..19.
-            int num = arrayLength / 8;
-            var p1 = (ulong*)pa;
-            var p2 = (ulong*)pb;
-            while (i < num && p1[i] == p2[i])
+            int wordCount = arrayLength / 8;
+            var wordsA = (ulong*)pa;
+            var wordsB = (ulong*)pb;
+            while (i < wordCount && wordsA[i] == wordsB[i])
                 i++;
             // The word loop only finds the differing word, so the byte loop restarts at that
             // word's first byte. This makes the result depend on the first differing byte, not on
             // word byte order.
-            if (i < num)
+            if (i < wordCount)
                 pos += i * 8;
             else
-                pos = 8 * num;
+                pos = 8 * wordCount;
             for (; pos < arrayLength; pos++)
             {
                 if (pa[pos] != pb[pos])
@@ -122,11 +122,11 @@ internal static class ByteArrayComparison
             throw new ArgumentException(ResourceLookup.GetString(1280));
         if (b.Length < 16)
             throw new ArgumentException(ResourceLookup.GetString(1281));
-        fixed (byte* ptr1 = a, ptr2 = b)
+        fixed (byte* pa = a, pb = b)
         {
-            var aa = (ulong*)ptr1;
-            var bb = (ulong*)ptr2;
-            return aa[0] == bb[0] && aa[1] == bb[1];
+            var wordsA = (ulong*)pa;
+            var wordsB = (ulong*)pb;
+            return wordsA[0] == wordsB[0] && wordsA[1] == wordsB[1];
         }
     }
     /// <summary>
@@ -140,16 +140,16 @@ internal static class ByteArrayComparison
             throw new ArgumentException(ResourceLookup.GetString(1282));
         if (b.Length < 20)
             throw new ArgumentException(ResourceLookup.GetString(1283));
-        fixed (byte* ptr1 = a, ptr2 = b)
+        fixed (byte* pa = a, pb = b)
         {
-            var aa = (ulong*)ptr1;
-            var bb = (ulong*)ptr2;
-            if (aa[0] != bb[0] || aa[1] != bb[1])
+            var wordsA = (ulong*)pa;
+            var wordsB = (ulong*)pb;
+            if (wordsA[0] != wordsB[0] || wordsA[1] != wordsB[1])
                 return false;
             // Bytes 16..19 are read as one uint after the two 8-byte words.
-            var aaa = (uint*)(ptr1 + 16);
-            var bbb = (uint*)(ptr2 + 16);
-            return aaa[0] == bbb[0];
+            var tailA = (uint*)(pa + 16);
+            var tailB = (uint*)(pb + 16);
+            return tailA[0] == tailB[0];
         }
     }
     /// <summary>
@@ -163,109 +163,109 @@ internal static class ByteArrayComparison
             throw new ArgumentException(ResourceLookup.GetString(1284));
         if (b.Length < 32)
             throw new ArgumentException(ResourceLookup.GetString(1285));
-        fixed (byte* ptr1 = a, ptr2 = b)
+        fixed (byte* pa = a, pb = b)
         {
-            var aa = (ulong*)ptr1;
-            var bb = (ulong*)ptr2;
-            return aa[3] == bb[3]
-                && aa[2] == bb[2]
-                && aa[1] == bb[1]
-                && aa[0] == bb[0];
+            var wordsA = (ulong*)pa;
+            var wordsB = (ulong*)pb;
+            return wordsA[3] == wordsB[3]
+                && wordsA[2] == wordsB[2]
+                && wordsA[1] == wordsB[1]
+                && wordsA[0] == wordsB[0];
         }
     }
     /// <summary>
     /// Compare 128bit using MemoryMarshal
     /// </summary>
-    public static bool EqualsSixteenSpan(byte[] byte0, byte[] byte1)
+    public static bool EqualsSixteenSpan(byte[] a, byte[] b)
     {
-        var span0 = byte0.AsSpan();
-        var span1 = byte1.AsSpan();
+        var spanA = a.AsSpan();
+        var spanB = b.AsSpan();
         // The casts give Length/8 ulongs, so inputs shorter than 16 bytes make the span indexer
         // throw IndexOutOfRangeException.
-        var aq = MemoryMarshal.Cast<byte, ulong>(span0);
-        var bq = MemoryMarshal.Cast<byte, ulong>(span1);
-        return aq[1] == bq[1]
-               && aq[0] == bq[0];
+        var wordsA = MemoryMarshal.Cast<byte, ulong>(spanA);
+        var wordsB = MemoryMarshal.Cast<byte, ulong>(spanB);
+        return wordsA[1] == wordsB[1]
+               && wordsA[0] == wordsB[0];
     }
     /// <summary>
     /// Compare 160bit using MemoryMarshal
     /// </summary>
-    public static bool EqualsTwentyBytesSpan(byte[] byte0, byte[] byte1)
+    public static bool EqualsTwentyBytesSpan(byte[] a, byte[] b)
     {
-        var byte0Span = byte0.AsSpan();
-        var byte1Span = byte1.AsSpan();
-        var a32 = MemoryMarshal.Cast<byte, uint>(byte0Span);
-        var b32 = MemoryMarshal.Cast<byte, uint>(byte1Span);
+        var spanA = a.AsSpan();
+        var spanB = b.AsSpan();
+        var intsA = MemoryMarshal.Cast<byte, uint>(spanA);
+        var intsB = MemoryMarshal.Cast<byte, uint>(spanB);
         // Element 4 covers bytes 16..19 and is checked before the first 16 bytes.
-        if (a32[4] != b32[4])
+        if (intsA[4] != intsB[4])
             return false;
-        var aq = MemoryMarshal.Cast<byte, ulong>(byte0Span);
-        var bq = MemoryMarshal.Cast<byte, ulong>(byte1Span);
-        return aq[1] == bq[1]
-               && aq[0] == bq[0];
+        var wordsA = MemoryMarshal.Cast<byte, ulong>(spanA);
+        var wordsB = MemoryMarshal.Cast<byte, ulong>(spanB);
+        return wordsA[1] == wordsB[1]
+               && wordsA[0] == wordsB[0];
     }
     /// <summary>
     /// Compare 256bit using MemoryMarshal
     /// </summary>
-    public static bool EqualsThirtyTwoSpan(byte[] byte0, byte[] byte1)
+    public static bool EqualsThirtyTwoSpan(byte[] a, byte[] b)
     {
-        var span0 = byte0.AsSpan();
-        var span1 = byte1.AsSpan();
-        var aq = MemoryMarshal.Cast<byte, ulong>(span0);
-        var bq = MemoryMarshal.Cast<byte, ulong>(span1);
-        return aq[3] == bq[3]
-               && aq[2] == bq[2]
-               && aq[1] == bq[1]
-               && aq[0] == bq[0];
+        var spanA = a.AsSpan();
+        var spanB = b.AsSpan();
+        var wordsA = MemoryMarshal.Cast<byte, ulong>(spanA);
+        var wordsB = MemoryMarshal.Cast<byte, ulong>(spanB);
+        return wordsA[3] == wordsB[3]
+               && wordsA[2] == wordsB[2]
+               && wordsA[1] == wordsB[1]
+               && wordsA[0] == wordsB[0];
     }
     /// <summary>
     /// Compare 256bit using <see cref="Vector{T}"/> when the hardware vector size allows it
     /// </summary>
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public static bool EqualsVector(byte[] arr0, byte[] arr1)
+    public static bool EqualsVector(byte[] a, byte[] b)
     {
         // Vector<byte>.Count depends on the hardware. At 32 one load covers all bytes, at 16 two
         // loads at offsets 0 and 16 are needed, and other widths fall back to scalar words.
         if (Vector<byte>.Count == 32)
         {
-            var v1 = new Vector<byte>(arr1, 0);
-            return new Vector<byte>(arr0, 0) == v1;
+            var vectorB = new Vector<byte>(b, 0);
+            return new Vector<byte>(a, 0) == vectorB;
         }
         if (Vector<byte>.Count == 16)
         {
-            var high0 = new Vector<byte>(arr0, 16);
-            var high1 = new Vector<byte>(arr1, 16);
-            return high0 == high1
-                   && new Vector<byte>(arr0, 0) == new Vector<byte>(arr1, 0);
+            var highA = new Vector<byte>(a, 16);
+            var highB = new Vector<byte>(b, 16);
+            return highA == highB
+                   && new Vector<byte>(a, 0) == new Vector<byte>(b, 0);
         }
-        return EqualsThirtyTwoBytes(arr0, arr1);
+        return EqualsThirtyTwoBytes(a, b);
     }
     /// <summary>
     /// Just <see cref="MemoryExtensions.SequenceCompareTo{T}"/>
     /// </summary>
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public static bool EqualsSpan(byte[] arr0, byte[] arr1)
+    public static bool EqualsSpan(byte[] a, byte[] b)
     {
         // SequenceCompareTo also orders by length, so arrays of different length are never equal
         // here.
-        return arr0.AsSpan().SequenceCompareTo(arr1) == 0;
+        return a.AsSpan().SequenceCompareTo(b) == 0;
     }
     /// <summary>
     /// Just <see cref="MemoryExtensions.SequenceEqual{T}"/>
     /// </summary>
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public static bool EqualsSequence(byte[] arr0, byte[] arr1)
+    public static bool EqualsSequence(byte[] a, byte[] b)
     {
-        return arr0.AsSpan().SequenceEqual(arr1);
+        return a.AsSpan().SequenceEqual(b);
     }
     /// <summary>
     /// Just <see cref="MemoryExtensions.SequenceEqual{T}"/> with <see cref="Span{T}.Slice(int)"/>
     /// </summary>
-    public static bool EqualsPrefix(byte[] arr0, byte[] arr1, int len)
+    public static bool EqualsPrefix(byte[] a, byte[] b, int len)
     {
         // AsSpan(0, len) throws ArgumentOutOfRangeException when len exceeds either array's
         // length.
-        return arr0.AsSpan(0, len).SequenceEqual(arr1.AsSpan(0, len));
+        return a.AsSpan(0, len).SequenceEqual(b.AsSpan(0, len));
     }
 
     /// <summary>
@@ -276,22 +276,22 @@ internal static class ByteArrayComparison
     {
         // A differing word returns that word's start, not the exact byte. For arrayLength 20, a
         // difference at byte 13 returns 8, while one at byte 18 returns 18.
-        fixed (byte* ptr1 = a, ptr2 = b)
+        fixed (byte* pa = a, pb = b)
         {
             int pos = 0;
             int i = 0;
-            int num = arrayLength / 8;
-            var p1 = (long*)ptr1;
-            var p2 = (long*)ptr2;
-            for (; i < num; i++)
+            int wordCount = arrayLength / 8;
+            var wordsA = (long*)pa;
+            var wordsB = (long*)pb;
+            for (; i < wordCount; i++)
             {
-                if (p1[i] != p2[i])
+                if (wordsA[i] != wordsB[i])
                     return i * 8;
             }
             pos += i * 8;
             for (; pos < arrayLength; pos++)
             {
-                if (ptr1[pos] != ptr2[pos])
+                if (pa[pos] != pb[pos])
                 {
                     return pos;
                 }
@@ -302,23 +302,23 @@ internal static class ByteArrayComparison
     /// <summary>
     /// Compares a and b from start, returns the offset of the first difference or minus the vector size when equal.
     /// </summary>
-    /// <param name="arr0">Length should be bigger or equal to len</param>
-    /// <param name="arr1">Length should be bigger or equal to len</param>
+    /// <param name="a">Length should be bigger or equal to len</param>
+    /// <param name="b">Length should be bigger or equal to len</param>
     /// <param name="len">Count of bytes to compare</param>
     [Obsolete("Use SequenceEqual instead")]
-    public static int FindFirstMismatchVector(byte[] arr0, byte[] arr1, int len)
+    public static int FindFirstMismatchVector(byte[] a, byte[] b, int len)
     {
-        if (len > arr0.Length)
+        if (len > a.Length)
             throw new IndexOutOfRangeException(ResourceLookup.GetString(1286));
-        if (len > arr1.Length)
+        if (len > b.Length)
             throw new IndexOutOfRangeException(ResourceLookup.GetString(1287));
         // Rounds len down to whole vectors: len 50 with 16-byte vectors gives 48, leaving bytes
         // 48..49 for the scalar loop.
         var count = len / Vector<byte>.Count * Vector<byte>.Count;
         for (int i = 0; i < count; i += Vector<byte>.Count)
         {
-            var v1 = new Vector<byte>(arr1, i);
-            if (new Vector<byte>(arr0, i) != v1)
+            var vectorB = new Vector<byte>(b, i);
+            if (new Vector<byte>(a, i) != vectorB)
             {
                 // This is the start of the differing vector block, not the exact byte.
                 return i;
@@ -326,7 +326,7 @@ internal static class ByteArrayComparison
         }
         for (int l = count; l < len; l++)
         {
-            if (arr0[l] != arr1[l])
+            if (a[l] != b[l])
             {
                 return l;
             }

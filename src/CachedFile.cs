@@ -154,27 +154,27 @@ internal sealed class CachedFile : IDisposable
         return StringExtensions.ToStringOrEmpty(FileInfo);
     }
 
-    public static int Compare(CachedFile a1, CachedFile a2)
+    public static int Compare(CachedFile a, CachedFile b)
     {
         // Higher SizeGroupIndex sorts first, then higher LengthGroupIndex, then local before
         // remote because false sorts before true.
-        var a1_SizeGroupIndex = a1.FileInfo.SizeGroupIndex;
-        var a2_SizeGroupIndex = a2.FileInfo.SizeGroupIndex;
-        if (a1_SizeGroupIndex != a2_SizeGroupIndex)
-            return a2_SizeGroupIndex - a1_SizeGroupIndex;
-        var a1_FileLength = a1.FileInfo.LengthGroupIndex;
-        var a2_FileLength = a2.FileInfo.LengthGroupIndex;
-        if (a1_FileLength != a2_FileLength)
-            return a2_FileLength - a1_FileLength;
-        var a1_IsRemote = a1.IsRemote;
-        var a2_IsRemote = a2.IsRemote;
-        if (a1_IsRemote != a2_IsRemote)
+        var aSizeGroupIndex = a.FileInfo.SizeGroupIndex;
+        var bSizeGroupIndex = b.FileInfo.SizeGroupIndex;
+        if (aSizeGroupIndex != bSizeGroupIndex)
+            return bSizeGroupIndex - aSizeGroupIndex;
+        var aLengthGroupIndex = a.FileInfo.LengthGroupIndex;
+        var bLengthGroupIndex = b.FileInfo.LengthGroupIndex;
+        if (aLengthGroupIndex != bLengthGroupIndex)
+            return bLengthGroupIndex - aLengthGroupIndex;
+        var aIsRemote = a.IsRemote;
+        var bIsRemote = b.IsRemote;
+        if (aIsRemote != bIsRemote)
         {
-            return a1.IsRemote.CompareTo(a2.IsRemote);
+            return a.IsRemote.CompareTo(b.IsRemote);
         }
         // Order by drive
-        if (a2.Volume != a1.Volume && a2.IsSystemVolume != a1.IsSystemVolume)
-            return (a2.DriveSemaphore?.MaxDegreeOfParallelism ?? 1).CompareTo(a1.DriveSemaphore?.MaxDegreeOfParallelism ?? 1);
+        if (b.Volume != a.Volume && b.IsSystemVolume != a.IsSystemVolume)
+            return (b.DriveSemaphore?.MaxDegreeOfParallelism ?? 1).CompareTo(a.DriveSemaphore?.MaxDegreeOfParallelism ?? 1);
         return 0;
     }
 
@@ -190,13 +190,13 @@ internal sealed class CachedFile : IDisposable
         return FileInfo.GetHashCode();
     }
 
-    public static bool operator ==(CachedFile a1, CachedFile a2)
+    public static bool operator ==(CachedFile a, CachedFile b)
     {
-        return ReferenceEquals(a1, a2);
+        return ReferenceEquals(a, b);
     }
 
-    public static bool operator !=(CachedFile a1, CachedFile a2)
+    public static bool operator !=(CachedFile a, CachedFile b)
     {
-        return !ReferenceEquals(a1, a2);
+        return !ReferenceEquals(a, b);
     }
 }

@@ -165,9 +165,9 @@ internal static class CodecBenchmark
         buffer[buffer.Length - 1] = Checksum.Marker[1];
         // This timing has no warm-up call, so it includes the first-call cost of Compute.
         var stopwatch = Stopwatch.StartNew();
-        var checksum = Checksum.Compute(buffer, buffer.Length, Checksum.Marker);
+        var markerIndex = Checksum.Compute(buffer, buffer.Length, Checksum.Marker);
         stopwatch.Stop();
-        var message = string.Format(ResourceLookup.GetString(48), 1000.0 * stopwatch.ElapsedTicks / Stopwatch.Frequency, checksum);
+        var message = string.Format(ResourceLookup.GetString(48), 1000.0 * stopwatch.ElapsedTicks / Stopwatch.Frequency, markerIndex);
         results.Add(message);
         AppLog.Log.Info(message);
         Console.WriteLine(message);

@@ -34,8 +34,7 @@ internal sealed class DriveThrottler
     {
         // Each call adds its own semaphore. When mount points overlap across calls, the earliest
         // registration that matches wins.
-        var semaphoreSlim = new DriveSemaphore(maxDegreeOfParallelism, mountPoints, isSsd);
-        driveSemaphores.Add(semaphoreSlim);
+        driveSemaphores.Add(new DriveSemaphore(maxDegreeOfParallelism, mountPoints, isSsd));
         // New mount points can change which semaphore a cached root should map to.
         RootCache.Clear();
     }
@@ -79,14 +78,14 @@ internal sealed class DriveThrottler
         if (file.IsVirtual)
             return DefaultSemaphore;
         // Virtual files and unresolved roots get DefaultSemaphore without being cached.
-        var cached = file.GetRoot();
-        if (cached.IsUnresolved)
+        var rootNode = file.GetRoot();
+        if (rootNode.IsUnresolved)
             return DefaultSemaphore;
-        var root = cached.FullPath;
+        var root = rootNode.FullPath;
         // Every lookup result is cached per root, including DefaultSemaphore, until
         // RegisterMountPoints or Reset clears the cache.
-        if (RootCache.TryGetValue(root, out var a))
-            return a;
+        if (RootCache.TryGetValue(root, out var cachedSemaphore))
+            return cachedSemaphore;
         for (int i = 0; i < driveSemaphores.Count; i++)
         {
             for (int j = 0; j < driveSemaphores[i].MountPoints.Count; j++)
@@ -118,11 +117,11 @@ internal sealed class DriveThrottler
 
     public DriveSemaphore.LockPair LockPair(DriveSemaphore drive1, DriveSemaphore drive2)
     {
-        bool swap<T>(ref T a1, ref T a2)
+        bool swap<T>(ref T a, ref T b)
         {
-            var t = a2;
-            a2 = a1;
-            a1 = t;
+            var t = b;
+            b = a;
+            a = t;
             return true;
         }
 
@@ -141,8 +140,8 @@ internal sealed class DriveThrottler
         // enter only once when both paths are on the same drive
         if (drive1 == drive2 || drive2 == null)
         {
-            var t = drive1.Enter(WaitTimeoutMs);
-            return new(t, t);
+            var token = drive1.Enter(WaitTimeoutMs);
+            return new(token, token);
         }
         // for implicit deadlock prevention drive1 should be faster than drive2
         if (drive2.AvailableLocks < drive1.AvailableLocks)
@@ -151,20 +150,20 @@ internal sealed class DriveThrottler
         }
         while (true)
         {
-            var t1 = drive1.Enter(WaitTimeoutMs);
+            var token1 = drive1.Enter(WaitTimeoutMs);
             // A timeout on the first drive returns an unlocked pair without trying the second
             // drive.
-            if (t1.IsLocked == false)
-                return new(t1, t1);
-            var t2 = drive2.Enter(SecondaryWaitTimeoutMs);
-            if (t2.IsLocked)
+            if (token1.IsLocked == false)
+                return new(token1, token1);
+            var token2 = drive2.Enter(SecondaryWaitTimeoutMs);
+            if (token2.IsLocked)
             {
-                return new(t1, t2);
+                return new(token1, token2);
             }
             else
             {
                 // not greedy and one of them is slow, release and swap to avoid starvation
-                t1.Dispose();
+                token1.Dispose();
                 // Releasing and swapping means the next round waits long on the drive that just
                 // refused. The loop ends only when both drives are held or the long wait times
                 // out.
@@ -224,8 +223,7 @@ internal sealed class DriveSemaphore
     public LockToken Enter(int millisecondsTimeout)
     {
         var inLock = SemaphoreSlim.Wait(millisecondsTimeout);
-        LockToken result = new(this, inLock);
-        return result;
+        return new(this, inLock);
     }
 
     public void Exit()

@@ -823,7 +823,7 @@ internal sealed class SearchSettings
                 // and skips everything read after this point (excluded folders, recent roots,
                 // savings stamp). Entries with empty text are dropped, so an empty text box is not
                 // restored.
-                labels = xTextBoxes.OfType<XmlElement>().Where(arg0 => arg0.Name == ResourceLookup.GetString(327) && StringExtensions.HasValue(arg0.InnerText) && arg0.HasAttribute(ResourceLookup.GetString(328))).Select(r => new MutablePair<string, string>(r.Attributes[ResourceLookup.GetString(328)]?.Value ?? string.Empty, r.InnerText))
+                labels = xTextBoxes.OfType<XmlElement>().Where(element => element.Name == ResourceLookup.GetString(327) && StringExtensions.HasValue(element.InnerText) && element.HasAttribute(ResourceLookup.GetString(328))).Select(r => new MutablePair<string, string>(r.Attributes[ResourceLookup.GetString(328)]?.Value ?? string.Empty, r.InnerText))
                     .Where(r => StringExtensions.HasValue(r.Key))
                     .ToDictionary(r => r.Key, r => r.Value);
             }
@@ -897,123 +897,123 @@ internal sealed class SearchSettings
         {
         }
         ExcludedExtensions ??= [];
-        IgnoredNames = ExcludedExtensions.SkipWhile(arg0 => arg0 != ResourceLookup.GetString(2085)).Skip(1).Where(arg0 => StringExtensions.HasValue(arg0)).TakeWhile(arg0 => !arg0.StartsWith(";")).Select(ToDotExtension).ToHashSet();
-        IgnoredFolders = ExcludedExtensions.SkipWhile(arg0 => arg0 != ResourceLookup.GetString(2086)).Skip(1).Where(arg0 => StringExtensions.HasValue(arg0)).TakeWhile(arg0 => !arg0.StartsWith(";")).Select(ToDotExtension).ToHashSet();
+        IgnoredNames = ExcludedExtensions.SkipWhile(line => line != ResourceLookup.GetString(2085)).Skip(1).Where(line => StringExtensions.HasValue(line)).TakeWhile(line => !line.StartsWith(";")).Select(ToDotExtension).ToHashSet();
+        IgnoredFolders = ExcludedExtensions.SkipWhile(line => line != ResourceLookup.GetString(2086)).Skip(1).Where(line => StringExtensions.HasValue(line)).TakeWhile(line => !line.StartsWith(";")).Select(ToDotExtension).ToHashSet();
         // This entry is always present, whatever the file contains.
         IgnoredFolders.Add(ResourceLookup.GetString(342));
-        ProtectedFolders = ExcludedExtensions.SkipWhile(arg0 => arg0 != ResourceLookup.GetString(2087)).Skip(1).Where(arg0 => StringExtensions.HasValue(arg0)).TakeWhile(arg0 => !arg0.StartsWith(";")).Select(ToDotExtension).ToHashSet();
+        ProtectedFolders = ExcludedExtensions.SkipWhile(line => line != ResourceLookup.GetString(2087)).Skip(1).Where(line => StringExtensions.HasValue(line)).TakeWhile(line => !line.StartsWith(";")).Select(ToDotExtension).ToHashSet();
     }
 
     /// <summary>
-    /// With a null argFrData, a new profile is built from the name attribute, and null is returned
+    /// With a null profile, a new profile is built from the name attribute, and null is returned
     /// when the name is missing or blank. Otherwise the given profile is updated in place. Values
     /// that are absent or do not parse keep the profile's current setting.
     /// </summary>
-    private ScanProfile? ReadProfile(XmlElement argXForFindReplace, ScanProfile? argFrData)
+    private ScanProfile? ReadProfile(XmlElement profileElement, ScanProfile? profile)
     {
-        if (argFrData == null)
+        if (profile == null)
         {
-            if (argXForFindReplace.Attributes[ResourceLookup.GetString(276)] is XmlAttribute findAtr && !StringExtensions.IsNullOrWhiteSpace(findAtr.Value))
+            if (profileElement.Attributes[ResourceLookup.GetString(276)] is XmlAttribute findAtr && !StringExtensions.IsNullOrWhiteSpace(findAtr.Value))
             {
-                argFrData = new ScanProfile(findAtr.Value);
+                profile = new ScanProfile(findAtr.Value);
             }
             else
             {
                 return null;
             }
         }
-        if (long.TryParse(argXForFindReplace.Attributes[ResourceLookup.GetString(302)]?.Value, out long l1))
+        if (long.TryParse(profileElement.Attributes[ResourceLookup.GetString(302)]?.Value, out long minimumSize))
         {
-            argFrData.MinimumSize = l1;
+            profile.MinimumSize = minimumSize;
         }
-        if (long.TryParse(argXForFindReplace.Attributes[ResourceLookup.GetString(303)]?.Value, out long l2))
+        if (long.TryParse(profileElement.Attributes[ResourceLookup.GetString(303)]?.Value, out long maximumSize))
         {
-            argFrData.MaximumSize = l2;
+            profile.MaximumSize = maximumSize;
         }
         // The attribute GetString(343) is accepted when GetString(305) is absent.
-        string? cMatchedLinkHandling = argXForFindReplace.Attributes[ResourceLookup.GetString(305)]?.Value ?? argXForFindReplace.Attributes[ResourceLookup.GetString(343)]?.Value;
+        string? followLinksText = profileElement.Attributes[ResourceLookup.GetString(305)]?.Value ?? profileElement.Attributes[ResourceLookup.GetString(343)]?.Value;
         string[]? vsParts;
-        if (argXForFindReplace.Attributes[ResourceLookup.GetString(299)]?.Value is string s0)
+        if (profileElement.Attributes[ResourceLookup.GetString(299)]?.Value is string includePaths)
         {
-            vsParts = (s0).Split('|');
-            argFrData.IncludePaths = vsParts ?? argFrData.IncludePaths;
+            vsParts = includePaths.Split('|');
+            profile.IncludePaths = vsParts ?? profile.IncludePaths;
         }
-        if (argXForFindReplace.Attributes[ResourceLookup.GetString(300)]?.Value is string s1)
+        if (profileElement.Attributes[ResourceLookup.GetString(300)]?.Value is string includeTypes)
         {
-            vsParts = (s1).Split('|');
-            argFrData.IncludeTypes = vsParts ?? argFrData.IncludeTypes;
+            vsParts = includeTypes.Split('|');
+            profile.IncludeTypes = vsParts ?? profile.IncludeTypes;
         }
-        if (argXForFindReplace.Attributes[ResourceLookup.GetString(301)]?.Value is string s2)
+        if (profileElement.Attributes[ResourceLookup.GetString(301)]?.Value is string excludeTypes)
         {
-            vsParts = (s2).Split('|');
-            argFrData.ExcludeTypes = vsParts ?? argFrData.ExcludeTypes;
+            vsParts = excludeTypes.Split('|');
+            profile.ExcludeTypes = vsParts ?? profile.ExcludeTypes;
         }
-        argFrData.FollowLinks = ParseBool(cMatchedLinkHandling, argFrData.FollowLinks);
-        argFrData.IgnoreCase = ReadBoolAttribute(argXForFindReplace.Attributes[ResourceLookup.GetString(307)], argFrData.IgnoreCase);
-        argFrData.SkipHiddenFiles = ReadBoolAttribute(argXForFindReplace.Attributes[ResourceLookup.GetString(304)], argFrData.SkipHiddenFiles);
-        argFrData.ScanSubfolders = ReadBoolAttribute(argXForFindReplace.Attributes[ResourceLookup.GetString(306)], argFrData.ScanSubfolders);
-        if (argXForFindReplace.Attributes[ResourceLookup.GetString(308)]?.Value is string s3)
+        profile.FollowLinks = ParseBool(followLinksText, profile.FollowLinks);
+        profile.IgnoreCase = ReadBoolAttribute(profileElement.Attributes[ResourceLookup.GetString(307)], profile.IgnoreCase);
+        profile.SkipHiddenFiles = ReadBoolAttribute(profileElement.Attributes[ResourceLookup.GetString(304)], profile.SkipHiddenFiles);
+        profile.ScanSubfolders = ReadBoolAttribute(profileElement.Attributes[ResourceLookup.GetString(306)], profile.ScanSubfolders);
+        if (profileElement.Attributes[ResourceLookup.GetString(308)]?.Value is string pathPatterns)
         {
-            vsParts = (s3).Split(';');
-            argFrData.PathPatterns = vsParts ?? argFrData.PathPatterns;
+            vsParts = pathPatterns.Split(';');
+            profile.PathPatterns = vsParts ?? profile.PathPatterns;
         }
-        if (argXForFindReplace.Attributes[ResourceLookup.GetString(309)]?.Value is string s4)
+        if (profileElement.Attributes[ResourceLookup.GetString(309)]?.Value is string namePatterns)
         {
-            vsParts = (s4).Split(';');
-            argFrData.NamePatterns = vsParts ?? argFrData.NamePatterns;
+            vsParts = namePatterns.Split(';');
+            profile.NamePatterns = vsParts ?? profile.NamePatterns;
         }
-        argFrData.CompareContents = ReadBoolAttribute(argXForFindReplace.Attributes[ResourceLookup.GetString(310)], argFrData.CompareContents);
-        argFrData.ReportProgress = ReadBoolAttribute(argXForFindReplace.Attributes[ResourceLookup.GetString(311)], argFrData.ReportProgress);
-        argFrData.SkipEmptyFiles = ReadBoolAttribute(argXForFindReplace.Attributes[ResourceLookup.GetString(312)], argFrData.SkipEmptyFiles);
-        argFrData.ConfirmDeletion = ReadBoolAttribute(argXForFindReplace.Attributes[ResourceLookup.GetString(313)], argFrData.ConfirmDeletion);
-        argFrData.ShowPreview = ReadBoolAttribute(argXForFindReplace.Attributes[ResourceLookup.GetString(314)], argFrData.ShowPreview);
-        argFrData.CaseSensitive = ReadBoolAttribute(argXForFindReplace.Attributes[ResourceLookup.GetString(315)], argFrData.CaseSensitive);
-        argFrData.UseMultithreading = ReadBoolAttribute(argXForFindReplace.Attributes[ResourceLookup.GetString(316)], argFrData.UseMultithreading);
-        if (int.TryParse(argXForFindReplace.Attributes[ResourceLookup.GetString(317)]?.Value, out int i1))
+        profile.CompareContents = ReadBoolAttribute(profileElement.Attributes[ResourceLookup.GetString(310)], profile.CompareContents);
+        profile.ReportProgress = ReadBoolAttribute(profileElement.Attributes[ResourceLookup.GetString(311)], profile.ReportProgress);
+        profile.SkipEmptyFiles = ReadBoolAttribute(profileElement.Attributes[ResourceLookup.GetString(312)], profile.SkipEmptyFiles);
+        profile.ConfirmDeletion = ReadBoolAttribute(profileElement.Attributes[ResourceLookup.GetString(313)], profile.ConfirmDeletion);
+        profile.ShowPreview = ReadBoolAttribute(profileElement.Attributes[ResourceLookup.GetString(314)], profile.ShowPreview);
+        profile.CaseSensitive = ReadBoolAttribute(profileElement.Attributes[ResourceLookup.GetString(315)], profile.CaseSensitive);
+        profile.UseMultithreading = ReadBoolAttribute(profileElement.Attributes[ResourceLookup.GetString(316)], profile.UseMultithreading);
+        if (int.TryParse(profileElement.Attributes[ResourceLookup.GetString(317)]?.Value, out int threadCount))
         {
-            argFrData.ThreadCount = i1;
+            profile.ThreadCount = threadCount;
         }
-        string? fetchAlgName = argXForFindReplace.Attributes[ResourceLookup.GetString(318)] is XmlAttribute autoAtr ? StringExtensions.ToStringOrEmpty(autoAtr.Value).ToLower() : null;
+        string? autoModeText = profileElement.Attributes[ResourceLookup.GetString(318)] is XmlAttribute autoAtr ? StringExtensions.ToStringOrEmpty(autoAtr.Value).ToLower() : null;
         // "1" or GetString(344) gives Yes, and GetString(345) gives No. Any other value, or no attribute,
         // leaves AutoMode as it was.
-        if (fetchAlgName == "1" || ResourceLookup.GetString(344).Equals(fetchAlgName, StringComparison.OrdinalIgnoreCase))
+        if (autoModeText == "1" || ResourceLookup.GetString(344).Equals(autoModeText, StringComparison.OrdinalIgnoreCase))
         {
-            argFrData.AutoMode = AutoBool.Yes;
+            profile.AutoMode = AutoBool.Yes;
         }
-        else if (ResourceLookup.GetString(345).Equals(fetchAlgName, StringComparison.OrdinalIgnoreCase))
+        else if (ResourceLookup.GetString(345).Equals(autoModeText, StringComparison.OrdinalIgnoreCase))
         {
-            argFrData.AutoMode = AutoBool.No;
+            profile.AutoMode = AutoBool.No;
         }
-        argFrData.Verbose = ReadBoolAttribute(argXForFindReplace.Attributes[ResourceLookup.GetString(319)], argFrData.Verbose);
-        if (int.TryParse(argXForFindReplace.Attributes[ResourceLookup.GetString(320)]?.Value, out int i2))
+        profile.Verbose = ReadBoolAttribute(profileElement.Attributes[ResourceLookup.GetString(319)], profile.Verbose);
+        if (int.TryParse(profileElement.Attributes[ResourceLookup.GetString(320)]?.Value, out int bufferSize))
         {
-            argFrData.BufferSize = i2;
+            profile.BufferSize = bufferSize;
         }
         // An unrecognised or missing name keeps the current HashAlgorithm.
-        string? hashAlgName = argXForFindReplace.Attributes[ResourceLookup.GetString(321)] is XmlAttribute hashAtr ? StringExtensions.ToStringOrEmpty(hashAtr.Value).ToLowerInvariant() : null;
+        string? hashAlgName = profileElement.Attributes[ResourceLookup.GetString(321)] is XmlAttribute hashAtr ? StringExtensions.ToStringOrEmpty(hashAtr.Value).ToLowerInvariant() : null;
         if (ResourceLookup.GetString(346).Equals(hashAlgName, StringComparison.OrdinalIgnoreCase))
         {
-            argFrData.HashAlgorithm = HashAlg.SHA1;
+            profile.HashAlgorithm = HashAlg.SHA1;
         }
         else if (ResourceLookup.GetString(347).Equals(hashAlgName, StringComparison.OrdinalIgnoreCase))
         {
-            argFrData.HashAlgorithm = HashAlg.SHA256;
+            profile.HashAlgorithm = HashAlg.SHA256;
         }
         else if (ResourceLookup.GetString(348).Equals(hashAlgName, StringComparison.OrdinalIgnoreCase))
         {
-            argFrData.HashAlgorithm = HashAlg.XxHash128;
+            profile.HashAlgorithm = HashAlg.XxHash128;
         }
         // GetString(349) takes precedence over GetString(322) when both are present.
-        XmlAttribute? matchQueryParam = argXForFindReplace.Attributes[ResourceLookup.GetString(349)] ?? argXForFindReplace.Attributes[ResourceLookup.GetString(322)];
-        argFrData.IsBuiltIn = ReadBoolAttribute(matchQueryParam, argFrData.IsBuiltIn);
-        return argFrData;
+        XmlAttribute? builtInAttribute = profileElement.Attributes[ResourceLookup.GetString(349)] ?? profileElement.Attributes[ResourceLookup.GetString(322)];
+        profile.IsBuiltIn = ReadBoolAttribute(builtInAttribute, profile.IsBuiltIn);
+        return profile;
     }
 
     /// <summary>Remember the size of a form under its name so that it is written to the settings file.
     /// If the name already exists, the size will be replaced.</summary>
-    public void SetFormSize(string argName, Size argWhSize)
+    public void SetFormSize(string formName, Size size)
     {
-        FormSizes[argName + ResourceLookup.GetString(350)] = argWhSize;
+        FormSizes[formName + ResourceLookup.GetString(350)] = size;
     }
 
     /// <summary>Return the size which was remembered for the form of the given name, or an empty size.</summary>
@@ -1025,47 +1025,47 @@ internal sealed class SearchSettings
     /// <summary>
     /// A missing or unrecognised value gives false, never a caller default.
     /// </summary>
-    private static bool ReadBoolAttribute(XmlAttribute? argAtyNamePath)
+    private static bool ReadBoolAttribute(XmlAttribute? attribute)
     {
-        return IsTrueText(argAtyNamePath?.Value);
+        return IsTrueText(attribute?.Value);
     }
 
-    private static bool ReadBoolAttribute(XmlAttribute? argAtyNamePath, bool argDefVal)
+    private static bool ReadBoolAttribute(XmlAttribute? attribute, bool defaultValue)
     {
-        return ParseBool(argAtyNamePath?.Value, argDefVal);
+        return ParseBool(attribute?.Value, defaultValue);
     }
 
-    private static bool IsTrueText(string? argAtrVal)
+    private static bool IsTrueText(string? text)
     {
-        return argAtrVal == "1" || StringExtensions.EqualsIgnoreCase(argAtrVal, ResourceLookup.GetString(351));
+        return text == "1" || StringExtensions.EqualsIgnoreCase(text, ResourceLookup.GetString(351));
     }
 
     /// <summary>
     /// "1" or GetString(351) gives true, and "0" or GetString(352) gives false. Anything else, including null,
-    /// returns argDefVal.
+    /// returns defaultValue.
     /// </summary>
-    private static bool ParseBool(string? argAtrVal, bool argDefVal)
+    private static bool ParseBool(string? text, bool defaultValue)
     {
-        if (argAtrVal == "1" || StringExtensions.EqualsIgnoreCase(argAtrVal, ResourceLookup.GetString(351)))
+        if (text == "1" || StringExtensions.EqualsIgnoreCase(text, ResourceLookup.GetString(351)))
         {
             return true;
         }
-        else if (argAtrVal == "0" || StringExtensions.EqualsIgnoreCase(argAtrVal, ResourceLookup.GetString(352)))
+        else if (text == "0" || StringExtensions.EqualsIgnoreCase(text, ResourceLookup.GetString(352)))
         {
             return false;
         }
-        return argDefVal;
+        return defaultValue;
     }
 
     /// <summary>Pick integer value from XML attribute.</summary>
-    /// <param name="argAtyNamePath">XML attribute (or null).</param>
-    /// <param name="argDefVal">Value to be returned when no integer found in the attribute value.</param>
+    /// <param name="attribute">XML attribute (or null).</param>
+    /// <param name="defaultValue">Value to be returned when no integer found in the attribute value.</param>
     /// <returns>The value (if valid) or default value given.</returns>
-    public static int ReadIntAttribute(XmlAttribute? argAtyNamePath, int argDefVal)
+    public static int ReadIntAttribute(XmlAttribute? attribute, int defaultValue)
     {
-        if (!int.TryParse(argAtyNamePath?.Value ?? string.Empty, out int result))
+        if (!int.TryParse(attribute?.Value ?? string.Empty, out int result))
         {
-            result = argDefVal;
+            result = defaultValue;
         }
         return result;
     }
@@ -1087,17 +1087,17 @@ internal sealed class SearchSettings
     {
         get
         {
-            bool rb = false;
+            bool exists = false;
             try
             {
                 FilePath dir = DataFolder;
-                rb = Directory.Exists(FilePath.ToText(dir)) && File.Exists(FilePath.ToText(dir.Combine(ResourceLookup.GetString(353))));
+                exists = Directory.Exists(FilePath.ToText(dir)) && File.Exists(FilePath.ToText(dir.Combine(ResourceLookup.GetString(353))));
             }
             catch (Exception ex)
             {
                 AppLog.LogError(ResourceLookup.GetString(3) + ex.Message + ResourceLookup.GetString(354));
             }
-            return rb;
+            return exists;
         }
 
         set
@@ -1179,8 +1179,8 @@ internal sealed class SearchSettings
     /// Ensures a leading dot and lowercases using the current culture. For example, "Tmp" becomes
     /// ".tmp" and ".Bak" becomes ".bak".
     /// </summary>
-    internal static string ToDotExtension(string arg0)
+    internal static string ToDotExtension(string extension)
     {
-        return (arg0.FirstOrDefault() == '.' ? arg0 : "." + arg0).ToLower();
+        return (extension.FirstOrDefault() == '.' ? extension : "." + extension).ToLower();
     }
 }

@@ -31,8 +31,7 @@ internal sealed class ThreadStatus
     {
       this.threadId = id;
       this.format = string.Empty;
-      object[] objArray = EmptyArray<string>.Empty;
-      this.args = objArray;
+      this.args = EmptyArray<string>.Empty;
       this.level = -1;
     }
 
@@ -54,9 +53,7 @@ internal sealed class ThreadStatus
       lock (this.syncRoot)
       {
         this.format = string.Empty;
-        ThreadStatus status = this;
-        object[] objArray = EmptyArray<string>.Empty;
-        status.args = objArray;
+        this.args = EmptyArray<string>.Empty;
         this.textProvider = provider;
       }
     }
@@ -70,12 +67,12 @@ internal sealed class ThreadStatus
         // so indexes 0 to 3 are only written when they exist.
         if (this.args.Length != 0)
         {
-          this.args[0] = (object) null;
-          this.args[1] = (object) null;
-          this.args[2] = (object) null;
-          this.args[3] = (object) null;
+          this.args[0] = null;
+          this.args[1] = null;
+          this.args[2] = null;
+          this.args[3] = null;
         }
-        this.textProvider = (Func<string>) null;
+        this.textProvider = null;
       }
     }
 
@@ -110,11 +107,11 @@ internal sealed class ThreadStatus
       {
         try
         {
-          Func<string> func = this.textProvider;
-          if (func == null)
-            builder.AppendFormat((IFormatProvider) CultureInfo.CurrentCulture, this.format, this.args);
+          Func<string> provider = this.textProvider;
+          if (provider == null)
+            builder.AppendFormat(CultureInfo.CurrentCulture, this.format, this.args);
           else
-            builder.Append(func());
+            builder.Append(provider());
         }
         catch (Exception ex)
         {
@@ -327,7 +324,7 @@ internal sealed class UsageSummary
     {
       if (counter.Value == 0)
         return;
-      StringBuilderExtensions.AppendFormatLine(state.Builder, format, (object) counter, (object) null, (object) null);
+      StringBuilderExtensions.AppendFormatLine(state.Builder, format, counter, null, null);
     }
 
     private static void AppendLongCounter(string format, LongCounter counter, ref UsageSummary.FormatState state)
@@ -335,7 +332,7 @@ internal sealed class UsageSummary
       if (counter.Value == 0L)
         return;
       // Only tallies three to six are printed, each formatted by NumberFormatter before insertion.
-      StringBuilderExtensions.AppendFormatLine(state.Builder, format, (object) NumberFormatter.fla(counter.Value), (object) null, (object) null);
+      StringBuilderExtensions.AppendFormatLine(state.Builder, format, NumberFormatter.fla(counter.Value), null, null);
     }
 
     [StructLayout(LayoutKind.Auto)]
@@ -413,8 +410,8 @@ internal sealed class StatusReporter : IDisposable
         do
         {
           comparand = action;
-          Action a = (Action) System.Delegate.Combine((System.Delegate) comparand, (System.Delegate) value);
-          action = Interlocked.CompareExchange<Action>(ref this.changedHandlers, a, comparand);
+          Action combined = (Action) System.Delegate.Combine(comparand, value);
+          action = Interlocked.CompareExchange<Action>(ref this.changedHandlers, combined, comparand);
         }
         while ((object) action != (object) comparand);
       }
@@ -426,8 +423,8 @@ internal sealed class StatusReporter : IDisposable
         {
           // Same retry as in add, so concurrent removes and adds do not undo each other.
           comparand = action;
-          Action a = (Action) System.Delegate.Remove((System.Delegate) comparand, (System.Delegate) value);
-          action = Interlocked.CompareExchange<Action>(ref this.changedHandlers, a, comparand);
+          Action remaining = (Action) System.Delegate.Remove(comparand, value);
+          action = Interlocked.CompareExchange<Action>(ref this.changedHandlers, remaining, comparand);
         }
         while ((object) action != (object) comparand);
       }
@@ -442,8 +439,8 @@ internal sealed class StatusReporter : IDisposable
         do
         {
           comparand = action;
-          Action a = (Action) System.Delegate.Combine((System.Delegate) comparand, (System.Delegate) value);
-          action = Interlocked.CompareExchange<Action>(ref this.idleHandlers, a, comparand);
+          Action combined = (Action) System.Delegate.Combine(comparand, value);
+          action = Interlocked.CompareExchange<Action>(ref this.idleHandlers, combined, comparand);
         }
         while ((object) action != (object) comparand);
       }
@@ -454,8 +451,8 @@ internal sealed class StatusReporter : IDisposable
         do
         {
           comparand = action;
-          Action a = (Action) System.Delegate.Remove((System.Delegate) comparand, (System.Delegate) value);
-          action = Interlocked.CompareExchange<Action>(ref this.idleHandlers, a, comparand);
+          Action remaining = (Action) System.Delegate.Remove(comparand, value);
+          action = Interlocked.CompareExchange<Action>(ref this.idleHandlers, remaining, comparand);
         }
         while ((object) action != (object) comparand);
       }
@@ -560,8 +557,8 @@ internal sealed class StatusReporter : IDisposable
         this.threads.Clear();
         this.text = message;
         this.format = message;
-        this.args[2] = this.args[1] = this.args[0] = this.args[3] = (object) null;
-        this.textProvider = (Func<string>) null;
+        this.args[2] = this.args[1] = this.args[0] = this.args[3] = null;
+        this.textProvider = null;
       }
     }
 
@@ -585,30 +582,28 @@ internal sealed class StatusReporter : IDisposable
     {
       // One entry per managed thread id. Further calls from the same thread overwrite that entry's
       // text and reset its level.
-      this.threads.GetOrAdd(Thread.CurrentThread.ManagedThreadId, (Func<int, ThreadStatus>) (id => new ThreadStatus(id)))
+      this.threads.GetOrAdd(Thread.CurrentThread.ManagedThreadId, id => new ThreadStatus(id))
         .SetArgs(format, arg0, arg1, arg2, arg3);
     }
 
     public void AddThreadText(Func<string> provider)
     {
-      this.threads.GetOrAdd(Thread.CurrentThread.ManagedThreadId, (Func<int, ThreadStatus>) (id => new ThreadStatus(id))).SetTextProvider(provider);
+      this.threads.GetOrAdd(Thread.CurrentThread.ManagedThreadId, id => new ThreadStatus(id)).SetTextProvider(provider);
     }
 
     public void SetThreadLevel(int level)
     {
-      int currentThread = Thread.CurrentThread.ManagedThreadId;
       ThreadStatus status;
       // A thread that has never added a message has no entry, and the level is ignored.
-      if (!this.threads.TryGetValue(currentThread, out status))
+      if (!this.threads.TryGetValue(Thread.CurrentThread.ManagedThreadId, out status))
         return;
       status.Level = level;
     }
 
     public void ClearThreadMessage()
     {
-      int currentThread = Thread.CurrentThread.ManagedThreadId;
       ThreadStatus status;
-      if (!this.threads.TryGetValue(currentThread, out status))
+      if (!this.threads.TryGetValue(Thread.CurrentThread.ManagedThreadId, out status))
         return;
       // The entry stays in the dictionary but has no content, so GetActiveEntries skips it.
       status.SetText(string.Empty);
@@ -632,7 +627,7 @@ internal sealed class StatusReporter : IDisposable
           // The formatted or provided text is stored in text. Later calls return that cached value
           // without calling the provider again, until SetMessage, SetMessageArgs or
           // SetTextProvider empties text. An empty result is not cached.
-          return message = provider == null ? (this.text = string.Format((IFormatProvider) CultureInfo.CurrentCulture, this.format, this.args)) : (this.text = provider());
+          return provider == null ? (this.text = string.Format(CultureInfo.CurrentCulture, this.format, this.args)) : (this.text = provider());
         }
       }
       foreach (ThreadStatus entry in entries)
@@ -645,7 +640,7 @@ internal sealed class StatusReporter : IDisposable
           this.report.AppendLine();
           if (entry.Level > 0)
           {
-            this.report.AppendFormat(ResourceLookup.GetString(974), (object) entry.Level);
+            this.report.AppendFormat(ResourceLookup.GetString(974), entry.Level);
             this.report.Append('■', entry.Level / 2);
             // Fifty cells, each worth two levels. Level 37 gives 18 filled and 32 empty. Level 101
             // or less keeps the empty count at zero or more. From 102 the count is negative and
@@ -665,7 +660,7 @@ internal sealed class StatusReporter : IDisposable
       // Entries are copied to a list before adding, so other threads changing the dictionary do
       // not affect this pass. The returned list is the same instance each time and is cleared on
       // the next call.
-      foreach (ThreadStatus status in this.threads.Where<KeyValuePair<int, ThreadStatus>>((Func<KeyValuePair<int, ThreadStatus>, bool>) (pair => pair.Value.HasContent)).Select<KeyValuePair<int, ThreadStatus>, ThreadStatus>((Func<KeyValuePair<int, ThreadStatus>, ThreadStatus>) (pair => pair.Value)).ToList<ThreadStatus>())
+      foreach (ThreadStatus status in this.threads.Where(pair => pair.Value.HasContent).Select(pair => pair.Value).ToList())
         this.activeEntries.Add(status);
       return this.activeEntries;
     }

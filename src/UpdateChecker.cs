@@ -251,7 +251,7 @@ internal sealed class UpdateChecker
         };
         var anyKind = UpdateFile.FileKind.Any;
 
-        foreach (var file in manifest.Files.Where(arg0 => arg0.IsObsolete).ToArray())
+        foreach (var file in manifest.Files.Where(updateFile => updateFile.IsObsolete).ToArray())
         {
             foreach (var target in targets)
             {
@@ -392,8 +392,8 @@ internal sealed class UpdateChecker
     private async Task UpdateLanguagesAsync(UpdateManifest manifest)
     {
         var languageFiles = manifest.Files
-                                    .Where(arg0 => !arg0.IsObsolete
-                                                   && arg0.FileName.EndsWith(ResourceLookup.GetString(2082),
+                                    .Where(updateFile => !updateFile.IsObsolete
+                                                   && updateFile.FileName.EndsWith(ResourceLookup.GetString(2082),
                                                                              StringComparison.OrdinalIgnoreCase))
                                     .ToArray();
         if (languageFiles.Length > 0)
@@ -404,7 +404,7 @@ internal sealed class UpdateChecker
             };
             var currentCulture = CultureInfo.CurrentCulture;
             var currentUICulture = CultureInfo.CurrentUICulture;
-            var cnt = 10;
+            var remainingLevels = 10;
             do
             {
                 cultures.Add(currentCulture.EnglishName);
@@ -422,16 +422,16 @@ internal sealed class UpdateChecker
                 cultures.Add(currentUICulture.TwoLetterISOLanguageName);
                 currentCulture = currentCulture.Parent;
                 currentUICulture = currentUICulture.Parent;
-                cnt--;
-            } while (cnt > 0 && (StringExtensions.HasValue(currentCulture.Name) && StringExtensions.HasValue(currentUICulture.Name)));
+                remainingLevels--;
+            } while (remainingLevels > 0 && (StringExtensions.HasValue(currentCulture.Name) && StringExtensions.HasValue(currentUICulture.Name)));
 
             var matchingLanguageFiles = languageFiles
-                                       .Select(arg0 => new NamedFile<string, UpdateFile>(Path.GetFileNameWithoutExtension(arg0.FileName), arg0))
+                                       .Select(updateFile => new NamedFile<string, UpdateFile>(Path.GetFileNameWithoutExtension(updateFile.FileName), updateFile))
                                        .ToArray()
-                                       .Where(arg0 => cultures.Any(culture => arg0.Lang.Contains(culture)
-                                                                              || culture.Contains(arg0.Lang)
-                                                                              || arg0.FileInfo.Culture == culture))
-                                       .Select(arg0 => arg0.FileInfo)
+                                       .Where(namedFile => cultures.Any(culture => namedFile.Lang.Contains(culture)
+                                                                              || culture.Contains(namedFile.Lang)
+                                                                              || namedFile.FileInfo.Culture == culture))
+                                       .Select(namedFile => namedFile.FileInfo)
                                        .ToArray();
             foreach (var languageFile in matchingLanguageFiles)
             {
@@ -439,8 +439,8 @@ internal sealed class UpdateChecker
             }
         }
 
-        var dictionaryFile = manifest.Files.FirstOrDefault(arg0 => !arg0.IsObsolete
-                                                                   && arg0.FileName.EndsWith(Localizer.DictionaryFileExtension,
+        var dictionaryFile = manifest.Files.FirstOrDefault(updateFile => !updateFile.IsObsolete
+                                                                   && updateFile.FileName.EndsWith(Localizer.DictionaryFileExtension,
                                                                                              StringComparison.OrdinalIgnoreCase));
         await UpdateFileAsync(dictionaryFile);
     }
@@ -528,10 +528,10 @@ internal sealed class UpdateChecker
     private async Task UpdateFilesAsync(UpdateManifest manifest)
     {
         var files = manifest.Files
-                            .Where(arg0 => !arg0.IsObsolete)
-                            .Where(arg0 => !arg0.FileName.EndsWith(ResourceLookup.GetString(1468), StringComparison.OrdinalIgnoreCase))
-                            .Where(arg0 => !arg0.FileName.EndsWith(ResourceLookup.GetString(2082), StringComparison.OrdinalIgnoreCase))
-                            .Where(arg0 => !arg0.FileName.EndsWith(Localizer.DictionaryFileExtension, StringComparison.OrdinalIgnoreCase))
+                            .Where(updateFile => !updateFile.IsObsolete)
+                            .Where(updateFile => !updateFile.FileName.EndsWith(ResourceLookup.GetString(1468), StringComparison.OrdinalIgnoreCase))
+                            .Where(updateFile => !updateFile.FileName.EndsWith(ResourceLookup.GetString(2082), StringComparison.OrdinalIgnoreCase))
+                            .Where(updateFile => !updateFile.FileName.EndsWith(Localizer.DictionaryFileExtension, StringComparison.OrdinalIgnoreCase))
                             .ToArray();
         foreach (var fileInfo in files)
         {
@@ -786,13 +786,13 @@ internal sealed class UpdateChecker
         var entries = Directory.GetDirectories(appUpdateDirectory);
         var currentReleaseEntry = MiscExtensions.ToShortString(AvailableVersion);
 
-        var selectFirstOrDefault = entries.FirstOrDefault(arg0 => Path.GetFileName(arg0) == currentReleaseEntry);
-        if (selectFirstOrDefault == null)
+        var releaseDirectory = entries.FirstOrDefault(directory => Path.GetFileName(directory) == currentReleaseEntry);
+        if (releaseDirectory == null)
         {
             return false;
         }
 
-        foreach (var file in Directory.GetFiles(selectFirstOrDefault))
+        foreach (var file in Directory.GetFiles(releaseDirectory))
         {
             if (file.EndsWith(ResourceLookup.GetString(186), StringComparison.OrdinalIgnoreCase)
                 || file.EndsWith(ResourceLookup.GetString(187), StringComparison.OrdinalIgnoreCase))
@@ -1011,7 +1011,7 @@ internal sealed class UpdateChecker
             {
                 var now = DateTime.UtcNow;
                 var staleFiles = Directory.EnumerateFiles(FilePath.ToText(staleDirectory))
-                                          .Where(arg0 => (now - File.GetLastWriteTimeUtc(arg0)).TotalDays > 15d);
+                                          .Where(staleFile => (now - File.GetLastWriteTimeUtc(staleFile)).TotalDays > 15d);
                 foreach (var file in staleFiles)
                 {
                     FileAttributeHelper.DeleteFile(file);
@@ -1269,7 +1269,7 @@ internal sealed class UpdateChecker
                     File.Move(FilePath.ToText(sourceFile), FilePath.ToText(targetFile));
                 }
 
-                foreach (var subDirectory in subDirectories.Where(arg0 => arg0 != FilePath.ToText(backupDirectory)))
+                foreach (var subDirectory in subDirectories.Where(directory => directory != FilePath.ToText(backupDirectory)))
                 {
                     var sourceDirectory = FilePath.FromText(subDirectory);
                     if (!sourceDirectory.GetFileName().ToString().Equals(ResourceLookup.GetString(195)))
@@ -1626,19 +1626,19 @@ internal sealed class UpdateChecker
         }
 
         var fileName = response.Headers
-                               .Where(arg0 => arg0.Key == ResourceLookup.GetString(140))
-                               .Select(arg0 => arg0.Value.FirstOrDefault())
+                               .Where(header => header.Key == ResourceLookup.GetString(140))
+                               .Select(header => header.Value.FirstOrDefault())
                                .FirstOrDefault();
 
         if (StringExtensions.HasNoLength(fileName))
         {
             fileName = EnumerableExtensions.FirstOrEmptyString(response.Content.Headers
-                                                                       .Where(arg0 => arg0.Key == ResourceLookup.GetString(2083))
-                                                                       .Select(arg0 => arg0.Value.FirstOrDefault()))
+                                                                       .Where(header => header.Key == ResourceLookup.GetString(2083))
+                                                                       .Select(header => header.Value.FirstOrDefault()))
                                            .Split(';')
-                                           .Select(arg0 => arg0.Trim())
-                                           .Where(arg0 => arg0.StartsWith(ResourceLookup.GetString(2084)))
-                                           .Select(arg0 => arg0.Replace(ResourceLookup.GetString(2084), string.Empty))
+                                           .Select(part => part.Trim())
+                                           .Where(part => part.StartsWith(ResourceLookup.GetString(2084)))
+                                           .Select(part => part.Replace(ResourceLookup.GetString(2084), string.Empty))
                                            .FirstOrDefault();
         }
 
@@ -1667,11 +1667,9 @@ internal sealed class UpdateChecker
         }
     }
 
-    public static string CombineUrl(string uri1, string uri2)
+    public static string CombineUrl(string baseUrl, string relativeUrl)
     {
-        var uri1Uri = new Uri(uri1);
-
-        return new Uri(uri1Uri, uri2).ToString();
+        return new Uri(new Uri(baseUrl), relativeUrl).ToString();
     }
 
     private string GetAssemblyGuid()
