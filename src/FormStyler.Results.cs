@@ -83,7 +83,7 @@ internal sealed partial class FormStyler
             var files = group.Where(file => !file.moq).ToList();
             if (files.Count == 0)
                 continue;
-            var header = new ListViewItem(string.Format("{0} x {1}", files.Count, NumberFormatter.fla(files[0].mnx)))
+            var header = new ListViewItem(string.Format("{0} x {1}", files.Count, NumberFormatter.FormatByteSize(files[0].mnx)))
             {
                 Font = new Font(results.Font, FontStyle.Bold),
                 BackColor = SystemColors.Control,
@@ -99,7 +99,7 @@ internal sealed partial class FormStyler
                     ImageKey = GetIconKey(file)
                 };
                 item.SubItems.Add(file.mnr?.ToString() ?? string.Empty);
-                item.SubItems.Add(NumberFormatter.fla(file.mnx));
+                item.SubItems.Add(NumberFormatter.FormatByteSize(file.mnx));
                 item.SubItems.Add(file.LastWriteTime.ToString("g"));
                 item.SubItems.Add(file.mom ? "->" : file.mox.ToString());
                 item.SubItems.Add(GetTagText(file));

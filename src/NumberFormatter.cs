@@ -10,7 +10,7 @@ internal static class NumberFormatter
     /// <summary>
     /// A byte count as text in the largest fitting unit, for example 1536 as "1.5 KB".
     /// </summary>
-    public static string fla(long bytes)
+    public static string FormatByteSize(long bytes)
     {
         double value = bytes;
         int unit = 0;

@@ -360,7 +360,7 @@ internal sealed class SearchSettings
             IFormatProvider cultureInfo = CultureInfo.InvariantCulture;
 
             XElement xsRoot = new XElement(ResourceLookup.GetString(263));
-            rd.hmd(xsRoot, ResourceLookup.GetString(167), string.Format(ResourceLookup.GetString(264), Program.AssemblyVersion));
+            XmlAttributeWriter.WriteString(xsRoot, ResourceLookup.GetString(167), string.Format(ResourceLookup.GetString(264), Program.AssemblyVersion));
 
             #region WINDOW POSITION SECTION
 
@@ -422,14 +422,14 @@ internal sealed class SearchSettings
                 xsRoot.Add(new XElement(ResourceLookup.GetString(278), LastReportPath));
             }
 
-            rd.hmf(xsRoot, ResourceLookup.GetString(279), IsLoaded, null);
-            rd.hmf(xsRoot, ResourceLookup.GetString(280), ConfirmOnExit, null);
+            XmlAttributeWriter.WriteBoolIfNotDefault(xsRoot, ResourceLookup.GetString(279), IsLoaded, null);
+            XmlAttributeWriter.WriteBoolIfNotDefault(xsRoot, ResourceLookup.GetString(280), ConfirmOnExit, null);
             xsRoot.Add(new XAttribute(ResourceLookup.GetString(281), HistoryLimit));
             // At most one of these two attributes is written. LastRunDate is stored only when
             // RememberWindow still has its constructor default.
             if (RememberWindow != def.RememberWindow)
             {
-                rd.hme(xsRoot, ResourceLookup.GetString(282), RememberWindow);
+                XmlAttributeWriter.WriteBool(xsRoot, ResourceLookup.GetString(282), RememberWindow);
             }
             else if (!DateTimeExtensions.IsDefault(LastRunDate))
             {
@@ -442,14 +442,14 @@ internal sealed class SearchSettings
             {
                 xsRoot.Add(new XAttribute(ResourceLookup.GetString(284), LanguageName));
             }
-            rd.hmf(xsRoot, ResourceLookup.GetString(285), HasChanged, false);
-            rd.hmf(xsRoot, ResourceLookup.GetString(286), IsPortable, false);
-            rd.hmf(xsRoot, ResourceLookup.GetString(287), SkipHiddenFiles, false);
-            rd.hmf(xsRoot, ResourceLookup.GetString(288), SkipEmptyFiles, false);
-            rd.hmf(xsRoot, ResourceLookup.GetString(289), ShowTips, false);
-            rd.hmf(xsRoot, ResourceLookup.GetString(290), KeepLog, true);
-            rd.hmf(xsRoot, ResourceLookup.GetString(291), AutoCheckUpdates, false);
-            rd.hmf(xsRoot, ResourceLookup.GetString(292), CompareContents, false);
+            XmlAttributeWriter.WriteBoolIfNotDefault(xsRoot, ResourceLookup.GetString(285), HasChanged, false);
+            XmlAttributeWriter.WriteBoolIfNotDefault(xsRoot, ResourceLookup.GetString(286), IsPortable, false);
+            XmlAttributeWriter.WriteBoolIfNotDefault(xsRoot, ResourceLookup.GetString(287), SkipHiddenFiles, false);
+            XmlAttributeWriter.WriteBoolIfNotDefault(xsRoot, ResourceLookup.GetString(288), SkipEmptyFiles, false);
+            XmlAttributeWriter.WriteBoolIfNotDefault(xsRoot, ResourceLookup.GetString(289), ShowTips, false);
+            XmlAttributeWriter.WriteBoolIfNotDefault(xsRoot, ResourceLookup.GetString(290), KeepLog, true);
+            XmlAttributeWriter.WriteBoolIfNotDefault(xsRoot, ResourceLookup.GetString(291), AutoCheckUpdates, false);
+            XmlAttributeWriter.WriteBoolIfNotDefault(xsRoot, ResourceLookup.GetString(292), CompareContents, false);
             XElement xsDelList = new XElement(ResourceLookup.GetString(293));
             xsRoot.Add(xsDelList);
             XElement xsList = new XElement(ResourceLookup.GetString(294));
@@ -466,20 +466,20 @@ internal sealed class SearchSettings
                 // creating a new profile.
                 if (findReplace.IsDefault)
                 {
-                    rd.hme(xFR, ResourceLookup.GetString(296), true);
+                    XmlAttributeWriter.WriteBool(xFR, ResourceLookup.GetString(296), true);
                 }
                 else
                 {
                     xFR.Add(new XAttribute(ResourceLookup.GetString(276), findReplace.Name));
                     if (findReplace.RuleKind != 0)
                     {
-                        rd.hmb(xFR, ResourceLookup.GetString(297), (int)findReplace.RuleKind);
+                        XmlAttributeWriter.WriteInt(xFR, ResourceLookup.GetString(297), (int)findReplace.RuleKind);
                     }
                     // Reference comparison. Only the profile object that is currently selected
                     // gets the selection flag.
                     if ((object)ScanProfile.Profile == findReplace)
                     {
-                        rd.hme(xFR, ResourceLookup.GetString(298), true);
+                        XmlAttributeWriter.WriteBool(xFR, ResourceLookup.GetString(298), true);
                     }
                 }
                 if (findReplace.IncludePaths.Length > 0)
@@ -501,38 +501,38 @@ internal sealed class SearchSettings
                 // value.
                 if (findReplace.MinimumSize > 0)
                 {
-                    rd.hmc(xFR, ResourceLookup.GetString(302), findReplace.MinimumSize);
+                    XmlAttributeWriter.WriteLong(xFR, ResourceLookup.GetString(302), findReplace.MinimumSize);
                 }
                 if (findReplace.MaximumSize < long.MaxValue)
                 {
-                    rd.hmc(xFR, ResourceLookup.GetString(303), findReplace.MaximumSize);
+                    XmlAttributeWriter.WriteLong(xFR, ResourceLookup.GetString(303), findReplace.MaximumSize);
                 }
-                rd.hme(xFR, ResourceLookup.GetString(304), findReplace.SkipHiddenFiles);
-                rd.hme(xFR, ResourceLookup.GetString(305), findReplace.FollowLinks);
-                rd.hme(xFR, ResourceLookup.GetString(306), findReplace.ScanSubfolders);
-                rd.hme(xFR, ResourceLookup.GetString(307), findReplace.IgnoreCase);
+                XmlAttributeWriter.WriteBool(xFR, ResourceLookup.GetString(304), findReplace.SkipHiddenFiles);
+                XmlAttributeWriter.WriteBool(xFR, ResourceLookup.GetString(305), findReplace.FollowLinks);
+                XmlAttributeWriter.WriteBool(xFR, ResourceLookup.GetString(306), findReplace.ScanSubfolders);
+                XmlAttributeWriter.WriteBool(xFR, ResourceLookup.GetString(307), findReplace.IgnoreCase);
 
                 if (!EnumerableExtensions.IsEmptyCollection(findReplace.PathPatterns))
                 {
-                    xFR.Add(new XAttribute(ResourceLookup.GetString(308), ug.kaz(findReplace.PathPatterns)));
+                    xFR.Add(new XAttribute(ResourceLookup.GetString(308), string.Join(";", findReplace.PathPatterns)));
                 }
                 if (!EnumerableExtensions.IsEmptyCollection(findReplace.NamePatterns))
                 {
-                    xFR.Add(new XAttribute(ResourceLookup.GetString(309), ug.kaz(findReplace.NamePatterns)));
+                    xFR.Add(new XAttribute(ResourceLookup.GetString(309), string.Join(";", findReplace.NamePatterns)));
                 }
-                rd.hme(xFR, ResourceLookup.GetString(310), findReplace.CompareContents);
-                rd.hme(xFR, ResourceLookup.GetString(311), findReplace.ReportProgress);
-                rd.hme(xFR, ResourceLookup.GetString(312), findReplace.SkipEmptyFiles);
-                rd.hme(xFR, ResourceLookup.GetString(313), findReplace.ConfirmDeletion);
-                rd.hme(xFR, ResourceLookup.GetString(314), findReplace.ShowPreview);
-                rd.hme(xFR, ResourceLookup.GetString(315), findReplace.CaseSensitive);
-                rd.hme(xFR, ResourceLookup.GetString(316), findReplace.UseMultithreading);
-                rd.hmb(xFR, ResourceLookup.GetString(317), findReplace.ThreadCount);
-                rd.hmd(xFR, ResourceLookup.GetString(318), findReplace.AutoMode.ToString());
-                rd.hme(xFR, ResourceLookup.GetString(319), findReplace.Verbose);
-                rd.hmb(xFR, ResourceLookup.GetString(320), findReplace.BufferSize);
-                rd.hmd(xFR, ResourceLookup.GetString(321), findReplace.HashAlgorithm.ToString());
-                rd.hmf(xFR, ResourceLookup.GetString(322), findReplace.IsBuiltIn, defFind.IsBuiltIn);
+                XmlAttributeWriter.WriteBool(xFR, ResourceLookup.GetString(310), findReplace.CompareContents);
+                XmlAttributeWriter.WriteBool(xFR, ResourceLookup.GetString(311), findReplace.ReportProgress);
+                XmlAttributeWriter.WriteBool(xFR, ResourceLookup.GetString(312), findReplace.SkipEmptyFiles);
+                XmlAttributeWriter.WriteBool(xFR, ResourceLookup.GetString(313), findReplace.ConfirmDeletion);
+                XmlAttributeWriter.WriteBool(xFR, ResourceLookup.GetString(314), findReplace.ShowPreview);
+                XmlAttributeWriter.WriteBool(xFR, ResourceLookup.GetString(315), findReplace.CaseSensitive);
+                XmlAttributeWriter.WriteBool(xFR, ResourceLookup.GetString(316), findReplace.UseMultithreading);
+                XmlAttributeWriter.WriteInt(xFR, ResourceLookup.GetString(317), findReplace.ThreadCount);
+                XmlAttributeWriter.WriteString(xFR, ResourceLookup.GetString(318), findReplace.AutoMode.ToString());
+                XmlAttributeWriter.WriteBool(xFR, ResourceLookup.GetString(319), findReplace.Verbose);
+                XmlAttributeWriter.WriteInt(xFR, ResourceLookup.GetString(320), findReplace.BufferSize);
+                XmlAttributeWriter.WriteString(xFR, ResourceLookup.GetString(321), findReplace.HashAlgorithm.ToString());
+                XmlAttributeWriter.WriteBoolIfNotDefault(xFR, ResourceLookup.GetString(322), findReplace.IsBuiltIn, defFind.IsBuiltIn);
             }
 
             #endregion PROFILE LIST
@@ -540,8 +540,8 @@ internal sealed class SearchSettings
             #region RECENT PANEL SECTION
 
             XElement xsRecent = new XElement(ResourceLookup.GetString(323));
-            rd.hme(xsRecent, ResourceLookup.GetString(324), ShowStatusBar);
-            rd.hme(xsRecent, ResourceLookup.GetString(325), ShowPreview);
+            XmlAttributeWriter.WriteBool(xsRecent, ResourceLookup.GetString(324), ShowStatusBar);
+            XmlAttributeWriter.WriteBool(xsRecent, ResourceLookup.GetString(325), ShowPreview);
             xsRoot.Add(xsRecent);
 
             #endregion RECENT PANEL SECTION

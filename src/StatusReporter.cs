@@ -332,7 +332,7 @@ internal sealed class UsageSummary
       if (counter.Value == 0L)
         return;
       // Only tallies three to six are printed, each formatted by NumberFormatter before insertion.
-      StringBuilderExtensions.AppendFormatLine(state.Builder, format, NumberFormatter.fla(counter.Value), null, null);
+      StringBuilderExtensions.AppendFormatLine(state.Builder, format, NumberFormatter.FormatByteSize(counter.Value), null, null);
     }
 
     [StructLayout(LayoutKind.Auto)]

@@ -166,7 +166,7 @@ internal sealed class Counter
 	/// <returns>
 	/// The <see cref="string"/>.
 	/// </returns>
-	public string ToString3(string format)
+	public string ToString(string format)
 	{
 		// format is an int format string applied under the current culture. Example: with an en-US
 		// culture, "N0" turns 1234567 into "1,234,567".
@@ -185,7 +185,7 @@ internal sealed class Counter
 	/// <returns>
 	/// The <see cref="string"/>.
 	/// </returns>
-	public string ToString2(string format, IFormatProvider provider)
+	public string ToString(string format, IFormatProvider provider)
 	{
 		return _value.ToString(format, provider);
 	}
@@ -372,7 +372,7 @@ internal sealed class LongCounter : IFormattable
 	/// <returns>
 	/// The <see cref="string"/>.
 	/// </returns>
-	public string ToString4(string format)
+	public string ToString(string format)
 	{
 		return _value.ToString(format);
 	}

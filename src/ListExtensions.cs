@@ -1,6 +1,4 @@
-using System;
 using System.Collections.Generic;
-
 
 internal static class ListExtensions
 {
@@ -17,23 +15,5 @@ internal static class ListExtensions
 			list[i] = newItem;
 			break;
 		}
-	}
-}
-
-
-public static class ClampHelper
-{
-	/// <summary>
-	/// Bounds value to the range min..max. For example, Clamp(0, 15, 10) is 10. If min &gt; max,
-	/// min wins.
-	/// </summary>
-	public static int Clamp(int min, int value, int max)
-	{
-		return Math.Max(min, Math.Min(value, max));
-	}
-
-	public static long Clamp(long min, long value, long max)
-	{
-		return Math.Max(min, Math.Min(value, max));
 	}
 }
