@@ -101,18 +101,18 @@ internal sealed class FileOperationRunner : IDisposable
                         ElapsedTimer timer = ElapsedTimer.StartNew();
                         AppLog.TraceFormat(ResourceLookup.GetString(2089), path);
                         // The link count is read before the file is gone. Its size counts toward
-                        // ThirdTally only for the last link, since removing one of several hard
+                        // DeletedBytes only for the last link, since removing one of several hard
                         // links frees no data.
                         int linkCount = file.GetLinkCount();
                         FileAttributeHelper.DeleteFile(path);
                         AppLog.TraceFormat(ResourceLookup.GetString(2090), path, timer.ElapsedMilliseconds);
                         file.moq = true;
                         FileOperationLogExtensions.AddEntry(request.Completed, operationType, path);
-                        request.Statistics.FirstCounter.Increment();
-                        request.Statistics.SecondTally.Increment();
+                        request.Statistics.DeletedFiles.Increment();
+                        request.Statistics.HandledFiles.Increment();
                         if (linkCount == 1)
                         {
-                            request.Statistics.ThirdTally.Add(file.mou);
+                            request.Statistics.DeletedBytes.Add(file.mou);
                         }
                     }
                     catch (Exception ex)
@@ -220,8 +220,8 @@ internal sealed class FileOperationRunner : IDisposable
                     linkedFile2.IsSymbolicLink = true;
                     linkedFile2.IsHidden = false;
                     FileOperationLogExtensions.AddEntry(request.Completed, FileOperation.Delete, FilePath.ToText(linkedFile2.Path));
-                    request.Statistics.FirstCounter.Increment();
-                    request.Statistics.SecondTally.Increment();
+                    request.Statistics.DeletedFiles.Increment();
+                    request.Statistics.HandledFiles.Increment();
                 }
             }
             catch (Exception ex)
@@ -367,8 +367,8 @@ internal sealed class FileOperationRunner : IDisposable
                     }
 
                     FileOperationLogExtensions.AddEntry(request.Completed, key, item);
-                    request.Statistics.SecondCounter.Increment();
-                    request.Statistics.SecondTally.Increment();
+                    request.Statistics.RecycledFiles.Increment();
+                    request.Statistics.HandledFiles.Increment();
                 }
             }
         }
@@ -504,8 +504,8 @@ internal sealed class FileOperationRunner : IDisposable
                     group.TargetFile = replacedFile;
                     continue;
                 }
-                // Read before linking. The removed copy counts toward ThirdCounter only with at
-                // most one link, and its size toward FourthTally only with exactly one, since data
+                // Read before linking. The removed copy counts toward HardLinkedFiles only with at
+                // most one link, and its size toward HardLinkSavedBytes only with exactly one, since data
                 // still linked elsewhere is not freed.
                 int oldReferenceCount = replacedFile.GetLinkCount();
                 string replacedPath = FilePath.ToText(replacedFile.mnw);
@@ -568,7 +568,7 @@ internal sealed class FileOperationRunner : IDisposable
                     string message = StringExtensions.FormatWith(StringTable.Message014, replacedPath, errorText);
                     request.Errors.Add(message);
                 }
-                request.Statistics.SecondTally.Increment();
+                request.Statistics.HandledFiles.Increment();
                 try
                 {
                     AppLog.TraceFormat(ResourceLookup.GetString(1001), temporaryPath);
@@ -576,10 +576,10 @@ internal sealed class FileOperationRunner : IDisposable
                     // A copy that was renamed back after a failed link was not removed.
                     if (linked && oldReferenceCount <= 1)
                     {
-                        request.Statistics.ThirdCounter.Increment();
+                        request.Statistics.HardLinkedFiles.Increment();
                         if (oldReferenceCount == 1)
                         {
-                            request.Statistics.FourthTally.Add(replacedFile.mou);
+                            request.Statistics.HardLinkSavedBytes.Add(replacedFile.mou);
                         }
                     }
                 }
@@ -675,7 +675,7 @@ internal sealed class FileOperationRunner : IDisposable
                         request.Errors.Add(message);
                         continue;
                     }
-                    request.Statistics.SecondTally.Increment();
+                    request.Statistics.HandledFiles.Increment();
                     // The size is taken before the rename, since the entry's stats change once it
                     // is linked.
                     long size = item.mou;
@@ -735,8 +735,8 @@ internal sealed class FileOperationRunner : IDisposable
                     {
                         AppLog.TraceFormat(ResourceLookup.GetString(1001), temporaryPath);
                         FileAttributeHelper.DeleteFile(temporaryPath);
-                        request.Statistics.FourthCounter.Increment();
-                        request.Statistics.FifthTally.Add(size);
+                        request.Statistics.SymbolicLinkedFiles.Increment();
+                        request.Statistics.SymbolicLinkSavedBytes.Add(size);
                     }
                     catch (Exception)
                     {
@@ -878,7 +878,7 @@ internal sealed class FileOperationRunner : IDisposable
                     continue;
                 }
                 AppLog.TraceFormat(ResourceLookup.GetString(1014), path);
-                request.Statistics.SecondTally.Increment();
+                request.Statistics.HandledFiles.Increment();
                 string temporaryPath = GetTemporaryFileName(file.mnr, file.mno);
                 AppLog.TraceFormat(ResourceLookup.GetString(1015), path, temporaryPath);
                 // The path is renamed to a temporary name, and abn rebuilds the path from it. On
@@ -922,14 +922,14 @@ internal sealed class FileOperationRunner : IDisposable
                 file.RefreshStats(true);
                 if (isHardLink)
                 {
-                    request.Statistics.FifthCounter.Increment();
+                    request.Statistics.BrokenHardLinks.Increment();
                     // Negative amounts take back the savings counted when the link was made.
-                    request.Statistics.FourthTally.Add(-file.mou);
+                    request.Statistics.HardLinkSavedBytes.Add(-file.mou);
                 }
                 else if (isSymbolicLink)
                 {
-                    request.Statistics.SixthCounter.Increment();
-                    request.Statistics.FifthTally.Add(-file.mou);
+                    request.Statistics.BrokenSymbolicLinks.Increment();
+                    request.Statistics.SymbolicLinkSavedBytes.Add(-file.mou);
                 }
 
                 try
@@ -1034,7 +1034,7 @@ internal sealed class FileOperationRunner : IDisposable
 
                         string sourcePath = FilePath.ToText(file.mnv);
                         Progress.SetMessageArgs(StringTable.Message050, sourcePath, targetPath, null, null);
-                        request.Statistics.SecondTally.Increment();
+                        request.Statistics.HandledFiles.Increment();
                         AppLog.TraceFormat(ResourceLookup.GetString(1021), sourcePath, targetPath);
                         if (!ArchiveReader.MoveWithProgress(sourcePath, targetPath, procedure, IntPtr.Zero, ArchiveReader.MoveOptions.CopyAllowed))
                         {
@@ -1047,7 +1047,7 @@ internal sealed class FileOperationRunner : IDisposable
                         {
                             AppLog.TraceMessage(ResourceLookup.GetString(1022));
                             FileOperationLogExtensions.AddEntry(request.Completed, FileOperation.Move, sourcePath, targetPath);
-                            request.Statistics.SeventhCounter.Increment();
+                            request.Statistics.MovedFiles.Increment();
                             // One DirectoryNode is built per target folder and shared by every
                             // file moved there.
                             DirectoryNode node = directoryCache.GetOrAdd(targetDirectory, (string directoryPath) => DirectoryNode2.Instance.GetOrAddDirectory(directoryPath));
@@ -1191,7 +1191,7 @@ internal sealed class FileOperationRunner : IDisposable
                         }
                         long sizeBefore = file.mou;
                         AppLog.TraceFormat(ResourceLookup.GetString(2092), path);
-                        statistics.SecondTally.Increment();
+                        statistics.HandledFiles.Increment();
                         bool compressed = false;
                         if (!useExternalTool)
                         {
@@ -1274,8 +1274,8 @@ internal sealed class FileOperationRunner : IDisposable
                             }
                             // The saving is the drop in mou between the values read before and
                             // after compression.
-                            statistics.SixthTally.Add(sizeBefore - file.mou);
-                            statistics.EighthCounter.Increment();
+                            statistics.CompressionSavedBytes.Add(sizeBefore - file.mou);
+                            statistics.CompressedFiles.Increment();
                             FileOperationLogExtensions.AddEntry(completed, FileOperation.Compress, path);
                         }
                     }

@@ -135,52 +135,52 @@ internal sealed class ThreadStatus
 
 internal sealed class UsageSummary
 {
-    public Counter FirstCounter
+    public Counter DeletedFiles
     {
-      get => this.firstCounter;
-      private set => this.firstCounter = value;
+      get => this.deletedFiles;
+      private set => this.deletedFiles = value;
     }
 
-    public Counter SecondCounter
+    public Counter RecycledFiles
     {
-      get => this.secondCounter;
-      private set => this.secondCounter = value;
+      get => this.recycledFiles;
+      private set => this.recycledFiles = value;
     }
 
-    public Counter ThirdCounter
+    public Counter HardLinkedFiles
     {
-      get => this.thirdCounter;
-      private set => this.thirdCounter = value;
+      get => this.hardLinkedFiles;
+      private set => this.hardLinkedFiles = value;
     }
 
-    public Counter FourthCounter
+    public Counter SymbolicLinkedFiles
     {
-      get => this.fourthCounter;
-      private set => this.fourthCounter = value;
+      get => this.symbolicLinkedFiles;
+      private set => this.symbolicLinkedFiles = value;
     }
 
-    public Counter FifthCounter
+    public Counter BrokenHardLinks
     {
-      get => this.fifthCounter;
-      private set => this.fifthCounter = value;
+      get => this.brokenHardLinks;
+      private set => this.brokenHardLinks = value;
     }
 
-    public Counter SixthCounter
+    public Counter BrokenSymbolicLinks
     {
-      get => this.sixthCounter;
-      private set => this.sixthCounter = value;
+      get => this.brokenSymbolicLinks;
+      private set => this.brokenSymbolicLinks = value;
     }
 
-    public Counter SeventhCounter
+    public Counter MovedFiles
     {
-      get => this.seventhCounter;
-      private set => this.seventhCounter = value;
+      get => this.movedFiles;
+      private set => this.movedFiles = value;
     }
 
-    public Counter EighthCounter
+    public Counter CompressedFiles
     {
-      get => this.eighthCounter;
-      private set => this.eighthCounter = value;
+      get => this.compressedFiles;
+      private set => this.compressedFiles = value;
     }
 
     public LongCounter FirstTally
@@ -189,45 +189,45 @@ internal sealed class UsageSummary
       private set => this.firstTally = value;
     }
 
-    public LongCounter SecondTally
+    public LongCounter HandledFiles
     {
-      get => this.secondTally;
-      private set => this.secondTally = value;
+      get => this.handledFiles;
+      private set => this.handledFiles = value;
     }
 
-    public LongCounter ThirdTally
+    public LongCounter DeletedBytes
     {
-      get => this.thirdTally;
-      private set => this.thirdTally = value;
+      get => this.deletedBytes;
+      private set => this.deletedBytes = value;
     }
 
-    public LongCounter FourthTally
+    public LongCounter HardLinkSavedBytes
     {
-      get => this.fourthTally;
-      private set => this.fourthTally = value;
+      get => this.hardLinkSavedBytes;
+      private set => this.hardLinkSavedBytes = value;
     }
 
-    public LongCounter FifthTally
+    public LongCounter SymbolicLinkSavedBytes
     {
-      get => this.fifthTally;
-      private set => this.fifthTally = value;
+      get => this.symbolicLinkSavedBytes;
+      private set => this.symbolicLinkSavedBytes = value;
     }
 
-    public LongCounter SixthTally
+    public LongCounter CompressionSavedBytes
     {
-      get => this.sixthTally;
-      private set => this.sixthTally = value;
+      get => this.compressionSavedBytes;
+      private set => this.compressionSavedBytes = value;
     }
 
     /// <summary>
-    /// Sum of the third to sixth tallies. For example, 1, 2, 3 and 4 give 10.
+    /// Bytes saved by deleting, hard links, symbolic links and compression. For example, 1, 2, 3 and 4 give 10.
     /// </summary>
-    public long LargeTotal => this.ThirdTally.Value + this.FourthTally.Value + this.FifthTally.Value + this.SixthTally.Value;
+    public long SavedBytes => this.DeletedBytes.Value + this.HardLinkSavedBytes.Value + this.SymbolicLinkSavedBytes.Value + this.CompressionSavedBytes.Value;
 
     /// <summary>
-    /// Sum of the first two tallies. These two are not printed by ToString.
+    /// Sum of the handled files and the first tally. These two are not printed by ToString.
     /// </summary>
-    public long SmallTotal => this.SecondTally.Value + this.FirstTally.Value;
+    public long SmallTotal => this.HandledFiles.Value + this.FirstTally.Value;
 
     /// <summary>
     /// A null operand counts as all-zero counters. The result is a new summary with its own
@@ -240,20 +240,20 @@ internal sealed class UsageSummary
       if (right == null)
         right = UsageSummary.Empty;
       UsageSummary summary = new UsageSummary();
-      summary.FirstCounter = Counter.Plus(left.FirstCounter, right.FirstCounter);
-      summary.SecondCounter = Counter.Plus(left.SecondCounter, right.SecondCounter);
-      summary.FifthCounter = Counter.Plus(left.FifthCounter, right.FifthCounter);
-      summary.SixthCounter = Counter.Plus(left.SixthCounter, right.SixthCounter);
-      summary.ThirdCounter = Counter.Plus(left.ThirdCounter, right.ThirdCounter);
-      summary.FourthCounter = Counter.Plus(left.FourthCounter, right.FourthCounter);
-      summary.SeventhCounter = Counter.Plus(left.SeventhCounter, right.SeventhCounter);
-      summary.EighthCounter = Counter.Plus(left.EighthCounter, right.EighthCounter);
+      summary.DeletedFiles = Counter.Plus(left.DeletedFiles, right.DeletedFiles);
+      summary.RecycledFiles = Counter.Plus(left.RecycledFiles, right.RecycledFiles);
+      summary.BrokenHardLinks = Counter.Plus(left.BrokenHardLinks, right.BrokenHardLinks);
+      summary.BrokenSymbolicLinks = Counter.Plus(left.BrokenSymbolicLinks, right.BrokenSymbolicLinks);
+      summary.HardLinkedFiles = Counter.Plus(left.HardLinkedFiles, right.HardLinkedFiles);
+      summary.SymbolicLinkedFiles = Counter.Plus(left.SymbolicLinkedFiles, right.SymbolicLinkedFiles);
+      summary.MovedFiles = Counter.Plus(left.MovedFiles, right.MovedFiles);
+      summary.CompressedFiles = Counter.Plus(left.CompressedFiles, right.CompressedFiles);
       summary.FirstTally = LongCounter.Plus(left.FirstTally, right.FirstTally);
-      summary.SecondTally = LongCounter.Plus(left.SecondTally, right.SecondTally);
-      summary.ThirdTally = LongCounter.Plus(left.ThirdTally, right.ThirdTally);
-      summary.FourthTally = LongCounter.Plus(left.FourthTally, right.FourthTally);
-      summary.FifthTally = LongCounter.Plus(left.FifthTally, right.FifthTally);
-      summary.SixthTally = LongCounter.Plus(left.SixthTally, right.SixthTally);
+      summary.HandledFiles = LongCounter.Plus(left.HandledFiles, right.HandledFiles);
+      summary.DeletedBytes = LongCounter.Plus(left.DeletedBytes, right.DeletedBytes);
+      summary.HardLinkSavedBytes = LongCounter.Plus(left.HardLinkSavedBytes, right.HardLinkSavedBytes);
+      summary.SymbolicLinkSavedBytes = LongCounter.Plus(left.SymbolicLinkSavedBytes, right.SymbolicLinkSavedBytes);
+      summary.CompressionSavedBytes = LongCounter.Plus(left.CompressionSavedBytes, right.CompressionSavedBytes);
       return summary;
     }
 
@@ -264,20 +264,20 @@ internal sealed class UsageSummary
       if (right == null)
         right = UsageSummary.Empty;
       UsageSummary summary = new UsageSummary();
-      summary.FirstCounter = Counter.Minus(left.FirstCounter, right.FirstCounter);
-      summary.SecondCounter = Counter.Minus(left.SecondCounter, right.SecondCounter);
-      summary.FifthCounter = Counter.Minus(left.FifthCounter, right.FifthCounter);
-      summary.SixthCounter = Counter.Minus(left.SixthCounter, right.SixthCounter);
-      summary.ThirdCounter = Counter.Minus(left.ThirdCounter, right.ThirdCounter);
-      summary.FourthCounter = Counter.Minus(left.FourthCounter, right.FourthCounter);
-      summary.SeventhCounter = Counter.Minus(left.SeventhCounter, right.SeventhCounter);
-      summary.EighthCounter = Counter.Minus(left.EighthCounter, right.EighthCounter);
+      summary.DeletedFiles = Counter.Minus(left.DeletedFiles, right.DeletedFiles);
+      summary.RecycledFiles = Counter.Minus(left.RecycledFiles, right.RecycledFiles);
+      summary.BrokenHardLinks = Counter.Minus(left.BrokenHardLinks, right.BrokenHardLinks);
+      summary.BrokenSymbolicLinks = Counter.Minus(left.BrokenSymbolicLinks, right.BrokenSymbolicLinks);
+      summary.HardLinkedFiles = Counter.Minus(left.HardLinkedFiles, right.HardLinkedFiles);
+      summary.SymbolicLinkedFiles = Counter.Minus(left.SymbolicLinkedFiles, right.SymbolicLinkedFiles);
+      summary.MovedFiles = Counter.Minus(left.MovedFiles, right.MovedFiles);
+      summary.CompressedFiles = Counter.Minus(left.CompressedFiles, right.CompressedFiles);
       summary.FirstTally = LongCounter.Minus(left.FirstTally, right.FirstTally);
-      summary.SecondTally = LongCounter.Minus(left.SecondTally, right.SecondTally);
-      summary.ThirdTally = LongCounter.Minus(left.ThirdTally, right.ThirdTally);
-      summary.FourthTally = LongCounter.Minus(left.FourthTally, right.FourthTally);
-      summary.FifthTally = LongCounter.Minus(left.FifthTally, right.FifthTally);
-      summary.SixthTally = LongCounter.Minus(left.SixthTally, right.SixthTally);
+      summary.HandledFiles = LongCounter.Minus(left.HandledFiles, right.HandledFiles);
+      summary.DeletedBytes = LongCounter.Minus(left.DeletedBytes, right.DeletedBytes);
+      summary.HardLinkSavedBytes = LongCounter.Minus(left.HardLinkSavedBytes, right.HardLinkSavedBytes);
+      summary.SymbolicLinkSavedBytes = LongCounter.Minus(left.SymbolicLinkSavedBytes, right.SymbolicLinkSavedBytes);
+      summary.CompressionSavedBytes = LongCounter.Minus(left.CompressionSavedBytes, right.CompressionSavedBytes);
       return summary;
     }
 
@@ -285,35 +285,35 @@ internal sealed class UsageSummary
     {
       UsageSummary.FormatState state;
       state.Builder = new StringBuilder();
-      UsageSummary.AppendCounter(StringTable.Message195, this.FirstCounter, ref state);
-      UsageSummary.AppendCounter(StringTable.Message196, this.SecondCounter, ref state);
-      UsageSummary.AppendCounter(StringTable.Message197, this.ThirdCounter, ref state);
-      UsageSummary.AppendCounter(StringTable.Message198, this.FourthCounter, ref state);
-      UsageSummary.AppendCounter(StringTable.Message199, this.FifthCounter, ref state);
-      UsageSummary.AppendCounter(StringTable.Message200, this.SixthCounter, ref state);
-      UsageSummary.AppendCounter(StringTable.Message201, this.SeventhCounter, ref state);
-      UsageSummary.AppendCounter(StringTable.Message202, this.EighthCounter, ref state);
-      UsageSummary.AppendLongCounter(StringTable.Message203, this.ThirdTally, ref state);
-      UsageSummary.AppendLongCounter(StringTable.Message204, this.FourthTally, ref state);
-      UsageSummary.AppendLongCounter(StringTable.Message205, this.FifthTally, ref state);
-      UsageSummary.AppendLongCounter(StringTable.Message206, this.SixthTally, ref state);
+      UsageSummary.AppendCounter(StringTable.Message195, this.DeletedFiles, ref state);
+      UsageSummary.AppendCounter(StringTable.Message196, this.RecycledFiles, ref state);
+      UsageSummary.AppendCounter(StringTable.Message197, this.HardLinkedFiles, ref state);
+      UsageSummary.AppendCounter(StringTable.Message198, this.SymbolicLinkedFiles, ref state);
+      UsageSummary.AppendCounter(StringTable.Message199, this.BrokenHardLinks, ref state);
+      UsageSummary.AppendCounter(StringTable.Message200, this.BrokenSymbolicLinks, ref state);
+      UsageSummary.AppendCounter(StringTable.Message201, this.MovedFiles, ref state);
+      UsageSummary.AppendCounter(StringTable.Message202, this.CompressedFiles, ref state);
+      UsageSummary.AppendLongCounter(StringTable.Message203, this.DeletedBytes, ref state);
+      UsageSummary.AppendLongCounter(StringTable.Message204, this.HardLinkSavedBytes, ref state);
+      UsageSummary.AppendLongCounter(StringTable.Message205, this.SymbolicLinkSavedBytes, ref state);
+      UsageSummary.AppendLongCounter(StringTable.Message206, this.CompressionSavedBytes, ref state);
       return state.Builder.ToString();
     }
 
-    private Counter firstCounter = new Counter();
-    private Counter secondCounter = new Counter();
-    private Counter thirdCounter = new Counter();
-    private Counter fourthCounter = new Counter();
-    private Counter fifthCounter = new Counter();
-    private Counter sixthCounter = new Counter();
-    private Counter seventhCounter = new Counter();
-    private Counter eighthCounter = new Counter();
+    private Counter deletedFiles = new Counter();
+    private Counter recycledFiles = new Counter();
+    private Counter hardLinkedFiles = new Counter();
+    private Counter symbolicLinkedFiles = new Counter();
+    private Counter brokenHardLinks = new Counter();
+    private Counter brokenSymbolicLinks = new Counter();
+    private Counter movedFiles = new Counter();
+    private Counter compressedFiles = new Counter();
     private LongCounter firstTally = new LongCounter();
-    private LongCounter secondTally = new LongCounter();
-    private LongCounter thirdTally = new LongCounter();
-    private LongCounter fourthTally = new LongCounter();
-    private LongCounter fifthTally = new LongCounter();
-    private LongCounter sixthTally = new LongCounter();
+    private LongCounter handledFiles = new LongCounter();
+    private LongCounter deletedBytes = new LongCounter();
+    private LongCounter hardLinkSavedBytes = new LongCounter();
+    private LongCounter symbolicLinkSavedBytes = new LongCounter();
+    private LongCounter compressionSavedBytes = new LongCounter();
     public Stopwatch clock = new Stopwatch();
     private static readonly UsageSummary Empty = new UsageSummary();
 

@@ -115,7 +115,7 @@ public class OperationTests : IDisposable
         Assert.True(Directory.Exists(PathOf("sub")));
         Assert.Equal(new[] { PathOf("a.txt"), PathOf("sub/b.txt") }, Logged(FileOperation.Delete));
         Assert.All(request.Files, file => Assert.True(file.moq));
-        Assert.Equal(2, request.Statistics.FirstCounter.Value);
+        Assert.Equal(2, request.Statistics.DeletedFiles.Value);
     }
 
     [Fact]
@@ -284,7 +284,7 @@ public class OperationTests : IDisposable
         // it stays marked and nothing is logged as compressed.
         Assert.Empty(Logged(FileOperation.Compress));
         Assert.True(Entry(groups, "c2.txt").mof);
-        Assert.Equal(1, request.Statistics.SecondTally.Value);
+        Assert.Equal(1, request.Statistics.HandledFiles.Value);
     }
 
     /// <summary>Runs <paramref name="action"/> with ".zip" and ".7z" excluded from compression and the 90 % limit.</summary>
