@@ -21,23 +21,23 @@ partial class ConfigForm
     void InitializeComponent()
     {
         this.components = new System.ComponentModel.Container();
-        this.inpuTextBox = new System.Windows.Forms.TextBox();
-        this.hideOkButton = new System.Windows.Forms.CheckBox();
-        this.okButton = new System.Windows.Forms.Button();
-        this.newLineButton = new System.Windows.Forms.Button();
+        this.inputTextBox = new System.Windows.Forms.TextBox();
+        this.hideOkCheckBox = new System.Windows.Forms.CheckBox();
+        this.runButton = new System.Windows.Forms.Button();
+        this.menuButton = new System.Windows.Forms.Button();
         this.tools_contextMenuStrip = new System.Windows.Forms.ContextMenuStrip(this.components);
-        this.clearCommandsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-        this.addNewLineToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-        this.clearNewLineCharsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-        this.aheadSlashCharsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+        this.runToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+        this.runSelectionToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+        this.clearToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+        this.prefixLinesToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
         this.tableLayoutPanel1 = new System.Windows.Forms.TableLayoutPanel();
         this.splitContainer1 = new System.Windows.Forms.SplitContainer();
         this.logTextBox = new System.Windows.Forms.TextBox();
         this.inputFieldToolTip = new System.Windows.Forms.ToolTip(this.components);
-        this.aboutmenuStrip = new System.Windows.Forms.MenuStrip();
+        this.mainMenuStrip = new System.Windows.Forms.MenuStrip();
         this.helpToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-        this.openToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-        this.askMeToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+        this.clearMainToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+        this.manualToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
         this.panel1 = new System.Windows.Forms.Panel();
         this.timer1 = new System.Windows.Forms.Timer(this.components);
         this.tools_contextMenuStrip.SuspendLayout();
@@ -46,83 +46,83 @@ partial class ConfigForm
         this.splitContainer1.Panel1.SuspendLayout();
         this.splitContainer1.Panel2.SuspendLayout();
         this.splitContainer1.SuspendLayout();
-        this.aboutmenuStrip.SuspendLayout();
+        this.mainMenuStrip.SuspendLayout();
         this.panel1.SuspendLayout();
         this.SuspendLayout();
         // 
-        // inpuTextBox
+        // inputTextBox
         // 
-        this.inpuTextBox.Dock = System.Windows.Forms.DockStyle.Fill;
-        this.inpuTextBox.Location = new System.Drawing.Point(0, 0);
-        this.inpuTextBox.Multiline = true;
-        this.inpuTextBox.Name = "inpuTextBox";
-        this.inpuTextBox.ScrollBars = System.Windows.Forms.ScrollBars.Both;
-        this.inpuTextBox.Size = new System.Drawing.Size(365, 286);
-        this.inpuTextBox.TabIndex = 0;
-        this.inpuTextBox.WordWrap = false;
-        this.inpuTextBox.TextChanged += new System.EventHandler(this.inpuTextBox_TextChanged);
+        this.inputTextBox.Dock = System.Windows.Forms.DockStyle.Fill;
+        this.inputTextBox.Location = new System.Drawing.Point(0, 0);
+        this.inputTextBox.Multiline = true;
+        this.inputTextBox.Name = "inputTextBox";
+        this.inputTextBox.ScrollBars = System.Windows.Forms.ScrollBars.Both;
+        this.inputTextBox.Size = new System.Drawing.Size(365, 286);
+        this.inputTextBox.TabIndex = 0;
+        this.inputTextBox.WordWrap = false;
+        this.inputTextBox.TextChanged += new System.EventHandler(this.inputTextBox_TextChanged);
         // 
-        // hideOkButton
+        // hideOkCheckBox
         // 
-        this.hideOkButton.AutoSize = true;
-        this.hideOkButton.Location = new System.Drawing.Point(3, 6);
-        this.hideOkButton.Margin = new System.Windows.Forms.Padding(3, 6, 3, 3);
-        this.hideOkButton.Name = "hideOkButton";
-        this.hideOkButton.Padding = new System.Windows.Forms.Padding(5, 0, 0, 0);
-        this.hideOkButton.Size = new System.Drawing.Size(94, 17);
-        this.hideOkButton.TabIndex = 1;
-        this.hideOkButton.Tag = LangResKeys.onlyFoundDuplicate;
-        this.hideOkButton.Text = "Only duplicate.";
-        this.inputFieldToolTip.SetToolTip(this.hideOkButton, "Save time by not displaying the results of images determined to be non-duplicates " +
+        this.hideOkCheckBox.AutoSize = true;
+        this.hideOkCheckBox.Location = new System.Drawing.Point(3, 6);
+        this.hideOkCheckBox.Margin = new System.Windows.Forms.Padding(3, 6, 3, 3);
+        this.hideOkCheckBox.Name = "hideOkCheckBox";
+        this.hideOkCheckBox.Padding = new System.Windows.Forms.Padding(5, 0, 0, 0);
+        this.hideOkCheckBox.Size = new System.Drawing.Size(94, 17);
+        this.hideOkCheckBox.TabIndex = 1;
+        this.hideOkCheckBox.Tag = LangResKeys.onlyFoundDuplicate;
+        this.hideOkCheckBox.Text = "Only duplicate.";
+        this.inputFieldToolTip.SetToolTip(this.hideOkCheckBox, "Save time by not displaying the results of images determined to be non-duplicates " +
     "when viewing duplicates.");
-        this.hideOkButton.UseVisualStyleBackColor = true;
-        this.hideOkButton.CheckedChanged += new System.EventHandler((object sender, EventArgs e) =>
+        this.hideOkCheckBox.UseVisualStyleBackColor = true;
+        this.hideOkCheckBox.CheckedChanged += new System.EventHandler((object sender, EventArgs e) =>
         {
             if (mainModel == null)
             {
                 return;
             }
-            mainModel.IsHideOk = hideOkButton.Checked;
+            mainModel.IsHideOk = hideOkCheckBox.Checked;
         });
         // 
-        // okButton
+        // runButton
         // 
-        this.okButton.AutoSize = true;
-        this.okButton.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
-        this.okButton.Image = ImageResources.Bitmap60;
-        this.okButton.ImageAlign = System.Drawing.ContentAlignment.TopLeft;
-        this.okButton.Location = new System.Drawing.Point(103, 3);
-        this.okButton.Name = "okButton";
-        this.okButton.Size = new System.Drawing.Size(81, 23);
-        this.okButton.TabIndex = 2;
-        this.okButton.Tag = LangResKeys.run;
-        this.okButton.Text = "&RUN";
-        this.okButton.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
-        this.okButton.TextImageRelation = System.Windows.Forms.TextImageRelation.ImageBeforeText;
-        this.okButton.UseVisualStyleBackColor = true;
-        this.okButton.Click += new System.EventHandler(this.PlayButton_Click);
+        this.runButton.AutoSize = true;
+        this.runButton.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
+        this.runButton.Image = ImageResources.Bitmap60;
+        this.runButton.ImageAlign = System.Drawing.ContentAlignment.TopLeft;
+        this.runButton.Location = new System.Drawing.Point(103, 3);
+        this.runButton.Name = "runButton";
+        this.runButton.Size = new System.Drawing.Size(81, 23);
+        this.runButton.TabIndex = 2;
+        this.runButton.Tag = LangResKeys.run;
+        this.runButton.Text = "&RUN";
+        this.runButton.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
+        this.runButton.TextImageRelation = System.Windows.Forms.TextImageRelation.ImageBeforeText;
+        this.runButton.UseVisualStyleBackColor = true;
+        this.runButton.Click += new System.EventHandler(this.RunButton_Click);
         // 
-        // newLineButton
+        // menuButton
         // 
-        this.newLineButton.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
-        this.newLineButton.ContextMenuStrip = this.tools_contextMenuStrip;
-        this.newLineButton.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Bold);
-        this.newLineButton.Location = new System.Drawing.Point(330, 3);
-        this.newLineButton.Name = "newLineButton";
-        this.newLineButton.Size = new System.Drawing.Size(32, 23);
-        this.newLineButton.TabIndex = 2;
-        this.newLineButton.Text = "≡";
-        this.inputFieldToolTip.SetToolTip(this.newLineButton, "context menu");
-        this.newLineButton.UseVisualStyleBackColor = true;
-        this.newLineButton.Visible = false;
-        this.newLineButton.Click += new System.EventHandler((object sender, EventArgs e) =>
+        this.menuButton.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+        this.menuButton.ContextMenuStrip = this.tools_contextMenuStrip;
+        this.menuButton.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Bold);
+        this.menuButton.Location = new System.Drawing.Point(330, 3);
+        this.menuButton.Name = "menuButton";
+        this.menuButton.Size = new System.Drawing.Size(32, 23);
+        this.menuButton.TabIndex = 2;
+        this.menuButton.Text = "≡";
+        this.inputFieldToolTip.SetToolTip(this.menuButton, "context menu");
+        this.menuButton.UseVisualStyleBackColor = true;
+        this.menuButton.Visible = false;
+        this.menuButton.Click += new System.EventHandler((object sender, EventArgs e) =>
         {
-            if (newLineButton.Parent == null)
+            if (menuButton.Parent == null)
             {
                 return;
             }
-            var screenPoint = newLineButton.Parent.PointToScreen(
-                new Point(newLineButton.Left, newLineButton.Bottom)
+            var screenPoint = menuButton.Parent.PointToScreen(
+                new Point(menuButton.Left, menuButton.Bottom)
             );
             tools_contextMenuStrip.Show(screenPoint);
         });
@@ -130,69 +130,69 @@ partial class ConfigForm
         // tools_contextMenuStrip
         // 
         this.tools_contextMenuStrip.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
-        this.clearCommandsToolStripMenuItem,
-        this.addNewLineToolStripMenuItem,
-        this.clearNewLineCharsToolStripMenuItem,
-        this.aheadSlashCharsToolStripMenuItem});
+        this.runToolStripMenuItem,
+        this.runSelectionToolStripMenuItem,
+        this.clearToolStripMenuItem,
+        this.prefixLinesToolStripMenuItem});
         this.tools_contextMenuStrip.Name = "tools_contextMenuStrip";
         this.tools_contextMenuStrip.Size = new System.Drawing.Size(206, 114);
         this.tools_contextMenuStrip.Opening += new System.ComponentModel.CancelEventHandler((object sender, CancelEventArgs e) =>
         {
             foreach (var item in tools_contextMenuStrip.Items.OfType<ToolStripItem>())
             {
-                item.Enabled = StringExtensions.IsNullOrWhiteSpace(inpuTextBox.Text) == false;
+                item.Enabled = StringExtensions.IsNullOrWhiteSpace(inputTextBox.Text) == false;
             }
         });
         // 
-        // clearCommandsToolStripMenuItem
+        // runToolStripMenuItem
         // 
-        this.clearCommandsToolStripMenuItem.Name = "clearCommandsToolStripMenuItem";
-        this.clearCommandsToolStripMenuItem.Size = new System.Drawing.Size(205, 22);
-        this.clearCommandsToolStripMenuItem.Tag = LangResKeys.run;
-        this.clearCommandsToolStripMenuItem.Text = "View Duplicates";
-        this.clearCommandsToolStripMenuItem.Click += new System.EventHandler(this.PlayButton_Click);
+        this.runToolStripMenuItem.Name = "runToolStripMenuItem";
+        this.runToolStripMenuItem.Size = new System.Drawing.Size(205, 22);
+        this.runToolStripMenuItem.Tag = LangResKeys.run;
+        this.runToolStripMenuItem.Text = "View Duplicates";
+        this.runToolStripMenuItem.Click += new System.EventHandler(this.RunButton_Click);
         // 
-        // addNewLineToolStripMenuItem
+        // runSelectionToolStripMenuItem
         // 
-        this.addNewLineToolStripMenuItem.Name = "addNewLineToolStripMenuItem";
-        this.addNewLineToolStripMenuItem.Size = new System.Drawing.Size(205, 22);
-        this.addNewLineToolStripMenuItem.Text = "Cancel";
-        this.addNewLineToolStripMenuItem.Visible = false;
-        this.addNewLineToolStripMenuItem.Click += new System.EventHandler((object sender, EventArgs e) =>
+        this.runSelectionToolStripMenuItem.Name = "runSelectionToolStripMenuItem";
+        this.runSelectionToolStripMenuItem.Size = new System.Drawing.Size(205, 22);
+        this.runSelectionToolStripMenuItem.Text = "Cancel";
+        this.runSelectionToolStripMenuItem.Visible = false;
+        this.runSelectionToolStripMenuItem.Click += new System.EventHandler((object sender, EventArgs e) =>
         {
             if (mainModel == null)
             {
                 return;
             }
 
-            hideOkButton.Checked = false;
+            hideOkCheckBox.Checked = false;
             logTextBox.Text = string.Empty;
-            if (mainModel.RunCommands(inpuTextBox.SelectedText, true, AppendLog))
+            if (mainModel.RunCommands(inputTextBox.SelectedText, true, AppendLog))
             {
                 AppendLog(StringTable.Message246);
             }
         });
         // 
-        // clearNewLineCharsToolStripMenuItem
+        // clearToolStripMenuItem
         // 
-        this.clearNewLineCharsToolStripMenuItem.Name = "clearNewLineCharsToolStripMenuItem";
-        this.clearNewLineCharsToolStripMenuItem.Size = new System.Drawing.Size(205, 22);
-        this.clearNewLineCharsToolStripMenuItem.Tag = LangResKeys.clear;
-        this.clearNewLineCharsToolStripMenuItem.Text = "&CLEAR";
-        this.clearNewLineCharsToolStripMenuItem.Click += new System.EventHandler(this.ClearButton_Click);
+        this.clearToolStripMenuItem.Name = "clearToolStripMenuItem";
+        this.clearToolStripMenuItem.Size = new System.Drawing.Size(205, 22);
+        this.clearToolStripMenuItem.Tag = LangResKeys.clear;
+        this.clearToolStripMenuItem.Text = "&CLEAR";
+        this.clearToolStripMenuItem.Click += new System.EventHandler(this.ClearButton_Click);
         // 
-        // aheadSlashCharsToolStripMenuItem
+        // prefixLinesToolStripMenuItem
         // 
-        this.aheadSlashCharsToolStripMenuItem.Name = "aheadSlashCharsToolStripMenuItem";
-        this.aheadSlashCharsToolStripMenuItem.Size = new System.Drawing.Size(205, 22);
-        this.aheadSlashCharsToolStripMenuItem.Tag = "";
-        this.aheadSlashCharsToolStripMenuItem.Text = "ahead slash chars";
-        this.aheadSlashCharsToolStripMenuItem.Visible = false;
-        this.aheadSlashCharsToolStripMenuItem.Click += new System.EventHandler((object sender, EventArgs e) =>
+        this.prefixLinesToolStripMenuItem.Name = "prefixLinesToolStripMenuItem";
+        this.prefixLinesToolStripMenuItem.Size = new System.Drawing.Size(205, 22);
+        this.prefixLinesToolStripMenuItem.Tag = "";
+        this.prefixLinesToolStripMenuItem.Text = "ahead slash chars";
+        this.prefixLinesToolStripMenuItem.Visible = false;
+        this.prefixLinesToolStripMenuItem.Click += new System.EventHandler((object sender, EventArgs e) =>
         {
-            var oldText = inpuTextBox.Text;
-            var start = inpuTextBox.SelectionStart;
-            var end = inpuTextBox.SelectionLength + start;
+            var oldText = inputTextBox.Text;
+            var start = inputTextBox.SelectionStart;
+            var end = inputTextBox.SelectionLength + start;
 
             var startLine = 0;
             var endLine = 0;
@@ -221,7 +221,7 @@ partial class ConfigForm
                 }
             }
 
-            var lines = inpuTextBox.Lines;
+            var lines = inputTextBox.Lines;
 
             for (var line = startLine; line < endLine && line < lines.Length; line++)
             {
@@ -233,7 +233,7 @@ partial class ConfigForm
                 }
             }
 
-            inpuTextBox.Lines = lines;
+            inputTextBox.Lines = lines;
         });
         // 
         // tableLayoutPanel1
@@ -242,9 +242,9 @@ partial class ConfigForm
         this.tableLayoutPanel1.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle());
         this.tableLayoutPanel1.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle());
         this.tableLayoutPanel1.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle());
-        this.tableLayoutPanel1.Controls.Add(this.hideOkButton, 0, 0);
-        this.tableLayoutPanel1.Controls.Add(this.newLineButton, 2, 0);
-        this.tableLayoutPanel1.Controls.Add(this.okButton, 1, 0);
+        this.tableLayoutPanel1.Controls.Add(this.hideOkCheckBox, 0, 0);
+        this.tableLayoutPanel1.Controls.Add(this.menuButton, 2, 0);
+        this.tableLayoutPanel1.Controls.Add(this.runButton, 1, 0);
         this.tableLayoutPanel1.Dock = System.Windows.Forms.DockStyle.Top;
         this.tableLayoutPanel1.Location = new System.Drawing.Point(0, 0);
         this.tableLayoutPanel1.Name = "tableLayoutPanel1";
@@ -262,7 +262,7 @@ partial class ConfigForm
         // 
         // splitContainer1.Panel1
         // 
-        this.splitContainer1.Panel1.Controls.Add(this.inpuTextBox);
+        this.splitContainer1.Panel1.Controls.Add(this.inputTextBox);
         // 
         // splitContainer1.Panel2
         // 
@@ -283,18 +283,18 @@ partial class ConfigForm
         this.logTextBox.TabIndex = 1;
         this.logTextBox.WordWrap = false;
         // 
-        // aboutmenuStrip
+        // mainMenuStrip
         // 
-        this.aboutmenuStrip.BackColor = System.Drawing.SystemColors.ControlLight;
-        this.aboutmenuStrip.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
+        this.mainMenuStrip.BackColor = System.Drawing.SystemColors.ControlLight;
+        this.mainMenuStrip.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
         this.helpToolStripMenuItem,
-        this.openToolStripMenuItem,
-        this.askMeToolStripMenuItem});
-        this.aboutmenuStrip.LayoutStyle = System.Windows.Forms.ToolStripLayoutStyle.Flow;
-        this.aboutmenuStrip.Location = new System.Drawing.Point(0, 0);
-        this.aboutmenuStrip.Name = "aboutmenuStrip";
-        this.aboutmenuStrip.Size = new System.Drawing.Size(365, 23);
-        this.aboutmenuStrip.TabIndex = 5;
+        this.clearMainToolStripMenuItem,
+        this.manualToolStripMenuItem});
+        this.mainMenuStrip.LayoutStyle = System.Windows.Forms.ToolStripLayoutStyle.Flow;
+        this.mainMenuStrip.Location = new System.Drawing.Point(0, 0);
+        this.mainMenuStrip.Name = "mainMenuStrip";
+        this.mainMenuStrip.Size = new System.Drawing.Size(365, 23);
+        this.mainMenuStrip.TabIndex = 5;
         // 
         // helpToolStripMenuItem
         // 
@@ -310,20 +310,20 @@ partial class ConfigForm
             }
         });
         // 
-        // openToolStripMenuItem
+        // clearMainToolStripMenuItem
         // 
-        this.openToolStripMenuItem.Name = "openToolStripMenuItem";
-        this.openToolStripMenuItem.Size = new System.Drawing.Size(79, 19);
-        this.openToolStripMenuItem.Tag = LangResKeys.clear;
-        this.openToolStripMenuItem.Text = "&CLEAR";
-        this.openToolStripMenuItem.Click += new System.EventHandler(this.ClearButton_Click);
+        this.clearMainToolStripMenuItem.Name = "clearMainToolStripMenuItem";
+        this.clearMainToolStripMenuItem.Size = new System.Drawing.Size(79, 19);
+        this.clearMainToolStripMenuItem.Tag = LangResKeys.clear;
+        this.clearMainToolStripMenuItem.Text = "&CLEAR";
+        this.clearMainToolStripMenuItem.Click += new System.EventHandler(this.ClearButton_Click);
         // 
-        // askMeToolStripMenuItem
+        // manualToolStripMenuItem
         // 
-        this.askMeToolStripMenuItem.Name = "askMeToolStripMenuItem";
-        this.askMeToolStripMenuItem.Size = new System.Drawing.Size(24, 19);
-        this.askMeToolStripMenuItem.Text = "?";
-        this.askMeToolStripMenuItem.Click += new System.EventHandler((object sender, EventArgs e) =>
+        this.manualToolStripMenuItem.Name = "manualToolStripMenuItem";
+        this.manualToolStripMenuItem.Size = new System.Drawing.Size(24, 19);
+        this.manualToolStripMenuItem.Text = "?";
+        this.manualToolStripMenuItem.Click += new System.EventHandler((object sender, EventArgs e) =>
         {
             try
             {
@@ -417,9 +417,9 @@ partial class ConfigForm
         this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
         this.ClientSize = new System.Drawing.Size(365, 484);
         this.Controls.Add(this.panel1);
-        this.Controls.Add(this.aboutmenuStrip);
+        this.Controls.Add(this.mainMenuStrip);
         this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.SizableToolWindow;
-        this.MainMenuStrip = this.aboutmenuStrip;
+        this.MainMenuStrip = this.mainMenuStrip;
         this.Name = "BulkCommandForm";
         this.ShowIcon = false;
         this.ShowInTaskbar = false;
@@ -459,8 +459,8 @@ partial class ConfigForm
         this.splitContainer1.Panel2.PerformLayout();
         ((System.ComponentModel.ISupportInitialize)(this.splitContainer1)).EndInit();
         this.splitContainer1.ResumeLayout(false);
-        this.aboutmenuStrip.ResumeLayout(false);
-        this.aboutmenuStrip.PerformLayout();
+        this.mainMenuStrip.ResumeLayout(false);
+        this.mainMenuStrip.PerformLayout();
         this.panel1.ResumeLayout(false);
         this.ResumeLayout(false);
         this.PerformLayout();
@@ -471,23 +471,23 @@ partial class ConfigForm
         return Localizer.GetLangText(key);
     }
 
-    System.Windows.Forms.TextBox inpuTextBox;
-    Button okButton;
+    System.Windows.Forms.TextBox inputTextBox;
+    Button runButton;
     TableLayoutPanel tableLayoutPanel1;
     SplitContainer splitContainer1;
     TextBox logTextBox;
     ToolTip inputFieldToolTip;
-    CheckBox hideOkButton;
-    Button newLineButton;
+    CheckBox hideOkCheckBox;
+    Button menuButton;
     ContextMenuStrip tools_contextMenuStrip;
-    ToolStripMenuItem clearCommandsToolStripMenuItem;
-    ToolStripMenuItem addNewLineToolStripMenuItem;
-    ToolStripMenuItem clearNewLineCharsToolStripMenuItem;
-    ToolStripMenuItem aheadSlashCharsToolStripMenuItem;
-    MenuStrip aboutmenuStrip;
+    ToolStripMenuItem runToolStripMenuItem;
+    ToolStripMenuItem runSelectionToolStripMenuItem;
+    ToolStripMenuItem clearToolStripMenuItem;
+    ToolStripMenuItem prefixLinesToolStripMenuItem;
+    MenuStrip mainMenuStrip;
     ToolStripMenuItem helpToolStripMenuItem;
-    ToolStripMenuItem openToolStripMenuItem;
+    ToolStripMenuItem clearMainToolStripMenuItem;
     Panel panel1;
-    ToolStripMenuItem askMeToolStripMenuItem;
+    ToolStripMenuItem manualToolStripMenuItem;
     Timer timer1;
 }

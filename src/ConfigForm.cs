@@ -28,10 +28,10 @@ internal partial class ConfigForm : Form, ILocalizable
                     return;
                 }
 
-                var lines = inpuTextBox.Lines.ToList();
+                var lines = inputTextBox.Lines.ToList();
 
                 lines.AddRange(this.mainModel.AddCommandRequests);
-                inpuTextBox.Lines = lines.ToArray();
+                inputTextBox.Lines = lines.ToArray();
                 this.mainModel.AddCommandRequests.Clear();
             };
             mainModel.AddCommandRequest += addCommandRequest;
@@ -45,16 +45,16 @@ internal partial class ConfigForm : Form, ILocalizable
 
         // Runs the text-changed logic once so the run button and clear item start disabled for the
         // empty input.
-        inpuTextBox_TextChanged(this, EventArgs.Empty);
+        inputTextBox_TextChanged(this, EventArgs.Empty);
     }
 
     private void ClearButton_Click(object sender, EventArgs e)
     {
-        inpuTextBox.Clear();
+        inputTextBox.Clear();
         logTextBox.Clear();
     }
 
-    private void PlayButton_Click(object sender, EventArgs e)
+    private void RunButton_Click(object sender, EventArgs e)
     {
         if (mainModel == null)
         {
@@ -63,12 +63,12 @@ internal partial class ConfigForm : Form, ILocalizable
 
         // Unchecking raises CheckedChanged, which sets mainModel.IsHideOk to false, so every run
         // starts with the flag off.
-        hideOkButton.Checked = false;
+        hideOkCheckBox.Checked = false;
         logTextBox.Text = string.Empty;
 
         // The second argument is false here; the selected-text run passes true. The closing
         // message is logged only when RunCommands returns true.
-        if (mainModel.RunCommands(inpuTextBox.Text, false, AppendLog))
+        if (mainModel.RunCommands(inputTextBox.Text, false, AppendLog))
         {
             AppendLog(StringTable.Message246);
         }
@@ -93,7 +93,7 @@ internal partial class ConfigForm : Form, ILocalizable
 
         logTextBox.Text = string.Empty;
 
-        mainModel.ValidateCommands(inpuTextBox.Text, AppendLog);
+        mainModel.ValidateCommands(inputTextBox.Text, AppendLog);
     }
 
     void ILocalizable.ApplyTranslations(Dictionary<string, string> texts) => ApplyLanguage(texts);
@@ -122,12 +122,12 @@ internal partial class ConfigForm : Form, ILocalizable
             }
         }
 
-        for (var itemIndex = 0; itemIndex < aboutmenuStrip.Items.Count; itemIndex++)
+        for (var itemIndex = 0; itemIndex < mainMenuStrip.Items.Count; itemIndex++)
         {
-            var text = Localizer.GetLangText(langTexts, aboutmenuStrip.Items[itemIndex].Tag as string);
+            var text = Localizer.GetLangText(langTexts, mainMenuStrip.Items[itemIndex].Tag as string);
             if (StringExtensions.HasValue(text))
             {
-                aboutmenuStrip.Items[itemIndex].Text = text;
+                mainMenuStrip.Items[itemIndex].Text = text;
             }
         }
         // Rebuilt last because the help descriptions are localized only when the menu is built.
@@ -145,9 +145,9 @@ internal partial class ConfigForm : Form, ILocalizable
             langTexts.WriteEntry(comp.Tag as string, comp.Text);
         }
 
-        for (var itemIndex = 0; itemIndex < aboutmenuStrip.Items.Count; itemIndex++)
+        for (var itemIndex = 0; itemIndex < mainMenuStrip.Items.Count; itemIndex++)
         {
-            langTexts.WriteEntry(aboutmenuStrip.Items[itemIndex].Tag as string, aboutmenuStrip.Items[itemIndex].Text);
+            langTexts.WriteEntry(mainMenuStrip.Items[itemIndex].Tag as string, mainMenuStrip.Items[itemIndex].Text);
         }
 
         for (var itemIndex = 0; itemIndex < tools_contextMenuStrip.Items.Count; itemIndex++)
@@ -164,8 +164,8 @@ internal partial class ConfigForm : Form, ILocalizable
         return new Control[]
         {
             this,
-            hideOkButton,
-            okButton
+            hideOkCheckBox,
+            runButton
         };
     }
 
@@ -174,12 +174,12 @@ internal partial class ConfigForm : Form, ILocalizable
     /// a second with no typing. Blank text leaves the run button and clear item disabled and does
     /// not restart the timer.
     /// </summary>
-    private void inpuTextBox_TextChanged(object sender, EventArgs e)
+    private void inputTextBox_TextChanged(object sender, EventArgs e)
     {
-        var isNullOrWhiteSpace = StringExtensions.IsNullOrWhiteSpace(inpuTextBox.Text);
+        var isNullOrWhiteSpace = StringExtensions.IsNullOrWhiteSpace(inputTextBox.Text);
 
-        okButton.Enabled = (isNullOrWhiteSpace == false);
-        openToolStripMenuItem.Enabled = (isNullOrWhiteSpace == false);
+        runButton.Enabled = (isNullOrWhiteSpace == false);
+        clearMainToolStripMenuItem.Enabled = (isNullOrWhiteSpace == false);
 
         if (isNullOrWhiteSpace == false)
         {
@@ -293,14 +293,14 @@ internal partial class ConfigForm : Form, ILocalizable
                     // Starts the template on its own line. With input "abc", a click gives "abc",
                     // newline, key, newline. With empty or whitespace-only input no newline is
                     // added first.
-                    if (inpuTextBox.Text.Trim().Length > 0 && (inpuTextBox.Text.EndsWith(Environment.NewLine) == false))
+                    if (inputTextBox.Text.Trim().Length > 0 && (inputTextBox.Text.EndsWith(Environment.NewLine) == false))
                     {
-                        inpuTextBox.AppendText(Environment.NewLine);
+                        inputTextBox.AppendText(Environment.NewLine);
                     }
                     // Appending string.Empty turns the Tag object into a string; a null Tag
                     // inserts nothing.
-                    inpuTextBox.AppendText(((sender as ToolStripMenuItem)?.Tag ?? string.Empty) + string.Empty);
-                    inpuTextBox.AppendText(Environment.NewLine);
+                    inputTextBox.AppendText(((sender as ToolStripMenuItem)?.Tag ?? string.Empty) + string.Empty);
+                    inputTextBox.AppendText(Environment.NewLine);
                 };
             }
             helpToolStripMenuItem.DropDownItems.Add(toolStripItem);
@@ -323,7 +323,7 @@ internal partial class ConfigForm : Form, ILocalizable
         }
 
         FormStyler.ApplyFont(this);
-        aboutmenuStrip.Font = FormStyler.Instance.Font;
+        mainMenuStrip.Font = FormStyler.Instance.Font;
     }
 
     /// <summary>

@@ -81,7 +81,7 @@ public class ConsoleTests : IDisposable
         using (var console = new ConfigForm(model))
         {
             model.RequestCommands(new[] { "file [ " + folder + " ]" });
-            Assert.Equal(new[] { "file [ " + folder + " ]" }, UpdateTests.Field<TextBox>(console, "inpuTextBox").Lines);
+            Assert.Equal(new[] { "file [ " + folder + " ]" }, UpdateTests.Field<TextBox>(console, "inputTextBox").Lines);
         }
     }
 }
