@@ -83,12 +83,12 @@ internal static class AccessRuleExtensions
     /// ignoreCache skips only the lookup, and a successful read still replaces the cached entry. On
     /// failure, an empty array is returned and nothing is cached, so the next call tries again.
     /// </summary>
-    public static IList<AccessRuleSummary> GetCachedAccessRules(this FileEntry3 FSE, bool ignoreCache)
+    public static IList<AccessRuleSummary> GetCachedAccessRules(this IFileEntry FSE, bool ignoreCache)
     {
         if (!ignoreCache)
         {
             lock (MiscExtensions.GetSyncRoot(PermissionsCache))
-                if (PermissionsCache.TryGetValue(FilePath.ToText(FSE.FullPath), out var result) && result != null)
+                if (PermissionsCache.TryGetValue(FilePath.ToText(FSE.Path), out var result) && result != null)
                     return result;
         }
 
@@ -117,7 +117,7 @@ internal static class AccessRuleExtensions
             storeAccessRules.Sort(AccessRuleSummary.CompareRules);
 
             lock (MiscExtensions.GetSyncRoot(PermissionsCache))
-                PermissionsCache[FilePath.ToText(FSE.FullPath)] = storeAccessRules;
+                PermissionsCache[FilePath.ToText(FSE.Path)] = storeAccessRules;
 
             return storeAccessRules;
         }
@@ -132,14 +132,14 @@ internal static class AccessRuleExtensions
     /// The 260 limit is MAX_PATH for the File APIs. The alternate path is tried first, then the
     /// system short name.
     /// </summary>
-    public static FileSecurity GetFileSecurity(this FileEntry3 FSE)
+    public static FileSecurity GetFileSecurity(this IFileEntry FSE)
     {
-        var path = FilePath.ToText(FSE.FullPath);
+        var path = FilePath.ToText(FSE.Path);
 
         PathEntry tempFSE;
         if (path.Length >= 260)
         {   // get 8.3 name
-            var FSE2 = FSE.AlternatePath;
+            var FSE2 = FSE.NormalizedPath;
             path = FSE2.Length < 260 ? FilePath.ToText(FSE2) : ArchiveReader.GetShortPathName(path);
         }
         // A path still too long after shortening falls back to the parent folder's security. The
@@ -163,14 +163,14 @@ internal static class AccessRuleExtensions
     /// Shortens the path the same way as GetFileSecurity, but has no parent fallback. Errors are
     /// logged and rethrown.
     /// </summary>
-    public static void SetFileSecurity(this FileEntry3 fse, FileSecurity fileSecurity)
+    public static void SetFileSecurity(this IFileEntry fse, FileSecurity fileSecurity)
     {
         try
         {
-            var path = FilePath.ToText(fse.FullPath);
+            var path = FilePath.ToText(fse.Path);
             if (path.Length >= 260)
             {
-                var fi = fse.AlternatePath;
+                var fi = fse.NormalizedPath;
                 path = fi.Length < 260 ? FilePath.ToText(fi) : ArchiveReader.GetShortPathName(path);
             }
             File.SetAccessControl(path, fileSecurity);

@@ -22,29 +22,29 @@ internal sealed class CachedFile : IDisposable
     {
         get => driveSemaphore; set => driveSemaphore = value;
     }
-    private readonly FileEntry3 fileInfo;
-    public FileEntry3 FileInfo => fileInfo;
+    private readonly IFileEntry fileInfo;
+    public IFileEntry FileInfo => fileInfo;
 
-    public long FileSize => FileInfo.Length;
+    public long FileSize => FileInfo.SizeOnDisk;
 
     public FileState CurrentStatus { get; set; } = FileState.Unknown;
 
     public FileState TargetStatus { get; set; } = FileState.Unknown;
 
-    public uint Checksum => FileInfo.Checksum;
+    public uint Checksum => FileInfo.Crc;
 
     /// <summary>
     /// Returns unified file path
     /// </summary>
-    public string Path => path ?? (path = FilePath.ToText(FileInfo.FullPath));
+    public string Path => path ?? (path = FilePath.ToText(FileInfo.Path));
 
     public string Volume => FileInfo.VolumeNode.VolumeName;
 
-    public bool IsRemote => FileInfo.IsRemote;
+    public bool IsRemote => FileInfo.IsInArchive;
 
-    public bool IsLink => FileInfo.IsLink;
+    public bool IsLink => FileInfo.IsSymbolicLink;
 
-    public bool IsSystemVolume => FileInfo.Directory.IsSystemVolume;
+    public bool IsSystemVolume => FileInfo.Folder.IsSystemVolume;
 
     public bool IsDirty { get; set; }
 
@@ -56,7 +56,7 @@ internal sealed class CachedFile : IDisposable
         get
         {
             if (IsRemote)
-                return ((LinkedFileEntry)FileInfo).ShortPath;
+                return ((LinkedFileEntry)FileInfo).ArchivePath;
             return string.Empty;
         }
     }
@@ -66,7 +66,7 @@ internal sealed class CachedFile : IDisposable
         get
         {
             if (IsRemote)
-                return ((LinkedFileEntry)FileInfo).TargetDirectory + FileInfo.Name;
+                return ((LinkedFileEntry)FileInfo).FolderInArchive + FileInfo.Name;
             return string.Empty;
         }
     }
@@ -98,10 +98,10 @@ internal sealed class CachedFile : IDisposable
             }
         }
     }
-    public CachedFile(FileEntry3 file)
+    public CachedFile(IFileEntry file)
     {
         fileInfo = file;
-        Context = file.Context;
+        Context = file.Key;
     }
     /// <summary>
     /// Closes the stream when too many streams are open
@@ -180,7 +180,7 @@ internal sealed class CachedFile : IDisposable
 
     public override bool Equals(object obj)
     {
-        // Equality is by reference. Two instances wrapping the same FileEntry3 share a hash code
+        // Equality is by reference. Two instances wrapping the same IFileEntry share a hash code
         // but are not equal.
         return ReferenceEquals(this, obj);
     }

@@ -4,18 +4,18 @@ using System.Linq;
 /// <summary>
 /// A duplicate group: the files that share one hash key.
 /// </summary>
-internal sealed class Candidate : List<FileEntry3>
+internal sealed class Candidate : List<IFileEntry>
 {
     /// <summary>
     /// Builds a group of <paramref name="files"/>. The hash keys come from <paramref name="source"/>
     /// (the group it was taken from) when given, else from the first file.
     /// </summary>
-    public Candidate(IEnumerable<FileEntry3> files, Candidate source)
+    public Candidate(IEnumerable<IFileEntry> files, Candidate source)
         : base(files)
     {
         var first = this.FirstOrDefault();
-        QuickHash = source?.QuickHash ?? first?.ExtraFlags ?? 0;
-        ShaHash = source?.ShaHash ?? first?.Priority ?? 0;
+        QuickHash = source?.QuickHash ?? first?.QuickHash ?? 0;
+        ShaHash = source?.ShaHash ?? first?.ShaHash ?? 0;
     }
 
     /// <summary>The quick hash of the group.</summary>

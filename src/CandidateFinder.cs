@@ -5,19 +5,20 @@ using System.Linq;
 internal static class CandidateFinder
 {
 	/// <summary>
-	/// Tries three passes in order, each returning its first hit: muf equal to mob (only when mpb
-	/// is set), then mue equal to moa, then kpa(file) &gt;= 0. A null entry gives null.
+	/// Tries three passes in order, each returning its first hit: the candidate's ShaHash equal to
+	/// the file's (only when HasMetadata is set), then the same for QuickHash, then
+	/// IndexOf(file) &gt;= 0. A null entry gives null.
 	/// </summary>
-	public static Candidate FindBestMatch(this IList<Candidate> candidates, FileEntry3 file)
+	public static Candidate FindBestMatch(this IList<Candidate> candidates, IFileEntry file)
 	{
 		Candidate specific = null;
 		if (file == null)
 			return null;
-		if (file.mpb)
+		if (file.HasMetadata)
 		{
 			specific = candidates.FirstOrDefault(item =>
 			{
-				return item.ShaHash == file.mob;
+				return item.ShaHash == file.ShaHash;
 			});
 
 		}
@@ -26,7 +27,7 @@ internal static class CandidateFinder
 
 		specific = candidates.FirstOrDefault(item =>
 		{
-			return item.QuickHash == file.moa;
+			return item.QuickHash == file.QuickHash;
 		});
 		if (specific != null)
 			return specific;

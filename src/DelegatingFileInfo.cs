@@ -6,7 +6,7 @@ using System.IO;
 /// <summary>
 /// Represents a file entry inside an archive that forwards most data to an underlying file entry.
 /// </summary>
-internal sealed partial class DelegatingFileInfo : FileEntry3, LinkedFileEntry
+internal sealed partial class DelegatingFileInfo : IFileEntry, LinkedFileEntry
 {
     /// <summary>
     /// Characters that enclose an archive key.
@@ -16,7 +16,7 @@ internal sealed partial class DelegatingFileInfo : FileEntry3, LinkedFileEntry
     /// <summary>
     /// This file's underlying entry.
     /// </summary>
-    private readonly FileEntry3 _file;
+    private readonly IFileEntry _file;
 
     /// <summary>
     /// The file index.
@@ -24,7 +24,7 @@ internal sealed partial class DelegatingFileInfo : FileEntry3, LinkedFileEntry
     private readonly uint _fileIndex;
 
     /// <summary>
-    /// Null until EnsureFragments runs. Until then Priority reads 0 and writes to it are dropped.
+    /// Null until EnsureMetadata runs. Until then ShaHash reads 0 and writes to it are dropped.
     /// </summary>
     private FileMetadata? _metadata;
 
@@ -34,7 +34,7 @@ internal sealed partial class DelegatingFileInfo : FileEntry3, LinkedFileEntry
     private DateTime _lastWriteTime;
 
     /// <summary>
-    /// Length of the archive entry.
+    /// Size of the archive entry.
     /// </summary>
     private long _length;
 
@@ -47,7 +47,7 @@ internal sealed partial class DelegatingFileInfo : FileEntry3, LinkedFileEntry
     /// <summary>
     /// The file index of the file.
     /// </summary>
-    public uint FileId => _fileIndex;
+    public uint InstanceId => _fileIndex;
 
     public string Name
     {
@@ -59,17 +59,15 @@ internal sealed partial class DelegatingFileInfo : FileEntry3, LinkedFileEntry
 
     public string Extension => _file.Extension;
 
-    public DirectoryNode RootLocation
+    public DirectoryNode Folder
     {
-        get => _file.RootLocation;
-        set => _file.RootLocation = value;
+        get => _file.Folder;
+        set => _file.Folder = value;
     }
 
-    public DirectoryNode ParentLocation => _file.ParentLocation;
+    public DirectoryNode ParentFolder => _file.ParentFolder;
 
-    public DirectoryNode AltLocation => _file.AltLocation;
-
-    public DirectoryNode LocationRef => _file.LocationRef;
+    public DirectoryNode VolumeNode => _file.VolumeNode;
 
     public FilePath Path => _file.Path;
 
@@ -89,18 +87,18 @@ internal sealed partial class DelegatingFileInfo : FileEntry3, LinkedFileEntry
         set => _file.LinkId = value;
     }
 
-    public int ExtraFlags
+    public int QuickHash
     {
-        get => _file.ExtraFlags;
-        set => _file.ExtraFlags = value;
+        get => _file.QuickHash;
+        set => _file.QuickHash = value;
     }
 
-    public int Priority
+    public int ShaHash
     {
         get => _metadata?.Priority ?? 0;
         set
         {
-            // Without metadata the value is discarded, so call EnsureFragments first if the
+            // Without metadata the value is discarded, so call EnsureMetadata first if the
             // priority must stick.
             if (_metadata != null)
             {
@@ -117,9 +115,9 @@ internal sealed partial class DelegatingFileInfo : FileEntry3, LinkedFileEntry
 
     public FileId GetKey()
     {
-        // FileId is drawn for each wrapper instance. Two wrappers of the same file in the same
+        // InstanceId is drawn for each wrapper instance. Two wrappers of the same file in the same
         // location therefore get different keys.
-        return new FileId(FileId, LocationRef.Id);
+        return new FileId(InstanceId, VolumeNode.Id);
     }
 
     /// <summary>
@@ -131,16 +129,16 @@ internal sealed partial class DelegatingFileInfo : FileEntry3, LinkedFileEntry
         set => _lastWriteTime = value;
     }
 
-    public bool IsHidden
+    public bool IsMarked
     {
-        get => _file.IsHidden;
-        set => _file.IsHidden = value;
+        get => _file.IsMarked;
+        set => _file.IsMarked = value;
     }
 
-    public bool IsArchived
+    public bool IsKept
     {
-        get => _file.IsArchived;
-        set => _file.IsArchived = value;
+        get => _file.IsKept;
+        set => _file.IsKept = value;
     }
 
     public bool IsEncrypted
@@ -163,13 +161,13 @@ internal sealed partial class DelegatingFileInfo : FileEntry3, LinkedFileEntry
 
     public bool IsDirectory => _file.IsDirectory;
 
-    public bool IsValid
+    public bool StatsLoaded
     {
-        get => _file.IsValid;
-        set => _file.IsValid = value;
+        get => _file.StatsLoaded;
+        set => _file.StatsLoaded = value;
     }
 
-    public bool IsSparse
+    public bool IsSymbolicLink
     {
         get => false;
         set
@@ -189,7 +187,7 @@ internal sealed partial class DelegatingFileInfo : FileEntry3, LinkedFileEntry
         set => _file.IsOffline = value;
     }
 
-    public bool IsAccessible
+    public bool CompressionSkipped
     {
         get => true;
         set
@@ -197,26 +195,26 @@ internal sealed partial class DelegatingFileInfo : FileEntry3, LinkedFileEntry
         }
     }
 
-    public bool IsSymbolicLink
+    public bool IsDeleted
     {
-        get => _file.IsSymbolicLink;
-        set => _file.IsSymbolicLink = value;
+        get => _file.IsDeleted;
+        set => _file.IsDeleted = value;
     }
 
-    public bool IsRegular => _file.IsRegular;
+    public bool IsWriteDenied => _file.IsWriteDenied;
 
     /// <summary>
     /// This is always true, so GetPathOrEmpty and GetNameOrEmpty return the keys for every wrapper,
     /// even when the keys are empty.
     /// </summary>
-    public bool IsExisting => true;
+    public bool IsInArchive => true;
 
-    public int FragmentTotal => _file.FragmentTotal;
+    public int StoredLinkCount => _file.StoredLinkCount;
 
     /// <summary>
     /// Gets or sets the length of the archive entry in bytes.
     /// </summary>
-    public long Length
+    public long SizeOnDisk
     {
         get => _length;
         set => _length = value;
@@ -227,7 +225,7 @@ internal sealed partial class DelegatingFileInfo : FileEntry3, LinkedFileEntry
     /// <summary>
     /// Gets the archive key without braces.
     /// </summary>
-    public string BareKey
+    public string ArchivePath
     {
         get => _bareKey;
         private set => _bareKey = value;
@@ -236,20 +234,20 @@ internal sealed partial class DelegatingFileInfo : FileEntry3, LinkedFileEntry
     /// <summary>
     /// Gets the archive key enclosed in braces.
     /// </summary>
-    public string BracedKey => string.Concat(BraceChars[0].ToString(), BareKey, BraceChars[1].ToString());
+    public string BracedArchivePath => string.Concat(BraceChars[0].ToString(), ArchivePath, BraceChars[1].ToString());
 
     /// <summary>
     /// Gets the full path of the containing directory node.
     /// </summary>
-    public string RawKey
+    public string FolderInArchive
     {
         get => _rawKey;
         private set => _rawKey = value;
     }
 
-    public bool HasValidKey => FileAttributeHelper.IsValidKey(BareKey);
+    public bool HasValidKey => FileAttributeHelper.IsValidKey(ArchivePath);
 
-    public int UnknownCount => -1;
+    public int LinkCount => -1;
 
     public FileState HashKind
     {
@@ -257,9 +255,9 @@ internal sealed partial class DelegatingFileInfo : FileEntry3, LinkedFileEntry
         set => _hashKind = value;
     }
 
-    public MediaInfoBase? Fragments => _metadata;
+    public MediaInfoBase? Metadata => _metadata;
 
-    public bool HasFragments => _metadata != null;
+    public bool HasMetadata => _metadata != null;
 
     /// <summary>
     /// Creates a new entry that wraps the given directory item.
@@ -274,7 +272,7 @@ internal sealed partial class DelegatingFileInfo : FileEntry3, LinkedFileEntry
     /// Creates a new entry that wraps the given file entry.
     /// </summary>
     /// <param name="file">Underlying file entry.</param>
-    public DelegatingFileInfo(FileEntry3 file)
+    public DelegatingFileInfo(IFileEntry file)
     {
         _file = file;
 
@@ -282,8 +280,8 @@ internal sealed partial class DelegatingFileInfo : FileEntry3, LinkedFileEntry
         // entry.
         _fileIndex = FileEntry.GetNextId();
 
-        // Keys are set only when the root location lies in an archive. Otherwise BareKey and
-        // RawKey stay empty.
+        // Keys are set only when the root location lies in an archive. Otherwise ArchivePath and
+        // FolderInArchive stay empty.
         LoadKey();
     }
 
@@ -292,11 +290,11 @@ internal sealed partial class DelegatingFileInfo : FileEntry3, LinkedFileEntry
     /// </summary>
     public void LoadKey()
     {
-        if (_file.RootLocation.IsInArchive)
+        if (_file.Folder.IsInArchive)
         {
-            var (bareKey, rawKey) = SplitKey(_file.RootLocation);
-            BareKey = bareKey;
-            RawKey = rawKey;
+            var (bareKey, rawKey) = SplitKey(_file.Folder);
+            ArchivePath = bareKey;
+            FolderInArchive = rawKey;
         }
     }
 
@@ -310,7 +308,7 @@ internal sealed partial class DelegatingFileInfo : FileEntry3, LinkedFileEntry
         if (directory.IsInArchive)
         {
             // Trim strips every leading and trailing brace; for example "{abc}" becomes "abc".
-            // RawKey keeps the full node path, and later code appends Name to it with no
+            // FolderInArchive keeps the full node path, and later code appends Name to it with no
             // separator.
             bareKey = directory.GetArchiveRoot().FullPath.Trim(BraceChars);
             rawKey = directory.FullPath;
@@ -321,13 +319,13 @@ internal sealed partial class DelegatingFileInfo : FileEntry3, LinkedFileEntry
 
     public static DirectoryNode ResolveLocation(string key, string path)
     {
-        // This builds the same "{key}" form as BracedKey, so a key from SplitKey maps back to its
+        // This builds the same "{key}" form as BracedArchivePath, so a key from SplitKey maps back to its
         // braced root.
         string bracedKey = string.Concat(BraceChars[0].ToString(), key, BraceChars[1].ToString());
-        return DirectoryNode2.Instance.GetOrCreate(bracedKey, path);
+        return DirectoryTree.Instance.GetOrCreate(bracedKey, path);
     }
 
-    public static bool IsBracedKey(string value)
+    public static bool IsBracedArchivePath(string value)
     {
         // Only the first character is tested, so a closing brace is not required.
         return StringExtensions.HasValue(value) && value[0] == BraceChars[0];
@@ -340,53 +338,53 @@ internal sealed partial class DelegatingFileInfo : FileEntry3, LinkedFileEntry
     {
         // A positive length means the stats are already loaded. A zero-length entry is looked up
         // again on every call.
-        if (Length > 0)
+        if (SizeOnDisk > 0)
         {
             return;
         }
 
-        string entryPath = RawKey + Name;
-        var entryInfo = OperationScope.GetEntryInfo(BareKey, entryPath);
+        string entryPath = FolderInArchive + Name;
+        var entryInfo = OperationScope.GetEntryInfo(ArchivePath, entryPath);
         // A null lookup leaves every field as it was.
         if (entryInfo != null)
         {
             // Only the ReadOnly and System bits are taken from the entry. They are written through
-            // to the underlying entry, while Length and LastWriteTime stay on this wrapper.
+            // to the underlying entry, while SizeOnDisk and LastWriteTime stay on this wrapper.
             FileAttributes attributes = (FileAttributes)entryInfo.Attributes;
             IsReadOnly = (attributes & FileAttributes.ReadOnly) != 0;
             IsSystem = (attributes & FileAttributes.System) != 0;
-            IsValid = true;
-            Length = entryInfo.Length;
+            StatsLoaded = true;
+            SizeOnDisk = entryInfo.Length;
             LastWriteTime = entryInfo.LastWriteTime.DateTime;
         }
     }
 
-    public bool CompareKey(FileEntry3? other)
+    public bool HasSameKey(IFileEntry? other)
     {
-        return _file.CompareKey(other);
+        return _file.HasSameKey(other);
     }
 
-    public bool IsSameKeyAs(FileEntry3? other)
+    public bool IsSamePathAs(IFileEntry? other)
     {
-        return _file.IsSameKeyAs(other);
+        return _file.IsSamePathAs(other);
     }
 
-    public bool ContainsEntry(FileEntry3? other)
+    public bool IsLinkedTo(IFileEntry? other)
     {
-        return _file.ContainsEntry(other);
+        return _file.IsLinkedTo(other);
     }
 
-    public bool IsChildOf(FileEntry3? other)
+    public bool IsSameFileAs(IFileEntry? other)
     {
-        return _file.IsChildOf(other);
+        return _file.IsSameFileAs(other);
     }
 
-    public bool IsSymlinkTo(FileEntry3? other)
+    public bool IsSymlinkTo(IFileEntry? other)
     {
         return false;
     }
 
-    public void ApplyFragmentCount(int fragmentCount)
+    public void ApplyStoredLinkCount(int linkCount)
     {
     }
 
@@ -394,7 +392,7 @@ internal sealed partial class DelegatingFileInfo : FileEntry3, LinkedFileEntry
     {
     }
 
-    public void ApplyPriority(int priority)
+    public void ApplyErrorCode(int errorCode)
     {
     }
 
@@ -408,12 +406,12 @@ internal sealed partial class DelegatingFileInfo : FileEntry3, LinkedFileEntry
         _file.ResetCache();
     }
 
-    public void CopyFrom(FileEntry3 other)
+    public void CopyFrom(IFileEntry other)
     {
         _file.CopyFrom(other);
     }
 
-    public MediaInfoBase EnsureFragments()
+    public MediaInfoBase EnsureMetadata()
     {
         return _metadata ?? (_metadata = new FileMetadata(this));
     }
@@ -428,22 +426,22 @@ internal sealed partial class DelegatingFileInfo : FileEntry3, LinkedFileEntry
     /// </summary>
     public Stream? OpenRead(int maxLength)
     {
-        // The limit is checked against the underlying ContentLength, not against the entry Length.
+        // The limit is checked against the underlying ContentLength, not against the entry size.
         // Null means the entry is too large to open.
         if (ContentLength > maxLength)
         {
             return null;
         }
 
-        string entryPath = RawKey + Name;
-        return OperationScope.OpenEntry(BareKey, entryPath, maxLength);
+        string entryPath = FolderInArchive + Name;
+        return OperationScope.OpenEntry(ArchivePath, entryPath, maxLength);
     }
 
     public override int GetHashCode()
     {
         // The hash is based on the fixed per-instance id, which matches the reference equality
         // below.
-        return (int)FileId;
+        return (int)InstanceId;
     }
 
     public override bool Equals(object? obj)

@@ -11,7 +11,7 @@ using WmiDriveInfo;
 /// </summary>
 internal class DirectoryNode : IComparable<DirectoryNode>, IComparable
 {
-    private readonly DirectoryNode2 _tree;
+    private readonly DirectoryTree _tree;
     private readonly DirectoryNode _archiveRoot;
     private long? _device;
     private bool? _isSsd;
@@ -27,7 +27,7 @@ internal class DirectoryNode : IComparable<DirectoryNode>, IComparable
     /// Creates a node. For an archive root (or a folder in one) <paramref name="inArchive"/> is set;
     /// the full path of a folder inside an archive is its path in the archive.
     /// </summary>
-    public DirectoryNode(DirectoryNode2 tree, DirectoryNode parent, string fullPath, bool inArchive)
+    public DirectoryNode(DirectoryTree tree, DirectoryNode parent, string fullPath, bool inArchive)
     {
         _tree = tree;
         Parent = parent;

@@ -46,7 +46,7 @@ internal sealed class DriveThrottler
     {
         if (StringExtensions.HasNoLength(path))
             return DefaultSemaphore;
-        if (DelegatingFileInfo.IsBracedKey(path))
+        if (DelegatingFileInfo.IsBracedArchivePath(path))
             return DefaultSemaphore;
         path = path.Replace("*", string.Empty);
         path = FilePath.EnsureTrailingSeparator(path);

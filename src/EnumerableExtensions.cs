@@ -131,7 +131,7 @@ internal static class EnumerableExtensions
     /// <summary>
     /// A source that is already a Candidate is returned as is, and writer is then ignored.
     /// </summary>
-    public static Candidate ToFileCollection(this IEnumerable<FileEntry3> source, Candidate? writer = null) =>
+    public static Candidate ToFileCollection(this IEnumerable<IFileEntry> source, Candidate? writer = null) =>
         source as Candidate ?? new Candidate(source, writer);
 
     public static IEnumerable<TSource> FlattenLists<TSource>(this IEnumerable<IList<TSource>> source) => source.SelectMany(static x => x);

@@ -7,7 +7,7 @@ using Mono.Unix;
 /// Cached stats of a file below 2 GiB (length kept as int). The stats are read with stat(2), or
 /// lstat(2) for an entry that is a symbolic link, so a link is seen itself, not its target.
 /// </summary>
-internal class FileDataSmall : FileEntry2
+internal class FileDataSmall : FileData
 {
     private int _size;
 
@@ -32,12 +32,12 @@ internal class FileDataSmall : FileEntry2
     /// </summary>
     public long AllocatedSize { get; set; }
 
-    public override long GetFileSize(FileEntry3 fileInfo) => ContentLength(fileInfo, Stat(fileInfo));
+    public override long GetFileSize(IFileEntry fileInfo) => ContentLength(fileInfo, Stat(fileInfo));
 
     /// <summary>
     /// Reads the stats by path; the handle is not needed here. Fragment counts are not available.
     /// </summary>
-    protected override void UpdateFromHandle(FileEntry3 fileInfo, bool updateFragmentsCount, SafeFileHandle fileHandle)
+    protected override void UpdateFromHandle(IFileEntry fileInfo, bool updateFragmentsCount, SafeFileHandle fileHandle)
     {
         var info = Stat(fileInfo);
         Size = ContentLength(fileInfo, info);
@@ -49,7 +49,7 @@ internal class FileDataSmall : FileEntry2
                      ((info.FileAccessPermissions & FileAccessPermissions.UserWrite) == 0 ? FileAttributes.ReadOnly : 0);
     }
 
-    public override bool TryLoadFromHandle(FileEntry3 fileInfo, SafeFileHandle fileHandle)
+    public override bool TryLoadFromHandle(IFileEntry fileInfo, SafeFileHandle fileHandle)
     {
         try
         {
@@ -63,15 +63,15 @@ internal class FileDataSmall : FileEntry2
     }
 
     /// <summary>The length of the content: a symbolic link's is that of its target.</summary>
-    private static long ContentLength(FileEntry3 fileInfo, UnixFileSystemInfo info)
+    private static long ContentLength(IFileEntry fileInfo, UnixFileSystemInfo info)
     {
         string path = FilePath.ToText(fileInfo.Path);
         return info.IsSymbolicLink && File.Exists(path) ? new FileInfo(path).Length : info.Length;
     }
 
-    private static UnixFileSystemInfo Stat(FileEntry3 fileInfo)
+    private static UnixFileSystemInfo Stat(IFileEntry fileInfo)
     {
         string path = FilePath.ToText(fileInfo.Path);
-        return fileInfo.IsSparse ? new UnixSymbolicLinkInfo(path) : new UnixFileInfo(path);
+        return fileInfo.IsSymbolicLink ? new UnixSymbolicLinkInfo(path) : new UnixFileInfo(path);
     }
 }

@@ -4,11 +4,11 @@ using System.Threading;
 using Mono.Unix.Native;
 
 /// <summary>
-/// The scan record of a file on disk. Its stats live in a <see cref="FileEntry2"/> data object and
+/// The scan record of a file on disk. Its stats live in a <see cref="FileData"/> data object and
 /// are read on first use; identity is the inode and device, so hard links share one key and a
-/// symbolic link (<see cref="IsSparse"/>) has its own.
+/// symbolic link (<see cref="IsSymbolicLink"/>) has its own.
 /// </summary>
-internal sealed class FileEntry : FileEntry3
+internal sealed class FileEntry : IFileEntry
 {
     private static long _lastId;
 
@@ -21,16 +21,16 @@ internal sealed class FileEntry : FileEntry3
     public FileEntry()
     {
         Name = string.Empty;
-        RootLocation = DirectoryNode.Root;
+        Folder = DirectoryNode.Root;
         _data = new FileDataSmall(0);
     }
 
     public FileEntry(DirectoryItem item)
     {
         Name = item.Name;
-        RootLocation = item.Directory;
-        IsSparse = item.IsSymlink;
-        _data = (FileDataSmall)FileEntry2.CreateForSize(item.Size);
+        Folder = item.Directory;
+        IsSymbolicLink = item.IsSymlink;
+        _data = (FileDataSmall)FileData.CreateForSize(item.Size);
     }
 
     /// <summary>
@@ -38,23 +38,21 @@ internal sealed class FileEntry : FileEntry3
     /// </summary>
     public static uint GetNextId() => (uint)Interlocked.Increment(ref _lastId);
 
-    public uint FileId { get; } = GetNextId();
+    public uint InstanceId { get; } = GetNextId();
 
     public string Name { get; set; }
 
-    public string ContainerPath => RootLocation.ToString();
+    public string ContainerPath => Folder.ToString();
 
     public string Extension => System.IO.Path.GetExtension(Name);
 
-    public DirectoryNode RootLocation { get; set; }
+    public DirectoryNode Folder { get; set; }
 
-    public DirectoryNode ParentLocation => RootLocation.Parent ?? RootLocation;
+    public DirectoryNode ParentFolder => Folder.Parent ?? Folder;
 
-    public DirectoryNode AltLocation => RootLocation;
+    public DirectoryNode VolumeNode => Folder.GetRoot();
 
-    public DirectoryNode LocationRef => RootLocation.GetRoot();
-
-    public FilePath Path => FilePath.FromText(RootLocation.ResolveFullPath(Name));
+    public FilePath Path => FilePath.FromText(Folder.ResolveFullPath(Name));
 
     public FilePath NormalizedPath => Path;
 
@@ -64,13 +62,13 @@ internal sealed class FileEntry : FileEntry3
         set
         {
             if (value > int.MaxValue && !(_data is FileDataBig))
-                _data = (FileDataSmall)FileEntry2.CreateForSize(value);
+                _data = (FileDataSmall)FileData.CreateForSize(value);
             else
                 _data.Size = value;
         }
     }
 
-    public long AllocatedSize => Length;
+    public long AllocatedSize => SizeOnDisk;
 
     public uint LinkId
     {
@@ -78,12 +76,12 @@ internal sealed class FileEntry : FileEntry3
         set => _data.FileLinkId = value;
     }
 
-    public int ExtraFlags { get; set; }
+    public int QuickHash { get; set; }
 
-    public int Priority
+    public int ShaHash
     {
         get => _metadata?.Priority ?? 0;
-        set => EnsureFragments().Sha = value;
+        set => EnsureMetadata().Sha = value;
     }
 
     public FileId Key
@@ -105,9 +103,9 @@ internal sealed class FileEntry : FileEntry3
         set => _data.SetLastWriteTime(value);
     }
 
-    public bool IsHidden { get; set; }
+    public bool IsMarked { get; set; }
 
-    public bool IsArchived { get; set; }
+    public bool IsKept { get; set; }
 
     public bool IsEncrypted { get; set; }
 
@@ -133,9 +131,9 @@ internal sealed class FileEntry : FileEntry3
 
     public bool IsDirectory => false;
 
-    public bool IsValid { get; set; }
+    public bool StatsLoaded { get; set; }
 
-    public bool IsSparse { get; set; }
+    public bool IsSymbolicLink { get; set; }
 
     public bool IsCompressed
     {
@@ -149,20 +147,20 @@ internal sealed class FileEntry : FileEntry3
 
     public bool IsOffline { get; set; }
 
-    public bool IsAccessible { get; set; }
+    public bool CompressionSkipped { get; set; }
 
-    public bool IsSymbolicLink { get; set; }
+    public bool IsDeleted { get; set; }
 
     /// <summary>
     /// The file cannot be written (access(2) sets the error the caller then reports).
     /// </summary>
-    public bool IsRegular => Syscall.access(FilePath.ToText(Path), AccessModes.W_OK) != 0;
+    public bool IsWriteDenied => Syscall.access(FilePath.ToText(Path), AccessModes.W_OK) != 0;
 
-    public bool IsExisting => false;
+    public bool IsInArchive => false;
 
-    public int FragmentTotal => _data.FragmentsCount;
+    public int StoredLinkCount => _data.FragmentsCount;
 
-    public long Length
+    public long SizeOnDisk
     {
         get
         {
@@ -176,17 +174,17 @@ internal sealed class FileEntry : FileEntry3
 
     public bool HasValidKey => Key.IsValid;
 
-    public int UnknownCount => GetLinkCount();
+    public int LinkCount => GetLinkCount();
 
-    public MediaInfoBase Fragments => _metadata;
+    public MediaInfoBase Metadata => _metadata;
 
-    public bool HasFragments => _metadata != null;
+    public bool HasMetadata => _metadata != null;
 
     public uint Crc { get; set; }
 
     public int ErrorCode { get; private set; }
 
-    public bool IsExcluded { get; set; }
+    public bool IsProtected { get; set; }
 
     public int SizeGroupIndex { get; set; }
 
@@ -204,24 +202,24 @@ internal sealed class FileEntry : FileEntry3
         _data.TryLoadFromHandle(this, null);
     }
 
-    public bool CompareKey(FileEntry3 other) => other != null && Key.IsValid && Key == other.Key;
+    public bool HasSameKey(IFileEntry other) => other != null && Key.IsValid && Key == other.Key;
 
-    public bool IsSameKeyAs(FileEntry3 other) => other != null && FilePath.ToText(Path) == FilePath.ToText(other.Path);
+    public bool IsSamePathAs(IFileEntry other) => other != null && FilePath.ToText(Path) == FilePath.ToText(other.Path);
 
     /// <summary>
     /// Shares its data with <paramref name="other"/>, or is a symbolic link resolving to it.
     /// </summary>
-    public bool ContainsEntry(FileEntry3 other) =>
-        other != null && (CompareKey(other) || IsSparse && Syscall.stat(FilePath.ToText(Path), out var target) == 0 &&
+    public bool IsLinkedTo(IFileEntry other) =>
+        other != null && (HasSameKey(other) || IsSymbolicLink && Syscall.stat(FilePath.ToText(Path), out var target) == 0 &&
                           other.Key == new FileId(target.st_ino, target.st_dev.ToString()));
 
-    public bool IsChildOf(FileEntry3 other) => ReferenceEquals(this, other) || CompareKey(other);
+    public bool IsSameFileAs(IFileEntry other) => ReferenceEquals(this, other) || HasSameKey(other);
 
-    public void ApplyFragmentCount(int fragmentCount) => _data.SetFragmentsCount(fragmentCount);
+    public void ApplyStoredLinkCount(int linkCount) => _data.SetFragmentsCount(linkCount);
 
     public void ApplyLastWriteTime(DateTime lastWriteTime) => _data.SetLastWriteTime(lastWriteTime);
 
-    public void ApplyPriority(int priority) => ErrorCode = priority;
+    public void ApplyErrorCode(int errorCode) => ErrorCode = errorCode;
 
     public uint ReadFileId()
     {
@@ -231,17 +229,17 @@ internal sealed class FileEntry : FileEntry3
 
     public void ResetCache() => _loaded = false;
 
-    public void CopyFrom(FileEntry3 other)
+    public void CopyFrom(IFileEntry other)
     {
         _data.CopyLinkInfoFrom(other);
         _data.Key = other.Key;
         _data.SetLastWriteTime(other.LastWriteTime);
         ContentLength = other.ContentLength;
-        Length = other.Length;
+        SizeOnDisk = other.SizeOnDisk;
         _loaded = true;
     }
 
-    public MediaInfoBase EnsureFragments() => _metadata ??= new FileMetadata(this);
+    public MediaInfoBase EnsureMetadata() => _metadata ??= new FileMetadata(this);
 
     public int GetLinkCount()
     {

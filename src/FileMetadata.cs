@@ -13,9 +13,9 @@ using Tag = TagLib.Tag;
 /// </summary>
 internal sealed partial class FileMetadata : MediaInfoBase
 {
-    private readonly FileEntry3 fileInfo;
+    private readonly IFileEntry fileInfo;
 
-    public FileEntry3 FileInfo => fileInfo;
+    public IFileEntry FileInfo => fileInfo;
 
     public long Length
     {
@@ -49,17 +49,17 @@ internal sealed partial class FileMetadata : MediaInfoBase
 
     #region Pseudo-Properties
 
-    public string FileName => FileInfo.FileName;
+    public string FileName => FileInfo.Name;
 
-    public string DisplayName => FileInfo.DisplayName;
+    public string DisplayName => FileInfo.ToString();
 
-    public DirectoryNode Parent => FileInfo.Parent;
+    public DirectoryNode Parent => FileInfo.Folder;
 
-    public FilePath FilePath => FileInfo.FilePath;
+    public FilePath FilePath => FileInfo.Path;
 
-    public long Size => FileInfo.Size;
+    public long Size => FileInfo.ContentLength;
 
-    public bool IsVirtual => FileInfo.IsVirtual;
+    public bool IsVirtual => FileInfo.IsInArchive;
 
     #endregion Pseudo-Properties
 
@@ -72,7 +72,7 @@ internal sealed partial class FileMetadata : MediaInfoBase
     private string contentHash = string.Empty;
     private string mediaFileMimeType = string.Empty;
 
-    public FileMetadata(FileEntry3 fileInfo)
+    public FileMetadata(IFileEntry fileInfo)
     {
         this.fileInfo = fileInfo;
     }
@@ -86,7 +86,7 @@ internal sealed partial class FileMetadata : MediaInfoBase
     {
         if (!recalculate && Length >= 0)
             return Length;
-        Length = FileInfo.Size;
+        Length = FileInfo.ContentLength;
         StartOffset = 0;
         FetchContentIfApplicable();
         return Length;
@@ -99,9 +99,9 @@ internal sealed partial class FileMetadata : MediaInfoBase
             // Real files are opened by path. Virtual files are read only through
             // DelegatingFileInfo and only up to 100 MiB (104,857,600 bytes). Larger virtual files
             // keep the full size.
-            if (!FileInfo.IsVirtual)
+            if (!FileInfo.IsInArchive)
             {
-                using var mediaFile = FileFactory.GetTagLibFile(FilePath.ToText(FileInfo.FilePath), true);
+                using var mediaFile = FileFactory.GetTagLibFile(FilePath.ToText(FileInfo.Path), true);
                 try
                 {
                     ProcessMediaFile(mediaFile);
@@ -159,7 +159,7 @@ internal sealed partial class FileMetadata : MediaInfoBase
             })
         {
             long contentLength = mediaFile.InvariantEndPosition - mediaFile.InvariantStartPosition;
-            long halfFileSize = FileInfo.Size / 2;
+            long halfFileSize = FileInfo.ContentLength / 2;
             if (contentLength > halfFileSize)
             {
                 this.contentStart = mediaFile.InvariantStartPosition;
@@ -195,7 +195,7 @@ internal sealed partial class FileMetadata : MediaInfoBase
                     // stable.
                     var mainJpeg = segments.OrderByDescending(p => p.Length)
                         .First();
-                    if (mainJpeg.Length > FileInfo.Size / 2)
+                    if (mainJpeg.Length > FileInfo.ContentLength / 2)
                     {
                         contentStart = mainJpeg.StartPos;
                         contentLength = mainJpeg.Length;

@@ -24,9 +24,9 @@ internal sealed class FileOperationRunner : IDisposable
         Progress?.Dispose();
     }
 
-    private static bool IsHardLinkCandidate(FileEntry3 file, FileEntry3 targetFile)
+    private static bool IsHardLinkCandidate(IFileEntry file, IFileEntry targetFile)
     {
-        return file.mof && !file.IsChildOf(targetFile) && file.mnr.GetRoot().Id == targetFile.mnr.GetRoot().Id;
+        return file.IsMarked && !file.IsSameFileAs(targetFile) && file.Folder.GetRoot().Id == targetFile.Folder.GetRoot().Id;
     }
 
     public FileOperationRunner()
@@ -43,10 +43,10 @@ internal sealed class FileOperationRunner : IDisposable
     {
         AppLog.TraceMessage(ResourceLookup.GetString(977));
 
-        List<FileEntry3> selectedFiles = request.Files.Where((FileEntry3 file) => !file.mos).ToList();
-        bool hasParallelDrive = selectedFiles.Any((FileEntry3 file) => file.mnu.IsSolidState);
+        List<IFileEntry> selectedFiles = request.Files.Where((IFileEntry file) => !file.IsInArchive).ToList();
+        bool hasParallelDrive = selectedFiles.Any((IFileEntry file) => file.VolumeNode.IsSolidState);
         // With no Scanner the processor count is used. The degree drops to 1 unless some file has
-        // mnu.mvh.
+        // VolumeNode.IsSolidState.
         int degree = request.Scanner?.Profile.ActiveThreads ?? Environment.ProcessorCount;
         degree = hasParallelDrive ? degree : 1;
         // With nothing selected the increment is infinite, but the loop body never runs.
@@ -62,7 +62,7 @@ internal sealed class FileOperationRunner : IDisposable
             {
                 MaxDegreeOfParallelism = degree
             };
-            Parallel.ForEach(selectedFiles, op, delegate(FileEntry3 file, ParallelLoopState loopState)
+            Parallel.ForEach(selectedFiles, op, delegate(IFileEntry file, ParallelLoopState loopState)
             {
                 bool lockTaken = false;
                 if (Progress.Completed)
@@ -71,16 +71,16 @@ internal sealed class FileOperationRunner : IDisposable
                     return;
                 }
 
-                // Files whose parent lacks mvh are serialized through syncLock even on a parallel
+                // Files whose parent lacks IsSolidState are serialized through syncLock even on a parallel
                 // run.
-                if (degree > 1 && !file.mnr.IsSolidState)
+                if (degree > 1 && !file.Folder.IsSolidState)
                 {
                     Monitor.Enter(syncLock, ref lockTaken);
                 }
 
                 try
                 {
-                    string path = FilePath.ToText(file.mnv);
+                    string path = FilePath.ToText(file.Path);
                     try
                     {
                         if (!FileAttributeHelper.Exists(path))
@@ -89,7 +89,7 @@ internal sealed class FileOperationRunner : IDisposable
                             return;
                         }
                         Progress.AddThreadMessage(path, null, null, null, null);
-                        ScanSettings2.Latest.ForgetFile(file);
+                        ScanEngine.Latest.ForgetFile(file);
                         // Read-only or system files are set to Normal first, as Windows refuses to
                         // delete a read-only file.
                         if ((FileAttributeHelper.GetAttributes(path) & (FileAttributes.ReadOnly | FileAttributes.System)) != 0)
@@ -106,23 +106,23 @@ internal sealed class FileOperationRunner : IDisposable
                         int linkCount = file.GetLinkCount();
                         FileAttributeHelper.DeleteFile(path);
                         AppLog.TraceFormat(ResourceLookup.GetString(2090), path, timer.ElapsedMilliseconds);
-                        file.moq = true;
+                        file.IsDeleted = true;
                         FileOperationLogExtensions.AddEntry(request.Completed, operationType, path);
                         request.Statistics.DeletedFiles.Increment();
                         request.Statistics.HandledFiles.Increment();
                         if (linkCount == 1)
                         {
-                            request.Statistics.DeletedBytes.Add(file.mou);
+                            request.Statistics.DeletedBytes.Add(file.SizeOnDisk);
                         }
                     }
                     catch (Exception ex)
                     {
                         AppLog.TraceFormat(ResourceLookup.GetString(2091), path, ex.Message);
                         request.Errors.Add(ex.Message);
-                        // gwp is called only if the file is still there after the failure.
+                        // RestoreFile is called only if the file is still there after the failure.
                         if (FileAttributeHelper.Exists(path))
                         {
-                            ScanSettings2.Latest.RestoreFile(file);
+                            ScanEngine.Latest.RestoreFile(file);
                         }
                     }
 
@@ -142,9 +142,9 @@ internal sealed class FileOperationRunner : IDisposable
             if (request.CleanDirectories)
             {
                 HashSet<DirectoryNode> directories = new HashSet<DirectoryNode>();
-                foreach (FileEntry3 item in selectedFiles)
+                foreach (IFileEntry item in selectedFiles)
                 {
-                    directories.Add(item.mnr);
+                    directories.Add(item.Folder);
                 }
                 EnumerableExtensions.ForEachItem(directories, delegate(DirectoryNode directory)
                 {
@@ -168,9 +168,9 @@ internal sealed class FileOperationRunner : IDisposable
 
     private void DeleteArchiveEntries(DeleteRequest request)
     {
-        // Entries with mos are grouped by BareKey, so each archive is opened and rewritten once,
+        // Entries with IsInArchive are grouped by ArchivePath, so each archive is opened and rewritten once,
         // however many entries it loses.
-        var linkedFileGroups = request.Files.Where((FileEntry3 file) => file.mos).OfType<DelegatingFileInfo>().ToLookup((DelegatingFileInfo file) => file.BareKey);
+        var linkedFileGroups = request.Files.Where((IFileEntry file) => file.IsInArchive).OfType<DelegatingFileInfo>().ToLookup((DelegatingFileInfo file) => file.ArchivePath);
         if (!linkedFileGroups.Any())
         {
             return;
@@ -192,9 +192,9 @@ internal sealed class FileOperationRunner : IDisposable
                         Progress.Percent = -1.0;
                         foreach (DelegatingFileInfo linkedFile in linkedFileGroup)
                         {
-                            // The entry name is RawKey followed by Name, matched exactly and
+                            // The entry name is FolderInArchive followed by Name, matched exactly and
                             // case-sensitively against FullName.
-                            string entryName = linkedFile.RawKey + linkedFile.Name;
+                            string entryName = linkedFile.FolderInArchive + linkedFile.Name;
                             ZipArchiveEntry entry = archive.Entries
                                 .FirstOrDefault((ZipArchiveEntry candidate) => candidate.FullName == entryName);
                             if (entry != null)
@@ -217,8 +217,8 @@ internal sealed class FileOperationRunner : IDisposable
                 // that were not found are left out.
                 foreach (DelegatingFileInfo linkedFile2 in deletedFiles)
                 {
-                    linkedFile2.IsSymbolicLink = true;
-                    linkedFile2.IsHidden = false;
+                    linkedFile2.IsDeleted = true;
+                    linkedFile2.IsMarked = false;
                     FileOperationLogExtensions.AddEntry(request.Completed, FileOperation.Delete, FilePath.ToText(linkedFile2.Path));
                     request.Statistics.DeletedFiles.Increment();
                     request.Statistics.HandledFiles.Increment();
@@ -233,8 +233,8 @@ internal sealed class FileOperationRunner : IDisposable
     }
 
     /// <summary>
-    /// Walks upward, removing each level that exists, is not aqv and has no entries left. It stops
-    /// at a node without muw, at a non-empty level, and at a level that failed to go. Failures of
+    /// Walks upward, removing each level that exists, is not IsMountPoint and has no entries left. It stops
+    /// at a node without Parent, at a non-empty level, and at a level that failed to go. Failures of
     /// the removal itself are ignored.
     /// </summary>
     private static void RemoveEmptyParents(DirectoryNode directory, Action<string> onRemoved)
@@ -287,12 +287,12 @@ internal sealed class FileOperationRunner : IDisposable
 
         List<string> skippedFolders = new List<string>();
         // Sorted by parent, then name, so the files of one folder are adjacent.
-        List<FileEntry3> list = EnumerableExtensions.ToListWithCapacity(request.Files.OrderBy((FileEntry3 file) => file.mnr).ThenBy((FileEntry3 file) => file.mno), request.Files.Count);
+        List<IFileEntry> list = EnumerableExtensions.ToListWithCapacity(request.Files.OrderBy((IFileEntry file) => file.Folder).ThenBy((IFileEntry file) => file.Name), request.Files.Count);
         AppLog.TraceMessage(ResourceLookup.GetString(984));
         double step = 100.0 / list.Count;
         for (int i = 0; i < list.Count; i++)
         {
-            FilePath filePath = list[i].mnv;
+            FilePath filePath = list[i].Path;
             if (Progress.Completed)
             {
                 return;
@@ -311,7 +311,7 @@ internal sealed class FileOperationRunner : IDisposable
                         attributesChanged = true;
                     }
 
-                    // Files for which arh holds are not opened but gathered for arz after the
+                    // Files for which CanRecycle holds are not opened but gathered for Recycle after the
                     // loop.
                     if (ArchiveReader.CanRecycle(FilePath.ToText(filePath)))
                     {
@@ -350,13 +350,13 @@ internal sealed class FileOperationRunner : IDisposable
             try
             {
                 // Folders whose contents are all listed are collapsed into the folder itself
-                // before arz.
+                // before Recycle.
                 skippedFolders = CollapseEmptyDirectories(skippedFolders);
                 ArchiveReader.Recycle(skippedFolders, true);
             }
             finally
             {
-                // In finally, so each path that no longer exists is logged even if arz throws. A
+                // In finally, so each path that no longer exists is logged even if Recycle throws. A
                 // trailing separator marks a folder.
                 foreach (string item in skippedFolders.Where((string path) => !FileAttributeHelper.Exists(path)))
                 {
@@ -380,17 +380,17 @@ internal sealed class FileOperationRunner : IDisposable
         string text = ((request.Mode == LinkKind.HardLink) ? ResourceLookup.GetString(992) : ResourceLookup.GetString(991));
         AppLog.TraceMessage(ResourceLookup.GetString(993) + text + ".");
 
-        List<Candidate> selectedGroups = request.Groups.Where((Candidate candidate) => candidate.Any((FileEntry3 file) => file.mog)).ToList();
+        List<Candidate> selectedGroups = request.Groups.Where((Candidate candidate) => candidate.Any((IFileEntry file) => file.IsKept)).ToList();
         List<DuplicateGroup> duplicateGroups = new List<DuplicateGroup>();
         foreach (Candidate item in selectedGroups)
         {
-            // Each marked (mog) file of a group becomes its own target. In hard link mode a file
-            // is replaced only if it is marked (mof), is not IsChildOf the target and has the same
-            // ksi().mux on its parent.
-            IEnumerable<DuplicateGroup> collection = from target in item.Where((FileEntry3 file) => file.mog).ToArray()
+            // Each IsKept file of a group becomes its own target. In hard link mode a file
+            // is replaced only if it is marked (IsMarked), is not IsSameFileAs the target and has the same
+            // GetRoot().Id on its parent.
+            IEnumerable<DuplicateGroup> collection = from target in item.Where((IFileEntry file) => file.IsKept).ToArray()
                 select request.Mode == LinkKind.HardLink
-                    ? new DuplicateGroup(target, item, item.Where((FileEntry3 file) => IsHardLinkCandidate(file, target)).ToList())
-                    : new DuplicateGroup(target, item, item.Where((FileEntry3 file) => file.mof && AccessRuleExtensions.IsVirtualDrive(file.mnr.GetRoot())).ToList());
+                    ? new DuplicateGroup(target, item, item.Where((IFileEntry file) => IsHardLinkCandidate(file, target)).ToList())
+                    : new DuplicateGroup(target, item, item.Where((IFileEntry file) => file.IsMarked && AccessRuleExtensions.IsVirtualDrive(file.Folder.GetRoot())).ToList());
             duplicateGroups.AddRange(collection);
         }
 
@@ -401,13 +401,13 @@ internal sealed class FileOperationRunner : IDisposable
         {
             degreeOfParallelism = 1;
         }
-        // A group joins the parallel pass only if every file to replace has mnt.ksi().mvh. The
+        // A group joins the parallel pass only if every file to replace has Folder.GetRoot().IsSolidState. The
         // rest run one by one after the parallel loop has ended.
         List<DuplicateGroup> parallelGroups = duplicateGroups.Where((DuplicateGroup duplicateGroup) =>
         {
             if (degreeOfParallelism > 1)
             {
-                return duplicateGroup.FilesToReplace.All((FileEntry3 file) => file.mnt.GetRoot().IsSolidState);
+                return duplicateGroup.FilesToReplace.All((IFileEntry file) => file.Folder.GetRoot().IsSolidState);
             }
             return false;
         }).ToList();
@@ -425,7 +425,7 @@ internal sealed class FileOperationRunner : IDisposable
             else
             {
                 // Symbolic mode gets the whole original group, not FilesToReplace. Files already
-                // handled have mof cleared and are passed over.
+                // handled have IsMarked cleared and are passed over.
                 ReplaceWithSymbolicLinks(request, duplicateGroup.OriginalGroup);
             }
 
@@ -470,32 +470,32 @@ internal sealed class FileOperationRunner : IDisposable
     {
         try
         {
-            foreach (FileEntry3 replacedFile in group.FilesToReplace)
+            foreach (IFileEntry replacedFile in group.FilesToReplace)
             {
                 if (Progress.Completed)
                 {
                     return;
                 }
-                // mof is checked and cleared under the entry's lock before any other check, so a
+                // IsMarked is checked and cleared under the entry's lock before any other check, so a
                 // file listed under several targets is handled at most once, even by groups that
                 // run in parallel. The progress tick counts it even when it is skipped.
                 lock (replacedFile)
                 {
-                    if (!replacedFile.mow || !replacedFile.mof)
+                    if (!replacedFile.HasValidKey || !replacedFile.IsMarked)
                     {
                         continue;
                     }
-                    replacedFile.mof = false;
+                    replacedFile.IsMarked = false;
                 }
                 Progress.Timing.Increment();
-                FileEntry3 targetFile = group.TargetFile;
-                string targetPath = FilePath.ToText(targetFile.mnw);
-                if (replacedFile.IsChildOf(targetFile))
+                IFileEntry targetFile = group.TargetFile;
+                string targetPath = FilePath.ToText(targetFile.NormalizedPath);
+                if (replacedFile.IsSameFileAs(targetFile))
                 {
                     continue;
                 }
                 // NTFS caps a file at 1024 links. Once the target holds 1023 in a group ranked
-                // above 1023, the current file becomes the target and stays unlinked (its mof is
+                // above 1023, the current file becomes the target and stays unlinked (its IsMarked is
                 // already cleared). The files after it then link to the new target, so 1500 copies
                 // are split across two targets.
                 if (group.Rank > 1023 && targetFile.GetLinkCount() >= 1023)
@@ -508,7 +508,7 @@ internal sealed class FileOperationRunner : IDisposable
                 // most one link, and its size toward HardLinkSavedBytes only with exactly one, since data
                 // still linked elsewhere is not freed.
                 int oldReferenceCount = replacedFile.GetLinkCount();
-                string replacedPath = FilePath.ToText(replacedFile.mnw);
+                string replacedPath = FilePath.ToText(replacedFile.NormalizedPath);
                 AppLog.TraceFormat(ResourceLookup.GetString(995), replacedPath, targetPath);
                 Progress.AddThreadMessage(replacedPath, null, null, null, null);
                 if (HasAccessMismatch(request, replacedFile, targetFile))
@@ -516,17 +516,17 @@ internal sealed class FileOperationRunner : IDisposable
                     continue;
                 }
                 FileAttributes targetOriginalAttributes = FileAttributes.Normal;
-                // Attributes are cleared only for files flagged moi or moj.
-                if (replacedFile.moi || replacedFile.moj)
+                // Attributes are cleared only for files flagged IsReadOnly or IsSystem.
+                if (replacedFile.IsReadOnly || replacedFile.IsSystem)
                 {
                     targetOriginalAttributes = FileAttributeHelper.GetAttributes(replacedPath);
                     AppLog.TraceFormat(ResourceLookup.GetString(996), replacedPath);
                     FileAttributeHelper.SetAttributes(replacedPath, FileAttributes.Normal);
                 }
 
-                // With mor set, the saved attributes are put back and an error is reported.
+                // With IsWriteDenied set, the saved attributes are put back and an error is reported.
                 // Nothing is renamed.
-                if (replacedFile.mor)
+                if (replacedFile.IsWriteDenied)
                 {
                     string errorText = ArchiveReader.GetErrorText(Marshal.GetLastWin32Error()).Trim();
                     if (targetOriginalAttributes != FileAttributes.Normal)
@@ -541,7 +541,7 @@ internal sealed class FileOperationRunner : IDisposable
                 // The copy is first renamed to a free temporary name. That frees its path for the
                 // link while its data stay on disk until the link exists. If linking fails, the
                 // rename is undone.
-                string temporaryPath = GetTemporaryFileName(replacedFile.mnr, replacedFile.mno);
+                string temporaryPath = GetTemporaryFileName(replacedFile.Folder, replacedFile.Name);
                 AppLog.TraceFormat(ResourceLookup.GetString(997), replacedPath, temporaryPath);
                 FileAttributeHelper.Move(replacedPath, temporaryPath);
                 AppLog.TraceFormat(ResourceLookup.GetString(998), replacedPath, targetPath);
@@ -550,14 +550,14 @@ internal sealed class FileOperationRunner : IDisposable
                 {
                     AppLog.TraceFormat(ResourceLookup.GetString(999), replacedPath);
                     targetFile.ReadFileId();
-                    FileOperationLogExtensions.AddEntry(request.Completed, FileOperation.HardLink, FilePath.ToText(replacedFile.mnv), FilePath.ToText(targetFile.mnv));
+                    FileOperationLogExtensions.AddEntry(request.Completed, FileOperation.HardLink, FilePath.ToText(replacedFile.Path), FilePath.ToText(targetFile.Path));
                     // Every entry sharing the replaced file's key, the file itself included, takes
                     // the target's stats and is unmarked.
-                    foreach (FileEntry3 linkedFile in group.FilesToReplace.Where((FileEntry3 file) => (object)file == (object)replacedFile || replacedFile.CompareKey(file)))
+                    foreach (IFileEntry linkedFile in group.FilesToReplace.Where((IFileEntry file) => (object)file == (object)replacedFile || replacedFile.HasSameKey(file)))
                     {
                         linkedFile.RefreshStats(false);
                         linkedFile.CopyFrom(targetFile);
-                        linkedFile.mof = false;
+                        linkedFile.IsMarked = false;
                     }
                 }
                 else
@@ -579,7 +579,7 @@ internal sealed class FileOperationRunner : IDisposable
                         request.Statistics.HardLinkedFiles.Increment();
                         if (oldReferenceCount == 1)
                         {
-                            request.Statistics.HardLinkSavedBytes.Add(replacedFile.mou);
+                            request.Statistics.HardLinkSavedBytes.Add(replacedFile.SizeOnDisk);
                         }
                     }
                 }
@@ -607,7 +607,7 @@ internal sealed class FileOperationRunner : IDisposable
             // Stats are refreshed in finally, so entries match the disk even when the loop stops
             // early or throws.
             group.TargetFile.RefreshStats(false);
-            group.FilesToReplace.ForEach(delegate(FileEntry3 file)
+            group.FilesToReplace.ForEach(delegate(IFileEntry file)
             {
                 file.RefreshStats(true);
             });
@@ -617,14 +617,14 @@ internal sealed class FileOperationRunner : IDisposable
 
     private void ReplaceWithSymbolicLinks(GroupRequest request, Candidate group)
     {
-        // The first mog file is the link target for the whole group. Without one, marked files are
+        // The first IsKept file is the link target for the whole group. Without one, marked files are
         // unmarked and passed over.
-        FileEntry3 referenceFile = group.FirstOrDefault((FileEntry3 file) => file.mog);
-        foreach (FileEntry3 item in group)
+        IFileEntry referenceFile = group.FirstOrDefault((IFileEntry file) => file.IsKept);
+        foreach (IFileEntry item in group)
         {
-            if (item.mof)
+            if (item.IsMarked)
             {
-                item.mof = false;
+                item.IsMarked = false;
                 Progress.Timing.Increment();
                 // Once PendingSavings is zero or less, the rest of the group is dropped with
                 // Message124, and the file just unmarked is not linked.
@@ -644,15 +644,15 @@ internal sealed class FileOperationRunner : IDisposable
                     {
                         break;
                     }
-                    // mom is set below on entries this class has turned into links. A reference
+                    // IsSymbolicLink is set below on entries this class has turned into links. A reference
                     // carrying it is not linked to, and neither is an item or reference without
-                    // mow.
-                    if (!item.mow || !referenceFile.mow || referenceFile.mom)
+                    // HasValidKey.
+                    if (!item.HasValidKey || !referenceFile.HasValidKey || referenceFile.IsSymbolicLink)
                     {
                         continue;
                     }
-                    string path = FilePath.ToText(item.mnw);
-                    AppLog.TraceFormat(ResourceLookup.GetString(1003), path, referenceFile.mnw);
+                    string path = FilePath.ToText(item.NormalizedPath);
+                    AppLog.TraceFormat(ResourceLookup.GetString(1003), path, referenceFile.NormalizedPath);
                     Progress.AddThreadMessage(path, null, null, null, null);
                     if (HasAccessMismatch(request, item, referenceFile))
                     {
@@ -664,7 +664,7 @@ internal sealed class FileOperationRunner : IDisposable
                         AppLog.TraceFormat(ResourceLookup.GetString(996), path);
                         FileAttributeHelper.SetAttributes(path, FileAttributes.Normal);
                     }
-                    if (item.mor)
+                    if (item.IsWriteDenied)
                     {
                         string errorText = ArchiveReader.GetErrorText(Marshal.GetLastWin32Error()).Trim();
                         if ((fileAttributes & (FileAttributes.ReadOnly | FileAttributes.System)) != 0)
@@ -678,16 +678,16 @@ internal sealed class FileOperationRunner : IDisposable
                     request.Statistics.HandledFiles.Increment();
                     // The size is taken before the rename, since the entry's stats change once it
                     // is linked.
-                    long size = item.mou;
-                    string temporaryPath = GetTemporaryFileName(item.mnr, item.mno);
+                    long size = item.SizeOnDisk;
+                    string temporaryPath = GetTemporaryFileName(item.Folder, item.Name);
                     AppLog.TraceFormat(ResourceLookup.GetString(997), path, temporaryPath);
                     FileAttributeHelper.Move(path, temporaryPath);
                     bool linked = false;
                     string linkError = null;
                     try
                     {
-                        AppLog.TraceFormat(ResourceLookup.GetString(1004), path, referenceFile.mnw);
-                        linked = ArchiveReader.CreateSymbolicLink(path, FilePath.ToText(referenceFile.mnw), true);
+                        AppLog.TraceFormat(ResourceLookup.GetString(1004), path, referenceFile.NormalizedPath);
+                        linked = ArchiveReader.CreateSymbolicLink(path, FilePath.ToText(referenceFile.NormalizedPath), true);
                     }
                     catch (Exception ex)
                     {
@@ -710,15 +710,15 @@ internal sealed class FileOperationRunner : IDisposable
 
                         SearchSettings.Instance.ReportedSavings++;
                         referenceFile.ReadFileId();
-                        FileOperationLogExtensions.AddEntry(request.Completed, FileOperation.SymbolicLink, FilePath.ToText(item.mnv), FilePath.ToText(referenceFile.mnv));
-                        // Every entry sharing the item's key takes the reference's stats and mnz
-                        // and gets mom set, which BreakLinks reads as a symbolic link.
-                        foreach (FileEntry3 linkedFile in group.Where((FileEntry3 file) => item.CompareKey(file)).ToList())
+                        FileOperationLogExtensions.AddEntry(request.Completed, FileOperation.SymbolicLink, FilePath.ToText(item.Path), FilePath.ToText(referenceFile.Path));
+                        // Every entry sharing the item's key takes the reference's stats and LinkId
+                        // and gets IsSymbolicLink set, which BreakLinks reads as a symbolic link.
+                        foreach (IFileEntry linkedFile in group.Where((IFileEntry file) => item.HasSameKey(file)).ToList())
                         {
-                            linkedFile.__nebca61ac29d12b45f9c46545();
+                            linkedFile.ResetCache();
                             linkedFile.CopyFrom(referenceFile);
-                            linkedFile.mnz = referenceFile.mnz;
-                            linkedFile.mom = true;
+                            linkedFile.LinkId = referenceFile.LinkId;
+                            linkedFile.IsSymbolicLink = true;
                             linkedFile.RefreshStats(true);
                         }
                     }
@@ -766,18 +766,18 @@ internal sealed class FileOperationRunner : IDisposable
     {
         AppLog.TraceMessage(ResourceLookup.GetString(1011));
         List<Candidate> groups = request.Groups;
-        int total = EnumerableExtensions.FlattenLists<FileEntry3>(groups).Count((FileEntry3 file) => file.mof);
+        int total = EnumerableExtensions.FlattenLists<IFileEntry>(groups).Count((IFileEntry file) => file.IsMarked);
         Progress.Count = total;
         Progress.Timing.Reset();
         float increment = 100f / (float)total;
         int degree = request.FileScanner.Profile.ActiveThreads;
-        // Groups with any file whose parent has ksi().mvh run in parallel when degree > 1. The
+        // Groups with any file whose parent has GetRoot().IsSolidState run in parallel when degree > 1. The
         // others run one by one afterwards.
         List<Candidate> parallelGroups = groups.Where((Candidate candidate) =>
         {
             if (degree > 1)
             {
-                return candidate.Any((FileEntry3 file) => file.mnr.GetRoot().IsSolidState);
+                return candidate.Any((IFileEntry file) => file.Folder.GetRoot().IsSolidState);
             }
             return false;
         }).ToList();
@@ -821,13 +821,13 @@ internal sealed class FileOperationRunner : IDisposable
     {
         for (int i = 0; i < group.Count; i++)
         {
-            FileEntry3 file = group[i];
-            if (!file.mof)
+            IFileEntry file = group[i];
+            if (!file.IsMarked)
             {
                 continue;
             }
-            // mof is cleared first, so the file is handled once even if a later step throws.
-            file.mof = false;
+            // IsMarked is cleared first, so the file is handled once even if a later step throws.
+            file.IsMarked = false;
             try
             {
                 Progress.Timing.Increment();
@@ -835,21 +835,21 @@ internal sealed class FileOperationRunner : IDisposable
                 {
                     break;
                 }
-                if (!file.mow)
+                if (!file.HasValidKey)
                 {
                     continue;
                 }
                 // Both flags are captured before the link is broken, because the totals below are
                 // reduced by the kind of link the file was. A hard link takes precedence when both
                 // hold.
-                bool isSymbolicLink = file.mom;
+                bool isSymbolicLink = file.IsSymbolicLink;
                 bool isHardLink = file.GetLinkCount() > 1;
                 if (!isSymbolicLink && !isHardLink)
                 {
                     AppLog.TraceMessage(ResourceLookup.GetString(1013));
                     continue;
                 }
-                string path = FilePath.ToText(file.mnw);
+                string path = FilePath.ToText(file.NormalizedPath);
                 bool attributesChanged = false;
                 FileAttributes fileAttributes = FileAttributeHelper.GetAttributes(path);
                 if ((fileAttributes & (FileAttributes.ReadOnly | FileAttributes.System)) != 0)
@@ -857,7 +857,7 @@ internal sealed class FileOperationRunner : IDisposable
                     FileAttributeHelper.SetAttributes(path, FileAttributes.Normal);
                     attributesChanged = true;
                 }
-                if (file.mor)
+                if (file.IsWriteDenied)
                 {
                     string errorText = ArchiveReader.GetErrorText(Marshal.GetLastWin32Error()).Trim();
                     string message = StringExtensions.FormatWith(StringTable.Message016, path, errorText);
@@ -873,15 +873,15 @@ internal sealed class FileOperationRunner : IDisposable
                 Progress.SetPercent(Progress.Timing.Value * increment);
                 // Only an entry with the same key as the one right before it is skipped. This
                 // relies on entries that share a key being adjacent in the group.
-                if (i > 0 && file.CompareKey(group[i - 1]))
+                if (i > 0 && file.HasSameKey(group[i - 1]))
                 {
                     continue;
                 }
                 AppLog.TraceFormat(ResourceLookup.GetString(1014), path);
                 request.Statistics.HandledFiles.Increment();
-                string temporaryPath = GetTemporaryFileName(file.mnr, file.mno);
+                string temporaryPath = GetTemporaryFileName(file.Folder, file.Name);
                 AppLog.TraceFormat(ResourceLookup.GetString(1015), path, temporaryPath);
-                // The path is renamed to a temporary name, and abn rebuilds the path from it. On
+                // The path is renamed to a temporary name, and Copy rebuilds the path from it. On
                 // failure the rename is reversed and the exception is rethrown to the outer catch,
                 // which records it.
                 FileAttributeHelper.Move(path, temporaryPath);
@@ -899,21 +899,21 @@ internal sealed class FileOperationRunner : IDisposable
 
                 // Gathered before the reset on the next line, so the match uses the state from
                 // before the link was broken.
-                List<FileEntry3> replacedFiles = group.Where((FileEntry3 other) => !MiscExtensions.IsSameReference(file, other) && other.ContainsEntry(file)).ToList();
-                file.__nebca61ac29d12b45f9c46545();
-                foreach (FileEntry3 linkedFile in group.Where((FileEntry3 other) => file.CompareKey(other)))
+                List<IFileEntry> replacedFiles = group.Where((IFileEntry other) => !MiscExtensions.IsSameReference(file, other) && other.IsLinkedTo(file)).ToList();
+                file.ResetCache();
+                foreach (IFileEntry linkedFile in group.Where((IFileEntry other) => file.HasSameKey(other)))
                 {
                     linkedFile.RefreshStats(false);
                     linkedFile.CopyFrom(file);
-                    linkedFile.mof = false;
+                    linkedFile.IsMarked = false;
                 }
                 FileOperation key = FileOperation.BreakHardLink;
-                if (file.mom)
+                if (file.IsSymbolicLink)
                 {
                     key = FileOperation.BreakSymbolicLink;
                 }
 
-                FileOperationLogExtensions.AddEntry(request.Completed, key, FilePath.ToText(file.mnv));
+                FileOperationLogExtensions.AddEntry(request.Completed, key, FilePath.ToText(file.Path));
                 if (attributesChanged)
                 {
                     FileAttributeHelper.SetAttributes(path, fileAttributes);
@@ -924,12 +924,12 @@ internal sealed class FileOperationRunner : IDisposable
                 {
                     request.Statistics.BrokenHardLinks.Increment();
                     // Negative amounts take back the savings counted when the link was made.
-                    request.Statistics.HardLinkSavedBytes.Add(-file.mou);
+                    request.Statistics.HardLinkSavedBytes.Add(-file.SizeOnDisk);
                 }
                 else if (isSymbolicLink)
                 {
                     request.Statistics.BrokenSymbolicLinks.Increment();
-                    request.Statistics.SymbolicLinkSavedBytes.Add(-file.mou);
+                    request.Statistics.SymbolicLinkSavedBytes.Add(-file.SizeOnDisk);
                 }
 
                 try
@@ -950,7 +950,7 @@ internal sealed class FileOperationRunner : IDisposable
                         request.Errors.Add(message);
                     }
                 }
-                foreach (FileEntry3 replacedFile in replacedFiles)
+                foreach (IFileEntry replacedFile in replacedFiles)
                 {
                     replacedFile.RefreshStats(false);
                 }
@@ -969,7 +969,7 @@ internal sealed class FileOperationRunner : IDisposable
             return;
         }
         AppLog.TraceMessage(ResourceLookup.GetString(1018));
-        // Returning ncd stops the running copy once the operation is cancelled, and ndc lets it go
+        // Returning Cancel stops the running copy once the operation is cancelled, and Continue lets it go
         // on. Level is the percentage of the current file, so 750 of 3000 bytes gives 25.
         ArchiveReader.MoveProgressCallback procedure = delegate (long total, long transferred, long streamSize, long streamTransferred, uint streamNumber, ArchiveReader.MoveProgressReason reason, nint sourceHandle, nint destinationHandle, nint data)
         {
@@ -996,7 +996,7 @@ internal sealed class FileOperationRunner : IDisposable
             {
                 try
                 {
-                    FileEntry3 file = request.Pairs[i].Key;
+                    IFileEntry file = request.Pairs[i].Key;
                     string targetPath = request.Pairs[i].Value;
                     // Pairs without an entry or target are skipped but still advance the progress.
                     if (file == null || StringExtensions.IsNullOrEmpty(targetPath))
@@ -1032,7 +1032,7 @@ internal sealed class FileOperationRunner : IDisposable
                             targetPath = uniqueFileName;
                         }
 
-                        string sourcePath = FilePath.ToText(file.mnv);
+                        string sourcePath = FilePath.ToText(file.Path);
                         Progress.SetMessageArgs(StringTable.Message050, sourcePath, targetPath, null, null);
                         request.Statistics.HandledFiles.Increment();
                         AppLog.TraceFormat(ResourceLookup.GetString(1021), sourcePath, targetPath);
@@ -1050,10 +1050,10 @@ internal sealed class FileOperationRunner : IDisposable
                             request.Statistics.MovedFiles.Increment();
                             // One DirectoryNode is built per target folder and shared by every
                             // file moved there.
-                            DirectoryNode node = directoryCache.GetOrAdd(targetDirectory, (string directoryPath) => DirectoryNode2.Instance.GetOrAddDirectory(directoryPath));
-                            file.mnr = node;
-                            file.mno = FilePath.GetLastSegment(targetPath);
-                            file.mof = false;
+                            DirectoryNode node = directoryCache.GetOrAdd(targetDirectory, (string directoryPath) => DirectoryTree.Instance.GetOrAddDirectory(directoryPath));
+                            file.Folder = node;
+                            file.Name = FilePath.GetLastSegment(targetPath);
+                            file.IsMarked = false;
                             if (request.Overwrite)
                             {
                                 try
@@ -1104,10 +1104,10 @@ internal sealed class FileOperationRunner : IDisposable
         }
     }
 
-    public void OverwriteGroupFiles(List<Candidate> groups, bool checkExtensions, bool useExternalTool, ScanSettings2 settings, FileOperationLog completed, UsageSummary statistics)
+    public void OverwriteGroupFiles(List<Candidate> groups, bool checkExtensions, bool useExternalTool, ScanEngine settings, FileOperationLog completed, UsageSummary statistics)
     {
         AppLog.TraceMessage(ResourceLookup.GetString(1024));
-        int total = EnumerableExtensions.FlattenLists<FileEntry3>(groups).Count((FileEntry3 file) => file.mof);
+        int total = EnumerableExtensions.FlattenLists<IFileEntry>(groups).Count((IFileEntry file) => file.IsMarked);
         Progress.Count = total;
         Progress.Timing.Reset();
         float progressStep = 100f / (float)total;
@@ -1131,10 +1131,10 @@ internal sealed class FileOperationRunner : IDisposable
         {
             object syncLock = new object();
             ParallelScope.BeginOperation();
-            List<Candidate> pendingGroups = groups.Where((Candidate candidate) => candidate.Any((FileEntry3 file) => file.mof && !file.mol)).ToList();
-            bool hasParallelDrive = EnumerableExtensions.FlattenLists<FileEntry3>(pendingGroups).Any((FileEntry3 file) => file.mnu.IsSolidState);
+            List<Candidate> pendingGroups = groups.Where((Candidate candidate) => candidate.Any((IFileEntry file) => file.IsMarked && !file.StatsLoaded)).ToList();
+            bool hasParallelDrive = EnumerableExtensions.FlattenLists<IFileEntry>(pendingGroups).Any((IFileEntry file) => file.VolumeNode.IsSolidState);
             int degree = settings.Profile.ActiveThreads;
-            // More than one thread is used only when at least one pending file has mnu.mvh.
+            // More than one thread is used only when at least one pending file has VolumeNode.IsSolidState.
             // Otherwise the degree is 1 and the lock is never taken.
             degree = hasParallelDrive ? degree : 1;
             ParallelOptions op = new ParallelOptions
@@ -1143,8 +1143,8 @@ internal sealed class FileOperationRunner : IDisposable
             };
             Parallel.ForEach(pendingGroups, op, delegate (Candidate candidate, ParallelLoopState loopState)
             {
-                // Entries with mol or mos are never compressed here.
-                foreach (FileEntry3 file in candidate.Where((FileEntry3 entry) => entry.mof && !entry.mol && !entry.mos))
+                // Entries with StatsLoaded or IsInArchive are never compressed here.
+                foreach (IFileEntry file in candidate.Where((IFileEntry entry) => entry.IsMarked && !entry.StatsLoaded && !entry.IsInArchive))
                 {
                     if (Progress.Completed)
                     {
@@ -1154,11 +1154,11 @@ internal sealed class FileOperationRunner : IDisposable
                     bool lockTaken = false;
                     Progress.Timing.Increment();
                     Progress.Percent = Progress.Timing.Value * progressStep;
-                    DirectoryNode drive = file.mns.GetRoot();
+                    DirectoryNode drive = file.ParentFolder.GetRoot();
                     long clusterSize = drive.ClusterSize;
-                    string path = FilePath.ToText(file.mnv);
-                    // On a multi-threaded run, files on a drive without mvh are handled one at a
-                    // time under syncLock while files on mvh drives go on in parallel.
+                    string path = FilePath.ToText(file.Path);
+                    // On a multi-threaded run, files on a drive without IsSolidState are handled one at a
+                    // time under syncLock while files on IsSolidState drives go on in parallel.
                     if (degree > 1 && !drive.IsSolidState)
                     {
                         Monitor.Enter(syncLock, ref lockTaken);
@@ -1169,7 +1169,7 @@ internal sealed class FileOperationRunner : IDisposable
                         Progress.AddThreadMessage(path, null, null, null, null);
                         if (checkExtensions)
                         {
-                            bool skip = file.mnx <= clusterSize || extensions.Any((string extension) => path.EndsWith(extension, StringComparison.OrdinalIgnoreCase));
+                            bool skip = file.ContentLength <= clusterSize || extensions.Any((string extension) => path.EndsWith(extension, StringComparison.OrdinalIgnoreCase));
                             if (!skip)
                             {
                                 // A null estimate stays null after * 100, and null >= HistoryLimit
@@ -1182,14 +1182,14 @@ internal sealed class FileOperationRunner : IDisposable
                             if (skip)
                             {
                                 FileOperationLogExtensions.AddEntry(completed, FileOperation.SkipCompression, path);
-                                file.mop = true;
-                                file.mof = false;
+                                file.CompressionSkipped = true;
+                                file.IsMarked = false;
                                 // continue still runs the finally below, so the lock is released
                                 // for skipped files too.
                                 continue;
                             }
                         }
-                        long sizeBefore = file.mou;
+                        long sizeBefore = file.SizeOnDisk;
                         AppLog.TraceFormat(ResourceLookup.GetString(2092), path);
                         statistics.HandledFiles.Increment();
                         bool compressed = false;
@@ -1202,7 +1202,7 @@ internal sealed class FileOperationRunner : IDisposable
                             try
                             {
                                 string arguments = ResourceLookup.GetString(2093);
-                                string entryType = file.mnq;
+                                string entryType = file.Extension;
                                 if (entryType == ResourceLookup.GetString(186) || entryType == ResourceLookup.GetString(69))
                                 {
                                     arguments = ResourceLookup.GetString(2094);
@@ -1255,26 +1255,26 @@ internal sealed class FileOperationRunner : IDisposable
                             AppLog.TraceFormat(ResourceLookup.GetString(2099), path);
                             file.RefreshStats(true);
 
-                            file.mof = false;
-                            // When extension checking is on and mou is still at least mnx, asd is
+                            file.IsMarked = false;
+                            // When extension checking is on and SizeOnDisk is still at least ContentLength, SetCompression is
                             // called again with false and the stats are re-read before counting.
-                            if (checkExtensions && file.mou >= file.mnx)
+                            if (checkExtensions && file.SizeOnDisk >= file.ContentLength)
                             {
                                 ArchiveReader.SetCompression(path, false);
                                 file.RefreshStats(true);
                             }
 
-                            if (file.mnz > 0)
+                            if (file.LinkId > 0)
                             {
-                                foreach (FileEntry3 linkedFile in candidate.Where((FileEntry3 other) => other.mnz == file.mnz))
+                                foreach (IFileEntry linkedFile in candidate.Where((IFileEntry other) => other.LinkId == file.LinkId))
                                 {
                                     linkedFile.RefreshStats(true);
-                                    linkedFile.mof = false;
+                                    linkedFile.IsMarked = false;
                                 }
                             }
-                            // The saving is the drop in mou between the values read before and
+                            // The saving is the drop in SizeOnDisk between the values read before and
                             // after compression.
-                            statistics.CompressionSavedBytes.Add(sizeBefore - file.mou);
+                            statistics.CompressionSavedBytes.Add(sizeBefore - file.SizeOnDisk);
                             statistics.CompressedFiles.Increment();
                             FileOperationLogExtensions.AddEntry(completed, FileOperation.Compress, path);
                         }
@@ -1297,7 +1297,7 @@ internal sealed class FileOperationRunner : IDisposable
         }
     }
 
-    private static bool HasAccessMismatch(GroupRequest request, FileEntry3 file, FileEntry3 reference)
+    private static bool HasAccessMismatch(GroupRequest request, IFileEntry file, IFileEntry reference)
     {
         if (!request.CheckAttributes)
         {
@@ -1321,12 +1321,12 @@ internal sealed class FileOperationRunner : IDisposable
             {
                 AppLog.TraceFormat(ResourceLookup.GetString(1026), file, reference);
                 bool allowed = false;
-                // A mismatch passes only through Restrictions keyed by the file's mnw text: msj if
-                // copying the rules succeeds, msi as it is. Otherwise the pair (reference, file)
+                // A mismatch passes only through Restrictions keyed by the file's NormalizedPath text: CopyAccessRules if
+                // copying the rules succeeds, LinkAsIs as it is. Otherwise the pair (reference, file)
                 // goes to Collisions and the file is skipped.
-                if (request.Restrictions != null && request.Restrictions.ContainsKey(FilePath.ToText(file.mnw)))
+                if (request.Restrictions != null && request.Restrictions.ContainsKey(FilePath.ToText(file.NormalizedPath)))
                 {
-                    AccessRuleChoice restriction = request.Restrictions[FilePath.ToText(file.mnw)];
+                    AccessRuleChoice restriction = request.Restrictions[FilePath.ToText(file.NormalizedPath)];
                     // Called with the reference as target, so the file's rules are merged into the
                     // reference's security.
                     if (restriction == AccessRuleChoice.CopyAccessRules && TryCopyAccessRules(reference, file, request))
@@ -1340,7 +1340,7 @@ internal sealed class FileOperationRunner : IDisposable
                 }
                 if (!allowed)
                 {
-                    request.Collisions.Add(new MutablePair<FileEntry3, FileEntry3>(reference, file));
+                    request.Collisions.Add(new MutablePair<IFileEntry, IFileEntry>(reference, file));
                     return true;
                 }
             }
@@ -1375,7 +1375,7 @@ internal sealed class FileOperationRunner : IDisposable
             foreach (IGrouping<string, string> item in paths.GroupBy((string path) => FilePath.GetParentPath(path, true)))
             {
                 string key = item.Key;
-                // Parents for which aqv holds are never collapsed into.
+                // Parents for which IsMountPoint holds are never collapsed into.
                 if (ArchiveReader.IsMountPoint(key))
                 {
                     continue;
@@ -1406,7 +1406,7 @@ internal sealed class FileOperationRunner : IDisposable
         return paths;
     }
 
-    private static bool TryCopyAccessRules(FileEntry3 target, FileEntry3 source, GroupRequest request)
+    private static bool TryCopyAccessRules(IFileEntry target, IFileEntry source, GroupRequest request)
     {
         try
         {
@@ -1452,7 +1452,7 @@ internal sealed class FileOperationRunner : IDisposable
         }
         catch (Exception ex)
         {
-            string message = StringExtensions.FormatWith(StringTable.Message073, target.mnv) + " " + ex.Message;
+            string message = StringExtensions.FormatWith(StringTable.Message073, target.Path) + " " + ex.Message;
             request.Errors.Add(message);
         }
         return false;
@@ -1574,10 +1574,10 @@ internal sealed class FileOperationRunner : IDisposable
         return candidate;
     }
 
-    private static void RefreshGroup(IList<FileEntry3> files, uint groupId)
+    private static void RefreshGroup(IList<IFileEntry> files, uint groupId)
     {
         uint id = groupId;
-        foreach (FileEntry3 item in files.Where((FileEntry3 file) => file.mnz == id))
+        foreach (IFileEntry item in files.Where((IFileEntry file) => file.LinkId == id))
         {
             item.RefreshStats(true);
         }
@@ -1606,19 +1606,19 @@ internal sealed class FileOperationRunner : IDisposable
 
     public class DeleteRequest : OperationContext
     {
-        private List<FileEntry3> files;
+        private List<IFileEntry> files;
 
-        private ScanSettings2 scanner;
+        private ScanEngine scanner;
 
         private bool cleanDirectories;
 
-        public List<FileEntry3> Files
+        public List<IFileEntry> Files
         {
             get => files;
             set => files = value;
         }
 
-        public ScanSettings2 Scanner
+        public ScanEngine Scanner
         {
             get => scanner;
             set => scanner = value;
@@ -1630,7 +1630,7 @@ internal sealed class FileOperationRunner : IDisposable
             set => cleanDirectories = value;
         }
 
-        public DeleteRequest(List<FileEntry3> fileList, FileOperationLog completedOperations, UsageSummary operationsStatistics)
+        public DeleteRequest(List<IFileEntry> fileList, FileOperationLog completedOperations, UsageSummary operationsStatistics)
             : base(completedOperations, operationsStatistics)
         {
             Files = fileList;
@@ -1641,9 +1641,9 @@ internal sealed class FileOperationRunner : IDisposable
     {
         private List<Candidate> groups;
 
-        private ScanSettings2 fileScanner;
+        private ScanEngine fileScanner;
 
-        private List<MutablePair<FileEntry3, FileEntry3>> collisions;
+        private List<MutablePair<IFileEntry, IFileEntry>> collisions;
 
         private LinkKind mode;
 
@@ -1657,13 +1657,13 @@ internal sealed class FileOperationRunner : IDisposable
             set => groups = value;
         }
 
-        public ScanSettings2 FileScanner
+        public ScanEngine FileScanner
         {
             get => fileScanner;
             set => fileScanner = value;
         }
 
-        public List<MutablePair<FileEntry3, FileEntry3>> Collisions
+        public List<MutablePair<IFileEntry, IFileEntry>> Collisions
         {
             get => collisions;
             set => collisions = value;
@@ -1687,32 +1687,32 @@ internal sealed class FileOperationRunner : IDisposable
             set => restrictions = value;
         }
 
-        public GroupRequest(List<Candidate> groups, ScanSettings2 fileListScanner, FileOperationLog completedOperations, UsageSummary operationsStatistics) : base(
+        public GroupRequest(List<Candidate> groups, ScanEngine fileListScanner, FileOperationLog completedOperations, UsageSummary operationsStatistics) : base(
             completedOperations, operationsStatistics)
         {
             Groups = groups;
             FileScanner = fileListScanner;
-            Collisions = new List<MutablePair<FileEntry3, FileEntry3>>();
+            Collisions = new List<MutablePair<IFileEntry, IFileEntry>>();
         }
     }
 
     public class RenameRequest : OperationContext
     {
-        private readonly List<KeyValuePair<FileEntry3, string>> pairs;
+        private readonly List<KeyValuePair<IFileEntry, string>> pairs;
 
         private readonly string targetPath;
 
-        private readonly ScanSettings2 targetScanner;
+        private readonly ScanEngine targetScanner;
 
         private bool overwrite;
 
         private bool keepBoth;
 
-        public List<KeyValuePair<FileEntry3, string>> Pairs => pairs;
+        public List<KeyValuePair<IFileEntry, string>> Pairs => pairs;
 
         public string TargetPath => targetPath;
 
-        public ScanSettings2 TargetScanner => targetScanner;
+        public ScanEngine TargetScanner => targetScanner;
 
         public bool Overwrite
         {
@@ -1727,11 +1727,11 @@ internal sealed class FileOperationRunner : IDisposable
         }
 
         public RenameRequest(
-            List<KeyValuePair<FileEntry3, string>> groups,
+            List<KeyValuePair<IFileEntry, string>> groups,
             string targetPath,
             FileOperationLog completedOperations,
             UsageSummary operationsStatistics,
-            ScanSettings2 fileListScanner
+            ScanEngine fileListScanner
         ) : base(completedOperations, operationsStatistics)
         {
             pairs = groups;
@@ -1742,33 +1742,33 @@ internal sealed class FileOperationRunner : IDisposable
 
     public class DuplicateGroup
     {
-        private FileEntry3 targetFile;
+        private IFileEntry targetFile;
 
-        private readonly List<FileEntry3> filesToReplace;
+        private readonly List<IFileEntry> filesToReplace;
 
         private readonly Candidate originalGroup;
 
         private readonly int rank;
 
-        public FileEntry3 TargetFile
+        public IFileEntry TargetFile
         {
             get => targetFile;
             set => targetFile = value;
         }
 
-        public List<FileEntry3> FilesToReplace => filesToReplace;
+        public List<IFileEntry> FilesToReplace => filesToReplace;
 
         public Candidate OriginalGroup => originalGroup;
 
         public int Rank => rank;
 
-        public DuplicateGroup(FileEntry3 targetFile, Candidate originalGroup, List<FileEntry3> filesToReplace)
+        public DuplicateGroup(IFileEntry targetFile, Candidate originalGroup, List<IFileEntry> filesToReplace)
         {
             TargetFile = targetFile;
             this.originalGroup = originalGroup;
             this.filesToReplace = filesToReplace;
             // Rank is compared with 1023 before hard links are made.
-            rank = targetFile.mox + FilesToReplace.Count;
+            rank = targetFile.LinkCount + FilesToReplace.Count;
         }
     }
 }

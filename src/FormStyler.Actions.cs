@@ -18,11 +18,11 @@ internal sealed partial class FormStyler
     private bool operationRunning;
 
     /// <summary>The engine of the last scan (a new one before any scan): its profile sets the operations' parallelism.</summary>
-    private ScanSettings2 OperationScanner => lastScanner ?? (lastScanner = new ScanSettings2(SearchSettings.Instance.ScanProfile, new StatusReporter()));
+    private ScanEngine OperationScanner => lastScanner ?? (lastScanner = new ScanEngine(SearchSettings.Instance.ScanProfile, new StatusReporter()));
 
     private void DeleteMarked()
     {
-        List<FileEntry3> files = MarkedFilesOrRefuse();
+        List<IFileEntry> files = MarkedFilesOrRefuse();
         if (files == null)
             return;
         bool cleanDirectories = true;
@@ -44,7 +44,7 @@ internal sealed partial class FormStyler
 
     private void RecycleMarked()
     {
-        List<FileEntry3> files = MarkedFilesOrRefuse();
+        List<IFileEntry> files = MarkedFilesOrRefuse();
         if (files == null)
             return;
         var request = new FileOperationRunner.DeleteRequest(files, operationLog, operationStatistics) { Scanner = OperationScanner };
@@ -69,7 +69,7 @@ internal sealed partial class FormStyler
 
     private void MoveMarked()
     {
-        List<FileEntry3> files = MarkedFilesOrRefuse();
+        List<IFileEntry> files = MarkedFilesOrRefuse();
         if (files == null)
             return;
         string target = ChooseFolder();
@@ -80,7 +80,7 @@ internal sealed partial class FormStyler
         if (ConfirmWithOptionsDialog.ShowConfirmWithOptions(string.Format("Move {0} marked files to {1}?", files.Count, target), Text,
                 "Keep both when the name is taken", ref keepBoth, null, "Remove source folders left empty", ref overwrite) != DialogResult.Yes)
             return;
-        var pairs = files.Select(file => new KeyValuePair<FileEntry3, string>(file, Path.Combine(target, file.mno))).ToList();
+        var pairs = files.Select(file => new KeyValuePair<IFileEntry, string>(file, Path.Combine(target, file.Name))).ToList();
         var request = new FileOperationRunner.RenameRequest(pairs, target, operationLog, operationStatistics, OperationScanner)
         {
             KeepBoth = keepBoth,
@@ -94,7 +94,7 @@ internal sealed partial class FormStyler
         if (MarkedFilesOrRefuse() == null)
             return;
         var request = new FileOperationRunner.OperationContext(operationLog, operationStatistics);
-        ScanSettings2 settings = OperationScanner;
+        ScanEngine settings = OperationScanner;
         RunOperation(request, runner => runner.OverwriteGroupFiles(groups, true, false, settings, request.Completed, request.Statistics));
     }
 
@@ -106,9 +106,9 @@ internal sealed partial class FormStyler
     }
 
     /// <summary>The marked files; with none, the user is told so and null is returned.</summary>
-    private List<FileEntry3> MarkedFilesOrRefuse()
+    private List<IFileEntry> MarkedFilesOrRefuse()
     {
-        List<FileEntry3> files = GetMarkedFiles();
+        List<IFileEntry> files = GetMarkedFiles();
         if (operationRunning || scanner != null)
         {
             ShowMessage("Another job is running.");
@@ -138,15 +138,15 @@ internal sealed partial class FormStyler
                 request.Errors.Add(task.Exception.GetBaseException().Message);
             runner.Progress.SetMessage(string.Empty);
             // Files that are gone (sent to the trash, say) leave the list; the others show their new stats.
-            foreach (FileEntry3 file in groups.SelectMany(group => group).Where(file => !file.moq && !file.mos))
+            foreach (IFileEntry file in groups.SelectMany(group => group).Where(file => !file.IsDeleted && !file.IsInArchive))
             {
-                if (FileAttributeHelper.Exists(FilePath.ToText(file.mnv)))
+                if (FileAttributeHelper.Exists(FilePath.ToText(file.Path)))
                     file.RefreshStats(true);
                 else
-                    file.moq = true;
+                    file.IsDeleted = true;
             }
-            foreach (FileEntry3 file in groups.SelectMany(group => group).Where(file => file.moq))
-                file.mof = false;
+            foreach (IFileEntry file in groups.SelectMany(group => group).Where(file => file.IsDeleted))
+                file.IsMarked = false;
             RefreshResults();
             if (request.Errors.Count > 0)
                 ShowMessage(string.Join(Environment.NewLine, request.Errors.Distinct().Take(20)));

@@ -13,8 +13,8 @@ using System.Windows.Forms;
 internal sealed partial class FormStyler
 {
     private List<Candidate> groups = new List<Candidate>();
-    private ScanSettings2 scanner;
-    private ScanSettings2 lastScanner;
+    private ScanEngine scanner;
+    private ScanEngine lastScanner;
     private bool filling;
     private ListViewItem hoveredItem;
 
@@ -42,7 +42,7 @@ internal sealed partial class FormStyler
         settings.IncludePaths = folderList.Items.Cast<string>().ToArray();
         var reporter = new StatusReporter();
         StatusPanel.Reporter = reporter;
-        scanner = new ScanSettings2(settings, reporter);
+        scanner = new ScanEngine(settings, reporter);
         scanButton.Enabled = false;
         cancelButton.Enabled = true;
         var running = scanner;
@@ -80,28 +80,28 @@ internal sealed partial class FormStyler
         results.Items.Clear();
         foreach (Candidate group in groups)
         {
-            var files = group.Where(file => !file.moq).ToList();
+            var files = group.Where(file => !file.IsDeleted).ToList();
             if (files.Count == 0)
                 continue;
-            var header = new ListViewItem(string.Format("{0} x {1}", files.Count, NumberFormatter.FormatByteSize(files[0].mnx)))
+            var header = new ListViewItem(string.Format("{0} x {1}", files.Count, NumberFormatter.FormatByteSize(files[0].ContentLength)))
             {
                 Font = new Font(results.Font, FontStyle.Bold),
                 BackColor = SystemColors.Control,
                 Tag = group
             };
             results.Items.Add(header);
-            foreach (FileEntry3 file in files)
+            foreach (IFileEntry file in files)
             {
-                var item = new ListViewItem(file.mno)
+                var item = new ListViewItem(file.Name)
                 {
                     Tag = file,
-                    Checked = file.mof,
+                    Checked = file.IsMarked,
                     ImageKey = GetIconKey(file)
                 };
-                item.SubItems.Add(file.mnr?.ToString() ?? string.Empty);
-                item.SubItems.Add(NumberFormatter.FormatByteSize(file.mnx));
+                item.SubItems.Add(file.Folder?.ToString() ?? string.Empty);
+                item.SubItems.Add(NumberFormatter.FormatByteSize(file.ContentLength));
                 item.SubItems.Add(file.LastWriteTime.ToString("g"));
-                item.SubItems.Add(file.mom ? "->" : file.mox.ToString());
+                item.SubItems.Add(file.IsSymbolicLink ? "->" : file.LinkCount.ToString());
                 item.SubItems.Add(GetTagText(file));
                 results.Items.Add(item);
             }
@@ -111,40 +111,40 @@ internal sealed partial class FormStyler
     }
 
     /// <summary>The marked files of all groups.</summary>
-    public List<FileEntry3> GetMarkedFiles() => groups.SelectMany(group => group).Where(file => file.mof && !file.moq).ToList();
+    public List<IFileEntry> GetMarkedFiles() => groups.SelectMany(group => group).Where(file => file.IsMarked && !file.IsDeleted).ToList();
 
     private void OnItemCheck(object sender, ItemCheckEventArgs e)
     {
         if (filling)
             return;
         ListViewItem item = results.Items[e.Index];
-        if (!(item.Tag is FileEntry3 file))
+        if (!(item.Tag is IFileEntry file))
         {
             // A group's header row has no check box of its own.
             e.NewValue = CheckState.Unchecked;
             return;
         }
-        file.mof = e.NewValue == CheckState.Checked;
+        file.IsMarked = e.NewValue == CheckState.Checked;
         SetKeptFile(groups.FindBestMatch(file));
     }
 
-    /// <summary>The group's first file that is not marked is the one that stays (mog).</summary>
+    /// <summary>The group's first file that is not marked is the one that stays (IsKept).</summary>
     private static void SetKeptFile(Candidate group)
     {
         if (group == null)
             return;
-        FileEntry3 kept = group.FirstOrDefault(file => !file.mof && !file.moq);
-        foreach (FileEntry3 file in group)
-            file.mog = file == kept;
+        IFileEntry kept = group.FirstOrDefault(file => !file.IsMarked && !file.IsDeleted);
+        foreach (IFileEntry file in group)
+            file.IsKept = file == kept;
     }
 
     private void MarkDuplicates()
     {
         foreach (Candidate group in groups)
         {
-            var files = group.Where(file => !file.moq).ToList();
+            var files = group.Where(file => !file.IsDeleted).ToList();
             for (int i = 0; i < files.Count; i++)
-                files[i].mof = i > 0 && !files[i].IsExcluded;
+                files[i].IsMarked = i > 0 && !files[i].IsProtected;
             SetKeptFile(group);
         }
         RefreshResults();
@@ -152,8 +152,8 @@ internal sealed partial class FormStyler
 
     private void UnmarkAll()
     {
-        foreach (FileEntry3 file in groups.SelectMany(group => group))
-            file.mof = false;
+        foreach (IFileEntry file in groups.SelectMany(group => group))
+            file.IsMarked = false;
         foreach (Candidate group in groups)
             SetKeptFile(group);
         RefreshResults();
@@ -169,7 +169,7 @@ internal sealed partial class FormStyler
         if (item == previous)
             return;
         ImagePreviewForm preview = ImagePreviewForm.GetInstance();
-        if (item?.Tag is FileEntry3 file)
+        if (item?.Tag is IFileEntry file)
         {
             preview.ShowPreview(file, results.PointToScreen(new Point(e.X + 16, e.Y + 16)));
         }
@@ -179,15 +179,15 @@ internal sealed partial class FormStyler
         }
     }
 
-    private string GetIconKey(FileEntry3 file)
+    private string GetIconKey(IFileEntry file)
     {
-        string key = Path.GetExtension(file.mno).ToLowerInvariant();
+        string key = Path.GetExtension(file.Name).ToLowerInvariant();
         // An empty key means "no image" to the list, so files without an extension share the key ".".
         if (key.Length == 0)
             key = ".";
         if (!results.SmallImageList.Images.ContainsKey(key))
         {
-            Icon icon = file.mos ? null : IconExtractor.GetIcon(FilePath.ToText(file.mnv));
+            Icon icon = file.IsInArchive ? null : IconExtractor.GetIcon(FilePath.ToText(file.Path));
             if (icon == null)
                 return null;
             results.SmallImageList.Images.Add(key, icon);
@@ -196,7 +196,7 @@ internal sealed partial class FormStyler
     }
 
     /// <summary>The tag text of a media file, empty for other files.</summary>
-    private static string GetTagText(FileEntry3 file) => (file.Fragments as FileMetadata)?.TagText ?? string.Empty;
+    private static string GetTagText(IFileEntry file) => (file.Metadata as FileMetadata)?.TagText ?? string.Empty;
 
     /// <summary>The results list of the main window.</summary>
     internal sealed class ResultsView : ListView
@@ -215,6 +215,6 @@ internal sealed partial class FormStyler
         /// <summary>The selected file's path, for error reports.</summary>
         public string GetSelectionInfo() => (SelectedItems.Count > 0 ? SelectedItems[0].Tag : null)?.ToString() ?? string.Empty;
 
-        public FileEntry3 SelectedFile => SelectedItems.Count > 0 ? SelectedItems[0].Tag as FileEntry3 : null;
+        public IFileEntry SelectedFile => SelectedItems.Count > 0 ? SelectedItems[0].Tag as IFileEntry : null;
     }
 }

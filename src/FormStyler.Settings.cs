@@ -107,7 +107,7 @@ internal sealed partial class FormStyler : ILocalizable
     /// </summary>
     private void RunTool(ToolEntry tool)
     {
-        FileEntry3 file = ActiveView.SelectedFile;
+        IFileEntry file = ActiveView.SelectedFile;
         if (file == null)
         {
             ShowMessage("No file is selected.");

@@ -7,7 +7,7 @@ using System.Windows.Forms;
 
 /// <summary>
 /// The main window: the folders to scan, the results list, the status panel and the menus that
-/// reach every job. The live window is <see cref="Instance"/> (also Current, MainForm, mrn).
+/// reach every job. The live window is <see cref="Instance"/>.
 /// </summary>
 internal sealed partial class FormStyler
 {

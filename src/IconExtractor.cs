@@ -80,7 +80,7 @@ internal static class IconExtractor
 		{
 			ArchiveReader.GetShellFileInfo(filePath, 0u, ref info, 1297u);
 			iconIndex = info.IconIndex;
-			// The clone is taken before the finally block passes the handle to aqi, so the
+			// The clone is taken before the finally block passes the handle to DestroyIcon, so the
 			// returned icon does not depend on it.
 			result = (Icon)Icon.FromHandle(info.IconHandle).Clone();
 		}
@@ -114,7 +114,7 @@ internal static class IconExtractor
 		try
 		{
 			iconIndex = context.iconInfo.IconIndex;
-			// On major version 6 and later, when aqv accepts the path, the index is negated so it
+			// On major version 6 and later, when IsMountPoint accepts the path, the index is negated so it
 			// gets its own slot: 5 becomes -5.
 			if(Environment.OSVersion.Version.Major >= 6)
 				if(ArchiveReader.IsMountPoint(filePath))

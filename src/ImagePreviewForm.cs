@@ -34,7 +34,7 @@ internal sealed class ImagePreviewForm : Form
   private readonly List<KeyValuePair<int, Image>> cache = new List<KeyValuePair<int, Image>>();
   private static ImagePreviewForm instance;
   private const int Offset = 24;
-  private FileEntry3 currentItem;
+  private IFileEntry currentItem;
   private Point anchorPoint;
   private IContainer components;
   private PictureBox pictureBox;
@@ -43,7 +43,7 @@ internal sealed class ImagePreviewForm : Form
 
   public ImagePreviewForm() => this.InitializeComponent();
 
-  private FileEntry3 CurrentItem
+  private IFileEntry CurrentItem
   {
     get => this.currentItem;
     set => this.currentItem = value;
@@ -63,13 +63,13 @@ internal sealed class ImagePreviewForm : Form
     get => true;
   }
 
-  public void ShowPreview(FileEntry3 item, Point location)
+  public void ShowPreview(IFileEntry item, Point location)
   {
     // Only names ending in a listed extension, case-insensitive, start the delayed show.
     if (!((IEnumerable<string>) this.imageExtensions).Any<string>(new Func<string, bool>(((ImagePreviewForm.ItemMatcher) new ImagePreviewForm.ItemMatcher()
     {
       item = item
-    }).HasImageExtension)) || item.Length > 52428800L)
+    }).HasImageExtension)) || item.SizeOnDisk > 52428800L)
       return;
     this.CurrentItem = item;
     this.AnchorPoint = location;
@@ -80,7 +80,7 @@ internal sealed class ImagePreviewForm : Form
   {
     this.showTimer.Enabled = false;
     this.Hide();
-    this.CurrentItem = (FileEntry3) null;
+    this.CurrentItem = (IFileEntry) null;
   }
 
   public static ImagePreviewForm GetInstance()
@@ -128,12 +128,12 @@ internal sealed class ImagePreviewForm : Form
     this.cache.Add(new KeyValuePair<int, Image>(id, image));
   }
 
-  private void ShowItem(FileEntry3 item)
+  private void ShowItem(IFileEntry item)
   {
     ImagePreviewForm.ImageLoader loader = new ImagePreviewForm.ImageLoader();
     loader.item = item;
     loader.owner = this;
-    Image cached = this.GetCachedImage(loader.item.Id);
+    Image cached = this.GetCachedImage((int)loader.item.InstanceId);
     if (cached != null)
     {
       this.DisplayImage(cached);
@@ -215,7 +215,7 @@ internal sealed class ImagePreviewForm : Form
 
   private sealed class ItemMatcher
   {
-    public FileEntry3 item;
+    public IFileEntry item;
 
     internal bool HasImageExtension(string extension)
     {
@@ -225,7 +225,7 @@ internal sealed class ImagePreviewForm : Form
 
   private sealed class ImageLoader
   {
-    public FileEntry3 item;
+    public IFileEntry item;
     public ImagePreviewForm owner;
 
     internal void LoadImage()
@@ -266,7 +266,7 @@ internal sealed class ImagePreviewForm : Form
               image.Dispose();
               return;
             }
-            this.owner.AddToCache(this.owner.CurrentItem.Id, image);
+            this.owner.AddToCache((int)this.owner.CurrentItem.InstanceId, image);
             this.owner.DisplayImage(image);
           }));
         }

@@ -27,7 +27,7 @@ internal sealed class IndexFileSerializer
         // replaced by real ids once the list is sorted.
         foreach (var candidate in candidates)
         {
-            foreach (FileEntry3 entry in candidate)
+            foreach (IFileEntry entry in candidate)
             {
                 var folder = entry.Folder.ToString();
                 // Archive members are keyed as "outer|inner". The second pass must build the key
@@ -35,7 +35,7 @@ internal sealed class IndexFileSerializer
                 if (entry.IsInArchive)
                 {
                     var archived = (DelegatingFileInfo)entry;
-                    folder = archived.BareKey + "|" + archived.RawKey;
+                    folder = archived.ArchivePath + "|" + archived.FolderInArchive;
                 }
                 if (!directoryIds.ContainsKey(folder))
                 {
@@ -85,7 +85,7 @@ internal sealed class IndexFileSerializer
                 writer.WriteStartElement(ResourceLookup.GetString(15));
                 foreach (var candidate in candidates)
                 {
-                    foreach (FileEntry3 entry in candidate)
+                    foreach (IFileEntry entry in candidate)
                     {
                         writer.WriteStartElement("f");
                         writer.WriteAttributeString("n", entry.Name);
@@ -93,11 +93,11 @@ internal sealed class IndexFileSerializer
                         if (entry.IsInArchive)
                         {
                             var archived = (DelegatingFileInfo)entry;
-                            folder = archived.BareKey + "|" + archived.RawKey;
+                            folder = archived.ArchivePath + "|" + archived.FolderInArchive;
                             writer.WriteAttributeString(ResourceLookup.GetString(16), "1");
                         }
                         writer.WriteAttributeString("d", directoryIds[folder].ToString("X", culture));
-                        if (entry.IsExcluded) { writer.WriteAttributeString(ResourceLookup.GetString(17), "1"); }
+                        if (entry.IsProtected) { writer.WriteAttributeString(ResourceLookup.GetString(17), "1"); }
                         if (entry.Folder.IsNested)
                         {
                             writer.WriteAttributeString(ResourceLookup.GetString(18), directoryIds[entry.ParentFolder.ToString()].ToString("X", culture));
@@ -105,13 +105,13 @@ internal sealed class IndexFileSerializer
                         // Size 0, link count 1 and error code 0 match the defaults LoadIndex reads
                         // back with, so both sides must change together. A missing CRC is simply
                         // not assigned on load.
-                        if (entry.Size > 0) { writer.WriteAttributeString("s", entry.Size.ToString("X", culture)); }
+                        if (entry.ContentLength > 0) { writer.WriteAttributeString("s", entry.ContentLength.ToString("X", culture)); }
                         if (entry.Crc != 0) { writer.WriteAttributeString(ResourceLookup.GetString(19), entry.Crc.ToString("X", culture)); }
                         writer.WriteAttributeString(ResourceLookup.GetString(20), entry.QuickHash.ToString("X", culture));
                         writer.WriteAttributeString(ResourceLookup.GetString(21), entry.LastWriteTime.Ticks.ToString("X", culture));
                         if (entry.LinkCount != 1) { writer.WriteAttributeString(ResourceLookup.GetString(22), entry.LinkCount.ToString("X", culture)); }
                         if (entry.ErrorCode != 0) { writer.WriteAttributeString(ResourceLookup.GetString(23), entry.ErrorCode.ToString("X", culture)); }
-                        if (entry.Fragments != null)
+                        if (entry.Metadata != null)
                         {
                             writer.WriteAttributeString(ResourceLookup.GetString(24), entry.ShaHash.ToString("X", culture));
                         }
@@ -222,7 +222,7 @@ internal sealed class IndexFileSerializer
             });
         });
 
-        var tree = new DirectoryNode2
+        var tree = new DirectoryTree
         {
             IsVirtual = true
         };
@@ -257,7 +257,7 @@ internal sealed class IndexFileSerializer
         {
             AppLog.TraceMessage(ResourceLookup.GetString(32));
             var names = new Dictionary<string, string>(fileNodes.Count * 3 / 4);
-            var entries = new List<FileEntry3>();
+            var entries = new List<IFileEntry>();
             // Progress share per kept file: 400 file nodes give 0.25 percent each. Dropped entries
             // do not advance it, so progress can stop short of 100.
             var percentPerFile = 100f / fileNodes.Count;
@@ -267,7 +267,7 @@ internal sealed class IndexFileSerializer
                 var inArchive = GetAttributeValue(fileElement.Attributes[ResourceLookup.GetString(16)]) == "1";
                 // A SHA is attached below whenever its attribute is there, negative values included.
                 var sha = GetHexInt(fileElement.Attributes[ResourceLookup.GetString(24)], -1);
-                FileEntry3 entry = new FileEntry
+                IFileEntry entry = new FileEntry
                 {
                     Name = GetAttributeValue(fileElement.Attributes["n"])
                 };
@@ -291,15 +291,15 @@ internal sealed class IndexFileSerializer
                 }
                 if (fileElement.Attributes[ResourceLookup.GetString(24)] != null)
                 {
-                    entry.EnsureFragments().Sha = sha;
+                    entry.EnsureMetadata().Sha = sha;
                 }
-                entry.Size = GetHexLong(fileElement.Attributes["s"], 0);
+                entry.ContentLength = GetHexLong(fileElement.Attributes["s"], 0);
                 entry.QuickHash = GetHexInt(fileElement.Attributes[ResourceLookup.GetString(20)], 0);
                 attribute = fileElement.Attributes[ResourceLookup.GetString(19)];
                 if (attribute != null) { entry.Crc = (uint)GetHexInt(attribute, 0); }
-                entry.ApplyFragmentCount(GetHexInt(fileElement.Attributes[ResourceLookup.GetString(22)], 1));
+                entry.ApplyStoredLinkCount(GetHexInt(fileElement.Attributes[ResourceLookup.GetString(22)], 1));
                 entry.ApplyLastWriteTime(new DateTime(GetHexLong(fileElement.Attributes[ResourceLookup.GetString(21)], 0)));
-                entry.ApplyPriority(GetHexInt(fileElement.Attributes[ResourceLookup.GetString(23)], 0));
+                entry.ApplyErrorCode(GetHexInt(fileElement.Attributes[ResourceLookup.GetString(23)], 0));
                 // Entries without a name, or in an ignored folder, are dropped.
                 if (!StringExtensions.IsNullOrEmpty(entry.Name) && !entry.Folder.IsIgnored)
                 {
@@ -312,12 +312,12 @@ internal sealed class IndexFileSerializer
             AppLog.TraceMessage(ResourceLookup.GetString(34));
             // Files with a SHA are grouped by it, and the rest by quick hash. Every group becomes
             // a candidate, including groups of one.
-            foreach (var group in entries.Where(item => item.HasSha).ToLookup(item => item.ShaHash))
+            foreach (var group in entries.Where(item => item.HasMetadata).ToLookup(item => item.ShaHash))
             {
                 var shaCandidate = new Candidate(group, null);
                 index.Add(shaCandidate);
             }
-            foreach (var group in entries.Where(item => !item.HasSha).ToLookup(item => item.QuickHash))
+            foreach (var group in entries.Where(item => !item.HasMetadata).ToLookup(item => item.QuickHash))
             {
                 var hashCandidate = new Candidate(group, null);
                 index.Add(hashCandidate);

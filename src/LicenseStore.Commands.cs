@@ -162,7 +162,7 @@ internal partial class LicenseStore
         public void Run(LicenseStore store, Action<string> log)
         {
             List<Candidate> groups;
-            List<FileEntry3> files;
+            List<IFileEntry> files;
             if (Load)
             {
                 groups = Path == null ? FormStyler.Instance?.Groups ?? new List<Candidate>() : IndexFileSerializer.LoadIndex(Path, new StatusReporter())?.ToList();
@@ -185,18 +185,18 @@ internal partial class LicenseStore
                     UseMultithreading = Parallel > 1,
                     CompareContents = true
                 };
-                var scanner = new ScanSettings2(new ScanSettings { Profile = profile }, new StatusReporter()) { ReadLimit = MaxRead };
+                var scanner = new ScanEngine(new ScanSettings { Profile = profile }, new StatusReporter()) { ReadLimit = MaxRead };
                 groups = scanner.Run().ToList();
                 files = scanner.Files.ToList();
             }
             if (AccessTimeTolerance is double tolerance)
                 groups = groups.SelectMany(group => SplitByAccessTime(group, tolerance)).ToList();
-            var listed = new HashSet<FileEntry3>();
+            var listed = new HashSet<IFileEntry>();
             int number = 0;
             foreach (Candidate group in groups.Where(group => group.Count > 1))
             {
                 number++;
-                foreach (FileEntry3 file in group)
+                foreach (IFileEntry file in group)
                 {
                     listed.Add(file);
                     log(string.Format("  #{0} {1}", number, file.Path));
@@ -204,7 +204,7 @@ internal partial class LicenseStore
             }
             if (!store.IsHideOk)
             {
-                foreach (FileEntry3 file in files.Where(file => !listed.Contains(file)))
+                foreach (IFileEntry file in files.Where(file => !listed.Contains(file)))
                     log("  OK " + file.Path);
             }
         }
@@ -212,14 +212,14 @@ internal partial class LicenseStore
         /// <summary>Splits a group into runs whose last access times lie within the tolerance.</summary>
         private static IEnumerable<Candidate> SplitByAccessTime(Candidate group, double toleranceSeconds)
         {
-            var run = new List<FileEntry3>();
+            var run = new List<IFileEntry>();
             DateTime first = DateTime.MinValue;
             foreach (var entry in group.Select(file => new { file, time = File.GetLastAccessTimeUtc(FilePath.ToText(file.Path)) }).OrderBy(e => e.time))
             {
                 if (run.Count > 0 && (entry.time - first).TotalSeconds >= toleranceSeconds)
                 {
                     yield return new Candidate(run, group);
-                    run = new List<FileEntry3>();
+                    run = new List<IFileEntry>();
                 }
                 if (run.Count == 0)
                     first = entry.time;

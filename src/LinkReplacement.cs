@@ -6,19 +6,19 @@
 /// </summary>
 internal sealed class LinkReplacement
 {
-	private FileEntry3 targetLinkFile;
+	private IFileEntry targetLinkFile;
 
-	private FileEntry3 replacementFile;
+	private IFileEntry replacementFile;
 
 	public AccessRuleChoice Context;
 
-	public LinkReplacement(FileEntry3 targetLinkFile, FileEntry3 toReplaceFile)
+	public LinkReplacement(IFileEntry targetLinkFile, IFileEntry toReplaceFile)
 	{
 		this.TargetLinkFile = targetLinkFile;
 		this.ReplacementFile = toReplaceFile;
 	}
 
-	public FileEntry3 TargetLinkFile
+	public IFileEntry TargetLinkFile
 	{
 		get
 		{
@@ -30,7 +30,7 @@ internal sealed class LinkReplacement
 		}
 	}
 
-	public FileEntry3 ReplacementFile
+	public IFileEntry ReplacementFile
 	{
 		get
 		{

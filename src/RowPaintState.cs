@@ -7,9 +7,9 @@ internal sealed class RowPaintState : PaintStateBase
     private Rectangle borderBounds;
 
     /// <summary>
-    /// This is null when Target is not a FileEntry3.
+    /// This is null when Target is not an IFileEntry.
     /// </summary>
-    public FileEntry3 Row => Target as FileEntry3;
+    public IFileEntry Row => Target as IFileEntry;
 
     public Rectangle ContentBounds
     {
@@ -23,7 +23,7 @@ internal sealed class RowPaintState : PaintStateBase
         set => borderBounds = value;
     }
 
-    public RowPaintState(FileEntry3 obj) : base(obj)
+    public RowPaintState(IFileEntry obj) : base(obj)
     {
     }
 

@@ -599,7 +599,7 @@ internal sealed class SearchSettings
                 FileAttributeHelper.WriteStream(fileName, stampName, vs);
                 foreach (string existingStgFile in BackupFilePaths().Where(File.Exists))
                 {
-                    // Backups last written more than 120 days ago are passed to abm.
+                    // Backups last written more than 120 days ago are passed to DeleteQuietly.
                     if ((DateTime.Now - File.GetLastWriteTime(existingStgFile)).TotalDays > 120)
                     {
                         FileAttributeHelper.DeleteQuietly(existingStgFile);

@@ -40,7 +40,7 @@ internal sealed class ToolConfigStore
 			folder = FileLocator.RootDirectory;
 		}
 		string text = Path.Combine(FilePath.ToText(folder), ResourceLookup.GetString(1038));
-		// With no tools, nothing is written and the path is passed to abm instead.
+		// With no tools, nothing is written and the path is passed to DeleteQuietly instead.
 		if (this.Tools.Count > 0)
 		{
 			File.WriteAllText(text, contents);

@@ -20,8 +20,8 @@ public class ModelTests : IDisposable
         return path;
     }
 
-    private ScanSettings2 NewScanner() =>
-        new ScanSettings2(new ScanSettings { Profile = new ScanProfile("model") { IncludePaths = new[] { root } } }, new StatusReporter());
+    private ScanEngine NewScanner() =>
+        new ScanEngine(new ScanSettings { Profile = new ScanProfile("model") { IncludePaths = new[] { root } } }, new StatusReporter());
 
     [Fact]
     public void HardLinkMadeThroughTheNativeLayerIsSeenByLinkCountAndIdentity()
@@ -29,10 +29,10 @@ public class ModelTests : IDisposable
         string a = Write("a.txt", "same");
         string b = Write("b.txt", "same");
         Candidate group = NewScanner().Run().Single();
-        FileEntry3 first = group.Single(file => file.Name == "a.txt");
-        FileEntry3 second = group.Single(file => file.Name == "b.txt");
+        IFileEntry first = group.Single(file => file.Name == "a.txt");
+        IFileEntry second = group.Single(file => file.Name == "b.txt");
         Assert.Equal(1, first.GetLinkCount());
-        Assert.False(first.CompareKey(second));
+        Assert.False(first.HasSameKey(second));
 
         // A taken name is refused; a free one becomes a second name of the same file.
         Assert.False(ArchiveReader.CreateHardLink(b, a, IntPtr.Zero));
@@ -44,8 +44,8 @@ public class ModelTests : IDisposable
         Assert.Equal(new UnixFileInfo(a).Inode, new UnixFileInfo(b).Inode);
         Assert.Equal(2, first.GetLinkCount());
         Assert.Equal(2, second.GetLinkCount());
-        Assert.True(first.CompareKey(second));
-        Assert.True(second.IsChildOf(first));
+        Assert.True(first.HasSameKey(second));
+        Assert.True(second.IsSameFileAs(first));
     }
 
     [Fact]
@@ -56,7 +56,7 @@ public class ModelTests : IDisposable
         Write("y1.txt", "two");
         Write("y2.txt", "two");
         Write("unique.txt", "three and more");
-        ScanSettings2 scanner = NewScanner();
+        ScanEngine scanner = NewScanner();
         FileIndex groups = scanner.Run();
 
         Assert.Equal(2, groups.Count);

@@ -18,7 +18,7 @@ public class OperationTests : IDisposable
     private readonly string files;
     private readonly FileOperationLog log = new FileOperationLog();
     private readonly UsageSummary statistics = new UsageSummary();
-    private ScanSettings2 scanner;
+    private ScanEngine scanner;
 
     public OperationTests()
     {
@@ -39,17 +39,17 @@ public class OperationTests : IDisposable
     }
 
     /// <summary>
-    /// Scans the files folder and marks the named files (mof); in each group the first unmarked
-    /// file is the kept one (mog), as the main window's SetKeptFile does.
+    /// Scans the files folder and marks the named files (IsMarked); in each group the first unmarked
+    /// file is the kept one (IsKept), as the main window's SetKeptFile does.
     /// </summary>
     private List<Candidate> Scan(string[] marked, Action<ScanProfile> configure = null)
     {
         var profile = new ScanProfile("ops") { IncludePaths = new[] { files } };
         configure?.Invoke(profile);
-        scanner = new ScanSettings2(new ScanSettings { Profile = profile }, new StatusReporter());
+        scanner = new ScanEngine(new ScanSettings { Profile = profile }, new StatusReporter());
         List<Candidate> groups = scanner.Run().ToList();
-        foreach (FileEntry3 file in groups.SelectMany(group => group))
-            file.mof = marked.Contains(file.Name);
+        foreach (IFileEntry file in groups.SelectMany(group => group))
+            file.IsMarked = marked.Contains(file.Name);
         foreach (Candidate group in groups)
             SetKept(group);
         return groups;
@@ -57,14 +57,14 @@ public class OperationTests : IDisposable
 
     private static void SetKept(Candidate group)
     {
-        FileEntry3 kept = group.FirstOrDefault(file => !file.mof && !file.moq);
-        foreach (FileEntry3 file in group)
-            file.mog = file == kept;
+        IFileEntry kept = group.FirstOrDefault(file => !file.IsMarked && !file.IsDeleted);
+        foreach (IFileEntry file in group)
+            file.IsKept = file == kept;
     }
 
-    private static List<FileEntry3> Marked(List<Candidate> groups) => groups.SelectMany(group => group).Where(file => file.mof && !file.moq).ToList();
+    private static List<IFileEntry> Marked(List<Candidate> groups) => groups.SelectMany(group => group).Where(file => file.IsMarked && !file.IsDeleted).ToList();
 
-    private static FileEntry3 Entry(List<Candidate> groups, string name) => groups.SelectMany(group => group).Single(file => file.Name == name);
+    private static IFileEntry Entry(List<Candidate> groups, string name) => groups.SelectMany(group => group).Single(file => file.Name == name);
 
     private long Inode(string name) => new UnixFileInfo(PathOf(name)).Inode;
 
@@ -114,7 +114,7 @@ public class OperationTests : IDisposable
         Assert.False(File.Exists(PathOf("sub/b.txt")));
         Assert.True(Directory.Exists(PathOf("sub")));
         Assert.Equal(new[] { PathOf("a.txt"), PathOf("sub/b.txt") }, Logged(FileOperation.Delete));
-        Assert.All(request.Files, file => Assert.True(file.moq));
+        Assert.All(request.Files, file => Assert.True(file.IsDeleted));
         Assert.Equal(2, request.Statistics.DeletedFiles.Value);
     }
 
@@ -171,7 +171,7 @@ public class OperationTests : IDisposable
         Assert.Equal("same", File.ReadAllText(PathOf("sub/b.txt")));
         Assert.Equal(new[] { PathOf("a.txt") + ">" + PathOf("keep.txt"), PathOf("sub/b.txt") + ">" + PathOf("keep.txt") }, Logged(FileOperation.HardLink));
         Assert.All(groups.Single(), file => Assert.Equal(3, file.GetLinkCount()));
-        Assert.False(Entry(groups, "a.txt").mof);
+        Assert.False(Entry(groups, "a.txt").IsMarked);
         // The temporary names are gone again.
         Assert.Equal(new[] { "a.txt", "keep.txt", "sub" }, Directory.GetFileSystemEntries(files).Select(Path.GetFileName).OrderBy(n => n, StringComparer.Ordinal));
     }
@@ -198,7 +198,7 @@ public class OperationTests : IDisposable
             Assert.True(link.IsSymbolicLink);
             Assert.Equal(PathOf("keep.txt"), link.ContentsPath);
             Assert.Equal("same", File.ReadAllText(PathOf(name)));
-            Assert.True(Entry(groups, Path.GetFileName(name)).mom);
+            Assert.True(Entry(groups, Path.GetFileName(name)).IsSymbolicLink);
         }
         Assert.False(new UnixSymbolicLinkInfo(PathOf("keep.txt")).IsSymbolicLink);
         Assert.Equal(new[] { PathOf("a.txt") + ">" + PathOf("keep.txt"), PathOf("sub/b.txt") + ">" + PathOf("keep.txt") }, Logged(FileOperation.SymbolicLink));
@@ -215,7 +215,7 @@ public class OperationTests : IDisposable
         // The first file of the hard-linked pair is marked: the second shares its key with the
         // entry before it and would be passed over.
         Candidate pair = groups.Single(group => group.Any(file => file.Name == "a.txt"));
-        pair[0].mof = true;
+        pair[0].IsMarked = true;
         SetKept(pair);
         var request = new FileOperationRunner.GroupRequest(groups, scanner, log, statistics);
 
@@ -227,7 +227,7 @@ public class OperationTests : IDisposable
         Assert.Equal("hard linked", File.ReadAllText(PathOf("b.txt")));
         Assert.False(new UnixSymbolicLinkInfo(PathOf("s.txt")).IsSymbolicLink);
         Assert.Equal("symbolic", File.ReadAllText(PathOf("s.txt")));
-        Assert.Equal(new[] { FilePath.ToText(pair[0].mnv) }, Logged(FileOperation.BreakHardLink));
+        Assert.Equal(new[] { FilePath.ToText(pair[0].Path) }, Logged(FileOperation.BreakHardLink));
         Assert.Equal(new[] { PathOf("s.txt") }, Logged(FileOperation.BreakSymbolicLink));
         Assert.Equal(1, pair[0].GetLinkCount());
         Assert.Equal(new[] { "a.txt", "b.txt", "c.txt", "s.txt" }, Directory.GetFiles(files).Select(Path.GetFileName).OrderBy(n => n, StringComparer.Ordinal));
@@ -245,8 +245,8 @@ public class OperationTests : IDisposable
         Write("sub/m.txt", "same");
         Write("other/taken.txt", "same");
         List<Candidate> groups = Scan(new[] { "m.txt", "taken.txt" });
-        List<FileEntry3> marked = Marked(groups);
-        var pairs = marked.Select(file => new KeyValuePair<FileEntry3, string>(file, Path.Combine(target, file.mno))).ToList();
+        List<IFileEntry> marked = Marked(groups);
+        var pairs = marked.Select(file => new KeyValuePair<IFileEntry, string>(file, Path.Combine(target, file.Name))).ToList();
         var request = new FileOperationRunner.RenameRequest(pairs, target, log, statistics, scanner) { KeepBoth = false, Overwrite = true };
 
         new FileOperationRunner().CopyFilesToTarget(request);
@@ -257,10 +257,10 @@ public class OperationTests : IDisposable
         Assert.Equal("old", File.ReadAllText(Path.Combine(target, "taken.txt")));
         Assert.True(File.Exists(PathOf("other/taken.txt")));
         Assert.Equal(new[] { PathOf("sub/m.txt") + ">" + Path.Combine(target, "m.txt") }, Logged(FileOperation.Move));
-        FileEntry3 moved = Entry(groups, "m.txt");
-        Assert.Equal(Path.Combine(target, "m.txt"), FilePath.ToText(moved.mnv));
-        Assert.False(moved.mof);
-        Assert.True(Entry(groups, "taken.txt").mof);
+        IFileEntry moved = Entry(groups, "m.txt");
+        Assert.Equal(Path.Combine(target, "m.txt"), FilePath.ToText(moved.Path));
+        Assert.False(moved.IsMarked);
+        Assert.True(Entry(groups, "taken.txt").IsMarked);
     }
 
     [Fact]
@@ -279,11 +279,11 @@ public class OperationTests : IDisposable
 
         Assert.Empty(request.Errors);
         Assert.Equal(new[] { PathOf("t2.txt"), PathOf("z2.zip") }, Logged(FileOperation.SkipCompression));
-        Assert.All(new[] { "t2.txt", "z2.zip" }, name => Assert.True(Entry(groups, name).mop && !Entry(groups, name).mof));
+        Assert.All(new[] { "t2.txt", "z2.zip" }, name => Assert.True(Entry(groups, name).CompressionSkipped && !Entry(groups, name).IsMarked));
         // c2.txt would shrink and is tried; this file system has no transparent compression, so
         // it stays marked and nothing is logged as compressed.
         Assert.Empty(Logged(FileOperation.Compress));
-        Assert.True(Entry(groups, "c2.txt").mof);
+        Assert.True(Entry(groups, "c2.txt").IsMarked);
         Assert.Equal(1, request.Statistics.HandledFiles.Value);
     }
 
@@ -314,7 +314,7 @@ public class OperationTests : IDisposable
         Write("b.txt", "same");
         List<Candidate> groups = Scan(new[] { "b.txt" });
         new FileOperationRunner().ProcessSelectedGroups(LinkRequest(groups, LinkKind.HardLink));
-        Entry(groups, "a.txt").mof = true;
+        Entry(groups, "a.txt").IsMarked = true;
         SetKept(groups.Single());
         new FileOperationRunner().ExecuteDeleteRequest(DeleteRequest(groups, false));
         Assert.Equal("HardLink,Delete", string.Join(",", log.AsList().Select(entry => entry.Operation)));
@@ -357,8 +357,8 @@ public class OperationTests : IDisposable
         Candidate one = groups.Single(group => group.Any(file => file.Name == "k1.txt"));
         Candidate two = groups.Single(group => group.Any(file => file.Name == "k2.txt"));
         Candidate three = groups.Single(group => group.Any(file => file.Name == "x.txt"));
-        Assert.True(Entry(groups, "k1.txt").mog && !Entry(groups, "k1.txt").mof);
-        Assert.DoesNotContain(three, file => file.mog);
+        Assert.True(Entry(groups, "k1.txt").IsKept && !Entry(groups, "k1.txt").IsMarked);
+        Assert.DoesNotContain(three, file => file.IsKept);
 
         var hard = LinkRequest(new List<Candidate> { one, three }, LinkKind.HardLink);
         new FileOperationRunner().ProcessSelectedGroups(hard);
@@ -383,19 +383,19 @@ public class OperationTests : IDisposable
         Write("a.txt", "same");
         Write("b.txt", "same");
         List<Candidate> groups = Scan(new[] { "a.txt", "b.txt" });
-        FileEntry3 keep = Entry(groups, "keep.txt");
+        IFileEntry keep = Entry(groups, "keep.txt");
         // The kept file is made to report 1023 links (its stats are loaded, so the cached count
         // stands) instead of making 1023 links on disk.
         Assert.Equal(1, keep.GetLinkCount());
         object data = typeof(FileEntry).GetField("_data", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(keep);
-        typeof(FileEntry2).GetField("CachedHardLinkCount", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(data, 1023);
-        List<FileEntry3> copies = groups.Single().Where(file => file.mof).ToList();
+        typeof(FileData).GetField("CachedHardLinkCount", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(data, 1023);
+        List<IFileEntry> copies = groups.Single().Where(file => file.IsMarked).ToList();
         var request = LinkRequest(groups, LinkKind.HardLink);
 
         new FileOperationRunner().ProcessSelectedGroups(request);
 
         Assert.Empty(request.Errors);
-        string first = FilePath.ToText(copies[0].mnv), second = FilePath.ToText(copies[1].mnv);
+        string first = FilePath.ToText(copies[0].Path), second = FilePath.ToText(copies[1].Path);
         Assert.Equal(new UnixFileInfo(first).Inode, new UnixFileInfo(second).Inode);
         Assert.NotEqual(Inode("keep.txt"), new UnixFileInfo(first).Inode);
         Assert.Equal(new[] { second + ">" + first }, Logged(FileOperation.HardLink));
@@ -408,16 +408,16 @@ public class OperationTests : IDisposable
         Write("a.txt", "same");
         Write("b.txt", "same");
         List<Candidate> groups = Scan(new[] { "a.txt", "b.txt" });
-        List<FileEntry3> copies = groups.Single().Where(file => file.mof).ToList();
+        List<IFileEntry> copies = groups.Single().Where(file => file.IsMarked).ToList();
         var request = LinkRequest(groups, LinkKind.SymbolicLink);
 
         WithQuota(1, () => new FileOperationRunner().ProcessSelectedGroups(request));
 
         Assert.Equal(new[] { StringTable.Message124 }, request.Errors);
-        Assert.True(new UnixSymbolicLinkInfo(FilePath.ToText(copies[0].mnv)).IsSymbolicLink);
-        Assert.False(new UnixSymbolicLinkInfo(FilePath.ToText(copies[1].mnv)).IsSymbolicLink);
+        Assert.True(new UnixSymbolicLinkInfo(FilePath.ToText(copies[0].Path)).IsSymbolicLink);
+        Assert.False(new UnixSymbolicLinkInfo(FilePath.ToText(copies[1].Path)).IsSymbolicLink);
         Assert.Single(Logged(FileOperation.SymbolicLink));
-        Assert.All(copies, file => Assert.False(file.mof));
+        Assert.All(copies, file => Assert.False(file.IsMarked));
     }
 
     [Fact]

@@ -7,7 +7,7 @@ using DuplicateSearcher.Enums;
 using Mono.Unix;
 using Xunit;
 
-/// <summary>The scan for duplicates, media files by content without their tags, through ScanSettings2.Run on temporary folders.</summary>
+/// <summary>The scan for duplicates, media files by content without their tags, through ScanEngine.Run on temporary folders.</summary>
 public class ScanTests : IDisposable
 {
     private readonly string root = Path.Combine(Path.GetTempPath(), "scan-" + Guid.NewGuid().ToString("N"));
@@ -24,11 +24,11 @@ public class ScanTests : IDisposable
         return path;
     }
 
-    private (FileIndex Groups, ScanSettings2 Scanner) Scan(Action<ScanProfile> configure = null)
+    private (FileIndex Groups, ScanEngine Scanner) Scan(Action<ScanProfile> configure = null)
     {
         var profile = new ScanProfile("test") { IncludePaths = new[] { root } };
         configure?.Invoke(profile);
-        var scanner = new ScanSettings2(new ScanSettings { Profile = profile }, new StatusReporter());
+        var scanner = new ScanEngine(new ScanSettings { Profile = profile }, new StatusReporter());
         return (scanner.Run(), scanner);
     }
 
@@ -54,7 +54,7 @@ public class ScanTests : IDisposable
         Assert.All(links, file => Assert.Equal(2, file.LinkCount));
         Candidate copies = groups.Single(group => group.Any(file => file.Name == "b1.txt"));
         Assert.Equal(new[] { "b1.txt", "b2.txt" }, copies.Select(file => file.Name).OrderBy(n => n, StringComparer.Ordinal));
-        foreach (FileEntry3 file in groups.SelectMany(group => group))
+        foreach (IFileEntry file in groups.SelectMany(group => group))
             Assert.Same(groups.Single(group => group.Contains(file)), groups.FindBestMatch(file));
         Assert.Equal(6, scanner.Statistics.TotalFileCount);
         Assert.Equal(2, scanner.Statistics.HardLinkCount);
@@ -117,7 +117,7 @@ public class ScanTests : IDisposable
 
         Assert.Equal(new[] { "x1.txt,x2.txt" }, Names(p => p.CompareContents = true));
         var profile = new ScanProfile("limited") { IncludePaths = new[] { root }, CompareContents = true };
-        var scanner = new ScanSettings2(new ScanSettings { Profile = profile }, new StatusReporter()) { ReadLimit = 10 };
+        var scanner = new ScanEngine(new ScanSettings { Profile = profile }, new StatusReporter()) { ReadLimit = 10 };
         Assert.Equal(3, scanner.Run().Single().Count);
     }
 
@@ -133,7 +133,7 @@ public class ScanTests : IDisposable
         Assert.Equal("a.txt,b.txt,copy.txt,sym.txt", string.Join(",", groups.Single().Select(file => file.Name).OrderBy(n => n, StringComparer.Ordinal)));
         Assert.Equal(2, scanner.Statistics.HardLinkCount);
         Assert.Equal(1, scanner.Statistics.SymLinkCount);
-        Assert.True(groups.Single().Single(file => file.Name == "sym.txt").mom);
+        Assert.True(groups.Single().Single(file => file.Name == "sym.txt").IsSymbolicLink);
         Assert.Equal(new[] { "a.txt,b.txt,copy.txt" }, Names(p => p.FollowLinks = false));
         // A file's final path keeps its name.
         Assert.Equal(a, FilePath.ToText(PathResolver.ResolveFinalPath(FilePath.FromText(a))));
@@ -159,7 +159,7 @@ public class ScanTests : IDisposable
         Assert.NotEqual(new FileInfo(Path.Combine(root, "t1.mp3")).Length, new FileInfo(Path.Combine(root, "t2.mp3")).Length);
 
         Assert.Equal(new[] { "t1.mp3,t2.mp3" }, Names(p => p.CompareContents = true));
-        Assert.NotEmpty(((FileMetadata)Scan().Groups.Single().Single(file => file.Name == "t1.mp3").Fragments).TagText);
+        Assert.NotEmpty(((FileMetadata)Scan().Groups.Single().Single(file => file.Name == "t1.mp3").Metadata).TagText);
     }
 
     [Fact]
@@ -175,7 +175,7 @@ public class ScanTests : IDisposable
         {
             form.ShowGroups(found);
             ListView list = UpdateTests.Field<ListView>(form, "results");
-            shown.AddRange(list.Items.Cast<ListViewItem>().Where(item => item.Tag is FileEntry3 && list.SmallImageList.Images.ContainsKey(item.ImageKey)).Select(item => item.Text));
+            shown.AddRange(list.Items.Cast<ListViewItem>().Where(item => item.Tag is IFileEntry && list.SmallImageList.Images.ContainsKey(item.ImageKey)).Select(item => item.Text));
         })));
         Assert.Equal(new[] { "a.txt", "b.txt", "noext_a", "noext_b" }, shown.OrderBy(n => n, StringComparer.Ordinal));
     }

@@ -57,7 +57,7 @@ public class SettingsTests : IDisposable
         File.WriteAllText(Path.Combine(root, "a.txt"), "same text");
         File.WriteAllText(Path.Combine(root, "b.txt"), "same text");
         var profile = new ScanProfile("index") { IncludePaths = new[] { root } };
-        FileIndex groups = new ScanSettings2(new ScanSettings { Profile = profile }, new StatusReporter()).Run();
+        FileIndex groups = new ScanEngine(new ScanSettings { Profile = profile }, new StatusReporter()).Run();
         string index = Path.Combine(root, "groups.idx");
 
         IndexFileSerializer.SaveIndex(index, groups);

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 
 
-internal class DelegateEqualityComparer2<T> : IEqualityComparer<T>
+internal class DelegateEqualityComparer<T> : IEqualityComparer<T>
 {
 	private readonly Func<T, T, bool> _comparer;
 
@@ -12,12 +12,12 @@ internal class DelegateEqualityComparer2<T> : IEqualityComparer<T>
 	/// The constant zero hash puts every item in one bucket, so hashed lookups end up calling the
 	/// comparer on each item.
 	/// </summary>
-	public DelegateEqualityComparer2(Func<T, T, bool> comparer)
+	public DelegateEqualityComparer(Func<T, T, bool> comparer)
 		: this(comparer, (T t) => 0)
 	{
 	}
 
-	public DelegateEqualityComparer2(Func<T, T, bool> comparer, Func<T, int> getHashCode)
+	public DelegateEqualityComparer(Func<T, T, bool> comparer, Func<T, int> getHashCode)
 	{
 		_comparer = comparer;
 		_getHashCode = getHashCode;

@@ -7,7 +7,7 @@ using Microsoft.Win32.SafeHandles;
 /// <summary>
 /// Cached data of a file, used to check the file again later.
 /// </summary>
-internal abstract class FileEntry2 : IFileSystemEntry
+internal abstract class FileData : IFileSystemEntry
 {
     /// <summary>
     /// Marks attributes that have not been read yet.
@@ -45,11 +45,11 @@ internal abstract class FileEntry2 : IFileSystemEntry
     /// <summary>
     /// Gets the actual file size.
     /// </summary>
-    public abstract long GetFileSize(FileEntry3 fileInfo);
+    public abstract long GetFileSize(IFileEntry fileInfo);
 
-    protected abstract void UpdateFromHandle(FileEntry3 fileInfo, bool updateFragmentsCount, SafeFileHandle? fileHandle);
+    protected abstract void UpdateFromHandle(IFileEntry fileInfo, bool updateFragmentsCount, SafeFileHandle? fileHandle);
 
-    public abstract bool TryLoadFromHandle(FileEntry3 fileInfo, SafeFileHandle? fileHandle);
+    public abstract bool TryLoadFromHandle(IFileEntry fileInfo, SafeFileHandle? fileHandle);
 
     /// <summary>
     /// Gets or sets the last modified time of the file.
@@ -148,9 +148,9 @@ internal abstract class FileEntry2 : IFileSystemEntry
     /// <summary>
     /// Last time the file was modified.
     /// </summary>
-    /// <param name="fileInfo">The <see cref="FileEntry3"/> pointing to the file.</param>
+    /// <param name="fileInfo">The <see cref="IFileEntry"/> pointing to the file.</param>
     /// <returns>Date of last modification of the file.</returns>
-    public DateTime GetLastWriteTime(FileEntry3 fileInfo)
+    public DateTime GetLastWriteTime(IFileEntry fileInfo)
     {
         // A default DateTime means the time is unknown. Refresh then opens the file itself,
         // because no handle is passed.
@@ -168,7 +168,7 @@ internal abstract class FileEntry2 : IFileSystemEntry
     /// </summary>
     /// <param name="fileInfo">File info containing the file path.</param>
     /// <returns>A <see cref="int"/> indicating the number of links to the file.</returns>
-    public int GetHardLinkCount(FileEntry3 fileInfo)
+    public int GetHardLinkCount(IFileEntry fileInfo)
     {
         if (CachedHardLinkCount >= 0)
         {
@@ -181,13 +181,13 @@ internal abstract class FileEntry2 : IFileSystemEntry
     /// <summary>
     /// Updates the cache with the real hard link count.
     /// </summary>
-    public int ComputeHardLinkCount(FileEntry3 fileInfo)
+    public int ComputeHardLinkCount(IFileEntry fileInfo)
     {
         CachedHardLinkCount = ArchiveReader.GetHardLinkCount(FilePath.ToText(fileInfo.Path), IsSymbolicLink);
         return CachedHardLinkCount;
     }
 
-    public void Refresh(FileEntry3 fileInfo, bool updateFragmentsCount, SafeFileHandle? fileHandle = null)
+    public void Refresh(IFileEntry fileInfo, bool updateFragmentsCount, SafeFileHandle? fileHandle = null)
     {
         // The caller's handle is used only while it is open and valid, and it is never disposed
         // here.
@@ -197,8 +197,8 @@ internal abstract class FileEntry2 : IFileSystemEntry
             return;
         }
         // This handle is opened here and disposed when the method returns, so UpdateFromHandle
-        // must not keep it. IsSparse is passed on to the open flags.
-        using var openedHandle = ArchiveReader.OpenWithFlags(FilePath.ToText(fileInfo.Path), fileInfo.IsSparse);
+        // must not keep it. IsSymbolicLink is passed on to the open flags.
+        using var openedHandle = ArchiveReader.OpenWithFlags(FilePath.ToText(fileInfo.Path), fileInfo.IsSymbolicLink);
         UpdateFromHandle(fileInfo, updateFragmentsCount, openedHandle);
     }
 
@@ -244,7 +244,7 @@ internal abstract class FileEntry2 : IFileSystemEntry
         _fileIndex = 0;
     }
 
-    public void CopyLinkInfoFrom(FileEntry3 fileInfo)
+    public void CopyLinkInfoFrom(IFileEntry fileInfo)
     {
         FileLinkId = fileInfo.LinkId;
         // The copied count may be negative. In that case GetHardLinkCount still treats it as
@@ -257,7 +257,7 @@ internal abstract class FileEntry2 : IFileSystemEntry
     /// </summary>
     /// <param name="fileSize">Size of the file to get data object for.</param>
     /// <returns>Data class for a file with the given size.</returns>
-    public static FileEntry2 CreateForSize(long fileSize)
+    public static FileData CreateForSize(long fileSize)
     {
         // For big files, we choose the class with long instead of int as file size type.
         return fileSize > int.MaxValue ? new FileDataBig(fileSize) : new FileDataSmall(fileSize);

@@ -17,18 +17,18 @@ using WmiDriveInfo;
 /// hashes one file per identity and, with <see cref="ScanProfile.CompareContents"/>, compares the
 /// files byte by byte. Media files are compared over their content span without their tags.
 /// </summary>
-internal sealed class ScanSettings2
+internal sealed class ScanEngine
 {
     private const int BufferLength = 1 << 16;
 
     private readonly ScanSettings settings;
-    private readonly HashSet<FileEntry3> files = new HashSet<FileEntry3>();
+    private readonly HashSet<IFileEntry> files = new HashSet<IFileEntry>();
     private DriveThrottler throttler = new DriveThrottler();
 
     /// <summary>The engine created last; file operations tell it about the files they delete.</summary>
-    public static ScanSettings2 Latest { get; private set; }
+    public static ScanEngine Latest { get; private set; }
 
-    public ScanSettings2(ScanSettings settings, StatusReporter progress)
+    public ScanEngine(ScanSettings settings, StatusReporter progress)
     {
         this.settings = settings;
         Progress = progress;
@@ -49,7 +49,7 @@ internal sealed class ScanSettings2
     public long ReadLimit { get; set; }
 
     /// <summary>The files the scan found, less those deleted since.</summary>
-    public List<FileEntry3> Files
+    public List<IFileEntry> Files
     {
         get
         {
@@ -59,14 +59,14 @@ internal sealed class ScanSettings2
     }
 
     /// <summary>A file is being deleted: it leaves the engine's file list.</summary>
-    public void ForgetFile(FileEntry3 file)
+    public void ForgetFile(IFileEntry file)
     {
         lock (files)
             files.Remove(file);
     }
 
     /// <summary>Deleting the file failed: it is put back into the file list.</summary>
-    public void RestoreFile(FileEntry3 file)
+    public void RestoreFile(IFileEntry file)
     {
         lock (files)
             files.Add(file);
@@ -86,8 +86,8 @@ internal sealed class ScanSettings2
         // Tags are not content: a media file is compared over the span its tag reader reports.
         ForEachParallel(found.Where(item => IsMedia(item.File)).ToList(), "Reading media tags", item =>
         {
-            var metadata = (FileMetadata)item.File.EnsureFragments();
-            using (throttler.Lock(throttler.GetSemaphoreForFile(item.File.RootLocation)))
+            var metadata = (FileMetadata)item.File.EnsureMetadata();
+            using (throttler.Lock(throttler.GetSemaphoreForFile(item.File.Folder)))
                 item.Length = metadata.GetLength();
             item.Start = metadata.StartOffset;
         });
@@ -118,11 +118,11 @@ internal sealed class ScanSettings2
                     key = (key + 1) & int.MaxValue;
                 foreach (var item in hashGroup)
                 {
-                    item.File.Priority = key;
-                    item.File.ExtraFlags = key;
+                    item.File.ShaHash = key;
+                    item.File.QuickHash = key;
                 }
                 // Files in protected folders come first, so they are the copies that stay.
-                result.Add(new Candidate(hashGroup.OrderByDescending(item => item.File.IsExcluded).ThenBy(item => item.File.ToString(), StringComparer.Ordinal).Select(item => item.File), null));
+                result.Add(new Candidate(hashGroup.OrderByDescending(item => item.File.IsProtected).ThenBy(item => item.File.ToString(), StringComparer.Ordinal).Select(item => item.File), null));
             }
         }
 
@@ -135,7 +135,7 @@ internal sealed class ScanSettings2
     /// <summary>One file found, with the identity of its data and the span that is compared.</summary>
     private sealed class Item
     {
-        public FileEntry3 File;
+        public IFileEntry File;
         public bool IsLink;
         /// <summary>Device and inode of the data (the file's Key; for a symbolic link, its target's).</summary>
         public FileId Identity;
@@ -190,7 +190,7 @@ internal sealed class ScanSettings2
                 AppLog.LogError(ex, folder);
                 continue;
             }
-            DirectoryNode node = DirectoryNode2.Instance.GetOrAddDirectory(folder);
+            DirectoryNode node = DirectoryTree.Instance.GetOrAddDirectory(folder);
             foreach (var entry in entries)
             {
                 string name = entry.Name, path = entry.FullName;
@@ -208,7 +208,7 @@ internal sealed class ScanSettings2
                 }
                 else if (kind == FilePermissions.S_IFREG && Accepts(name, path, target.st_size))
                 {
-                    var file = new FileEntry(new DirectoryItem(name, node, target.st_size, isLink)) { IsExcluded = isProtected };
+                    var file = new FileEntry(new DirectoryItem(name, node, target.st_size, isLink)) { IsProtected = isProtected };
                     found.Add(new Item { File = file, IsLink = isLink, Identity = new FileId(target.st_ino, target.st_dev.ToString()), Length = target.st_size });
                 }
             }
@@ -226,7 +226,7 @@ internal sealed class ScanSettings2
     private static string FullPath(string path) => FilePath.TrimTrailingSeparator(Path.GetFullPath(path));
 
     /// <summary>A media file: one whose extension TagLib reads.</summary>
-    private static bool IsMedia(FileEntry3 file)
+    private static bool IsMedia(IFileEntry file)
     {
         string type = file.Extension.TrimStart('.').ToLowerInvariant();
         return type.Length > 0 && TagLib.FileTypes.AvailableTypes.ContainsKey("taglib/" + type);
@@ -278,7 +278,7 @@ internal sealed class ScanSettings2
     private byte[] ComputeHash(Item item)
     {
         var buffer = new byte[BufferLength];
-        using (throttler.Lock(throttler.GetSemaphoreForFile(item.File.RootLocation)))
+        using (throttler.Lock(throttler.GetSemaphoreForFile(item.File.Folder)))
         using (var stream = OpenRead(item.File.ToString()))
         {
             stream.Position = item.Start;
@@ -319,8 +319,8 @@ internal sealed class ScanSettings2
     {
         try
         {
-            using (var fileA = new CachedFile(a.File) { DriveSemaphore = throttler.GetSemaphoreForFile(a.File.RootLocation) })
-            using (var fileB = new CachedFile(b.File) { DriveSemaphore = throttler.GetSemaphoreForFile(b.File.RootLocation) })
+            using (var fileA = new CachedFile(a.File) { DriveSemaphore = throttler.GetSemaphoreForFile(a.File.Folder) })
+            using (var fileB = new CachedFile(b.File) { DriveSemaphore = throttler.GetSemaphoreForFile(b.File.Folder) })
             using (throttler.LockPair(fileA.DriveSemaphore, fileB.DriveSemaphore))
             {
                 fileA.ContentStream = OpenRead(fileA.Path);

@@ -4,12 +4,12 @@ using System.IO;
 /// <summary>
 /// A tree of <see cref="DirectoryNode"/>s: one node per folder path.
 /// </summary>
-internal sealed class DirectoryNode2
+internal sealed class DirectoryTree
 {
     private readonly Dictionary<string, DirectoryNode> _nodes = new Dictionary<string, DirectoryNode>();
 
     /// <summary>The tree of the live file system.</summary>
-    public static DirectoryNode2 Instance { get; } = new DirectoryNode2();
+    public static DirectoryTree Instance { get; } = new DirectoryTree();
 
     /// <summary>The nodes were loaded from an index.</summary>
     public bool IsVirtual { get; set; }
