@@ -40,7 +40,7 @@ internal sealed class CachedFile : IDisposable
 
     public string Volume => FileInfo.VolumeNode.VolumeName;
 
-    public bool IsRemote => FileInfo.IsInArchive;
+    public bool IsInArchive => FileInfo.IsInArchive;
 
     public bool IsLink => FileInfo.IsSymbolicLink;
 
@@ -49,23 +49,23 @@ internal sealed class CachedFile : IDisposable
     public bool IsDirty { get; set; }
 
     /// <summary>
-    /// Short part of the linked file path
+    /// Path of the archive that holds the file
     /// </summary>
-    public string ShortPath
+    public string ArchivePath
     {
         get
         {
-            if (IsRemote)
+            if (IsInArchive)
                 return ((LinkedFileEntry)FileInfo).ArchivePath;
             return string.Empty;
         }
     }
 
-    public string AlternatePath
+    public string PathInArchive
     {
         get
         {
-            if (IsRemote)
+            if (IsInArchive)
                 return ((LinkedFileEntry)FileInfo).FolderInArchive + FileInfo.Name;
             return string.Empty;
         }
@@ -166,11 +166,11 @@ internal sealed class CachedFile : IDisposable
         var bLengthGroupIndex = b.FileInfo.LengthGroupIndex;
         if (aLengthGroupIndex != bLengthGroupIndex)
             return bLengthGroupIndex - aLengthGroupIndex;
-        var aIsRemote = a.IsRemote;
-        var bIsRemote = b.IsRemote;
-        if (aIsRemote != bIsRemote)
+        var aIsInArchive = a.IsInArchive;
+        var bIsInArchive = b.IsInArchive;
+        if (aIsInArchive != bIsInArchive)
         {
-            return a.IsRemote.CompareTo(b.IsRemote);
+            return a.IsInArchive.CompareTo(b.IsInArchive);
         }
         // Order by drive
         if (b.Volume != a.Volume && b.IsSystemVolume != a.IsSystemVolume)

@@ -95,14 +95,14 @@ internal sealed partial class DelegatingFileInfo : IFileEntry, LinkedFileEntry
 
     public int ShaHash
     {
-        get => _metadata?.Priority ?? 0;
+        get => _metadata?.ShaHash ?? 0;
         set
         {
             // Without metadata the value is discarded, so call EnsureMetadata first if the
             // priority must stick.
             if (_metadata != null)
             {
-                _metadata.Priority = value;
+                _metadata.ShaHash = value;
             }
         }
     }

@@ -80,8 +80,8 @@ internal sealed class FileEntry : IFileEntry
 
     public int ShaHash
     {
-        get => _metadata?.Priority ?? 0;
-        set => EnsureMetadata().Sha = value;
+        get => _metadata?.ShaHash ?? 0;
+        set => EnsureMetadata().ShaHash = value;
     }
 
     public FileId Key

@@ -9,6 +9,5 @@ internal sealed partial class FileMetadata
     TagLib.Properties MediaInfoBase.ContentProperties => MediaProperties;
     string MediaInfoBase.ContentMimeType => MimeType;
     FileState MediaInfoBase.ContentOptions => Options;
-    int MediaInfoBase.ContentPriority => Priority;
-    int MediaInfoBase.Sha { get => Priority; set => Priority = value; }
+    int MediaInfoBase.ShaHash { get => ShaHash; set => ShaHash = value; }
 }

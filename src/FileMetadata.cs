@@ -45,7 +45,7 @@ internal sealed partial class FileMetadata : MediaInfoBase
 
     public FileState Options { get; set; }
 
-    public int Priority { get; set; }
+    public int ShaHash { get; set; }
 
     #region Pseudo-Properties
 
@@ -53,13 +53,13 @@ internal sealed partial class FileMetadata : MediaInfoBase
 
     public string DisplayName => FileInfo.ToString();
 
-    public DirectoryNode Parent => FileInfo.Folder;
+    public DirectoryNode Folder => FileInfo.Folder;
 
     public FilePath FilePath => FileInfo.Path;
 
     public long Size => FileInfo.ContentLength;
 
-    public bool IsVirtual => FileInfo.IsInArchive;
+    public bool IsInArchive => FileInfo.IsInArchive;
 
     #endregion Pseudo-Properties
 
@@ -385,6 +385,6 @@ internal sealed partial class FileMetadata : MediaInfoBase
         MediaProperties = source.ContentProperties;
         MimeType = source.ContentMimeType;
         Options = source.ContentOptions;
-        Priority = source.ContentPriority;
+        ShaHash = source.ShaHash;
     }
 }

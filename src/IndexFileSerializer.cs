@@ -291,7 +291,7 @@ internal sealed class IndexFileSerializer
                 }
                 if (fileElement.Attributes[ResourceLookup.GetString(24)] != null)
                 {
-                    entry.EnsureMetadata().Sha = sha;
+                    entry.EnsureMetadata().ShaHash = sha;
                 }
                 entry.ContentLength = GetHexLong(fileElement.Attributes["s"], 0);
                 entry.QuickHash = GetHexInt(fileElement.Attributes[ResourceLookup.GetString(20)], 0);

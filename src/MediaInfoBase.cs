@@ -15,8 +15,6 @@ internal interface MediaInfoBase
 
     FileState ContentOptions { get; }
 
-    int ContentPriority { get; }
-
     /// <summary>The SHA hash key of the file.</summary>
-    int Sha { get; set; }
+    int ShaHash { get; set; }
 }
