@@ -25,8 +25,8 @@ sealed class ConfirmDialog : Form {
             BackColor = SystemColors.Control;
         }
 
-        var rc = Screen.GetWorkingArea(this);
-        MaximumSize = new Size(MaximumSize.Width, rc.Height - 20);
+        var workingArea = Screen.GetWorkingArea(this);
+        MaximumSize = new Size(MaximumSize.Width, workingArea.Height - 20);
     }
 
     public sealed override Color BackColor {

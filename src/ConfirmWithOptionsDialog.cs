@@ -27,8 +27,8 @@ sealed class ConfirmWithOptionsDialog : Form {
             BackColor = SystemColors.Control;
         }
 
-        var rc = Screen.GetWorkingArea(this);
-        MaximumSize = new Size(MaximumSize.Width, rc.Height - 20);
+        var workingArea = Screen.GetWorkingArea(this);
+        MaximumSize = new Size(MaximumSize.Width, workingArea.Height - 20);
     }
 
     public override Color BackColor {

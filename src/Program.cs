@@ -109,10 +109,10 @@ internal static class Program
             if (!ArchiveReader.IsAdministrator() && !Debugger.IsAttached && SearchSettings.HasCache)
             {
                 var args2 = string.Join(" ", args.Select(QuoteArgument));
-                var psi = new ProcessStartInfo(exeFile, args2) { Verb = ResourceLookup.GetString(56), UseShellExecute = true };
+                var startInfo = new ProcessStartInfo(exeFile, args2) { Verb = ResourceLookup.GetString(56), UseShellExecute = true };
                 try
                 {
-                    var proc = Process.Start(psi);
+                    var proc = Process.Start(startInfo);
                     if (proc != null)
                     {
                         // The wait is at most 5 seconds. If the child is still running after that,
@@ -289,15 +289,15 @@ internal static class Program
             // still lets the report go out.
             try
             {
-                var dax = FormStyler.Instance?.ActiveView;
-                if (dax != null && !dax.IsClosed)
-                    msgBody += ResourceLookup.GetString(83) + dax.Text + ResourceLookup.GetString(84) + dax.GetSelectionInfo() + "'";
+                var activeView = FormStyler.Instance?.ActiveView;
+                if (activeView != null && !activeView.IsClosed)
+                    msgBody += ResourceLookup.GetString(83) + activeView.Text + ResourceLookup.GetString(84) + activeView.GetSelectionInfo() + "'";
 
-                var vid = FormStyler.Instance?.StatusPanel.Reporter;
+                var reporter = FormStyler.Instance?.StatusPanel.Reporter;
 
-                if (vid != null)
+                if (reporter != null)
                 {
-                    var addtlInfo = vid.GetReport();
+                    var addtlInfo = reporter.GetReport();
                     msgBody += ResourceLookup.GetString(85) + addtlInfo;
                 }
             }
@@ -357,7 +357,7 @@ internal static class Program
             using var results = searcher.Get();
             return StringExtensions.ToStringSafe(
                 results.Cast<ManagementObject>()
-                       .Select(mo => mo.GetPropertyValue(ResourceLookup.GetString(1035))).FirstOrDefault());
+                       .Select(managementObject => managementObject.GetPropertyValue(ResourceLookup.GetString(1035))).FirstOrDefault());
         }
         catch
         {

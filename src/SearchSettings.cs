@@ -368,21 +368,21 @@ internal sealed class SearchSettings
             {
                 XElement xsPos = new XElement(ResourceLookup.GetString(265));
                 xsRoot.Add(xsPos);
-                Rectangle wb;
+                Rectangle windowBounds;
                 // For a maximized window the restore bounds are stored, so the next start gets
                 // back the normal size and position.
                 if (FormStyler.Instance.WindowState == FormWindowState.Maximized)
                 {
                     xsPos.Add(new XAttribute(ResourceLookup.GetString(266), ResourceLookup.GetString(267)));
-                    wb = FormStyler.Instance.RestoreBounds;
+                    windowBounds = FormStyler.Instance.RestoreBounds;
                 }
                 else
                 {
-                    wb = FormStyler.Instance.Bounds;
+                    windowBounds = FormStyler.Instance.Bounds;
                 }
                 // Written with the invariant culture because Load parses the values with the
                 // invariant culture. Load splits on ',' and needs exactly four parts.
-                xsPos.Add(new XAttribute(ResourceLookup.GetString(268), string.Format(cultureInfo, ResourceLookup.GetString(269), wb.Left, wb.Top, wb.Width, wb.Height)));
+                xsPos.Add(new XAttribute(ResourceLookup.GetString(268), string.Format(cultureInfo, ResourceLookup.GetString(269), windowBounds.Left, windowBounds.Top, windowBounds.Width, windowBounds.Height)));
                 if (StringExtensions.HasValue(LeftFolder))
                 {
                     xsPos.Add(new XAttribute(ResourceLookup.GetString(270), LeftFolder));
@@ -409,8 +409,8 @@ internal sealed class SearchSettings
                         XElement xWhSize = new XElement(ResourceLookup.GetString(275));
                         xsEls.Add(xWhSize);
                         xWhSize.Add(new XAttribute(ResourceLookup.GetString(276), kvWhSize.Key));
-                        Size siz = kvWhSize.Value;
-                        xWhSize.Add(new XAttribute(ResourceLookup.GetString(144), string.Format(cultureInfo, ResourceLookup.GetString(277), siz.Width, siz.Height)));
+                        Size size = kvWhSize.Value;
+                        xWhSize.Add(new XAttribute(ResourceLookup.GetString(144), string.Format(cultureInfo, ResourceLookup.GetString(277), size.Width, size.Height)));
                     }
                 }
             }
@@ -651,12 +651,12 @@ internal sealed class SearchSettings
         {
             IFormatProvider cultureInfo = CultureInfo.InvariantCulture;
 
-            XmlDocument xd = new XmlDocument();
+            XmlDocument document = new XmlDocument();
             // With no resolver, external resources referenced by the file are not fetched while
             // loading.
-            xd.XmlResolver = null;
-            xd.Load(fileName);
-            XmlElement? rootEl = xd[ResourceLookup.GetString(263)];
+            document.XmlResolver = null;
+            document.Load(fileName);
+            XmlElement? rootEl = document[ResourceLookup.GetString(263)];
             // Without the expected root element the constructor defaults stay in place.
             if (rootEl == null)
             {
