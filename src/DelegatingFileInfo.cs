@@ -209,7 +209,7 @@ internal sealed partial class DelegatingFileInfo : IFileEntry, LinkedFileEntry
     /// </summary>
     public bool IsInArchive => true;
 
-    public int StoredLinkCount => _file.StoredLinkCount;
+    public int FragmentCount => _file.FragmentCount;
 
     /// <summary>
     /// Gets or sets the length of the archive entry in bytes.
@@ -384,7 +384,7 @@ internal sealed partial class DelegatingFileInfo : IFileEntry, LinkedFileEntry
         return false;
     }
 
-    public void ApplyStoredLinkCount(int linkCount)
+    public void ApplyFragmentCount(int fragmentCount)
     {
     }
 

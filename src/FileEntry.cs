@@ -158,7 +158,7 @@ internal sealed class FileEntry : IFileEntry
 
     public bool IsInArchive => false;
 
-    public int StoredLinkCount => _data.FragmentsCount;
+    public int FragmentCount => _data.FragmentsCount;
 
     public long SizeOnDisk
     {
@@ -215,7 +215,7 @@ internal sealed class FileEntry : IFileEntry
 
     public bool IsSameFileAs(IFileEntry other) => ReferenceEquals(this, other) || HasSameKey(other);
 
-    public void ApplyStoredLinkCount(int linkCount) => _data.SetFragmentsCount(linkCount);
+    public void ApplyFragmentCount(int fragmentCount) => _data.SetFragmentsCount(fragmentCount);
 
     public void ApplyLastWriteTime(DateTime lastWriteTime) => _data.SetLastWriteTime(lastWriteTime);
 

@@ -90,7 +90,7 @@ internal interface IFileEntry
     /// <summary>The entry lies inside an archive.</summary>
     bool IsInArchive { get; }
 
-    int StoredLinkCount { get; }
+    int FragmentCount { get; }
 
     /// <summary>Size on disk (drops after compression).</summary>
     long SizeOnDisk { get; set; }
@@ -133,7 +133,7 @@ internal interface IFileEntry
     /// <summary>Already the same file as other (hard link of it or the same path).</summary>
     bool IsSameFileAs(IFileEntry other);
 
-    void ApplyStoredLinkCount(int linkCount);
+    void ApplyFragmentCount(int fragmentCount);
 
     void ApplyLastWriteTime(DateTime lastWriteTime);
 

@@ -297,7 +297,7 @@ internal sealed class IndexFileSerializer
                 entry.QuickHash = GetHexInt(fileElement.Attributes[ResourceLookup.GetString(20)], 0);
                 attribute = fileElement.Attributes[ResourceLookup.GetString(19)];
                 if (attribute != null) { entry.Crc = (uint)GetHexInt(attribute, 0); }
-                entry.ApplyStoredLinkCount(GetHexInt(fileElement.Attributes[ResourceLookup.GetString(22)], 1));
+                entry.ApplyFragmentCount(GetHexInt(fileElement.Attributes[ResourceLookup.GetString(22)], 1));
                 entry.ApplyLastWriteTime(new DateTime(GetHexLong(fileElement.Attributes[ResourceLookup.GetString(21)], 0)));
                 entry.ApplyErrorCode(GetHexInt(fileElement.Attributes[ResourceLookup.GetString(23)], 0));
                 // Entries without a name, or in an ignored folder, are dropped.
