@@ -24,13 +24,13 @@ internal static class AccessRuleExtensions
             }
         }
 
-        var opts = drive.Attributes;
+        var attributes = drive.Attributes;
 
-        AppLog.TraceMessage(opts.HasFlag(ArchiveReader.AttributeFlags.RecallOnDataAccess)
+        AppLog.TraceMessage(attributes.HasFlag(ArchiveReader.AttributeFlags.RecallOnDataAccess)
                                 ? string.Format(ResourceLookup.GetString(92), drive, drive.GetRootPath())
                                 : string.Format(ResourceLookup.GetString(91), drive, drive.GetRootPath()));
 
-        return opts.HasFlag(ArchiveReader.AttributeFlags.RecallOnDataAccess);
+        return attributes.HasFlag(ArchiveReader.AttributeFlags.RecallOnDataAccess);
     }
 
     /// <summary>
@@ -49,21 +49,20 @@ internal static class AccessRuleExtensions
             }
         }
 
-        var opts = drive.Attributes;
+        var attributes = drive.Attributes;
 
-        bool ret = opts.HasFlag(ArchiveReader.AttributeFlags.Normal);
+        bool isVirtual = attributes.HasFlag(ArchiveReader.AttributeFlags.Normal);
 
-        AppLog.TraceMessage(ret
+        AppLog.TraceMessage(isVirtual
                                 ? string.Format(ResourceLookup.GetString(95), drive, drive.GetRootPath())
                                 : string.Format(ResourceLookup.GetString(94), drive, drive.GetRootPath()));
 
-        return ret;
+        return isVirtual;
     }
 
     public static bool HasDirectoryFlag(DirectoryNode drive)
     {
-        var opts = drive.Attributes;
-        return opts.HasFlag(ArchiveReader.AttributeFlags.Directory);
+        return drive.Attributes.HasFlag(ArchiveReader.AttributeFlags.Directory);
     }
 
     /// <summary>
@@ -83,41 +82,41 @@ internal static class AccessRuleExtensions
     /// ignoreCache skips only the lookup, and a successful read still replaces the cached entry. On
     /// failure, an empty array is returned and nothing is cached, so the next call tries again.
     /// </summary>
-    public static IList<AccessRuleSummary> GetCachedAccessRules(this IFileEntry FSE, bool ignoreCache)
+    public static IList<AccessRuleSummary> GetCachedAccessRules(this IFileEntry file, bool ignoreCache)
     {
         if (!ignoreCache)
         {
             lock (MiscExtensions.GetSyncRoot(PermissionsCache))
-                if (PermissionsCache.TryGetValue(FilePath.ToText(FSE.Path), out var result) && result != null)
+                if (PermissionsCache.TryGetValue(FilePath.ToText(file.Path), out var result) && result != null)
                     return result;
         }
 
         try
         {
-            var accessRules = FSE.GetFileSecurity().GetAccessRules(true, true, typeof(NTAccount));
+            var accessRules = file.GetFileSecurity().GetAccessRules(true, true, typeof(NTAccount));
             var storeAccessRules = new List<AccessRuleSummary>(accessRules.Count);
             for (var i = 0; i < accessRules.Count; i++)
             {
                 if (accessRules[i] is FileSystemAccessRule rule)
                 {
-                    var ard = new AccessRuleSummary(rule);
+                    var summary = new AccessRuleSummary(rule);
                     // Rules are merged by identity alone. Several entries for one account,
                     // including allow and deny, end up in one summary.
-                    var existingRow = FindMatchingRule(storeAccessRules, ard);
-                    if (existingRow != null)
+                    var existingSummary = FindMatchingRule(storeAccessRules, summary);
+                    if (existingSummary != null)
                     {
-                        existingRow.AddRule(rule);
+                        existingSummary.AddRule(rule);
                     }
                     else
                     {
-                        storeAccessRules.Add(ard);
+                        storeAccessRules.Add(summary);
                     }
                 }
             }
             storeAccessRules.Sort(AccessRuleSummary.CompareRules);
 
             lock (MiscExtensions.GetSyncRoot(PermissionsCache))
-                PermissionsCache[FilePath.ToText(FSE.Path)] = storeAccessRules;
+                PermissionsCache[FilePath.ToText(file.Path)] = storeAccessRules;
 
             return storeAccessRules;
         }
@@ -132,15 +131,15 @@ internal static class AccessRuleExtensions
     /// The 260 limit is MAX_PATH for the File APIs. The alternate path is tried first, then the
     /// system short name.
     /// </summary>
-    public static FileSecurity GetFileSecurity(this IFileEntry FSE)
+    public static FileSecurity GetFileSecurity(this IFileEntry file)
     {
-        var path = FilePath.ToText(FSE.Path);
+        var path = FilePath.ToText(file.Path);
 
-        PathEntry tempFSE;
+        PathEntry pathEntry;
         if (path.Length >= 260)
         {   // get 8.3 name
-            var FSE2 = FSE.NormalizedPath;
-            path = FSE2.Length < 260 ? FilePath.ToText(FSE2) : ArchiveReader.GetShortPathName(path);
+            var normalizedPath = file.NormalizedPath;
+            path = normalizedPath.Length < 260 ? FilePath.ToText(normalizedPath) : ArchiveReader.GetShortPathName(path);
         }
         // A path still too long after shortening falls back to the parent folder's security. The
         // result then describes the folder, not the file.
@@ -148,14 +147,14 @@ internal static class AccessRuleExtensions
         {
             return File.GetAccessControl(path);
         }
-        tempFSE = new PathEntry(FilePath.FromText(path));
+        pathEntry = new PathEntry(FilePath.FromText(path));
         try
         {
-            return File.GetAccessControl(FilePath.ToText(tempFSE.ParentPath));
+            return File.GetAccessControl(FilePath.ToText(pathEntry.ParentPath));
         }
         finally
         {
-            ((IDisposable)tempFSE)?.Dispose();
+            pathEntry?.Dispose();
         }
     }
 
@@ -163,15 +162,15 @@ internal static class AccessRuleExtensions
     /// Shortens the path the same way as GetFileSecurity, but has no parent fallback. Errors are
     /// logged and rethrown.
     /// </summary>
-    public static void SetFileSecurity(this IFileEntry fse, FileSecurity fileSecurity)
+    public static void SetFileSecurity(this IFileEntry file, FileSecurity fileSecurity)
     {
         try
         {
-            var path = FilePath.ToText(fse.Path);
+            var path = FilePath.ToText(file.Path);
             if (path.Length >= 260)
             {
-                var fi = fse.NormalizedPath;
-                path = fi.Length < 260 ? FilePath.ToText(fi) : ArchiveReader.GetShortPathName(path);
+                var normalizedPath = file.NormalizedPath;
+                path = normalizedPath.Length < 260 ? FilePath.ToText(normalizedPath) : ArchiveReader.GetShortPathName(path);
             }
             File.SetAccessControl(path, fileSecurity);
         }

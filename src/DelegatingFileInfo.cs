@@ -40,9 +40,9 @@ internal sealed partial class DelegatingFileInfo : IFileEntry, LinkedFileEntry
 
     private FileState _hashKind;
 
-    private string _bareKey = string.Empty;
+    private string _archivePath = string.Empty;
 
-    private string _rawKey = string.Empty;
+    private string _folderInArchive = string.Empty;
 
     /// <summary>
     /// The file index of the file.
@@ -227,8 +227,8 @@ internal sealed partial class DelegatingFileInfo : IFileEntry, LinkedFileEntry
     /// </summary>
     public string ArchivePath
     {
-        get => _bareKey;
-        private set => _bareKey = value;
+        get => _archivePath;
+        private set => _archivePath = value;
     }
 
     /// <summary>
@@ -241,8 +241,8 @@ internal sealed partial class DelegatingFileInfo : IFileEntry, LinkedFileEntry
     /// </summary>
     public string FolderInArchive
     {
-        get => _rawKey;
-        private set => _rawKey = value;
+        get => _folderInArchive;
+        private set => _folderInArchive = value;
     }
 
     public bool HasValidKey => FileAttributeHelper.IsValidKey(ArchivePath);

@@ -19,28 +19,28 @@ internal class DriveClassifier
 	/// </summary>
 	public DriveEntry[] GetDrives()
 	{
-		DriveEntry[] array = (from driveName in Directory.GetLogicalDrives()
-					  select new DriveEntry(driveName)).ToArray<DriveEntry>();
-		foreach (DriveEntry drive in array)
+		DriveEntry[] drives = (from driveName in Directory.GetLogicalDrives()
+					  select new DriveEntry(driveName)).ToArray();
+		foreach (DriveEntry drive in drives)
 		{
-			global::System.ValueTuple<bool, bool> valueTuple = this.GetDriveFlags(drive);
-			bool item = valueTuple.Item1;
-			bool item2 = valueTuple.Item2;
+			global::System.ValueTuple<bool, bool> flags = this.GetDriveFlags(drive);
+			bool isSsd = flags.Item1;
+			bool matchesProfile = flags.Item2;
 			// Item1 means WMI reports an SSD; Item2 means the volume name matched the scan
 			// profile. Either one marks the drive as fast.
-			drive.IsSolidState = (item || item2);
+			drive.IsSolidState = (isSsd || matchesProfile);
 		}
-		return array;
+		return drives;
 	}
 
 	public global::System.ValueTuple<bool, bool> GetDriveFlags(DriveEntry drive)
 	{
-		char letter = drive.Name.First<char>();
+		char letter = drive.Name.First();
 		// Matches the first character of the drive name against the first character of each
 		// partition's drive letters; the first matching disk wins.
-		WmiDriveInfo.WmiObjects.WmiDiskDriveInfo? wmiDiskDriveInfo = (from i in this.wmiDrives
-																	 where i.DiskPartitions.SelectMany((WmiDriveInfo.WmiObjects.WmiDiskPartition a) => a.DriveLetters).Any((string c) => c.FirstOrDefault<char>() == letter)
-																	 select i).FirstOrDefault<WmiDriveInfo.WmiObjects.WmiDiskDriveInfo>();
+		WmiDriveInfo.WmiObjects.WmiDiskDriveInfo? wmiDiskDriveInfo = (from disk in this.wmiDrives
+																	 where disk.DiskPartitions.SelectMany(partition => partition.DriveLetters).Any(driveLetter => driveLetter.FirstOrDefault() == letter)
+																	 select disk).FirstOrDefault();
 		if (wmiDiskDriveInfo != null && wmiDiskDriveInfo.IsSsd)
 		{
 			return new global::System.ValueTuple<bool, bool>(true, false);
@@ -54,8 +54,8 @@ internal class DriveClassifier
 		// An empty volume name, as from a drive that was not ready in time, gives (false, false).
 		if (StringExtensions.HasValue(volumeName))
 		{
-			bool item = SearchSettings.Instance.ScanProfile.IsSsdOverridden(volumeName);
-			return new global::System.ValueTuple<bool, bool>(false, item);
+			bool isOverridden = SearchSettings.Instance.ScanProfile.IsSsdOverridden(volumeName);
+			return new global::System.ValueTuple<bool, bool>(false, isOverridden);
 		}
 		return new global::System.ValueTuple<bool, bool>(false, false);
 	}

@@ -17,21 +17,19 @@ internal class DriveEntry
 	public DriveEntry(string driveName)
 	{
 		this.volumeName = string.Empty;
-		string text = driveName;
-		this.driveInfo = new System.IO.DriveInfo(text);
+		this.driveInfo = new System.IO.DriveInfo(driveName);
 		// Readiness and volume lookup run on a worker task so that an unresponsive drive cannot
 		// stall construction.
 		Task task = Task.Run(delegate()
 		{
 			try
 			{
-				bool isReady = this.DriveInfo.IsReady;
-				if (isReady)
+				if (this.DriveInfo.IsReady)
 				{
 					this.IsLoaded = true;
-					string text2 = ArchiveReader.GetVolumeName(text);
+					string rawVolumeName = ArchiveReader.GetVolumeName(driveName);
 					// Falls back to a second lookup when the first gives no value.
-					this.VolumeName = (StringExtensions.HasValue(text2) ? StringExtensions.TrimChar(text2.Replace(ResourceLookup.GetString(104), string.Empty), '\\') : ArchiveReader.GetVolumeId(text));
+					this.VolumeName = (StringExtensions.HasValue(rawVolumeName) ? StringExtensions.TrimChar(rawVolumeName.Replace(ResourceLookup.GetString(104), string.Empty), '\\') : ArchiveReader.GetVolumeId(driveName));
 				}
 			}
 			catch (Exception)

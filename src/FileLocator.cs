@@ -74,33 +74,33 @@ internal static class FileLocator
 	/// </summary>
 	public static string FindFile(string searchPattern, bool searchSubdirectories = false)
 	{
-		string text = System.IO.Directory.EnumerateFiles(FilePath.ToText(BaseDirectory), searchPattern).FirstOrDefault();
-		if(StringExtensions.HasValue(text))
-			return text;
+		string foundFile = System.IO.Directory.EnumerateFiles(FilePath.ToText(BaseDirectory), searchPattern).FirstOrDefault();
+		if(StringExtensions.HasValue(foundFile))
+			return foundFile;
 
 		// Folders are compared as exact ordinal text, so a trailing separator or a case difference
 		// makes one folder count as two and be searched twice.
 		if(FilePath.ToText(RootDirectory) != FilePath.ToText(BaseDirectory))
 			if(RootDirectory.IsExistingDirectory)
-				text = System.IO.Directory.EnumerateFiles(FilePath.ToText(RootDirectory), searchPattern).FirstOrDefault();
+				foundFile = System.IO.Directory.EnumerateFiles(FilePath.ToText(RootDirectory), searchPattern).FirstOrDefault();
 
-		if(StringExtensions.HasValue(text))
-			return text;
+		if(StringExtensions.HasValue(foundFile))
+			return foundFile;
 
 		if(FilePath.ToText(CurrentDirectory) != FilePath.ToText(RootDirectory) && FilePath.ToText(CurrentDirectory) != FilePath.ToText(BaseDirectory))
-			text = System.IO.Directory.EnumerateFiles(FilePath.ToText(CurrentDirectory), searchPattern).FirstOrDefault();
+			foundFile = System.IO.Directory.EnumerateFiles(FilePath.ToText(CurrentDirectory), searchPattern).FirstOrDefault();
 
-		if(StringExtensions.HasValue(text))
-			return text;
+		if(StringExtensions.HasValue(foundFile))
+			return foundFile;
 
 		if(searchSubdirectories)
 		{
-			text = System.IO.Directory.EnumerateFiles(FilePath.ToText(RootDirectory), searchPattern, SearchOption.AllDirectories).FirstOrDefault();
-			if(StringExtensions.HasValue(text))
-				return text;
+			foundFile = System.IO.Directory.EnumerateFiles(FilePath.ToText(RootDirectory), searchPattern, SearchOption.AllDirectories).FirstOrDefault();
+			if(StringExtensions.HasValue(foundFile))
+				return foundFile;
 		}
 
-		return StringExtensions.ToStringOrEmpty(text);
+		return StringExtensions.ToStringOrEmpty(foundFile);
 	}
 
 	/// <summary>
@@ -108,22 +108,22 @@ internal static class FileLocator
 	/// </summary>
 	public static string FindDirectory(string searchPattern)
 	{
-		string text = System.IO.Directory.EnumerateDirectories(FilePath.ToText(BaseDirectory), searchPattern).FirstOrDefault();
-		if(StringExtensions.HasValue(text))
-			return text;
+		string foundDirectory = System.IO.Directory.EnumerateDirectories(FilePath.ToText(BaseDirectory), searchPattern).FirstOrDefault();
+		if(StringExtensions.HasValue(foundDirectory))
+			return foundDirectory;
 
 		if(FilePath.ToText(RootDirectory) != FilePath.ToText(BaseDirectory))
 			if(RootDirectory.IsExistingDirectory)
 			{
-				text = System.IO.Directory.EnumerateDirectories(FilePath.ToText(RootDirectory), searchPattern).FirstOrDefault();
-				if(StringExtensions.HasValue(text))
-					return text;
+				foundDirectory = System.IO.Directory.EnumerateDirectories(FilePath.ToText(RootDirectory), searchPattern).FirstOrDefault();
+				if(StringExtensions.HasValue(foundDirectory))
+					return foundDirectory;
 			}
 
 		if(FilePath.ToText(CurrentDirectory) != FilePath.ToText(RootDirectory) && FilePath.ToText(CurrentDirectory) != FilePath.ToText(BaseDirectory))
-			text = System.IO.Directory.EnumerateDirectories(FilePath.ToText(CurrentDirectory), searchPattern).FirstOrDefault();
+			foundDirectory = System.IO.Directory.EnumerateDirectories(FilePath.ToText(CurrentDirectory), searchPattern).FirstOrDefault();
 
-		return StringExtensions.ToStringOrEmpty(text);
+		return StringExtensions.ToStringOrEmpty(foundDirectory);
 	}
 
 	/// <summary>
@@ -132,22 +132,22 @@ internal static class FileLocator
 	/// </summary>
 	public static string FindFileInSubfolder(string searchPattern, string subfolder)
 	{
-		string text = FirstFileIn(System.IO.Path.Combine(FilePath.ToText(BaseDirectory), subfolder), searchPattern);
-		if(StringExtensions.HasValue(text))
-			return text;
+		string foundFile = FirstFileIn(System.IO.Path.Combine(FilePath.ToText(BaseDirectory), subfolder), searchPattern);
+		if(StringExtensions.HasValue(foundFile))
+			return foundFile;
 
 		if(FilePath.ToText(RootDirectory) != FilePath.ToText(BaseDirectory))
 			if(RootDirectory.IsExistingDirectory)
 			{
-				text = FirstFileIn(System.IO.Path.Combine(FilePath.ToText(RootDirectory), subfolder), searchPattern);
-				if(StringExtensions.HasValue(text))
-					return text;
+				foundFile = FirstFileIn(System.IO.Path.Combine(FilePath.ToText(RootDirectory), subfolder), searchPattern);
+				if(StringExtensions.HasValue(foundFile))
+					return foundFile;
 			}
 
 		if(FilePath.ToText(CurrentDirectory) != FilePath.ToText(RootDirectory) && FilePath.ToText(CurrentDirectory) != FilePath.ToText(BaseDirectory))
-			text = FirstFileIn(System.IO.Path.Combine(FilePath.ToText(CurrentDirectory), subfolder), searchPattern);
+			foundFile = FirstFileIn(System.IO.Path.Combine(FilePath.ToText(CurrentDirectory), subfolder), searchPattern);
 
-		return StringExtensions.ToStringOrEmpty(text);
+		return StringExtensions.ToStringOrEmpty(foundFile);
 	}
 
 	/// <summary>

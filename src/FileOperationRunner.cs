@@ -43,8 +43,8 @@ internal sealed class FileOperationRunner : IDisposable
     {
         AppLog.TraceMessage(ResourceLookup.GetString(977));
 
-        List<IFileEntry> selectedFiles = request.Files.Where((IFileEntry file) => !file.IsInArchive).ToList();
-        bool hasParallelDrive = selectedFiles.Any((IFileEntry file) => file.VolumeNode.IsSolidState);
+        List<IFileEntry> selectedFiles = request.Files.Where(file => !file.IsInArchive).ToList();
+        bool hasParallelDrive = selectedFiles.Any(file => file.VolumeNode.IsSolidState);
         // With no Scanner the processor count is used. The degree drops to 1 unless some file has
         // VolumeNode.IsSolidState.
         int degree = request.Scanner?.Profile.ActiveThreads ?? Environment.ProcessorCount;
@@ -58,11 +58,11 @@ internal sealed class FileOperationRunner : IDisposable
         try
         {
             ParallelScope.BeginOperation();
-            ParallelOptions op = new ParallelOptions
+            ParallelOptions options = new ParallelOptions
             {
                 MaxDegreeOfParallelism = degree
             };
-            Parallel.ForEach(selectedFiles, op, delegate(IFileEntry file, ParallelLoopState loopState)
+            Parallel.ForEach(selectedFiles, options, delegate(IFileEntry file, ParallelLoopState loopState)
             {
                 bool lockTaken = false;
                 if (Progress.Completed)
@@ -170,56 +170,56 @@ internal sealed class FileOperationRunner : IDisposable
     {
         // Entries with IsInArchive are grouped by ArchivePath, so each archive is opened and rewritten once,
         // however many entries it loses.
-        var linkedFileGroups = request.Files.Where((IFileEntry file) => file.IsInArchive).OfType<DelegatingFileInfo>().ToLookup((DelegatingFileInfo file) => file.ArchivePath);
-        if (!linkedFileGroups.Any())
+        var archiveGroups = request.Files.Where(file => file.IsInArchive).OfType<DelegatingFileInfo>().ToLookup(file => file.ArchivePath);
+        if (!archiveGroups.Any())
         {
             return;
         }
 
         OperationScope.CloseArchives();
-        foreach (IGrouping<string, DelegatingFileInfo> linkedFileGroup in linkedFileGroups)
+        foreach (IGrouping<string, DelegatingFileInfo> archiveGroup in archiveGroups)
         {
             try
             {
-                string key = linkedFileGroup.Key;
+                string archivePath = archiveGroup.Key;
                 // Update mode needs a stream that can be read, written and sought, hence
                 // ReadWrite.
                 var deletedFiles = new List<DelegatingFileInfo>();
-                using (FileStream stream = new FileStream(key, FileMode.Open, FileAccess.ReadWrite))
+                using (FileStream stream = new FileStream(archivePath, FileMode.Open, FileAccess.ReadWrite))
                 {
                     using (ZipArchive archive = new ZipArchive(stream, ZipArchiveMode.Update))
                     {
                         Progress.Percent = -1.0;
-                        foreach (DelegatingFileInfo linkedFile in linkedFileGroup)
+                        foreach (DelegatingFileInfo archivedFile in archiveGroup)
                         {
                             // The entry name is FolderInArchive followed by Name, matched exactly and
                             // case-sensitively against FullName.
-                            string entryName = linkedFile.FolderInArchive + linkedFile.Name;
+                            string entryName = archivedFile.FolderInArchive + archivedFile.Name;
                             ZipArchiveEntry entry = archive.Entries
-                                .FirstOrDefault((ZipArchiveEntry candidate) => candidate.FullName == entryName);
+                                .FirstOrDefault(candidate => candidate.FullName == entryName);
                             if (entry != null)
                             {
                                 entry.Delete();
-                                deletedFiles.Add(linkedFile);
+                                deletedFiles.Add(archivedFile);
                                 continue;
                             }
 
-                            AppLog.LogError(string.Format(ResourceLookup.GetString(979), linkedFile));
-                            request.Errors.Add(string.Format(ResourceLookup.GetString(979), linkedFile));
+                            AppLog.LogError(string.Format(ResourceLookup.GetString(979), archivedFile));
+                            request.Errors.Add(string.Format(ResourceLookup.GetString(979), archivedFile));
                         }
 
-                        AppLog.TraceMessage(ResourceLookup.GetString(980) + key + "'");
-                        Progress.SetMessage(ResourceLookup.GetString(980) + key + "'");
+                        AppLog.TraceMessage(ResourceLookup.GetString(980) + archivePath + "'");
+                        Progress.SetMessage(ResourceLookup.GetString(980) + archivePath + "'");
                     }
                 }
                 // Runs only after the archive has been disposed, which is when Update mode writes
                 // the changes. If that throws, no entry of the group is marked or counted; entries
                 // that were not found are left out.
-                foreach (DelegatingFileInfo linkedFile2 in deletedFiles)
+                foreach (DelegatingFileInfo deletedFile in deletedFiles)
                 {
-                    linkedFile2.IsDeleted = true;
-                    linkedFile2.IsMarked = false;
-                    FileOperationLogExtensions.AddEntry(request.Completed, FileOperation.Delete, FilePath.ToText(linkedFile2.Path));
+                    deletedFile.IsDeleted = true;
+                    deletedFile.IsMarked = false;
+                    FileOperationLogExtensions.AddEntry(request.Completed, FileOperation.Delete, FilePath.ToText(deletedFile.Path));
                     request.Statistics.DeletedFiles.Increment();
                     request.Statistics.HandledFiles.Increment();
                 }
@@ -285,14 +285,14 @@ internal sealed class FileOperationRunner : IDisposable
         }
         AppLog.TraceMessage(ResourceLookup.GetString(983));
 
-        List<string> skippedFolders = new List<string>();
+        List<string> recyclePaths = new List<string>();
         // Sorted by parent, then name, so the files of one folder are adjacent.
-        List<IFileEntry> list = EnumerableExtensions.ToListWithCapacity(request.Files.OrderBy((IFileEntry file) => file.Folder).ThenBy((IFileEntry file) => file.Name), request.Files.Count);
+        List<IFileEntry> sortedFiles = EnumerableExtensions.ToListWithCapacity(request.Files.OrderBy(file => file.Folder).ThenBy(file => file.Name), request.Files.Count);
         AppLog.TraceMessage(ResourceLookup.GetString(984));
-        double step = 100.0 / list.Count;
-        for (int i = 0; i < list.Count; i++)
+        double step = 100.0 / sortedFiles.Count;
+        for (int i = 0; i < sortedFiles.Count; i++)
         {
-            FilePath filePath = list[i].Path;
+            FilePath filePath = sortedFiles[i].Path;
             if (Progress.Completed)
             {
                 return;
@@ -316,7 +316,7 @@ internal sealed class FileOperationRunner : IDisposable
                     if (ArchiveReader.CanRecycle(FilePath.ToText(filePath)))
                     {
                         AppLog.TraceFormat(ResourceLookup.GetString(986), filePath);
-                        skippedFolders.Add(FilePath.ToText(filePath));
+                        recyclePaths.Add(FilePath.ToText(filePath));
                     }
                     else
                     {
@@ -345,28 +345,28 @@ internal sealed class FileOperationRunner : IDisposable
             }
         }
         Progress.Level = -1;
-        if (skippedFolders.Count > 0)
+        if (recyclePaths.Count > 0)
         {
             try
             {
                 // Folders whose contents are all listed are collapsed into the folder itself
                 // before Recycle.
-                skippedFolders = CollapseEmptyDirectories(skippedFolders);
-                ArchiveReader.Recycle(skippedFolders, true);
+                recyclePaths = CollapseEmptyDirectories(recyclePaths);
+                ArchiveReader.Recycle(recyclePaths, true);
             }
             finally
             {
                 // In finally, so each path that no longer exists is logged even if Recycle throws. A
                 // trailing separator marks a folder.
-                foreach (string item in skippedFolders.Where((string path) => !FileAttributeHelper.Exists(path)))
+                foreach (string item in recyclePaths.Where(path => !FileAttributeHelper.Exists(path)))
                 {
-                    FileOperation key = FileOperation.Recycle;
+                    FileOperation operation = FileOperation.Recycle;
                     if (item.EndsWith(FilePath.DirectorySeparator, StringComparison.OrdinalIgnoreCase))
                     {
-                        key = FileOperation.RecycleDirectory;
+                        operation = FileOperation.RecycleDirectory;
                     }
 
-                    FileOperationLogExtensions.AddEntry(request.Completed, key, item);
+                    FileOperationLogExtensions.AddEntry(request.Completed, operation, item);
                     request.Statistics.RecycledFiles.Increment();
                     request.Statistics.HandledFiles.Increment();
                 }
@@ -377,24 +377,24 @@ internal sealed class FileOperationRunner : IDisposable
 
     public void ProcessSelectedGroups(GroupRequest request)
     {
-        string text = ((request.Mode == LinkKind.HardLink) ? ResourceLookup.GetString(992) : ResourceLookup.GetString(991));
-        AppLog.TraceMessage(ResourceLookup.GetString(993) + text + ".");
+        string modeName = ((request.Mode == LinkKind.HardLink) ? ResourceLookup.GetString(992) : ResourceLookup.GetString(991));
+        AppLog.TraceMessage(ResourceLookup.GetString(993) + modeName + ".");
 
-        List<Candidate> selectedGroups = request.Groups.Where((Candidate candidate) => candidate.Any((IFileEntry file) => file.IsKept)).ToList();
+        List<Candidate> selectedGroups = request.Groups.Where(candidate => candidate.Any(file => file.IsKept)).ToList();
         List<DuplicateGroup> duplicateGroups = new List<DuplicateGroup>();
         foreach (Candidate item in selectedGroups)
         {
             // Each IsKept file of a group becomes its own target. In hard link mode a file
             // is replaced only if it is marked (IsMarked), is not IsSameFileAs the target and has the same
             // GetRoot().Id on its parent.
-            IEnumerable<DuplicateGroup> collection = from target in item.Where((IFileEntry file) => file.IsKept).ToArray()
+            IEnumerable<DuplicateGroup> targetGroups = from target in item.Where(file => file.IsKept).ToArray()
                 select request.Mode == LinkKind.HardLink
-                    ? new DuplicateGroup(target, item, item.Where((IFileEntry file) => IsHardLinkCandidate(file, target)).ToList())
-                    : new DuplicateGroup(target, item, item.Where((IFileEntry file) => file.IsMarked && AccessRuleExtensions.IsVirtualDrive(file.Folder.GetRoot())).ToList());
-            duplicateGroups.AddRange(collection);
+                    ? new DuplicateGroup(target, item, item.Where(file => IsHardLinkCandidate(file, target)).ToList())
+                    : new DuplicateGroup(target, item, item.Where(file => file.IsMarked && AccessRuleExtensions.IsVirtualDrive(file.Folder.GetRoot())).ToList());
+            duplicateGroups.AddRange(targetGroups);
         }
 
-        int total = duplicateGroups.Sum((DuplicateGroup duplicateGroup) => duplicateGroup.FilesToReplace.Count);
+        int total = duplicateGroups.Sum(duplicateGroup => duplicateGroup.FilesToReplace.Count);
         int degreeOfParallelism = request.FileScanner.Profile.ActiveThreads;
         // With fewer than two groups there is nothing to run side by side.
         if (duplicateGroups.Count < 2)
@@ -403,11 +403,11 @@ internal sealed class FileOperationRunner : IDisposable
         }
         // A group joins the parallel pass only if every file to replace has Folder.GetRoot().IsSolidState. The
         // rest run one by one after the parallel loop has ended.
-        List<DuplicateGroup> parallelGroups = duplicateGroups.Where((DuplicateGroup duplicateGroup) =>
+        List<DuplicateGroup> parallelGroups = duplicateGroups.Where(duplicateGroup =>
         {
             if (degreeOfParallelism > 1)
             {
-                return duplicateGroup.FilesToReplace.All((IFileEntry file) => file.Folder.GetRoot().IsSolidState);
+                return duplicateGroup.FilesToReplace.All(file => file.Folder.GetRoot().IsSolidState);
             }
             return false;
         }).ToList();
@@ -435,11 +435,11 @@ internal sealed class FileOperationRunner : IDisposable
         try
         {
             ParallelScope.BeginOperation();
-            ParallelOptions op = new ParallelOptions
+            ParallelOptions options = new ParallelOptions
             {
                 MaxDegreeOfParallelism = degreeOfParallelism
             };
-            Parallel.ForEach(parallelGroups, op, delegate(DuplicateGroup duplicateGroup, ParallelLoopState loopState)
+            Parallel.ForEach(parallelGroups, options, delegate(DuplicateGroup duplicateGroup, ParallelLoopState loopState)
             {
                 if (Progress.Completed)
                 {
@@ -450,13 +450,13 @@ internal sealed class FileOperationRunner : IDisposable
                     ProcessGroup(duplicateGroup, increment);
                 }
             });
-            foreach (DuplicateGroup item2 in sequentialGroups)
+            foreach (DuplicateGroup group in sequentialGroups)
             {
                 if (Progress.Completed)
                 {
                     break;
                 }
-                ProcessGroup(item2, increment);
+                ProcessGroup(group, increment);
             }
         }
         finally
@@ -553,7 +553,7 @@ internal sealed class FileOperationRunner : IDisposable
                     FileOperationLogExtensions.AddEntry(request.Completed, FileOperation.HardLink, FilePath.ToText(replacedFile.Path), FilePath.ToText(targetFile.Path));
                     // Every entry sharing the replaced file's key, the file itself included, takes
                     // the target's stats and is unmarked.
-                    foreach (IFileEntry linkedFile in group.FilesToReplace.Where((IFileEntry file) => (object)file == (object)replacedFile || replacedFile.HasSameKey(file)))
+                    foreach (IFileEntry linkedFile in group.FilesToReplace.Where(file => file == replacedFile || replacedFile.HasSameKey(file)))
                     {
                         linkedFile.RefreshStats(false);
                         linkedFile.CopyFrom(targetFile);
@@ -619,7 +619,7 @@ internal sealed class FileOperationRunner : IDisposable
     {
         // The first IsKept file is the link target for the whole group. Without one, marked files are
         // unmarked and passed over.
-        IFileEntry referenceFile = group.FirstOrDefault((IFileEntry file) => file.IsKept);
+        IFileEntry referenceFile = group.FirstOrDefault(file => file.IsKept);
         foreach (IFileEntry item in group)
         {
             if (item.IsMarked)
@@ -713,7 +713,7 @@ internal sealed class FileOperationRunner : IDisposable
                         FileOperationLogExtensions.AddEntry(request.Completed, FileOperation.SymbolicLink, FilePath.ToText(item.Path), FilePath.ToText(referenceFile.Path));
                         // Every entry sharing the item's key takes the reference's stats and LinkId
                         // and gets IsSymbolicLink set, which BreakLinks reads as a symbolic link.
-                        foreach (IFileEntry linkedFile in group.Where((IFileEntry file) => item.HasSameKey(file)).ToList())
+                        foreach (IFileEntry linkedFile in group.Where(file => item.HasSameKey(file)).ToList())
                         {
                             linkedFile.ResetCache();
                             linkedFile.CopyFrom(referenceFile);
@@ -754,9 +754,9 @@ internal sealed class FileOperationRunner : IDisposable
                         }
                     }
                 }
-                catch (Exception ex2)
+                catch (Exception ex)
                 {
-                    request.Errors.Add(ex2.Message);
+                    request.Errors.Add(ex.Message);
                 }
             }
         }
@@ -766,18 +766,18 @@ internal sealed class FileOperationRunner : IDisposable
     {
         AppLog.TraceMessage(ResourceLookup.GetString(1011));
         List<Candidate> groups = request.Groups;
-        int total = EnumerableExtensions.FlattenLists<IFileEntry>(groups).Count((IFileEntry file) => file.IsMarked);
+        int total = EnumerableExtensions.FlattenLists<IFileEntry>(groups).Count(file => file.IsMarked);
         Progress.Count = total;
         Progress.Timing.Reset();
         float increment = 100f / (float)total;
         int degree = request.FileScanner.Profile.ActiveThreads;
         // Groups with any file whose parent has GetRoot().IsSolidState run in parallel when degree > 1. The
         // others run one by one afterwards.
-        List<Candidate> parallelGroups = groups.Where((Candidate candidate) =>
+        List<Candidate> parallelGroups = groups.Where(candidate =>
         {
             if (degree > 1)
             {
-                return candidate.Any((IFileEntry file) => file.Folder.GetRoot().IsSolidState);
+                return candidate.Any(file => file.Folder.GetRoot().IsSolidState);
             }
             return false;
         }).ToList();
@@ -785,11 +785,11 @@ internal sealed class FileOperationRunner : IDisposable
         try
         {
             ParallelScope.BeginOperation();
-            ParallelOptions op = new ParallelOptions
+            ParallelOptions options = new ParallelOptions
             {
                 MaxDegreeOfParallelism = degree
             };
-            Parallel.ForEach(parallelGroups, op, delegate (Candidate candidate, ParallelLoopState loopState)
+            Parallel.ForEach(parallelGroups, options, delegate (Candidate candidate, ParallelLoopState loopState)
             {
                 if (Progress.Completed)
                 {
@@ -899,21 +899,21 @@ internal sealed class FileOperationRunner : IDisposable
 
                 // Gathered before the reset on the next line, so the match uses the state from
                 // before the link was broken.
-                List<IFileEntry> replacedFiles = group.Where((IFileEntry other) => !MiscExtensions.IsSameReference(file, other) && other.IsLinkedTo(file)).ToList();
+                List<IFileEntry> replacedFiles = group.Where(other => !MiscExtensions.IsSameReference(file, other) && other.IsLinkedTo(file)).ToList();
                 file.ResetCache();
-                foreach (IFileEntry linkedFile in group.Where((IFileEntry other) => file.HasSameKey(other)))
+                foreach (IFileEntry linkedFile in group.Where(other => file.HasSameKey(other)))
                 {
                     linkedFile.RefreshStats(false);
                     linkedFile.CopyFrom(file);
                     linkedFile.IsMarked = false;
                 }
-                FileOperation key = FileOperation.BreakHardLink;
+                FileOperation operation = FileOperation.BreakHardLink;
                 if (file.IsSymbolicLink)
                 {
-                    key = FileOperation.BreakSymbolicLink;
+                    operation = FileOperation.BreakSymbolicLink;
                 }
 
-                FileOperationLogExtensions.AddEntry(request.Completed, key, FilePath.ToText(file.Path));
+                FileOperationLogExtensions.AddEntry(request.Completed, operation, FilePath.ToText(file.Path));
                 if (attributesChanged)
                 {
                     FileAttributeHelper.SetAttributes(path, fileAttributes);
@@ -971,7 +971,7 @@ internal sealed class FileOperationRunner : IDisposable
         AppLog.TraceMessage(ResourceLookup.GetString(1018));
         // Returning Cancel stops the running copy once the operation is cancelled, and Continue lets it go
         // on. Level is the percentage of the current file, so 750 of 3000 bytes gives 25.
-        ArchiveReader.MoveProgressCallback procedure = delegate (long total, long transferred, long streamSize, long streamTransferred, uint streamNumber, ArchiveReader.MoveProgressReason reason, nint sourceHandle, nint destinationHandle, nint data)
+        ArchiveReader.MoveProgressCallback progressCallback = delegate (long total, long transferred, long streamSize, long streamTransferred, uint streamNumber, ArchiveReader.MoveProgressReason reason, nint sourceHandle, nint destinationHandle, nint data)
         {
             if (Progress.Completed)
             {
@@ -1036,7 +1036,7 @@ internal sealed class FileOperationRunner : IDisposable
                         Progress.SetMessageArgs(StringTable.Message050, sourcePath, targetPath, null, null);
                         request.Statistics.HandledFiles.Increment();
                         AppLog.TraceFormat(ResourceLookup.GetString(1021), sourcePath, targetPath);
-                        if (!ArchiveReader.MoveWithProgress(sourcePath, targetPath, procedure, IntPtr.Zero, ArchiveReader.MoveOptions.CopyAllowed))
+                        if (!ArchiveReader.MoveWithProgress(sourcePath, targetPath, progressCallback, IntPtr.Zero, ArchiveReader.MoveOptions.CopyAllowed))
                         {
                             string errorText = ArchiveReader.GetErrorText(Marshal.GetLastWin32Error()).Trim();
                             errorText = StringExtensions.FormatWith(StringTable.Message052, errorText, file, targetPath);
@@ -1050,7 +1050,7 @@ internal sealed class FileOperationRunner : IDisposable
                             request.Statistics.MovedFiles.Increment();
                             // One DirectoryNode is built per target folder and shared by every
                             // file moved there.
-                            DirectoryNode node = directoryCache.GetOrAdd(targetDirectory, (string directoryPath) => DirectoryTree.Instance.GetOrAddDirectory(directoryPath));
+                            DirectoryNode node = directoryCache.GetOrAdd(targetDirectory, directoryPath => DirectoryTree.Instance.GetOrAddDirectory(directoryPath));
                             file.Folder = node;
                             file.Name = FilePath.GetLastSegment(targetPath);
                             file.IsMarked = false;
@@ -1107,7 +1107,7 @@ internal sealed class FileOperationRunner : IDisposable
     public void OverwriteGroupFiles(List<Candidate> groups, bool checkExtensions, bool useExternalTool, ScanEngine settings, FileOperationLog completed, UsageSummary statistics)
     {
         AppLog.TraceMessage(ResourceLookup.GetString(1024));
-        int total = EnumerableExtensions.FlattenLists<IFileEntry>(groups).Count((IFileEntry file) => file.IsMarked);
+        int total = EnumerableExtensions.FlattenLists<IFileEntry>(groups).Count(file => file.IsMarked);
         Progress.Count = total;
         Progress.Timing.Reset();
         float progressStep = 100f / (float)total;
@@ -1131,20 +1131,20 @@ internal sealed class FileOperationRunner : IDisposable
         {
             object syncLock = new object();
             ParallelScope.BeginOperation();
-            List<Candidate> pendingGroups = groups.Where((Candidate candidate) => candidate.Any((IFileEntry file) => file.IsMarked && !file.StatsLoaded)).ToList();
-            bool hasParallelDrive = EnumerableExtensions.FlattenLists<IFileEntry>(pendingGroups).Any((IFileEntry file) => file.VolumeNode.IsSolidState);
+            List<Candidate> pendingGroups = groups.Where(candidate => candidate.Any(file => file.IsMarked && !file.StatsLoaded)).ToList();
+            bool hasParallelDrive = EnumerableExtensions.FlattenLists<IFileEntry>(pendingGroups).Any(file => file.VolumeNode.IsSolidState);
             int degree = settings.Profile.ActiveThreads;
             // More than one thread is used only when at least one pending file has VolumeNode.IsSolidState.
             // Otherwise the degree is 1 and the lock is never taken.
             degree = hasParallelDrive ? degree : 1;
-            ParallelOptions op = new ParallelOptions
+            ParallelOptions options = new ParallelOptions
             {
                 MaxDegreeOfParallelism = degree
             };
-            Parallel.ForEach(pendingGroups, op, delegate (Candidate candidate, ParallelLoopState loopState)
+            Parallel.ForEach(pendingGroups, options, delegate (Candidate candidate, ParallelLoopState loopState)
             {
                 // Entries with StatsLoaded or IsInArchive are never compressed here.
-                foreach (IFileEntry file in candidate.Where((IFileEntry entry) => entry.IsMarked && !entry.StatsLoaded && !entry.IsInArchive))
+                foreach (IFileEntry file in candidate.Where(entry => entry.IsMarked && !entry.StatsLoaded && !entry.IsInArchive))
                 {
                     if (Progress.Completed)
                     {
@@ -1169,7 +1169,7 @@ internal sealed class FileOperationRunner : IDisposable
                         Progress.AddThreadMessage(path, null, null, null, null);
                         if (checkExtensions)
                         {
-                            bool skip = file.ContentLength <= clusterSize || extensions.Any((string extension) => path.EndsWith(extension, StringComparison.OrdinalIgnoreCase));
+                            bool skip = file.ContentLength <= clusterSize || extensions.Any(extension => path.EndsWith(extension, StringComparison.OrdinalIgnoreCase));
                             if (!skip)
                             {
                                 // A null estimate stays null after * 100, and null >= HistoryLimit
@@ -1202,8 +1202,8 @@ internal sealed class FileOperationRunner : IDisposable
                             try
                             {
                                 string arguments = ResourceLookup.GetString(2093);
-                                string entryType = file.Extension;
-                                if (entryType == ResourceLookup.GetString(186) || entryType == ResourceLookup.GetString(69))
+                                string fileExtension = file.Extension;
+                                if (fileExtension == ResourceLookup.GetString(186) || fileExtension == ResourceLookup.GetString(69))
                                 {
                                     arguments = ResourceLookup.GetString(2094);
                                 }
@@ -1245,9 +1245,9 @@ internal sealed class FileOperationRunner : IDisposable
                                 AppLog.Info(string.Format(ResourceLookup.GetString(2098), process?.ExitCode));
                                 AppLog.TraceFormat(ResourceLookup.GetString(264), output);
                             }
-                            catch (Exception ex2)
+                            catch (Exception ex)
                             {
-                                AppLog.LogError(ex2, ResourceLookup.GetString(2095));
+                                AppLog.LogError(ex, ResourceLookup.GetString(2095));
                             }
                         }
                         if (compressed)
@@ -1266,7 +1266,7 @@ internal sealed class FileOperationRunner : IDisposable
 
                             if (file.LinkId > 0)
                             {
-                                foreach (IFileEntry linkedFile in candidate.Where((IFileEntry other) => other.LinkId == file.LinkId))
+                                foreach (IFileEntry linkedFile in candidate.Where(other => other.LinkId == file.LinkId))
                                 {
                                     linkedFile.RefreshStats(true);
                                     linkedFile.IsMarked = false;
@@ -1372,28 +1372,28 @@ internal sealed class FileOperationRunner : IDisposable
             parents.Clear();
             keptDirectories.Clear();
             IEnumerable<string> result = paths;
-            foreach (IGrouping<string, string> item in paths.GroupBy((string path) => FilePath.GetParentPath(path, true)))
+            foreach (IGrouping<string, string> item in paths.GroupBy(path => FilePath.GetParentPath(path, true)))
             {
-                string key = item.Key;
+                string directory = item.Key;
                 // Parents for which IsMountPoint holds are never collapsed into.
-                if (ArchiveReader.IsMountPoint(key))
+                if (ArchiveReader.IsMountPoint(directory))
                 {
                     continue;
                 }
                 List<string> children = item.ToList();
-                if (EnumerableExtensions.IsNullOrEmpty(DirectoryHelper.GetEntries(key).Except(children, StringComparer.OrdinalIgnoreCase)))
+                if (EnumerableExtensions.IsNullOrEmpty(DirectoryHelper.GetEntries(directory).Except(children, StringComparer.OrdinalIgnoreCase)))
                 {
                     result = result.Except(children);
-                    result = EnumerableExtensions.AppendItem(result, key);
-                    string parent = FilePath.GetParentPath(key, true);
-                    if (parent != key)
+                    result = EnumerableExtensions.AppendItem(result, directory);
+                    string parent = FilePath.GetParentPath(directory, true);
+                    if (parent != directory)
                     {
                         parents.Add(parent);
                     }
                 }
                 else
                 {
-                    keptDirectories.Add(key);
+                    keptDirectories.Add(directory);
                 }
             }
             // result remains the same object when nothing collapsed, which ends the loop.
@@ -1511,9 +1511,9 @@ internal sealed class FileOperationRunner : IDisposable
                     // The next chunk is read on a worker while the current one is compressed. Its
                     // Result is awaited before the loop goes on, so at most one read is in flight
                     // and the lock in ReadChunkAsync only pairs Position with the read.
-                    Task<byte[]> task = ReadChunkAsync(fileStream, fileOffset + start + 32768, 32768);
+                    Task<byte[]> nextChunk = ReadChunkAsync(fileStream, fileOffset + start + 32768, 32768);
                     compressedLength += GetCompressedLength(chunk, 32768);
-                    chunk = task.Result;
+                    chunk = nextChunk.Result;
                     totalRead += 32768;
                 }
                 compressedLength += GetCompressedLength(chunk, 32768);
@@ -1576,8 +1576,7 @@ internal sealed class FileOperationRunner : IDisposable
 
     private static void RefreshGroup(IList<IFileEntry> files, uint groupId)
     {
-        uint id = groupId;
-        foreach (IFileEntry item in files.Where((IFileEntry file) => file.LinkId == id))
+        foreach (IFileEntry item in files.Where(file => file.LinkId == groupId))
         {
             item.RefreshStats(true);
         }

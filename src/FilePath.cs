@@ -124,8 +124,8 @@ internal readonly struct FilePath : IComparable
 		if(path.Length >= 260)
 		{
 			path = ArchiveReader.RemoveInvalidPathChars(path);
-			int lastIndexOfAny = path.LastIndexOfAny(FilePath.SeparatorChars, 259);
-			path = path.Substring(0, lastIndexOfAny);
+			int separatorIndex = path.LastIndexOfAny(FilePath.SeparatorChars, 259);
+			path = path.Substring(0, separatorIndex);
 		}
 
 		// For this prefix the root runs up to and including the next backslash.
@@ -166,21 +166,21 @@ internal readonly struct FilePath : IComparable
 				return path;
 		}
 
-		int length = path.LastIndexOfAny(FilePath.SeparatorChars, Math.Max(0, path.Length - 1 - 1));
-		int num = includeSeparator ? length + 1 : length;
+		int separatorIndex = path.LastIndexOfAny(FilePath.SeparatorChars, Math.Max(0, path.Length - 1 - 1));
+		int parentLength = includeSeparator ? separatorIndex + 1 : separatorIndex;
 		// The result is never shorter than the root. A relative name with no separator, such as
 		// "abc", gives "".
-		if(num > root.Length)
-			return path.Substring(0, num);
+		if(parentLength > root.Length)
+			return path.Substring(0, parentLength);
 
 		return root;
 	}
 
 	public static string ReplaceInvalidChars(string path, char replacement)
 	{
-		foreach(char anyOf in System.IO.Path.GetInvalidPathChars())
-			if(path.IndexOf(anyOf) >= 0)
-				path = path.Replace(anyOf, replacement);
+		foreach(char invalidChar in System.IO.Path.GetInvalidPathChars())
+			if(path.IndexOf(invalidChar) >= 0)
+				path = path.Replace(invalidChar, replacement);
 
 		return path;
 	}
@@ -192,11 +192,11 @@ internal readonly struct FilePath : IComparable
 
 		// The search includes the last character, so a trailing separator gives an empty segment:
 		// "C:\a\" gives "".
-		int lastIndexOfAny = path.LastIndexOfAny(FilePath.SeparatorChars, path.Length - 1);
-		if(lastIndexOfAny < 0)
+		int separatorIndex = path.LastIndexOfAny(FilePath.SeparatorChars, path.Length - 1);
+		if(separatorIndex < 0)
 			return path;
 
-		return path.Substring(lastIndexOfAny + 1);
+		return path.Substring(separatorIndex + 1);
 	}
 
 	public static string EnsureTrailingSeparator(string path)

@@ -314,13 +314,11 @@ internal sealed class IndexFileSerializer
             // a candidate, including groups of one.
             foreach (var group in entries.Where(item => item.HasMetadata).ToLookup(item => item.ShaHash))
             {
-                var shaCandidate = new Candidate(group, null);
-                index.Add(shaCandidate);
+                index.Add(new Candidate(group, null));
             }
             foreach (var group in entries.Where(item => !item.HasMetadata).ToLookup(item => item.QuickHash))
             {
-                var hashCandidate = new Candidate(group, null);
-                index.Add(hashCandidate);
+                index.Add(new Candidate(group, null));
             }
             AppLog.TraceFormat(ResourceLookup.GetString(35), index.Count);
         }
@@ -345,7 +343,7 @@ internal sealed class IndexFileSerializer
     /// Missing, non-hex or out-of-range text yields the default value. Parsing uses the current
     /// culture.
     /// </summary>
-    public static int GetHexInt(XmlAttribute? attribute, int defaultValue) => !int.TryParse(attribute?.Value ?? string.Empty, System.Globalization.NumberStyles.HexNumber, null, out var num) ? defaultValue : num;
+    public static int GetHexInt(XmlAttribute? attribute, int defaultValue) => !int.TryParse(attribute?.Value ?? string.Empty, System.Globalization.NumberStyles.HexNumber, null, out var value) ? defaultValue : value;
 
-    public static long GetHexLong(XmlAttribute? attribute, long defaultValue) => !long.TryParse(attribute?.Value ?? string.Empty, System.Globalization.NumberStyles.HexNumber, null, out var num) ? defaultValue : num;
+    public static long GetHexLong(XmlAttribute? attribute, long defaultValue) => !long.TryParse(attribute?.Value ?? string.Empty, System.Globalization.NumberStyles.HexNumber, null, out var value) ? defaultValue : value;
 }

@@ -60,11 +60,11 @@ internal static class PathResolver
         }
         else
         {
-            var text = FilePath.ToText(path);
+            var pathText = FilePath.ToText(path);
             // Drive roots are three characters long, such as "X:\". The first matching mapping
             // with the lookup 99 prefix gives the target without that prefix. Without a match, the
             // root is kept.
-            if (path.Length == 3 && text[1] == ':')
+            if (path.Length == 3 && pathText[1] == ':')
             {
                 // Read once into a local, so a ClearCache on another thread cannot empty it mid-loop.
                 var mappings = driveMappings ??= ArchiveReader.GetDosDeviceMappings();
@@ -72,7 +72,7 @@ internal static class PathResolver
                 resolved = FilePath.ToText(path);
                 foreach (var mapping in mappings)
                 {
-                    if (text.StartsWith(mapping.Item1, StringComparison.OrdinalIgnoreCase) &&
+                    if (pathText.StartsWith(mapping.Item1, StringComparison.OrdinalIgnoreCase) &&
                         mapping.Item2.StartsWith(ResourceLookup.GetString(99), StringComparison.Ordinal))
                     {
                         resolved = mapping.Item2.Substring(ResourceLookup.GetString(99).Length);
