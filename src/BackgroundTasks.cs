@@ -21,23 +21,23 @@ internal static class BackgroundTasks
 		// Only a faulted task reaches the continuation, which runs on the caller's synchronization
 		// context, so this must be called on the UI thread; without a context
 		// FromCurrentSynchronizationContext throws.
-		return Task.Factory.StartNew(action).ContinueWith(delegate (Task a)
+		return Task.Factory.StartNew(action).ContinueWith(delegate (Task task)
 		{
-			AggregateException exception = a.Exception;
+			AggregateException exception = task.Exception;
 			if (exception != null)
 			{
 				AppLog.LogError(exception, ResourceLookup.GetString(1125));
-				foreach (Exception exception2 in exception.InnerExceptions)
+				foreach (Exception inner in exception.InnerExceptions)
 				{
 					// If showing one message fails, the failure is logged and the remaining
 					// messages are still shown.
 					try
 					{
-						FormStyler.Instance?.ShowMessage(exception2.Message);
+						FormStyler.Instance?.ShowMessage(inner.Message);
 					}
-					catch (Exception exception3)
+					catch (Exception showError)
 					{
-						AppLog.LogError(exception3, ResourceLookup.GetString(1125));
+						AppLog.LogError(showError, ResourceLookup.GetString(1125));
 					}
 				}
 			}

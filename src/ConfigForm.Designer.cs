@@ -39,7 +39,7 @@ partial class ConfigForm
         this.clearMainToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
         this.manualToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
         this.panel1 = new System.Windows.Forms.Panel();
-        this.timer1 = new System.Windows.Forms.Timer(this.components);
+        this.pauseTimer = new System.Windows.Forms.Timer(this.components);
         this.tools_contextMenuStrip.SuspendLayout();
         this.tableLayoutPanel1.SuspendLayout();
         ((System.ComponentModel.ISupportInitialize)(this.splitContainer1)).BeginInit();
@@ -76,7 +76,7 @@ partial class ConfigForm
         this.inputFieldToolTip.SetToolTip(this.hideOkCheckBox, "Save time by not displaying the results of images determined to be non-duplicates " +
     "when viewing duplicates.");
         this.hideOkCheckBox.UseVisualStyleBackColor = true;
-        this.hideOkCheckBox.CheckedChanged += new System.EventHandler((object sender, EventArgs e) =>
+        this.hideOkCheckBox.CheckedChanged += new System.EventHandler((sender, e) =>
         {
             if (mainModel == null)
             {
@@ -115,7 +115,7 @@ partial class ConfigForm
         this.inputFieldToolTip.SetToolTip(this.menuButton, "context menu");
         this.menuButton.UseVisualStyleBackColor = true;
         this.menuButton.Visible = false;
-        this.menuButton.Click += new System.EventHandler((object sender, EventArgs e) =>
+        this.menuButton.Click += new System.EventHandler((sender, e) =>
         {
             if (menuButton.Parent == null)
             {
@@ -136,7 +136,7 @@ partial class ConfigForm
         this.prefixLinesToolStripMenuItem});
         this.tools_contextMenuStrip.Name = "tools_contextMenuStrip";
         this.tools_contextMenuStrip.Size = new System.Drawing.Size(206, 114);
-        this.tools_contextMenuStrip.Opening += new System.ComponentModel.CancelEventHandler((object sender, CancelEventArgs e) =>
+        this.tools_contextMenuStrip.Opening += new System.ComponentModel.CancelEventHandler((sender, e) =>
         {
             foreach (var item in tools_contextMenuStrip.Items.OfType<ToolStripItem>())
             {
@@ -158,7 +158,7 @@ partial class ConfigForm
         this.runSelectionToolStripMenuItem.Size = new System.Drawing.Size(205, 22);
         this.runSelectionToolStripMenuItem.Text = "Cancel";
         this.runSelectionToolStripMenuItem.Visible = false;
-        this.runSelectionToolStripMenuItem.Click += new System.EventHandler((object sender, EventArgs e) =>
+        this.runSelectionToolStripMenuItem.Click += new System.EventHandler((sender, e) =>
         {
             if (mainModel == null)
             {
@@ -188,7 +188,7 @@ partial class ConfigForm
         this.prefixLinesToolStripMenuItem.Tag = "";
         this.prefixLinesToolStripMenuItem.Text = "ahead slash chars";
         this.prefixLinesToolStripMenuItem.Visible = false;
-        this.prefixLinesToolStripMenuItem.Click += new System.EventHandler((object sender, EventArgs e) =>
+        this.prefixLinesToolStripMenuItem.Click += new System.EventHandler((sender, e) =>
         {
             var oldText = inputTextBox.Text;
             var start = inputTextBox.SelectionStart;
@@ -302,7 +302,7 @@ partial class ConfigForm
         this.helpToolStripMenuItem.Size = new System.Drawing.Size(108, 19);
         this.helpToolStripMenuItem.Tag = LangResKeys.help;
         this.helpToolStripMenuItem.Text = "HELP ABOUT ↓";
-        this.helpToolStripMenuItem.DropDownOpening += new System.EventHandler((object sender, EventArgs e) =>
+        this.helpToolStripMenuItem.DropDownOpening += new System.EventHandler((sender, e) =>
         {
             if (helpToolStripMenuItem.DropDownItems.Count == 0)
             {
@@ -323,12 +323,12 @@ partial class ConfigForm
         this.manualToolStripMenuItem.Name = "manualToolStripMenuItem";
         this.manualToolStripMenuItem.Size = new System.Drawing.Size(24, 19);
         this.manualToolStripMenuItem.Text = "?";
-        this.manualToolStripMenuItem.Click += new System.EventHandler((object sender, EventArgs e) =>
+        this.manualToolStripMenuItem.Click += new System.EventHandler((sender, e) =>
         {
             try
             {
                 // open user manual about command
-                var locals = new[]
+                var locales = new[]
                 {
                     Localizer.LanguageCode,
                     System.Globalization.CultureInfo.CurrentCulture.Name
@@ -344,7 +344,7 @@ partial class ConfigForm
 
                 var formatString = ResourceLookup.GetString(1927);
 
-                foreach (var locale in locals)
+                foreach (var locale in locales)
                 {
                     try
                     {
@@ -385,9 +385,9 @@ partial class ConfigForm
 
                 ArchiveReader.Open(copiedManualFilePath);
             }
-            catch (Exception e2)
+            catch (Exception ex)
             {
-                AppLog.LogError(e2.Message);
+                AppLog.LogError(ex.Message);
             }
         });
         // 
@@ -401,12 +401,12 @@ partial class ConfigForm
         this.panel1.Size = new System.Drawing.Size(365, 461);
         this.panel1.TabIndex = 1;
         // 
-        // timer1
+        // pauseTimer
         //
-        this.timer1.Interval = 500;
-        this.timer1.Tick += new System.EventHandler((object sender, EventArgs e) =>
+        this.pauseTimer.Interval = 500;
+        this.pauseTimer.Tick += new System.EventHandler((sender, e) =>
         {
-            timer1.Stop();
+            pauseTimer.Stop();
             OnInputPaused();
         });
 
@@ -426,7 +426,7 @@ partial class ConfigForm
         this.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
         this.Tag = LangResKeys.controller;
         this.Text = "Controller";
-        this.FormClosing += new System.Windows.Forms.FormClosingEventHandler((object sender, FormClosingEventArgs e) =>
+        this.FormClosing += new System.Windows.Forms.FormClosingEventHandler((sender, e) =>
         {
             if (e.CloseReason == CloseReason.UserClosing)
             {
@@ -435,7 +435,7 @@ partial class ConfigForm
             this.Visible = false;
         });
 
-        this.VisibleChanged += new System.EventHandler((object sender, EventArgs e) =>
+        this.VisibleChanged += new System.EventHandler((sender, e) =>
         {
             if (this.Visible == false)
             {
@@ -489,5 +489,5 @@ partial class ConfigForm
     ToolStripMenuItem clearMainToolStripMenuItem;
     Panel panel1;
     ToolStripMenuItem manualToolStripMenuItem;
-    Timer timer1;
+    Timer pauseTimer;
 }

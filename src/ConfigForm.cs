@@ -104,12 +104,12 @@ internal partial class ConfigForm : Form, ILocalizable
     /// </summary>
     public void ApplyLanguage(Dictionary<string, string> langTexts)
     {
-        foreach (var comp in GetComps())
+        foreach (var control in GetLocalizableControls())
         {
-            var text = Localizer.GetLangText(langTexts, comp.Tag as string);
+            var text = Localizer.GetLangText(langTexts, control.Tag as string);
             if (StringExtensions.HasValue(text))
             {
-                comp.Text = text;
+                control.Text = text;
             }
         }
 
@@ -138,28 +138,28 @@ internal partial class ConfigForm : Form, ILocalizable
     /// Writes the Tag and current Text of the same controls and menu items that ApplyLanguage
     /// reads.
     /// </summary>
-    public void SaveState(StringTableLogWriter langTexts)
+    public void SaveState(StringTableLogWriter writer)
     {
-        foreach (var comp in GetComps())
+        foreach (var control in GetLocalizableControls())
         {
-            langTexts.WriteEntry(comp.Tag as string, comp.Text);
+            writer.WriteEntry(control.Tag as string, control.Text);
         }
 
         for (var itemIndex = 0; itemIndex < mainMenuStrip.Items.Count; itemIndex++)
         {
-            langTexts.WriteEntry(mainMenuStrip.Items[itemIndex].Tag as string, mainMenuStrip.Items[itemIndex].Text);
+            writer.WriteEntry(mainMenuStrip.Items[itemIndex].Tag as string, mainMenuStrip.Items[itemIndex].Text);
         }
 
         for (var itemIndex = 0; itemIndex < tools_contextMenuStrip.Items.Count; itemIndex++)
         {
-            langTexts.WriteEntry(tools_contextMenuStrip.Items[itemIndex].Tag as string, tools_contextMenuStrip.Items[itemIndex].Text);
+            writer.WriteEntry(tools_contextMenuStrip.Items[itemIndex].Tag as string, tools_contextMenuStrip.Items[itemIndex].Text);
         }
     }
 
     /// <summary>
     /// Only these controls carry language keys in Tag; menu items are handled separately.
     /// </summary>
-    private Control[] GetComps()
+    private Control[] GetLocalizableControls()
     {
         return new Control[]
         {
@@ -170,7 +170,7 @@ internal partial class ConfigForm : Form, ILocalizable
     }
 
     /// <summary>
-    /// Each non-blank edit restarts timer1 (500 ms interval), so OnInputPaused runs only after half
+    /// Each non-blank edit restarts pauseTimer (500 ms interval), so OnInputPaused runs only after half
     /// a second with no typing. Blank text leaves the run button and clear item disabled and does
     /// not restart the timer.
     /// </summary>
@@ -183,8 +183,8 @@ internal partial class ConfigForm : Form, ILocalizable
 
         if (isNullOrWhiteSpace == false)
         {
-            timer1.Stop();
-            timer1.Start();
+            pauseTimer.Stop();
+            pauseTimer.Start();
         }
     }
 

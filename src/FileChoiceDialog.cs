@@ -99,9 +99,9 @@ internal sealed class FileChoiceDialog : Form, ILocalizable
     {
         foreach (var c in GetLocalizableControls())
         {
-            var s = Localizer.GetText(texts, c.Tag as string, null, null);
-            if (StringExtensions.HasValue(s))
-                c.Text = s;
+            var translation = Localizer.GetText(texts, c.Tag as string, null, null);
+            if (StringExtensions.HasValue(translation))
+                c.Text = translation;
         }
     }
 

@@ -193,7 +193,7 @@ internal sealed partial class FileMetadata : MediaInfoBase
                 {
                     // When lengths tie, the first segment found wins, because OrderByDescending is
                     // stable.
-                    var mainJpeg = segments.OrderByDescending(p => p.Length)
+                    var mainJpeg = segments.OrderByDescending(segment => segment.Length)
                         .First();
                     if (mainJpeg.Length > FileInfo.ContentLength / 2)
                     {
@@ -215,15 +215,15 @@ internal sealed partial class FileMetadata : MediaInfoBase
         if (mediaFileTag is null)
             return string.Empty;
 
-        if (mediaFileTag is CombinedTag ct)
+        if (mediaFileTag is CombinedTag combinedTag)
         {
-            if (ct.Tags.Length == 0)
+            if (combinedTag.Tags.Length == 0)
                 return string.Empty;
 
-            if (ct.Tags is [var singleTag])
+            if (combinedTag.Tags is [var singleTag])
                 return GetTagText(singleTag);
             var sb = new StringBuilder();
-            foreach (Tag tag in ct.Tags)
+            foreach (Tag tag in combinedTag.Tags)
             {
                 string tagData = GetTagText(tag);
                 if (tagData.HasValue())
@@ -239,10 +239,9 @@ internal sealed partial class FileMetadata : MediaInfoBase
             return sb.ToString().TrimEnd([]);
         }
 
-        if (mediaFileTag is CombinedImageTag cit)
+        if (mediaFileTag is CombinedImageTag combinedImageTag)
         {
-            var sb = new StringBuilder();
-            return GetMediaFileColumnData(cit, sb).ToString().TrimEnd([]);
+            return GetMediaFileColumnData(combinedImageTag, new StringBuilder()).ToString().TrimEnd([]);
         }
 
         return GetMediaFileColumnData(mediaFileTag);
@@ -290,11 +289,11 @@ internal sealed partial class FileMetadata : MediaInfoBase
         // formatting ignores unused arguments.
         if (mediaFileTag.Track > 0)
         {
-            string tmp1 = StringTable.Message140 + ResourceLookup.GetString(1373);
+            string trackFormat = StringTable.Message140 + ResourceLookup.GetString(1373);
             if (mediaFileTag.TrackCount > 0)
-                tmp1 += ResourceLookup.GetString(1374);
+                trackFormat += ResourceLookup.GetString(1374);
 
-            sb.AppendFormatLineWithProvider(ci, tmp1, new object[] { mediaFileTag.Track, mediaFileTag.TrackCount });
+            sb.AppendFormatLineWithProvider(ci, trackFormat, new object[] { mediaFileTag.Track, mediaFileTag.TrackCount });
         }
 
         if (mediaFileTag.Copyright.HasValue())
@@ -305,8 +304,7 @@ internal sealed partial class FileMetadata : MediaInfoBase
             var mediaFileTagInfo = mediaFileTag.TagTypes.ToString();
             if (mediaFileTag.TagTypes == TagTypes.Apple)
                 mediaFileTagInfo = ResourceLookup.GetString(1375) + mediaFileTagInfo;
-            string str = StringTable.Message141 + " " + mediaFileTagInfo + Environment.NewLine;
-            sb.Insert(0, str);
+            sb.Insert(0, StringTable.Message141 + " " + mediaFileTagInfo + Environment.NewLine);
         }
 
         return sb.ToString().TrimEnd([]);

@@ -46,11 +46,11 @@ internal sealed partial class HotkeyPickerForm : Form, ILocalizable {
         // input lists every item.
         var input = findTextBox.Text.Trim().ToLower();
         var terms = input.Split(' ');
-        var terms2 = input.Replace(" ", string.Empty);
-        var items = hotkeyList.Select(x => (key: x.Caption, value: x.Caption.Split(' '), x)).Where(
-            x => StringExtensions.ContainsIgnoreCase(x.key, input) ||
-                StringExtensions.ContainsIgnoreCase(x.key, terms2) ||
-                (terms.All(i => x.value.Any(c => c.StartsWith(i, System.StringComparison.OrdinalIgnoreCase)))));
+        var inputWithoutSpaces = input.Replace(" ", string.Empty);
+        var items = hotkeyList.Select(x => (caption: x.Caption, words: x.Caption.Split(' '), x)).Where(
+            x => StringExtensions.ContainsIgnoreCase(x.caption, input) ||
+                StringExtensions.ContainsIgnoreCase(x.caption, inputWithoutSpaces) ||
+                (terms.All(term => x.words.Any(word => word.StartsWith(term, System.StringComparison.OrdinalIgnoreCase)))));
         typeList.Items.AddRange(items.Select(i => (object) i.x).ToArray());
     }
 

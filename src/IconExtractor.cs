@@ -39,8 +39,7 @@ internal static class IconExtractor
 				return null;
 
 			// The check is repeated inside the lock so only one thread builds the fallback icon.
-			object obj = IconExtractor.syncRoot;
-			lock(obj)
+			lock(IconExtractor.syncRoot)
 			{
 				if(IconExtractor.fallbackIcon != null)
 				{
@@ -53,8 +52,7 @@ internal static class IconExtractor
 						// The fallback is the icon of a fresh, empty temp folder. The folder is
 						// deleted afterwards, and the icon is kept even if the delete throws.
 						FilePath tempDirectory = FilePath.GetTempDirectory();
-						Guid guid = Guid.NewGuid();
-						FilePath path = tempDirectory.Combine(guid.ToString());
+						FilePath path = tempDirectory.Combine(Guid.NewGuid().ToString());
 						System.IO.Directory.CreateDirectory(FilePath.ToText(path));
 						IconExtractor.fallbackIcon = IconExtractor.LoadIcon(FilePath.ToText(path), out var _, false);
 						System.IO.Directory.Delete(FilePath.ToText(path));
@@ -93,8 +91,7 @@ internal static class IconExtractor
 
 	public static Icon GetIcon(string filePath, bool uncached = false)
 	{
-		int omitIconIndex;
-		return IconExtractor.LoadIcon(filePath, out omitIconIndex, uncached);
+		return IconExtractor.LoadIcon(filePath, out _, uncached);
 	}
 
 	public static Icon LoadIcon(string filePath, out int iconIndex, bool uncached = false)

@@ -66,10 +66,10 @@ internal sealed class ImagePreviewForm : Form
   public void ShowPreview(IFileEntry item, Point location)
   {
     // Only names ending in a listed extension, case-insensitive, start the delayed show.
-    if (!((IEnumerable<string>) this.imageExtensions).Any<string>(new Func<string, bool>(((ImagePreviewForm.ItemMatcher) new ImagePreviewForm.ItemMatcher()
+    if (!this.imageExtensions.Any<string>(new Func<string, bool>((new ImagePreviewForm.ItemMatcher()
     {
       item = item
-    }).HasImageExtension)) || item.SizeOnDisk > 52428800L)
+    }).HasImageExtension)) || item.SizeOnDisk > MaxFileSize)
       return;
     this.CurrentItem = item;
     this.AnchorPoint = location;
@@ -80,7 +80,7 @@ internal sealed class ImagePreviewForm : Form
   {
     this.showTimer.Enabled = false;
     this.Hide();
-    this.CurrentItem = (IFileEntry) null;
+    this.CurrentItem = null;
   }
 
   public static ImagePreviewForm GetInstance()
@@ -98,9 +98,8 @@ internal sealed class ImagePreviewForm : Form
 
   private Image GetCachedImage(int id)
   {
-    int key = id;
     // An id that is not cached yields a default pair, so the result is null.
-    KeyValuePair<int, Image> entry = this.cache.FirstOrDefault<KeyValuePair<int, Image>>((Func<KeyValuePair<int, Image>, bool>) (i => i.Key == key));
+    KeyValuePair<int, Image> entry = this.cache.FirstOrDefault<KeyValuePair<int, Image>>(pair => pair.Key == id);
     if (entry.Key > 0 && this.cache.Last<KeyValuePair<int, Image>>().Key != entry.Key)
     {
       this.cache.Remove(entry);
@@ -118,12 +117,12 @@ internal sealed class ImagePreviewForm : Form
 
   private void AddToCache(int id, Image image)
   {
-    if (this.cache.Count >= 16)
+    if (this.cache.Count >= CacheCapacity)
     {
-      KeyValuePair<int, Image> keyValuePair = this.cache[0];
+      KeyValuePair<int, Image> evicted = this.cache[0];
       this.cache.RemoveAt(0);
       // The evicted image is disposed here, so no other holder may keep using it.
-      keyValuePair.Value.Dispose();
+      evicted.Value.Dispose();
     }
     this.cache.Add(new KeyValuePair<int, Image>(id, image));
   }
@@ -147,7 +146,7 @@ internal sealed class ImagePreviewForm : Form
   {
     this.pictureBox.Image = image;
     this.Size = this.pictureBox.Image.Size + new Size(this.Padding.Vertical, this.Padding.Horizontal);
-    this.Top = this.AnchorPoint.Y - this.Size.Height - 24;
+    this.Top = this.AnchorPoint.Y - this.Size.Height - Offset;
     this.Left = this.AnchorPoint.X - this.Size.Width / 2;
     // If there is no room above the anchor, the popup moves below it: Top becomes anchor Y + 24.
     if (this.Top < 0)
@@ -165,7 +164,7 @@ internal sealed class ImagePreviewForm : Form
 
   private void InitializeComponent()
   {
-    this.components = (IContainer) new System.ComponentModel.Container();
+    this.components = new System.ComponentModel.Container();
     this.pictureBox = new PictureBox();
     this.showTimer = new Timer(this.components);
     this.borderPanel = new Panel();
@@ -179,15 +178,15 @@ internal sealed class ImagePreviewForm : Form
     this.pictureBox.TabIndex = 0;
     this.pictureBox.TabStop = false;
     this.showTimer.Interval = 500;
-    this.showTimer.Tick += (EventHandler) ((sender, e) =>
+    this.showTimer.Tick += (sender, e) =>
     {
       this.showTimer.Stop();
       if (this.CurrentItem == null)
         return;
       this.ShowItem(this.CurrentItem);
-    });
+    };
     this.borderPanel.BorderStyle = BorderStyle.FixedSingle;
-    this.borderPanel.Controls.Add((Control) this.pictureBox);
+    this.borderPanel.Controls.Add(this.pictureBox);
     this.borderPanel.Dock = DockStyle.Fill;
     this.borderPanel.Location = new Point(0, 0);
     this.borderPanel.Name = ResourceLookup.GetString(1526);
@@ -198,7 +197,7 @@ internal sealed class ImagePreviewForm : Form
     this.BackColor = SystemColors.Info;
     this.ClientSize = new Size(400, 310);
     this.ControlBox = false;
-    this.Controls.Add((Control) this.borderPanel);
+    this.Controls.Add(this.borderPanel);
     this.FormBorderStyle = FormBorderStyle.None;
     this.MaximizeBox = false;
     this.MaximumSize = new Size(410, 310);
@@ -237,28 +236,27 @@ internal sealed class ImagePreviewForm : Form
       {
         // The decoded file is disposed at the end of this block, so only the copied or resized
         // bitmap is kept.
-        using (Image fromFile = Image.FromFile(lease.LocalPath))
+        using (Image original = Image.FromFile(lease.LocalPath))
         {
-          Screen screen = ((IEnumerable<Screen>) Screen.AllScreens).FirstOrDefault<Screen>(new Func<Screen, bool>(this.ContainsAnchor)) ?? Screen.PrimaryScreen;
+          Screen screen = Screen.AllScreens.FirstOrDefault<Screen>(new Func<Screen, bool>(this.ContainsAnchor)) ?? Screen.PrimaryScreen;
           int maxWidth = this.owner.MaximumSize.Width - this.owner.Padding.Horizontal;
           int maxHeight = this.owner.MaximumSize.Height - this.owner.Padding.Vertical;
           if (screen != null)
           {
-            maxWidth = Math.Min(maxWidth, screen.Bounds.Width / 2 - 24);
-            maxHeight = Math.Min(maxHeight, screen.Bounds.Height / 2 - 24);
+            maxWidth = Math.Min(maxWidth, screen.Bounds.Width / 2 - Offset);
+            maxHeight = Math.Min(maxHeight, screen.Bounds.Height / 2 - Offset);
           }
           Image image;
-          if (fromFile.Width > maxWidth || fromFile.Height > maxHeight)
+          if (original.Width > maxWidth || original.Height > maxHeight)
           {
             // Example: 800x600 with limits 410x310 gives a ratio of 0.5125, so the result is
             // 410x307.
-            double ratio = Math.Min((double) maxWidth / (double) fromFile.Width, (double) maxHeight / (double) fromFile.Height);
-            Bitmap bitmap = fromFile.Resize((int) ((double) fromFile.Width * ratio), (int) ((double) fromFile.Height * ratio));
-            image = (Image) bitmap;
+            double ratio = Math.Min((double) maxWidth / (double) original.Width, (double) maxHeight / (double) original.Height);
+            image = original.Resize((int) ((double) original.Width * ratio), (int) ((double) original.Height * ratio));
           }
           else
-            image = (Image) new Bitmap(fromFile);
-          this.owner.BeginInvoke((Delegate) (Action) (() =>
+            image = new Bitmap(original);
+          this.owner.BeginInvoke((Action) (() =>
           {
             // Drops and disposes the result if the pointer moved to another item while loading.
             if (this.item != this.owner.CurrentItem)

@@ -138,9 +138,9 @@ internal sealed partial class LogViewerForm : Form, ILocalizable
 
                 foreach (var item in log.AsList())
                 {
-                    CheckBox? check = ControlByLogRecordSource(item.Operation);
+                    CheckBox? checkBox = ControlByLogRecordSource(item.Operation);
 
-                    if (check != null && check.Checked)
+                    if (checkBox != null && checkBox.Checked)
                     {
                         sb.Append(item.Timestamp.ToLongTimeString());
                         sb.Append(' ');
@@ -179,10 +179,10 @@ internal sealed partial class LogViewerForm : Form, ILocalizable
     {
         // Both menu items share this handler, and the sender picks check or uncheck. Disabled
         // boxes keep their state. Each changed box fires CheckedChanged and redraws.
-        bool state = ReferenceEquals(sender, _checkAllToolStripMenuItem);
+        bool checkAll = ReferenceEquals(sender, _checkAllToolStripMenuItem);
         EnumerableExtensions.ForEachItem(
             _flowLayoutPanel.Controls.OfType<CheckBox>().Where(c => c.Enabled),
-            c => c.Checked = state);
+            c => c.Checked = checkAll);
     }
 
     private void checkbox_CheckedChanged(object? sender, EventArgs e)

@@ -120,10 +120,10 @@ internal sealed class NameEntryDialog : Form, ILocalizable
     {
         foreach (var c in GetLocalizableControls())
         {
-            var s = Localizer.GetText(texts, c.Tag as string, null, null);
+            var translation = Localizer.GetText(texts, c.Tag as string, null, null);
             // An empty or missing translation keeps the designer text.
-            if (StringExtensions.HasValue(s))
-                c.Text = s;
+            if (StringExtensions.HasValue(translation))
+                c.Text = translation;
         }
     }
 

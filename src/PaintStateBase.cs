@@ -4,7 +4,7 @@ internal class PaintStateBase
 {
     public object Target;
 
-    private CellStyle cellStyle;
+    private CellStyle defaultStyle;
 
     private List<CellStyle> rowCellStyles;
 
@@ -16,21 +16,21 @@ internal class PaintStateBase
         set => label = value;
     }
 
-    public PaintStateBase(object obj)
+    public PaintStateBase(object target)
     {
-        Target = obj;
+        Target = target;
     }
 
     /// <summary>
     /// The default style is created lazily and then reused.
     /// </summary>
-    public CellStyle GetOrCreateDefaultStyle() => cellStyle != null ? cellStyle : (cellStyle = new CellStyle());
+    public CellStyle GetOrCreateDefaultStyle() => defaultStyle != null ? defaultStyle : (defaultStyle = new CellStyle());
 
-    public CellStyle GetDefaultStyle() => cellStyle;
+    public CellStyle GetDefaultStyle() => defaultStyle;
 
     public void SetDefaultStyle(CellStyle newCellStyle)
     {
-        cellStyle = newCellStyle;
+        defaultStyle = newCellStyle;
     }
 
     /// <summary>
@@ -63,22 +63,22 @@ internal class PaintStateBase
         CellStyle style = rowCellStyles[row];
         if (style == null && create)
         {
-            style = (rowCellStyles[row] = new CellStyle(cellStyle));
+            style = (rowCellStyles[row] = new CellStyle(defaultStyle));
         }
         // An unset back colour and font are filled from the default on every read. The fore colour
         // is only copied at creation.
-        if (style != null && cellStyle != null)
+        if (style != null && defaultStyle != null)
         {
             if (style.BackColor.IsEmpty)
             {
-                if (!cellStyle.BackColor.IsEmpty)
+                if (!defaultStyle.BackColor.IsEmpty)
                 {
-                    style.BackColor = cellStyle.BackColor;
+                    style.BackColor = defaultStyle.BackColor;
                 }
             }
-            if (style.Font == null && cellStyle.Font != null)
+            if (style.Font == null && defaultStyle.Font != null)
             {
-                style.Font = cellStyle.Font;
+                style.Font = defaultStyle.Font;
             }
         }
         return style;

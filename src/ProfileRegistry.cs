@@ -154,8 +154,7 @@ internal sealed class ProfileRegistry
 
         // Reserved names and the default name resolve to the default profile, so the call below
         // throws for them instead of doing nothing.
-        var selectedProfile = FindProfile(name);
-        RemoveProfile(selectedProfile);
+        RemoveProfile(FindProfile(name));
     }
 
     /// <summary>

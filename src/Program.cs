@@ -108,8 +108,8 @@ internal static class Program
             // and SearchSettings.HasCache is set.
             if (!ArchiveReader.IsAdministrator() && !Debugger.IsAttached && SearchSettings.HasCache)
             {
-                var args2 = string.Join(" ", args.Select(QuoteArgument));
-                var startInfo = new ProcessStartInfo(exeFile, args2) { Verb = ResourceLookup.GetString(56), UseShellExecute = true };
+                var arguments = string.Join(" ", args.Select(QuoteArgument));
+                var startInfo = new ProcessStartInfo(exeFile, arguments) { Verb = ResourceLookup.GetString(56), UseShellExecute = true };
                 try
                 {
                     var proc = Process.Start(startInfo);
@@ -144,7 +144,7 @@ internal static class Program
 
             // The benchmarks run synchronously, before the form is shown, and only when this
             // argument is present (case-insensitive).
-            if (args.Any(t => t.Equals(ResourceLookup.GetString(2078), StringComparison.OrdinalIgnoreCase)))
+            if (args.Any(arg => arg.Equals(ResourceLookup.GetString(2078), StringComparison.OrdinalIgnoreCase)))
             {
                 CodecBenchmark.RunBenchmarks();
                 CodecBenchmark.RunChecksumBenchmark();
@@ -189,15 +189,15 @@ internal static class Program
         catch
         {
             // Windows gets its own message text.
-            var str = string.Format(ResourceLookup.GetString(60), FrameworkDescription, AssemblyVersion) +
+            var message = string.Format(ResourceLookup.GetString(60), FrameworkDescription, AssemblyVersion) +
                       string.Format(ResourceLookup.GetString(61), AssemblyVersion);
             if (Localizer.IsWindowsPlatform())
             {
-                str = string.Format(ResourceLookup.GetString(62), FrameworkDescription, AssemblyVersion) +
+                message = string.Format(ResourceLookup.GetString(62), FrameworkDescription, AssemblyVersion) +
                       string.Format(ResourceLookup.GetString(63), AssemblyVersion);
             }
 
-            MessageBox.Show(str, ResourceLookup.GetString(64), MessageBoxButtons.OK, MessageBoxIcon.Error);
+            MessageBox.Show(message, ResourceLookup.GetString(64), MessageBoxButtons.OK, MessageBoxIcon.Error);
 
             try
             {
@@ -241,13 +241,13 @@ internal static class Program
         if (ex == null)
             return;
         AppLog.LogFatal(ex, additionalInfo + ResourceLookup.GetString(73));
-        var overridingSizeMsg = string.Empty;
+        var gdiCountMsg = string.Empty;
         // For these external errors, the form's GDI object count goes into the report (0 when
         // there is no form), and a full collection is forced.
         if (ex is ExternalException && (ex.HResult == E_FAIL || ex.Message.Contains(ResourceLookup.GetString(74))))
         {
-            var i = FormStyler.Instance?.GetGdiObjectCount();
-            overridingSizeMsg = string.Format(ResourceLookup.GetString(75), i ?? 0);
+            var gdiObjectCount = FormStyler.Instance?.GetGdiObjectCount();
+            gdiCountMsg = string.Format(ResourceLookup.GetString(75), gdiObjectCount ?? 0);
             GC.Collect();
         }
 
@@ -282,8 +282,8 @@ internal static class Program
                           + string.Format(ResourceLookup.GetString(80), dotNetVersion, FrameworkDescription)
                           + string.Format(ResourceLookup.GetString(81), systemVersion, HardwareId)
                           + ResourceLookup.GetString(82) + additionalInfo;
-            if (overridingSizeMsg.Length > 0)
-                msgBody += "\n" + overridingSizeMsg;
+            if (gdiCountMsg.Length > 0)
+                msgBody += "\n" + gdiCountMsg;
 
             // Context from the open view and the status reporter is best-effort. A failure here
             // still lets the report go out.
@@ -297,8 +297,8 @@ internal static class Program
 
                 if (reporter != null)
                 {
-                    var addtlInfo = reporter.GetReport();
-                    msgBody += ResourceLookup.GetString(85) + addtlInfo;
+                    var report = reporter.GetReport();
+                    msgBody += ResourceLookup.GetString(85) + report;
                 }
             }
             catch { }
@@ -310,11 +310,11 @@ internal static class Program
                 MessageBox.Show(url);
             }
         }
-        catch (Exception ex2)
+        catch (Exception reportError)
         {
             // A failure while building or sending the report only shows its message, so the crash
             // handler itself never throws.
-            MessageBox.Show(ex2.Message);
+            MessageBox.Show(reportError.Message);
         }
     }
 
@@ -327,15 +327,15 @@ internal static class Program
         {
             try
             {
-                var attribute = Assembly.GetExecutingAssembly().GetCustomAttributes(typeof(AssemblyInformationalVersionAttribute), false);
-                if (attribute.Length == 0)
+                var attributes = Assembly.GetExecutingAssembly().GetCustomAttributes(typeof(AssemblyInformationalVersionAttribute), false);
+                if (attributes.Length == 0)
                     return string.Empty;
                 // "+" is used to build hash at end of git tag, use only part before it
-                var ret = ((AssemblyInformationalVersionAttribute)attribute[0]).InformationalVersion;
+                var version = ((AssemblyInformationalVersionAttribute)attributes[0]).InformationalVersion;
                 // Example: "2.4.1+7f3c" becomes "2.4.1".
-                if (ret.Contains('+'))
-                    ret = ret.Split('+').FirstOrDefault();
-                return ret ?? string.Empty;
+                if (version.Contains('+'))
+                    version = version.Split('+').FirstOrDefault();
+                return version ?? string.Empty;
             }
             catch
             {
@@ -398,10 +398,10 @@ internal struct TimerPeriodScope : IDisposable
 
     public static TimerPeriodScope Begin()
     {
-        var ret = new TimerPeriodScope();
-        ret.periodChanged = ArchiveReader.NativeMethods.SetTimerPeriod(1u, out ret.previousPeriod);
+        var scope = new TimerPeriodScope();
+        scope.periodChanged = ArchiveReader.NativeMethods.SetTimerPeriod(1u, out scope.previousPeriod);
 
-        return ret;
+        return scope;
     }
 
     public void Dispose()

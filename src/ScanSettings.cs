@@ -87,11 +87,10 @@ internal sealed class ScanSettings
             // "C:\" becomes "C:". A name shorter than two characters makes Substring throw.
             var relevantDriveLetter = drive.Name.Substring(0, 2);
             // The first disk whose drive letters include this letter is used.
-            var diskDriveInfo = diskDriveInfos.FirstOrDefault(by =>
+            var diskDriveInfo = diskDriveInfos.FirstOrDefault(disk =>
             {
-                var correspondingDrives =
-                DriveInfoExtensions.GetSortedDriveLetters(by, SearchSettings.Instance.labels);
-                return correspondingDrives.Any(e => e == relevantDriveLetter);
+                return DriveInfoExtensions.GetSortedDriveLetters(disk, SearchSettings.Instance.labels)
+                    .Any(e => e == relevantDriveLetter);
             });
 
             if (diskDriveInfo != null)
@@ -108,8 +107,7 @@ internal sealed class ScanSettings
 
             // With no WMI match, only the user override decides the SSD flag. Hash and IsSymLink
             // keep their defaults.
-            var volumeName = drive.VolumeName;
-            var isSsd = IsSsdOverridden(volumeName);
+            var isSsd = IsSsdOverridden(drive.VolumeName);
 
             this.DriveInfos[drive.Name] = new DuplicateKey
             {

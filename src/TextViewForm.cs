@@ -57,12 +57,12 @@ public class TextViewForm : Form
     this.AutoScaleDimensions = new SizeF(6f, 13f);
     this.AutoScaleMode = AutoScaleMode.Font;
     this.ClientSize = new Size(203, 187);
-    this.Controls.Add((Control) this.textBox);
+    this.Controls.Add(this.textBox);
     this.FormBorderStyle = FormBorderStyle.SizableToolWindow;
     this.Name = ResourceLookup.GetString(1534);
     this.StartPosition = FormStartPosition.Manual;
     this.Text = ResourceLookup.GetString(1534);
-    this.FormClosing += (FormClosingEventHandler) ((sender, e) =>
+    this.FormClosing += (sender, e) =>
     {
       if (e.CloseReason == CloseReason.UserClosing)
       {
@@ -70,13 +70,13 @@ public class TextViewForm : Form
         this.IsMoved = false;
       }
       this.Visible = false;
-    });
-    this.Move += (EventHandler) ((sender, e) =>
+    };
+    this.Move += (sender, e) =>
     {
       if (!this.Visible)
         return;
       this.IsMoved = true;
-    });
+    };
     this.ResumeLayout(false);
     this.PerformLayout();
   }

@@ -23,13 +23,13 @@ internal sealed class ToolConfigStore
 		List<object> list = new List<object>();
 		foreach (ToolEntry tool in this.Tools)
 		{
-			Dictionary<string, string> dictionary = new Dictionary<string, string>();
-			dictionary.Add(ResourceLookup.GetString(1035), tool.Caption);
-			dictionary.Add(ResourceLookup.GetString(1036), tool.Path);
-			dictionary.Add(ResourceLookup.GetString(1037), tool.Arguments);
+			Dictionary<string, string> fields = new Dictionary<string, string>();
+			fields.Add(ResourceLookup.GetString(1035), tool.Caption);
+			fields.Add(ResourceLookup.GetString(1036), tool.Path);
+			fields.Add(ResourceLookup.GetString(1037), tool.Arguments);
 			// The run mode is stored by its enum name so that Load can parse it back.
-			dictionary.Add(ResourceLookup.GetString(742), tool.RunMode.ToString());
-			list.Add(dictionary);
+			fields.Add(ResourceLookup.GetString(742), tool.RunMode.ToString());
+			list.Add(fields);
 		}
 		string contents = System.Text.Json.JsonSerializer.Serialize<List<object>>(list, null);
 		FilePath folder = SearchSettings.DataFolder;
@@ -39,40 +39,40 @@ internal sealed class ToolConfigStore
 		{
 			folder = FileLocator.RootDirectory;
 		}
-		string text = Path.Combine(FilePath.ToText(folder), ResourceLookup.GetString(1038));
+		string path = Path.Combine(FilePath.ToText(folder), ResourceLookup.GetString(1038));
 		// With no tools, nothing is written and the path is passed to DeleteQuietly instead.
 		if (this.Tools.Count > 0)
 		{
-			File.WriteAllText(text, contents);
+			File.WriteAllText(path, contents);
 			return;
 		}
-		FileAttributeHelper.DeleteQuietly(text);
+		FileAttributeHelper.DeleteQuietly(path);
 	}
 
 	public void Load()
 	{
 		try
 		{
-			string text = Path.Combine(FilePath.ToText(SearchSettings.DataFolder), ResourceLookup.GetString(1038));
+			string path = Path.Combine(FilePath.ToText(SearchSettings.DataFolder), ResourceLookup.GetString(1038));
 			if (SearchSettings.CanWriteCache())
 			{
-				text = FileLocator.FindFile(ResourceLookup.GetString(1038), false);
+				path = FileLocator.FindFile(ResourceLookup.GetString(1038), false);
 			}
-			if (!File.Exists(text))
+			if (!File.Exists(path))
 			{
 				return;
 			}
-			List<Dictionary<string, string>>? list = System.Text.Json.JsonSerializer.Deserialize<List<Dictionary<string, string>>>(File.ReadAllText(text), null);
+			List<Dictionary<string, string>>? list = System.Text.Json.JsonSerializer.Deserialize<List<Dictionary<string, string>>>(File.ReadAllText(path), null);
 			if (list == null)
 			{
 				return;
 			}
-			foreach (Dictionary<string, string> dictionary in list)
+			foreach (Dictionary<string, string> fields in list)
 			{
 				ToolRunMode runMode;
 				// A missing or unknown run mode leaves runMode at its default value.
-				Enum.TryParse<ToolRunMode>(DictionaryExtensions.GetValueOrNull<string, string>(dictionary, ResourceLookup.GetString(742)), out runMode);
-				ToolEntry item = new ToolEntry(DictionaryExtensions.GetValueOrNull<string, string>(dictionary, ResourceLookup.GetString(1035)), DictionaryExtensions.GetValueOrNull<string, string>(dictionary, ResourceLookup.GetString(1036)), DictionaryExtensions.GetValueOrNull<string, string>(dictionary, ResourceLookup.GetString(1037)), runMode);
+				Enum.TryParse<ToolRunMode>(DictionaryExtensions.GetValueOrNull<string, string>(fields, ResourceLookup.GetString(742)), out runMode);
+				ToolEntry item = new ToolEntry(DictionaryExtensions.GetValueOrNull<string, string>(fields, ResourceLookup.GetString(1035)), DictionaryExtensions.GetValueOrNull<string, string>(fields, ResourceLookup.GetString(1036)), DictionaryExtensions.GetValueOrNull<string, string>(fields, ResourceLookup.GetString(1037)), runMode);
 				// Appends to the current list, so loading twice duplicates entries.
 				this.Tools.Add(item);
 			}
